@@ -1,0 +1,142 @@
+using TORLANOR.ThermaDataStudio.CommonInterfaces2;
+using System;
+using System.Collections.Generic;
+
+namespace TORLANOR.StainlessSteelPro.ProductVariants
+{
+    /// <summary>
+    /// Factory settings for the TORSAVIO variant: Fahrenheit display, a reading every 6 seconds,
+    /// logging started on command, and stopping when power is removed.
+    /// </summary>
+    class TORSAVIO_StainlessSteel_FactoryDefaults : ILoggerSettings
+    {
+        public ReadingValueUnitsOrSpecialEnum DisplayUnitsForTemperature
+        {
+            get
+            {
+                return ReadingValueUnitsOrSpecialEnum.Fahrenheit;
+            }
+        }
+
+        public string InstrumentName
+        {
+            get
+            {
+                return "";
+            }
+        }
+
+        public TimeSpan IntervalBetweenReadings
+        {
+            get
+            {
+                return TimeSpan.FromSeconds(6);
+            }
+        }
+
+        public TimeSpan IntervalBetweenTransmissions
+        {
+            get
+            {
+                return TimeSpan.Zero;
+            }
+        }
+
+        public TimeSpan StartDelay { get { return TimeSpan.Zero; } }
+
+        public DateTimeOrNotSpecified LogStartsAutomaticallyAt
+        {
+            get
+            {
+                return DateTimeOrNotSpecified.NotSpecified;
+            }
+        }
+
+        public DateTimeOrNotSpecified LogStopsAutomaticallyAt
+        {
+            get
+            {
+                return DateTimeOrNotSpecified.NotSpecified;
+            }
+        }
+
+        /// <summary>
+        /// At the 6-second interval, 50 readings span 300 seconds, or 5 minutes.
+        /// </summary>
+        public int StopAfterXReadings
+        {
+            get
+            {
+                return 50;
+            }
+        }
+
+        public StartModeEnum StartMode
+        {
+            get
+            {
+                return StartModeEnum.StartsWhenYouSayGo;
+            }
+        }
+
+        public StopModeEnum StopMode
+        {
+            get
+            {
+                return StopModeEnum.StopsWhenPowerRemoved;
+            }
+        }
+
+        public ISensorSettings[] Sensors
+        {
+            get
+            {
+                // A new array and sensor object are built on every read, so a change to one result
+                // does not carry over to later reads.
+                return new ISensorSettings[]
+                {
+                    new TORSAVIO_StainlessSteel_FactoryDefault_SensorValues()
+                };
+            }
+        }
+
+        public ReadingValue StartWhenPassingLimit
+        {
+            get
+            {
+                // With NotSet units, the 0.0 names no temperature.
+                return new ReadingValue(ReadingValueUnitsOrSpecialEnum.NotSet, 0.0M); //By Value
+            }
+        }
+
+        public ReadingValue StopWhenPassingLimit
+        {
+            get
+            {
+                return new ReadingValue(ReadingValueUnitsOrSpecialEnum.NotSet, 0.0M); //By Value
+            }
+        }
+
+        public bool AuditEnable
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public IList<string> InstructionText
+        {
+            get
+            {
+                // Seven empty lines, built fresh on each read so that editing the returned list
+                // does not change later reads.
+                IList<string> Lines = new List<string>
+                {
+                    "","","","","","",""
+                };
+                return Lines;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Types
+{
+  /// <summary>
+  /// Unit used to show readings; matches the °F flag of the configuration byte.
+  /// </summary>
+  public enum TemperatureReadingType
+  {
+    DegreesC = 0,
+    DegreesF = 1,
+  }
+}

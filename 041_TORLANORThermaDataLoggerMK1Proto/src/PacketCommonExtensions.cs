@@ -1,0 +1,5 @@
+using TORLANOR.ThermaDataLoggerMK1.Protocol.Types;
+
+namespace TORLANOR.ThermaDataLoggerMK1.Protocol
+{
+}

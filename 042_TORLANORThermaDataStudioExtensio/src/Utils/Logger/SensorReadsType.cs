@@ -1,0 +1,12 @@
+namespace TORLANOR.ThermaDataStudio.Extension.Utils.Logger
+{
+    public enum SensorReadsType
+    {
+        /// <summary>
+        /// Unknown is zero, so an unset value reads as Unknown.
+        /// </summary>
+        Unknown,
+        Temperature,
+        RelativeHumidity,
+    }
+}
