@@ -1341,7 +1341,8 @@ namespace TORLANOR.ThermaDataLogger
             for (int i = 0; i < n; i++)
             {
                 // get the product ID first
-                StringBuilder pID = new StringBuilder();
+                // One chunk of 256 (mono copies a native string back only into a single-chunk builder).
+                StringBuilder pID = new StringBuilder(256);
 
                 // The StringBuilder is resized to 256 before each query so the native call has
                 // room to write. The returned hexadecimal ID is then parsed, and a string that is
@@ -1426,7 +1427,8 @@ namespace TORLANOR.ThermaDataLogger
                 // so we need to work out which device number is registered to the USBXpress system for the
                 // same device (if we can find it).  We do this by looking for
                 // the serial number in the list of devices
-                StringBuilder serialnem = new StringBuilder();
+                // One chunk of 256 (mono copies a native string back only into a single-chunk builder).
+                StringBuilder serialnem = new StringBuilder(256);
                 int n = 0;
                 bool found = false;
                 int indexn = -1;

@@ -21,6 +21,9 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using ReadingValue = TORLANOR.ThermaDataStudio.CommonInterfaces2.ReadingValue;
+using StartModeEnum = TORLANOR.ThermaDataStudio.CommonInterfaces2.StartModeEnum;
+using StopModeEnum = TORLANOR.ThermaDataStudio.CommonInterfaces2.StopModeEnum;
+using DateTimeOrNotSpecifiedState = TORLANOR.ThermaDataStudio.CommonInterfaces2.DateTimeOrNotSpecifiedState;
 
 namespace TORLANOR.ThermaDataLite
 {

@@ -1,6 +1,6 @@
 using System.Drawing;
 using System.Windows;
-using Point = System.Windows.Point;
+using Point = System.Drawing.Point;
 using MSDataSource.AddInViews;
 using TORLANOR.ThermaDataStudio.AddInViews;
 

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading;
-using DataViewerPipelineCommon.TimeServices;
+using static DataViewerPipelineCommon.TimeServices;
 using DevExpress.Utils.Drawing.Helpers;
 using TORLANOR.ThermaDataLoggerMK1.Protocol;
 using TORLANOR.ThermaDataLoggerMK1.Protocol.Packets;

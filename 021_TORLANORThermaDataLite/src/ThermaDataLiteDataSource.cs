@@ -39,8 +39,9 @@ using MSDataSource.AddInLoader;
 using MSDataSource.AddInViews;
 using MSDataSource.AddInViews.AddInClasses;
 using Stateless.Graph;
-using Win32Window = TORLANOR.ThermaDataLite.Comms_State_Machines.Win32Window;
+using Win32Window = TORLANOR.ThermaDataLite.Win32Window;
 using StartModeEnum = TORLANOR.ThermaDataStudio.CommonInterfaces2.StartModeEnum;
+using DateTimeOrNotSpecifiedState = TORLANOR.ThermaDataLoggerMK1.Protocol.Types.DateTimeOrNotSpecifiedState;
 
 namespace TORLANOR.ThermaDataLite
 {
@@ -881,9 +882,16 @@ namespace TORLANOR.ThermaDataLite
             // CMP_WaitNoPendingInstallEvents with a zero timeout only polls. It returns zero
             // (WAIT_OBJECT_0) when no device installation is pending, so this loop checks every
             // 100 ms until Windows has finished installing.
-            while (NativeMethods.CMP_WaitNoPendingInstallEvents(0) != 0)
+            try
             {
-                Thread.Sleep(100);
+                while (NativeMethods.CMP_WaitNoPendingInstallEvents(0) != 0)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+            catch (DllNotFoundException)
+            {
+                // Cfgmgr32 belongs to Windows: where it is missing, no device installation is pending.
             }
             // After installs settle, the method returns as soon as it finds a ready, removable
             // FAT-formatted drive whose total size is exactly 81408 bytes. If no drive matches,
@@ -1068,20 +1076,30 @@ namespace TORLANOR.ThermaDataLite
         {
             if (buttonID.CompareTo(BroadcastButtonID.OptionsOKButton) == 0)
             {
-                foreach (var page in _optionsPages)
-                {
-                    var saveable = ((TORLANOR.ThermaDataStudio.AddInViews.IOptionsPage)page).page as ISaveable;
-                    if (saveable != null)
-                    {
-                        saveable.Save();
-                    }
-                }
+                SaveOptionsPages();
             }
             else
             {
                 if (_buttons.ContainsKey(buttonID))
                 {
                     _buttons[buttonID].ButtonStateChange(newState);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Kept apart because the pages are WPF: where WPF is missing (mono), the button handling
+        /// above still runs.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void SaveOptionsPages()
+        {
+            foreach (var page in _optionsPages)
+            {
+                var saveable = ((TORLANOR.ThermaDataStudio.AddInViews.IOptionsPage)page).page as ISaveable;
+                if (saveable != null)
+                {
+                    saveable.Save();
                 }
             }
         }
@@ -1143,14 +1161,14 @@ namespace TORLANOR.ThermaDataLite
             using (var rk = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\TORLANOR Ltd\ThermaData Studio\ThermaData Lite\Defaults"))
             {
             }
-            _optionsPages.Add(new OptionsPage(
-                                                "ThermaData® Lite - Defaults"
-                                            , new Options___Defaults(_host)
-                                            , new Guid("{A96B6332-5066-4D27-A7A5-AFF24D1CAFD7}")
-                                            , "Defaults"
-                                            , new Point(700, 550)
-                                            )
-                            );
+            try
+            {
+                AddDefaultsOptionsPage();
+            }
+            catch (Exception e) when (e is FileNotFoundException || e is TypeLoadException)
+            {
+                // The Defaults page is WPF: where WPF is missing (mono), the add-in runs without it.
+            }
             // Writes the identities of the protocol, Stateless and LibUsbDotNet assemblies
             // actually loaded to the trace output.
             Trace.WriteLine(typeof(TORLANOR.ThermaDataLoggerMK1.Protocol.TORLANOR_ThermaDataLite).Assembly.ToString());
@@ -1199,6 +1217,19 @@ namespace TORLANOR.ThermaDataLite
             return true;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void AddDefaultsOptionsPage()
+        {
+            _optionsPages.Add(new OptionsPage(
+                                                "ThermaData® Lite - Defaults"
+                                            , new Options___Defaults(_host)
+                                            , new Guid("{A96B6332-5066-4D27-A7A5-AFF24D1CAFD7}")
+                                            , "Defaults"
+                                            , new Point(700, 550)
+                                            )
+                            );
+        }
+
         /// <summary>
         /// Devices reporting this serial number are never added to the connected loggers.
         /// </summary>
@@ -1238,10 +1269,6 @@ namespace TORLANOR.ThermaDataLite
                                 thisConnection = true;
                                 break;
                             }
-
-                            newList[new SerialNumber(hidDevice.GetSerialNumber())] = new ConnectedMK1Logger(hidDevice.DevicePath);
-
-                            thisConnection = true;
                         }
                         // A device with no existing connection is added only if it reports a
                         // non-empty serial number that differs from snToBlock. If two devices

@@ -1,5 +1,3 @@
-using TORLANOR.ThermaDataStudio.CommonInterfaces;
-
 namespace ThermaDataLoggerAddIn
 {
     /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
-using TORLANOR.ThermaDataLoggerConfiguration;
 using Microsoft.Win32;
 using ThermaDataLoggerAddIn.Properties;
 
@@ -50,10 +49,10 @@ namespace ThermaDataLoggerAddIn
 
             // Each subkey under the defaults key holds one saved set of settings. Subkeys that
             // cannot be read as settings are skipped.
-            using (var mkKey = Registry.CurrentUser.OpenSubKey(Resources.RegistrySubKey_ApplicationDefaults))
+            using (var mkKey = Registry.CurrentUser.OpenSubKey(Properties.Resources.RegistrySubKey_ApplicationDefaults))
                 if (mkKey != null)
                     foreach (var modelKey in mkKey.GetSubKeyNames())
-                        using (var key = Registry.CurrentUser.OpenSubKey(Resources.RegistrySubKey_ApplicationDefaults +
+                        using (var key = Registry.CurrentUser.OpenSubKey(Properties.Resources.RegistrySubKey_ApplicationDefaults +
                                                                          @"\" + modelKey))
                         {
                             var settings = new LoggerSettings();
@@ -128,7 +127,7 @@ namespace ThermaDataLoggerAddIn
             if (_logger == null)
                 return;
 
-            var dr = MessageBox.Show("Once stopped, the " + Resources.AddInName +
+            var dr = MessageBox.Show("Once stopped, the " + Properties.Resources.AddInName +
                                      " may not be restarted without erasing all existing memory." +
                                      "\nDo you wish to continue?", "Stop logger", MessageBoxButton.YesNo,
                 MessageBoxImage.Warning, MessageBoxResult.No);
@@ -152,7 +151,7 @@ namespace ThermaDataLoggerAddIn
                 // match the stopped unit.
                 _logger = connection.Logger;
                 commonSettingsUpLogger.Initialise(_logger.Info, _readingFormat);
-                MessageBox.Show(Resources.AddInName + " stopped OK.", "Stop The DataLogger", MessageBoxButton.OK,
+                MessageBox.Show(Properties.Resources.AddInName + " stopped OK.", "Stop The DataLogger", MessageBoxButton.OK,
                     MessageBoxImage.Information, MessageBoxResult.OK);
             }
         }
@@ -187,7 +186,7 @@ namespace ThermaDataLoggerAddIn
             {
                 _logger = connection.Logger;
                 commonSettingsUpLogger.Initialise(_logger.Info, _readingFormat);
-                MessageBox.Show("Start sequence completed - OK", Resources.AddInName + " Start", MessageBoxButton.OK,
+                MessageBox.Show("Start sequence completed - OK", Properties.Resources.AddInName + " Start", MessageBoxButton.OK,
                     MessageBoxImage.Information, MessageBoxResult.OK);
             }
         }
@@ -224,17 +223,17 @@ namespace ThermaDataLoggerAddIn
             // magnet, so only the start instructions differ.
             var md = MessageBox.Show(
                 _logger.Info.Type.Code == 255
-                    ? "This will update the " + Resources.AddInName +
+                    ? "This will update the " + Properties.Resources.AddInName +
                       " with the settings shown." +
                       " It will not cause the " +
-                      Resources.AddInName + " to start taking samples." +
-                      "\nTo start the " + Resources.AddInName +
+                      Properties.Resources.AddInName + " to start taking samples." +
+                      "\nTo start the " + Properties.Resources.AddInName +
                       " either press the manual start button on the unit or select 'start' from this application."
-                    : "This will update the " + Resources.AddInName +
+                    : "This will update the " + Properties.Resources.AddInName +
                       " with the settings shown." +
                       " It will not cause the " +
-                      Resources.AddInName + " to start taking samples." +
-                      "\nTo start the " + Resources.AddInName +
+                      Properties.Resources.AddInName + " to start taking samples." +
+                      "\nTo start the " + Properties.Resources.AddInName +
                       " either use the magnet or select 'start' from the application", "Send Settings",
                 MessageBoxButton.OKCancel, MessageBoxImage.Information, MessageBoxResult.OK);
             if (md != MessageBoxResult.OK)

@@ -8,6 +8,7 @@ namespace ThermaDataLoggerAddIn
 		Unknown = 0,
 		Waiting = 1,
 		Logging = 2,
-		Stopped = 3
+		Stopped = 3,
+		WaitingToStartDelayed = Waiting
 	}
 }

@@ -62,7 +62,7 @@ namespace ThermaDataLoggerAddIn
             }
 
             // Select last used... if its there
-            var registryKey = Registry.CurrentUser.OpenSubKey(Resources.RegistrySubKey_Settings);
+            var registryKey = Registry.CurrentUser.OpenSubKey(Properties.Resources.RegistrySubKey_Settings);
             // With no settings key, nothing is restored, and both the port and the save flag keep
             // their current values.
             if (registryKey != null)
@@ -270,7 +270,7 @@ namespace ThermaDataLoggerAddIn
         /// </summary>
         public static bool SaveSelectedPortToRegistry(string port, bool isSaved)
         {
-            var registryKey = Registry.CurrentUser.OpenSubKey(Resources.RegistrySubKey_Settings, true) ?? Registry.CurrentUser.CreateSubKey(Resources.RegistrySubKey_Settings);
+            var registryKey = Registry.CurrentUser.OpenSubKey(Properties.Resources.RegistrySubKey_Settings, true) ?? Registry.CurrentUser.CreateSubKey(Properties.Resources.RegistrySubKey_Settings);
             if (registryKey != null)
             {
                 registryKey.SetValue("Default COM Port", port);
@@ -290,7 +290,7 @@ namespace ThermaDataLoggerAddIn
             get
             {
                 var result = false;
-                using (var registryKey = Registry.CurrentUser.OpenSubKey(Resources.RegistrySubKey_Settings))
+                using (var registryKey = Registry.CurrentUser.OpenSubKey(Properties.Resources.RegistrySubKey_Settings))
                 {
                     if (registryKey != null)
                     {
@@ -311,7 +311,7 @@ namespace ThermaDataLoggerAddIn
             get
             {
                 var result = string.Empty;
-                using (var registryKey = Registry.CurrentUser.OpenSubKey(Resources.RegistrySubKey_Settings))
+                using (var registryKey = Registry.CurrentUser.OpenSubKey(Properties.Resources.RegistrySubKey_Settings))
                 {
                     if (registryKey != null)
                     {

@@ -2,7 +2,7 @@ using System;
 
 using MSDataSource.AddInViews;
 
-using DataViewerPipelineCommon.TimeServices;
+using static DataViewerPipelineCommon.TimeServices;
 
 using Microsoft.Win32;
 

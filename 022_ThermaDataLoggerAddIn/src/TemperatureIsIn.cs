@@ -9,6 +9,7 @@ namespace ThermaDataLoggerAddIn
 		Unknown = 0,
 		DegreesC = 1,
 		DegreesF = 2,
-		RelativeHumidity = 3
+		RelativeHumidity = 3,
+		Fahrenheit = DegreesF
 	}
 }

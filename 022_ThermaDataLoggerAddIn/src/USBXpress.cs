@@ -160,6 +160,9 @@ namespace ThermaDataLoggerAddIn {
 		}
 
 		public class ModemStatus {
+			public ModemStatus() {
+			}
+
 			public ModemStatus(byte valuein) {
 				value = valuein;
 			}

@@ -10,6 +10,18 @@ namespace TORLANOR.ThermaDataStudio.CommonInterfaces2
     {
         Unknown,
         ValidDateTime,
-        RepresentsInvalidValue // such as DateTime.MinValue, or the corresponding representation inside the instrument
+        RepresentsInvalidValue, // such as DateTime.MinValue, or the corresponding representation inside the instrument
+        NowMode,
+        DaysDurationNotExceeded,
+        Specified = ValidDateTime,
+        SpecifiedValue = ValidDateTime,
+        SpecificValue = ValidDateTime,
+        SpecifiedDateTime = ValidDateTime,
+        IsSet = ValidDateTime,
+        Set = ValidDateTime,
+        IndicatedDateTimeNotExceeded = ValidDateTime,
+        OnFixedDateModeAsSpecified = ValidDateTime,
+        NotSpecified = RepresentsInvalidValue,
+        NotNowAndNotOnFixedDate = RepresentsInvalidValue
     }
 }

@@ -78,7 +78,12 @@ namespace TORLANOR.ThermaDataStudio.CommonInterfaces2
     {
         Unknown,
         SixTwelveEighteen,
-        FiveTenTwenty
+        FiveTenTwenty,
+        Standard,
+        IntervalSupportedFromOneSecond,
+        CanRecordOncePerSubMinuteEVERY_SUB_MINUTE,
+        only0_2_Seconds,
+        NoIntervals = Unknown
     }         
 
     public interface ILoggerTypeSensorInformation
@@ -112,6 +117,9 @@ namespace TORLANOR.ThermaDataStudio.CommonInterfaces2
     {
         Unknown,
         Temperature,
-        RelativeHumidity
+        RelativeHumidity,
+        SensorsTemperature = Temperature,
+        Celsius = Temperature,
+        Internal = Temperature
     }
 }

@@ -70,10 +70,10 @@ namespace MSDataViewer.AddInViews.Standard
     /// <summary>
     /// Class definitions provided with the probe type
     /// </summary>
-    public enum ProbeTypeClass { SpecialItemVoltage = -3, SpecialItemHumidity = -2, SpecialItemTemperature = -1, Unknown = 0, Temperature = 1, Humidity = 2, Voltage = 3, TemperatureDoNotDisplay = 4 };
+    public enum ProbeTypeClass { SpecialItemVoltage = -3, SpecialItemHumidity = -2, SpecialItemTemperature = -1, Unknown = 0, Temperature = 1, Humidity = 2, Voltage = 3, TemperatureDoNotDisplay = 4, Item = SpecialItemTemperature, RH = Humidity, TemperatureType3 = TemperatureDoNotDisplay, Temp = Temperature, Gas = Temperature, LogTemperature = Temperature, LogHumidity = Humidity, LogVoltage = Voltage, ExternalVoltage = Voltage, Other = Unknown, ProfileProbe = TemperatureDoNotDisplay, External = Temperature, Digital = 6 };
     /// <summary>
     /// Units type of the value
     /// </summary>
-    public enum UnitsType { Unknown = 0, DegreesC = 1, DegreesF = 2, Kelvin = 3, Humidity = 4, Voltage = 5 };
+    public enum UnitsType { Unknown = 0, DegreesC = 1, DegreesF = 2, Kelvin = 3, Humidity = 4, Voltage = 5, Celsius = DegreesC, Fahrenheit = DegreesF, Default = Unknown, C = DegreesC, F = DegreesF, K = Kelvin, Deg = Humidity, Degh = Voltage };
 
 }

@@ -24,6 +24,14 @@ namespace MSDataViewer.AddInViews.Standard
                     return true;
             }
         }
+
+        /// <summary>
+        /// The same for a probe class held as int, as IProbeInformation.ProbeTypeClass is.
+        /// </summary>
+        public static bool IsDisplayable(this int value)
+        {
+            return ((ProbeTypeClass)value).IsDisplayable();
+        }
     }
 
 }

@@ -7,7 +7,7 @@ using TORLANOR.ThermaDataStudio.Extension.Gui;
 
 namespace TORLANOR.ThermaDataStudio
 {
-    internal class ShadedBackgroundControl : UserControl
+    public class ShadedBackgroundControl : UserControl
     {
         public ShadedBackgroundControl()
         {

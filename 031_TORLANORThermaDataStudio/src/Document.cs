@@ -29,6 +29,9 @@ using DataTable = System.Data.DataTable;
 using Debugger = System.Diagnostics.Debugger;
 using ListChangedEventArgs = MSDataViewer.AddInViews.Standard.ListChangedEventArgs;
 using ProbeTypeClass = MSDataSource.AddInViews.Standard.ProbeTypeClass;
+using IMSDocument = MSDataViewer.AddInViews.IMSDocument;
+using IMSReadingFormat = MSDataViewer.AddInViews.Standard.IMSReadingFormat;
+using UnitsType = MSDataViewer.AddInViews.Standard.UnitsType;
 using TORLANOR.ThermaDataStudio.Extension.Handlers.Reading;
 
 namespace TORLANOR.ThermaDataStudio
@@ -536,8 +539,16 @@ namespace TORLANOR.ThermaDataStudio
 			return 0;
 		}
 
+		/// <summary>
+		/// The form the Controller clones its cached probe types with: a new type, not a loaded one.
+		/// </summary>
+		public int? AddNewProbeType(string name, int numberOfDecimalPlaces, MemoryStream probeImage, bool mayAlterTrim, bool mayAlterLimits, bool isGuaranteedSimultaneous, bool mayAlterName)
+		{
+			return AddNewProbeType(null, name, numberOfDecimalPlaces, probeImage, mayAlterTrim, mayAlterLimits, isGuaranteedSimultaneous, mayAlterName);
+		}
+
 		public int? AddNewProbeType(int? loadProbeTypeID, string name, int numberOfDecimalPlaces, MemoryStream imageStream,
-			bool mayAlterTrim, bool mayAlterLimits, bool isGuaranteedSimultaneous, bool mayAlterName, bool punchThrough)
+			bool mayAlterTrim, bool mayAlterLimits, bool isGuaranteedSimultaneous, bool mayAlterName, bool punchThrough = false)
 		{
 			// punchThrough lets a caller add to a read-only document.
 			if (!punchThrough && IsReadOnly)
@@ -687,11 +698,23 @@ namespace TORLANOR.ThermaDataStudio
 			}
 		}
 
+		/// <summary>
+		/// The form the Controller clones its connected probes with: a new probe taking the
+		/// reading, limits and trim it last had; samples and alarms work as for any probe.
+		/// </summary>
+		public int? AddNewProbe(string name, string serialNumber, IProbeTypeInformation probeType, decimal probeTemperature, DateTime probeTemperatureLastUpdated,
+			decimal highLimit, decimal lowLimit, decimal trimTemperature, DateTime lastTrimTime, MSDataViewer.AddInViews.Standard.ProbeTypeClass probeClasssOfInstrument,
+			bool simultaneousSample, bool absoluteAlarm, bool connectionStatus, bool highlimitdisabled, bool lowlimitdisabled)
+		{
+			return AddNewProbe(null, name, serialNumber, probeType, probeTemperature, probeTemperatureLastUpdated, highLimit, lowLimit, trimTemperature,
+				lastTrimTime, (ProbeTypeClass)probeClasssOfInstrument, connectionStatus, false, false, highlimitdisabled, lowlimitdisabled);
+		}
+
 		public int? AddNewProbe(int? probeID, string name, string serialNumber,
 			IProbeTypeInformation probeTypeInformation,
 			decimal lastReading, DateTime lastReadingTime, decimal highLimit, decimal lowLimit, decimal offset,
-			DateTime lastCalibrationDate, ProbeTypeClass probeTypeClass, bool isConnected, bool punchThrough, bool forceConnected,
-			bool HighLimitDisabled, bool LowLimitDisabled)
+			DateTime lastCalibrationDate, ProbeTypeClass probeTypeClass, bool isConnected, bool punchThrough = false, bool forceConnected = false,
+			bool HighLimitDisabled = false, bool LowLimitDisabled = false)
 		{
 			if (!punchThrough && IsReadOnly)
 				return null;
@@ -1032,9 +1055,10 @@ namespace TORLANOR.ThermaDataStudio
 		{
 			if (disposed) return;
 
-			// Read-only documents drop new readings silently. Load always leaves the document
+			// Read-only documents drop new readings silently, except while a file is loading (the
+			// older format's loader adds its readings here). Load always leaves the document
 			// read-only, and Copy clears the flag before adding.
-			if (IsReadOnly) return;
+			if (IsReadOnly && !isLoading) return;
 
 			// A probe seen for the first time starts in Normal, so its first reading can raise an
 			// Entered alarm but never a Left one.
@@ -1406,6 +1430,8 @@ namespace TORLANOR.ThermaDataStudio
 							newRow["canLimit"] = dr.GetBoolean(4);
 							newRow["isGuaranteedSimultaneous"] = dr.GetBoolean(5);
 							newRow["canAlterName"] = dr.GetBoolean(6);
+							// This format stores no decimal places; its readings have one.
+							newRow["NumberDecimalPlaces"] = 1;
 							probeTypeTable.BeginLoadData();
 							probeTypeTable.Rows.Add(newRow);
 							probeTypeTable.EndLoadData();
@@ -2255,7 +2281,7 @@ namespace TORLANOR.ThermaDataStudio
 
 			public decimal? GetReadingForProbe(int p)
 			{
-				return curDocument.readings.GetReadingForProbe(rowNumber, p).Value;
+				return curDocument.readings.GetReadingForProbe(rowNumber, p);
 			}
 
 			public IDataTableRowValue GetDateTime()
@@ -2476,8 +2502,9 @@ namespace TORLANOR.ThermaDataStudio
 		{
 			if (disposed) return null;
 
-			// The whole time range is read, and empty cells are skipped.
-			var foo = readings.GetEvenlySpacedReadings(long.MinValue, Int64.MaxValue, Int32.MaxValue);
+			// The whole time range is read, and empty cells are skipped. The end is one below the
+			// largest time because GetEvenlySpacedReadings adds one to it.
+			var foo = readings.GetEvenlySpacedReadings(long.MinValue, Int64.MaxValue - 1, Int32.MaxValue);
 			var res = new List<IMSReading>(foo.Count);
 			foreach (var rn in foo)
 			{

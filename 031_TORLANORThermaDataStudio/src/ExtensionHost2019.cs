@@ -54,7 +54,7 @@ namespace TORLANOR.ThermaDataStudio
         /// <summary>
         /// Each read builds a new empty list, so callers always get an empty list and never null.
         /// </summary>
-        public IReadOnlyList<Document> ListOfDocuments => new List<Document>();
+        public IReadOnlyList<TORLANOR.ThermaDataStudio.Extension.Handlers.Document> ListOfDocuments => new List<TORLANOR.ThermaDataStudio.Extension.Handlers.Document>();
         public IReadOnlyList<LiveInstrument> ListOfLiveProbes => new List<LiveInstrument>();
         /// <summary>
         /// The application settings object itself serves as the theme.

@@ -160,5 +160,33 @@ namespace TORLANOR.ThermaDataStudio
 			Hour = 2,
 			Day = 3
 		}
+
+		/// <summary>
+		/// In ascending keys, the index of the first key at or after value (the count when none is);
+		/// the entries from a start to an end are those between the two indexes.
+		/// </summary>
+		public static int FindFirstIndexGreaterThanOrEqualTo(this System.Collections.Generic.IList<long> sortedKeys, long value)
+		{
+			int low = 0;
+			int high = sortedKeys.Count;
+			while (low < high)
+			{
+				int middle = low + (high - low) / 2;
+				if (sortedKeys[middle] < value)
+					low = middle + 1;
+				else
+					high = middle;
+			}
+			return low;
+		}
+
+		/// <summary>
+		/// The index one past the last key before value, which for distinct ascending keys is the
+		/// first at or after it.
+		/// </summary>
+		public static int FindLastIndexGreaterThanOrEqualTo(this System.Collections.Generic.IList<long> sortedKeys, long value)
+		{
+			return FindFirstIndexGreaterThanOrEqualTo(sortedKeys, value);
+		}
 	}
 }

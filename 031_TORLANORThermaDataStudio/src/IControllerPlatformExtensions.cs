@@ -13,6 +13,8 @@ using TORLANOR.ThermaDataStudio.Standard;
 using MSDataSource.AddInViews.Standard;
 using MSDataViewer.AddInViews.Standard;
 using Microsoft.ApplicationInsights;
+using SupportedFileTypes = TORLANOR.ThermaDataStudio.Extension.Interfaces.SupportedFileTypes;
+using UnitsType = MSDataViewer.AddInViews.Standard.UnitsType;
 
 namespace TORLANOR.ThermaDataStudio
 {

@@ -24,6 +24,7 @@ using DevExpress.XtraGrid.Views.Grid;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Configuration;
 using DataViewerPipelineCommon.Standard;
+using DataViewerPipelineCommon;
 using MSDataSource.AddInViews.Standard;
 using MSDataViewer.AddInViews.Standard;
 
@@ -270,13 +271,13 @@ namespace TORLANOR.ThermaDataStudio
                     try
                     {
 	                    var sourceDocument = new Document(
-		                    displayFormat: this.displayFormat,
-		                    showProbeMinMaxInGraph: Color.Blue,
-		                    onWallValuesRequired: null,
-		                    additionalInformationRequired: null,
-		                    ff: ff,
+		                    _displayFormat: this.displayFormat,
+		                    colour: Color.Blue,
+		                    getWallValues: null,
+		                    getAdditionalInformation: null,
+		                    forms: ff,
 		                    logger: logFactory.CreateLogger<Document>(), appConfig);
-	                    sourceDocument.Load(msdb, onProgress: null);
+	                    sourceDocument.Load(msdb, UpdateLoadingCallback: null);
 
 	                    this.notesForTarget.AppendLine(GenerateNotesString(msdb, new LogAdditionalInformation3(
 		                    sourceDocument.GetAddInSettings(SpecialGuids.LogAdditionalInformation))));
@@ -364,11 +365,11 @@ namespace TORLANOR.ThermaDataStudio
 			var lastProgressUpdateVal = 0;
 
 			var newOne = new Document(
-				displayFormat: this.displayFormat,
-				showProbeMinMaxInGraph: Color.Blue,
-				onWallValuesRequired: null,
-				additionalInformationRequired: null,
-				ff: ff,
+				_displayFormat: this.displayFormat,
+				colour: Color.Blue,
+				getWallValues: null,
+				getAdditionalInformation: null,
+				forms: ff,
 				logger: logFactory.CreateLogger<Document>(), appConfig);
 			newOne.IsReadOnly = false;
 

@@ -162,6 +162,11 @@ namespace TORLANOR.ThermaDataStudio
         /// All four settings get the same mask so the shown, typed and validated text agree. This
         /// replaces the fixed mask set in InitializeComponent.
         /// </summary>
+        private static string GetTimeDescriptionForDateTime(TORLANOR.ThermaDataStudio.Extension.Handlers.IDisplayFormat format)
+        {
+            return format.GetTimeDescriptionForDateTime();
+        }
+
         private void SetDateEditFormat(DateEdit control, string formatMask)
         {
             control.Properties.DisplayFormat.FormatString = formatMask;

@@ -302,7 +302,7 @@ namespace TORLANOR.ThermaDataWiFi.AutoArchiving.Common
         {
             SortOrderItemValuesEnum l1Sort = SortOrderItemValuesEnum.NoSort, l2Sort = SortOrderItemValuesEnum.NoSort, l3Sort = SortOrderItemValuesEnum.NoSort;
             string storageDirectory = string.Empty;
-            using (var key = Registry.CurrentUser.CreateSubKey("Software\\TORLANOR Ltd\\ThermaData Studio\\ThermaWifi"))
+            using (var key = Registry.CurrentUser.OpenSubKey("Software\\TORLANOR Ltd\\ThermaData Studio\\ThermaWifi"))
             {
                 if (key != null)
                 {
@@ -392,7 +392,7 @@ namespace TORLANOR.ThermaDataWiFi.AutoArchiving.Common
         private string GetDBPassword()
         {
             bool NewKeyCreated = false;
-            using (var key = Registry.CurrentUser.CreateSubKey("Software\\TORLANOR Ltd\\ThermaData Studio\\ThermaWifi"))
+            var key = thermaWiFiCoreKey; // not a second writable handle: under mono, disposing one closes every handle of the key
             {
                 byte[] keyBuf = (byte[])key.GetValue("AutoArchiveKey", new byte[0]);
                 if (keyBuf != null && keyBuf.Length > 1)

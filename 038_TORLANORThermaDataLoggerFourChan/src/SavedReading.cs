@@ -12,6 +12,11 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol
     public class SavedReading
     {
         /// <summary>
+        /// Bytes of one saved reading: four 2-byte inputs, the 4-byte packed time and the log number.
+        /// </summary>
+        public const int SavedReadingSize = 13;
+
+        /// <summary>
         /// These sections are laid out from the low bit upward: hours 5 bits, minutes 6, seconds 6,
         /// years since 2000 6, month 4, day 5. That fills all 32 bits. The order of creation fixes
         /// the wire layout, so reordering them changes the format.

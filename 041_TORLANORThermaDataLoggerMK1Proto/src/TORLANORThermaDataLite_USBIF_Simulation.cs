@@ -1,4 +1,5 @@
 using LibUsbDotNet.Main;
+using SimulatedUsbLoggers;
 using System;
 
 namespace TORLANOR.ThermaDataLoggerMK1.Protocol
@@ -6,6 +7,7 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol
     internal class TORLANORThermaDataLite_USBIF_Simulation : TORLANOR_ThermaDataLite_USBIF
     {
         private string _devicePath;
+        private SimulatedUsbLogger _logger;
 
         /// <summary>
         /// Always succeeds and keeps the path as given, so choosing this transport never fails at
@@ -15,33 +17,51 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol
         {
             var x=new TORLANORThermaDataLite_USBIF_Simulation();
             x._devicePath = devicePath;
+            x._logger = SimulatedUsbLoggerRegistry.Find(devicePath);
             device = (TORLANOR_ThermaDataLite_USBIF)x;
             return true;
         }
 
+        /// <summary>
+        /// One language (US English) while a simulated logger is plugged in at the path, none
+        /// otherwise.
+        /// </summary>
         public override void GetLangIDs(out short[] langIDs)
         {
-            throw new NotImplementedException();
+            langIDs = _logger == null ? new short[0] : new short[] { 0x0409 };
         }
 
         public override bool GetString(out string destination, short langID, byte stringNumber)
         {
-            throw new NotImplementedException();
+            destination = string.Empty;
+            return _logger != null && _logger.Strings.TryGetValue(stringNumber, out destination);
         }
 
         public override void OpenEndpoints()
         {
-            throw new NotImplementedException();
+            if (_logger != null)
+            {
+                _logger.ReportReceived += Logger_ReportReceived;
+            }
+        }
+
+        private void Logger_ReportReceived(byte[] report)
+        {
+            TriggerDataReceived(report, report.Length);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (_logger != null)
+            {
+                _logger.ReportReceived -= Logger_ReportReceived;
+                _logger = null;
+            }
         }
 
         /// <summary>
-        /// These hide the base methods rather than override them, so calls made through a
-        /// TORLANOR_ThermaDataLite_USBIF reference, as the logger class makes, run the base
-        /// versions.
+        /// These hide the base methods; the base Dispose reaches the Dispose(bool) override above.
         /// </summary>
-        protected new void Dispose(bool disposing)
-        {
-        }
         public new void Dispose()
         {
         Dispose(true);
@@ -54,17 +74,27 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol
         }
         
         /// <summary>
-        /// Reports failure with nothing transferred, so SendPacket returns false for every packet.
+        /// Hands the frame to the simulated logger; with no logger plugged in at the path nothing
+        /// is transferred.
         /// </summary>
         public override ErrorCode Write(byte[] source, int i, out int transferLength)
         {
+            if (_logger != null && SimulatedUsbLoggerRegistry.Find(_devicePath) == _logger && _logger.Write(source))
+            {
+                transferLength = source.Length;
+                return ErrorCode.Success;
+            }
             transferLength = 0;
             return ErrorCode.GeneralFailure;
         }
 
-        public  int MaxPacketSize0
+        /// <summary>
+        /// The logger's report size; 64, the Lite's, while none is plugged in, so packets are built
+        /// and their sending fails.
+        /// </summary>
+        public override int MaxPacketSize0
         {
-            get;
+            get { return _logger == null ? 64 : _logger.MaxPacketSize; }
         }
     }
 }

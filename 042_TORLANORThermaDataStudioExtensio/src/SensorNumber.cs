@@ -12,5 +12,9 @@ namespace TORLANOR.ThermaDataStudio.Extension
 		S4 = 4,
 		S5 = 5,
 		S6 = 6,
+		All = 7,
+		Logger = S0,
+		Sensor = S1,
+		Sensor1 = S0,
 	}
 }

@@ -22,6 +22,7 @@ using System.IO;
 using System.Linq;
 using IHistoricReading = MSDataSource.AddInViews.Standard.IHistoricReading;
 using ProbeTypeClass = MSDataViewer.AddInViews.Standard.ProbeTypeClass;
+using DocumentProbeTypeClass = MSDataSource.AddInViews.Standard.ProbeTypeClass;
 
 namespace TORLANOR.ThermaDataStudio.Standard
 {
@@ -269,7 +270,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
                         int? newProbeID = null;
                         try
                         {
-                            newProbeID = document.Value.AddNewProbe(null, SerialNumber, SerialNumber, wall, -6666.66m, DateTime.MinValue, -6666.66m, -6666.66m, 0.0m, DateTime.MinValue, typeOfProbeType, true);
+                            newProbeID = document.Value.AddNewProbe(null, SerialNumber, SerialNumber, wall, -6666.66m, DateTime.MinValue, -6666.66m, -6666.66m, 0.0m, DateTime.MinValue, (DocumentProbeTypeClass)typeOfProbeType, true);
                         }
                         catch (Exception)
                         {
@@ -309,7 +310,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
                                         // Failures on reconnect are swallowed per document. That
                                         // document simply stays unmapped while the others are
                                         // still updated.
-                                        newProbeID = document.Value.AddNewProbe(null, cachedInformation.Name, cachedInformation.SerialNumber, document.Value.RequestProbeTypeInformation(cachedInformation.probeTypeID),  cachedInformation.LastReading, cachedInformation.LastReadingTime, cachedInformation.HighLimit, cachedInformation.LowLimit, cachedInformation.trim, cachedInformation.time, cachedInformation.ClassOfProbeType, cachedInformation.IsConnected, false, true, cachedInformation.HighLimitDisabled, cachedInformation.LowLimitDisabled);
+                                        newProbeID = document.Value.AddNewProbe(null, cachedInformation.Name, cachedInformation.SerialNumber, document.Value.RequestProbeTypeInformation(cachedInformation.probeTypeID),  cachedInformation.LastReading, cachedInformation.LastReadingTime, cachedInformation.HighLimit, cachedInformation.LowLimit, cachedInformation.trim, cachedInformation.time, (DocumentProbeTypeClass)cachedInformation.ClassOfProbeType, cachedInformation.IsConnected, false, true, cachedInformation.HighLimitDisabled, cachedInformation.LowLimitDisabled);
                                     }
                                     catch (Exception)
                                     {
@@ -596,12 +597,12 @@ namespace TORLANOR.ThermaDataStudio.Standard
                         {
                             // The inverted alarm flags are passed as the limit-disabled arguments.
                             probeMapping[probeKeyPair.Key] = (int)newDocument.AddNewProbe(null, theSensor.Item2.SensorName, GetSerialNumberStringFromAutoArchiveValue(probeKeyPair.Key), newDocument.GetProbeType((int)result, false), -6666.6m, DateTime.MinValue, ToStudioC(theSensor.Item2.HighLimit), ToStudioC(theSensor.Item2.LowLimit), 0, DateTime.MinValue,
-                                ProbeTypeClass.Digital, false, true, false, !theSensor.Item2.HighAlarmEnabled, !theSensor.Item2.LowAlarmEnabled);
+                                (DocumentProbeTypeClass)ProbeTypeClass.Digital, false, true, false, !theSensor.Item2.HighAlarmEnabled, !theSensor.Item2.LowAlarmEnabled);
                         }
                         else
                         {
                             probeMapping[probeKeyPair.Key] = (int)newDocument.AddNewProbe(null, theSensor.Item2.SensorName, GetSerialNumberStringFromAutoArchiveValue(probeKeyPair.Key), newDocument.GetProbeType((int)result, false), -6666.6m, DateTime.MinValue, ToStudioC(theSensor.Item2.HighLimit), ToStudioC(theSensor.Item2.LowLimit), 0, DateTime.MinValue,
-                                ProbeTypeClass.External, false, true, false, !theSensor.Item2.HighAlarmEnabled, !theSensor.Item2.LowAlarmEnabled);
+                                (DocumentProbeTypeClass)ProbeTypeClass.External, false, true, false, !theSensor.Item2.HighAlarmEnabled, !theSensor.Item2.LowAlarmEnabled);
                         }
                     }
                 }

@@ -54,7 +54,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
         /// <summary>
         /// These return null or a zero handle, so callers must check before use.
         /// </summary>
-        public IReadOnlyList<Document> ListOfDocuments => null;
+        public IReadOnlyList<TORLANOR.ThermaDataStudio.Extension.Handlers.Document> ListOfDocuments => null;
         public IReadOnlyList<LiveInstrument> ListOfLiveProbes => null;
         public INotifiableTheme Theme => null;
         public IntPtr Win32Window => IntPtr.Zero;

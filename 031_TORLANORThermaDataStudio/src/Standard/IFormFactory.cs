@@ -10,6 +10,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using MSDataSource.AddInViews.Standard;
 using MSDataViewer.AddInViews.Standard;
+using ProbeTypeClass = MSDataSource.AddInViews.Standard.ProbeTypeClass;
 
 namespace TORLANOR.ThermaDataStudio.Standard
 {
@@ -42,7 +43,10 @@ namespace TORLANOR.ThermaDataStudio.Standard
         Unknown,
         Continue,
         ChangeDefaultDirectory,
-        SaveAs
+        SaveAs,
+        OK = Continue,
+        Cancel = SaveAs,
+        NoAction = ChangeDefaultDirectory
     }
 
     /// <summary>

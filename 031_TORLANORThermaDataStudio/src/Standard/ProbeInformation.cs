@@ -3,11 +3,13 @@ namespace TORLANOR.ThermaDataStudio.Standard
     using System;
     using System.Drawing;
 
-    using TORLANOR.ThermaDataStudio.Document;
+    using static TORLANOR.ThermaDataStudio.Document;
 
     using MSDataSource.AddInViews.Standard;
 
     using MSDataViewer.AddInViews.Standard;
+
+    using ProbeTypeClass = MSDataSource.AddInViews.Standard.ProbeTypeClass;
 
     /// <summary>
     /// 	Probe Information class

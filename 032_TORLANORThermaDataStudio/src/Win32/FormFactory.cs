@@ -1,4 +1,3 @@
-using DevComponents.DotNetBar;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using Microsoft.Win32;
@@ -190,7 +189,7 @@ namespace TORLANOR.ThermaDataStudio.Win32
 
         public ShowMBReturnType ShowMessageBox(string body, string title, ShowMBButtonChoice buttons, ShowMBIcon icon)
         {
-            return MessageBox.Show(body, title, buttons, icon);
+            return (ShowMBReturnType)MessageBox.Show(body, title, (MessageBoxButtons)buttons, (MessageBoxIcon)icon);
         }
 
 		public SaveAsOptionsPageResult ShowSaveFileDialog(IntPtr formHandle, string[] filter,

@@ -69,6 +69,7 @@ namespace TORLANOR.ThermaDataWiFi.AutoArchiving.Common.Pages
         public void UpdateStats()
         {
             AutoArchivingTo = "Currently archiving to " + settings.StorageDirectory;
+            NumberOfReadingsAutoArchived = $"{getNumberOfReadingsArchived.Invoke()} readings auto-archived";
             AlertsSummary = getEmailStatusSummary.Invoke();
             // Singular wording applies only to exactly one instrument. Zero takes the plural form,
             // e.g. "0 instruments being managed".

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using TORLANOR.ThermaDataStudio.CommonInterfaces2;
 using TORLANOR.WifiLogger.Types;
-using TORLANOR.WifiLogger.Types.TemperatureStorage;
+using static TORLANOR.WifiLogger.Types.TemperatureStorage;
 
 namespace TORLANOR.ThermaDataWiFi.AutoArchiving.Common.Pages
 {

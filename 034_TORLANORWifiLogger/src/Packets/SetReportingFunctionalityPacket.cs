@@ -109,9 +109,9 @@ namespace TORLANOR.WifiLogger.Packets
             this.SharedSecret = new Byte[32];
             Array.Copy(value, 5, this.SharedSecret, 0, 32);
 
-            // The URI field is 260 bytes (37 to 296), and the parsed value passes through the
-            // property's https check.
-            this.ExternalReportingURI = new Uri(Encoding.UTF8.GetString(value, 37, 260));
+            // The URI field is 260 bytes (37 to 296), zero padded, and the parsed value passes
+            // through the property's https check.
+            this.ExternalReportingURI = new Uri(Encoding.UTF8.GetString(value, 37, 260).TrimEnd('\0'));
             // The interval is a 16-bit second count at 297, so at most 65535 seconds; the one-hour
             // default is 3600.
             this.ExternalReportingInterval = TimeSpan.FromSeconds(BitConverter.ToUInt16(value, 297));

@@ -1,6 +1,7 @@
 using System;
 using System.Text;
 using TORLANOR.WifiLogger.Packets;
+using TORLANOR.WifiLogger.Types;
 
 namespace TORLANOR.WifiLogger.Packets
 {

@@ -40,9 +40,8 @@ namespace TORLANOR.WifiLogger.Protocol
 
         private static Tuple<byte, byte, byte, byte> CMakeTuple(byte[] source, int offset)
         {
-            // The wire bytes are in reverse order, so bytes 10,0,168,192 become the tuple
-            // (192,168,0,10).
-            return new Tuple<byte, byte, byte, byte>(source[offset + 3], source[offset + 2], source[offset + 1], source[offset]);
+            // The wire bytes are in tuple order, as GetBytes writes them.
+            return new Tuple<byte, byte, byte, byte>(source[offset], source[offset + 1], source[offset + 2], source[offset + 3]);
         }
 
         /// <summary>
@@ -67,8 +66,7 @@ namespace TORLANOR.WifiLogger.Protocol
             byte[] retValue = new byte[18];
             retValue[0] = 0x66;     //applies only when used by old firmware
             retValue[1] = (byte)(this.StaticEnabled ? 0xff : 0x00);
-            // Writes the tuple items in order, without the reversal applied when parsing. Parsing
-            // output therefore reproduces the input bytes reversed within each address.
+            // Writes the tuple items in order, as the parsing constructor reads them.
             if (this.StaticEnabled)
             {
                 retValue[2] = this.IPAddress.Item1;

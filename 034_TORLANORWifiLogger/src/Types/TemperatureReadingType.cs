@@ -17,6 +17,9 @@ namespace TORLANOR.WifiLogger.Types
 		/// <summary>
 		/// As a percentage
 		/// </summary>
-        RelativeHumidity = 3
+        RelativeHumidity = 3,
+        Celsius = DegreesC,
+        Fahrenheit = DegreesF,
+        RelativeHumidityPercent = RelativeHumidity
     }
 }

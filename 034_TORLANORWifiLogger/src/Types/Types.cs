@@ -238,14 +238,25 @@ namespace TORLANOR.WifiLogger.Types
         public TemperatureReadingType Units { get; set; }
 
         /// <summary>
-        /// This is the inverse of the byte constructor. (Reading + 6) * 300 is truncated, so 4.0
-        /// gives 3000 and 0.0 gives 1800. Readings below -6 or above 7.65 are not clamped, so they
-        /// can spill into the unit bits or wrap.
+        /// A trim is an offset, so a Fahrenheit trim is only scaled to Celsius.
+        /// </summary>
+        public decimal ToDegreesCForStudio()
+        {
+            if (Units == TemperatureReadingType.DegreesF)
+                return Reading / 1.8m;
+            return Reading;
+        }
+
+        /// <summary>
+        /// This is the inverse of the byte constructor. (Reading + 6) * 300 is rounded, so 4.0
+        /// gives 3000 and 0.0 gives 1800, and a reading decoded from raw 1 (-5.99666...) gives 1
+        /// again. Readings below -6 or above 7.65 are not clamped, so they can spill into the unit
+        /// bits or wrap.
         /// </summary>
         public byte[] GetBytes()
         {
             decimal temp = (Reading + 6) * 300;
-            uint converted = (uint)temp;
+            uint converted = (uint)Math.Round(temp);
             uint reading = (uint)Units;
             reading <<= 12;
             byte[] fullset = BitConverter.GetBytes(converted | reading);

@@ -17,6 +17,8 @@ namespace TORLANOR.WifiLogger.Types
 		Infrared = 9,
 		ExternalThermistorFixed = 10,
 		WidestLimits = 15,
+		RH = HumidityTemperature,
+		RHPro = HumidtyHumidity,
 	}
 
 	/// <summary>

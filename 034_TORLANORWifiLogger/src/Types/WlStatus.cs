@@ -63,7 +63,11 @@ namespace TORLANOR.WifiLogger.Types
 		/// <summary>
 		/// When set, the Sensor 2 low alarm is enabled
 		/// </summary>
-		Sensor2LowAlarmEnabled = 0x80
+		Sensor2LowAlarmEnabled = 0x80,
+		Sensor1HighAlarmDisabled = Sensor1HighAlarmEnabled,
+		Sensor2HighAlarmDisabled = Sensor2HighAlarmEnabled,
+		Sensor1LowAlarmDisabled = Sensor1LowAlarmEnabled,
+		Sensor2LowAlarmDisabled = Sensor2LowAlarmEnabled
 	}
 	
 	

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TORLANOR.ThermaDataStudio.AddInViews;
 using MSDataViewer.AddInViews;
+using MSDataViewer.AddInViews.Standard;
 
 namespace TORLANOR.ThermaDataStudio.CommonInterfaces2
 {

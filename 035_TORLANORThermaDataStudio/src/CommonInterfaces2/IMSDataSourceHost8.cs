@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TORLANOR.ThermaDataStudio.AddInViews;
 using MSDataSource.AddInViews;
+using IOptionsPage = TORLANOR.ThermaDataStudio.AddInViews.IOptionsPage;
 
 namespace TORLANOR.ThermaDataStudio.CommonInterfaces2
 {

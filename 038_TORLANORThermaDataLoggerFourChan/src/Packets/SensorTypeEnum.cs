@@ -8,5 +8,6 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Packets
     Unknown = 0x00, 
     TypeK = 0x01, 
     TypeT = 0x02,
+    TMP450 = TypeT,
   }
 }

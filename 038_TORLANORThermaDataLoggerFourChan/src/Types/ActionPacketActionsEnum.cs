@@ -9,5 +9,7 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Types
     StartNow = 0x01,
     StopNow = 0x02,
     FactoryReset = 0x03,
+    StartSession = StartNow,
+    Stop = StopNow,
   }
 }

@@ -19,5 +19,12 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Types
     /// put into standby mode or start logging instantly after the delay. Logging starts to a new log session.
     /// </summary>
     StartAtSpecifiedTime = 0x02,
+
+    ImmediateStart = StartWithSoftwareOrButtonWithDelay,
+    DelayedStart = StartWithSoftwareOrButtonWithDelay,
+    ButtonBased = StartWithSoftwareOrButtonWithDelay,
+    TimeBased = StartAtSpecifiedTime,
+    StartAtTimeOfDay = StartAtSpecifiedTime,
+    ManualStart = 0x03,
   }
 }

@@ -28,5 +28,13 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Types
     /// is sent from the software application.
     /// </summary>
     ManualButtonOrSoftware = 0x04,
+
+    Manual = ManualButtonOrSoftware,
+    EndOfBattery = ManualButtonOrSoftware,
+    FilledLogger = StopWhenFull,
+    NumberOfReadingsBased = StopAfterXReadings,
+    TimeBased = StopAtSpecifiedTime,
+    LogForTime = StopAtSpecifiedTime,
+    UntilDateTime = StopAtSpecifiedTime,
   }
 }

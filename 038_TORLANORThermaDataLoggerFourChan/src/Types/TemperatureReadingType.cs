@@ -7,5 +7,12 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Types
   {
     DegreesC = 0,
     DegreesF = 1,
+    CDegrees = DegreesC,
+    Celcius = DegreesC,
+    Celsius = DegreesC,
+    Degrees_C = DegreesC,
+    Fahrenheit = DegreesF,
+    Degrees_F = DegreesF,
+    DegreesFahrenheit = DegreesF,
   }
 }

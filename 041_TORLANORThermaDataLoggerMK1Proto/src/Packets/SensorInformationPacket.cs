@@ -109,7 +109,13 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Packets
             None = 0x00,
             DisplayUnitsAsF = 0x01,
             HighAlarmEnabled = 0x02,
-            LowAlarmEnabled = 0x04
+            LowAlarmEnabled = 0x04,
+            Sc_Ft = DisplayUnitsAsF,
+            Instrumentinfahrenheit = DisplayUnitsAsF,
+            UnitsInOperatorDisplayFahrenheit = DisplayUnitsAsF,
+            TemperatureReadingsAreBeingWrittenInDegreesF = DisplayUnitsAsF,
+            Highlimitalarmactive = HighAlarmEnabled,
+            Lowlimitalarmactive = LowAlarmEnabled
         }
         #endregion
 

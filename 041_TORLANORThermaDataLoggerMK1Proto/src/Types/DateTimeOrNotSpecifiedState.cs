@@ -10,6 +10,16 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Types
     {
         Unknown = 0,
         ValidDateTime = 1,
-        RepresentsInvalidValue = 2
+        RepresentsInvalidValue = 2,
+        Specified = ValidDateTime,
+        Set = ValidDateTime,
+        Valid = ValidDateTime,
+        HasValue = ValidDateTime,
+        IndicatedDateTimeNotExceeded = ValidDateTime,
+        NotSpecified = RepresentsInvalidValue,
+        /// <summary>
+        /// A duration rather than a date; the logger never reports it.
+        /// </summary>
+        DaysDurationNotExceeded = 3
     }
 }

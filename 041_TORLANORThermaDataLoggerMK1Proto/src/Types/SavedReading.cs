@@ -10,7 +10,11 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Types
         public enum UnitsEnum
         {
             DegreesC = 0,
-            DegreesF = 1
+            DegreesF = 1,
+            DegC = DegreesC,
+            Deg_C = DegreesC,
+            Deg_F = DegreesF,
+            Fahrenheit = DegreesF
         }
 
         public SavedReading(SavedReading.UnitsEnum units, Decimal Reading, UtcDateTimeOrNotSpecified dateTime)

@@ -31,6 +31,26 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Types
         /// <summary>
         /// Logging starts when the device temperature rises above a set point
         /// </summary>
-        StartAtTempRising=5
+        StartAtTempRising=5,
+        InTimeDelay = StartOnButtonWithDelay,
+        Delay = StartOnButtonWithDelay,
+        ManualStart = StartOnButtonWithDelay,
+        WhenReset = StartNow,
+        Immediately = StartNow,
+        Immediate = StartNow,
+        AtDateAndTime = StartAtTime,
+        SetTime = StartAtTime,
+        SpecificTime = StartAtTime,
+        SensorValueFalling = StartAtTempFalling,
+        FallingTemperature = StartAtTempFalling,
+        SensorValueRising = StartAtTempRising,
+        RisingTemperature = StartAtTempRising,
+        /// <summary>
+        /// Names used by the add-in's other loggers; the logger never reports these.
+        /// </summary>
+        Manual = 6,
+        PowerUp = 7,
+        ImmediateOrSyncStart = 8,
+        FutureRTSync = 9
     }
 }

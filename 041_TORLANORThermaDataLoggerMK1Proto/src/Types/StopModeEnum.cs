@@ -14,6 +14,17 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Types
         StopOnButton=5,
         StopWhenFullWithButton=6,
         StopAtTimeWithButton=7,
-        StopAtXReadingsWithButton=8
+        StopAtXReadingsWithButton=8,
+        AtDateAndTime = StopAtTime,
+        DefinedDurations = StopAtXReadings,
+        /// <summary>
+        /// Names used by the add-in's other loggers; the logger never reports these.
+        /// </summary>
+        WhenReset = 9,
+        AfterDurationInHours = 10,
+        Period24Hour = 11,
+        SensorValueRising = 12,
+        SensorValueFalling = 13,
+        SensorValueNoChange = 14
     }
 }

@@ -7,6 +7,12 @@ namespace TORLANOR.ThermaDataStudio.Extension.Gui
         Unknown,
         Light,
         Dark,
+        None = Unknown,
+        Document = Light,
+        CurrentTheme = Light,
+        Black = Dark,
+        ClassicTheme = Dark,
+        RemoteControl = Dark,
     }
 
     /// <summary>

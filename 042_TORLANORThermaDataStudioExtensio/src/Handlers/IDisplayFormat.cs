@@ -6,19 +6,26 @@ namespace TORLANOR.ThermaDataStudio.Extension.Handlers
 	{
 		Celsius,
 		Fahrenheit,
-		Kelvin
+		Kelvin,
+		Default
 	}
 
 	public enum DateFormat
 	{
 		DayMonthYear,
-		MonthDayYear
+		MonthDayYear,
+		YYYY_MM_DD,
+		DD_MM = DayMonthYear
 	}
 
 	public enum TimeFormat
 	{
 		TwelveHour,
-		TwentyFourHour
+		TwentyFourHour,
+		AMPM = TwelveHour,
+		Twelve = TwelveHour,
+		TwentyFour = TwentyFourHour,
+		Time24Hours = TwentyFourHour
 	}
 
 	/// <summary>

@@ -145,7 +145,7 @@ namespace TORLANOR.ThermaDataStudio.Extension.Handlers
         /// Currently a temperature only.
         /// This value is in the current display units, this can be determined by checking <see cref="IApplication.TemperatureDisplayUnit"/>.
         /// </summary>
-        public Reading HighLimit
+        public ReadingHandler.Reading HighLimit
         {
             get => highLimit;
             protected set
@@ -163,7 +163,7 @@ namespace TORLANOR.ThermaDataStudio.Extension.Handlers
         /// Currently a temperature only
         /// This value is in the current display units, this can be determined by checking <see cref="IApplication.TemperatureDisplayUnit"/>.
         /// </summary>
-        public Reading LowLimit
+        public ReadingHandler.Reading LowLimit
         {
             get => lowLimit;
             protected set
@@ -179,7 +179,7 @@ namespace TORLANOR.ThermaDataStudio.Extension.Handlers
         /// Cross-reference this field with <see cref="LastUpdated"/> If the latter field is not recent enough, show some indication that the returned reading is stale.
         /// </summary>
 
-        public Reading Reading
+        public ReadingHandler.Reading Reading
         {
             get => reading;
             protected set
@@ -261,13 +261,13 @@ namespace TORLANOR.ThermaDataStudio.Extension.Handlers
         private string connectedVia;
         private TimeSpan expectedUpdateInterval;
         private Version firmwareVersion;
-        private Reading highLimit;
+        private ReadingHandler.Reading highLimit;
         private string instrumentName;
         private DateTimeOffset lastUpdated;
-        private Reading lowLimit;
+        private ReadingHandler.Reading lowLimit;
         private TimeSpan measurementInterval;
         private string probeName;
-        private Reading reading;
+        private ReadingHandler.Reading reading;
         private SerialKey serialKey;
         private int signalStrength;
 

@@ -120,7 +120,7 @@ namespace TORLANOR.ThermaDataStudio.Extension.Manager
       /// <summary>
       /// Returns new Extension objects and does not change the registry.
       /// </summary>
-      public static IEnumerable<Extension> ScanExtensionsFolder(string[] extensionFolders)
+      public static IEnumerable<Extension> ScanExtensionsFolder(params string[] extensionFolders)
       {
          return Instance.ScanExtensionsInternal(extensionFolders);
       }

@@ -368,7 +368,7 @@ namespace TORLANOR.ThermaDataStudio.Extension.ReadingHandler
             // groups, and empty pieces are dropped. "21.5°C" gives "21.5", "5", "°C"; "21°C" gives
             // "21", "°C". Any extra text before or after the match adds a piece, so the length
             // check rejects it.
-            var localReadingList = Regex.Split(reading.Replace(',', '.'), @"(\d+\.?(\d+)?) ?(\p{So}?C|mA|PH|\p{So}?F|%RH|K|V)", RegexOptions.IgnoreCase).Where(x => !string.IsNullOrEmpty(x)).ToArray();
+            var localReadingList = Regex.Split(reading.Replace(',', '.'), @"(-?\d+\.?(\d+)?) ?(\p{So}?C|mA|PH|\p{So}?F|%RH|K|V)", RegexOptions.IgnoreCase).Where(x => !string.IsNullOrEmpty(x)).ToArray();
 
             if (localReadingList.Length != 3 && localReadingList.Length != 2) // Ensures that it is either a reading type with a char or a number only.
             {
@@ -376,7 +376,7 @@ namespace TORLANOR.ThermaDataStudio.Extension.ReadingHandler
                 return new ArgumentOutOfRangeException("reading", $"Unable to parse the reading : {reading}");
             }
 
-            if (decimal.TryParse(localReadingList[0], out decimal val))
+            if (decimal.TryParse(localReadingList[0], NumberStyles.Number, CultureInfo.InvariantCulture, out decimal val))
             {
                 Value = val;
             }

@@ -205,14 +205,14 @@ namespace TORLANOR.ThermaDataStudio.Extension.ReadingHandler
         {
             // Values are set through the properties, so parsing raises PropertyChanged for Value
             // and ReadingType.
-            var localReadingList = Regex.Split(reading.Replace(',', '.'), @"(\d+\.?(\d+)?) ?(\p{So}?C|mA|PH|\p{So}?F|%RH|K|V)", RegexOptions.IgnoreCase).Where(x => !string.IsNullOrEmpty(x)).ToArray();
+            var localReadingList = Regex.Split(reading.Replace(',', '.'), @"(-?\d+\.?(\d+)?) ?(\p{So}?C|mA|PH|\p{So}?F|%RH|K|V)", RegexOptions.IgnoreCase).Where(x => !string.IsNullOrEmpty(x)).ToArray();
 
             if (localReadingList.Length != 3 && localReadingList.Length != 2) // Ensures that it is either a reading type with a char or a number only.
             {
                 return new ArgumentOutOfRangeException("reading", $"Unable to parse the reading : {reading}");
             }
 
-            if (decimal.TryParse(localReadingList[0], out decimal val))
+            if (decimal.TryParse(localReadingList[0], NumberStyles.Number, CultureInfo.InvariantCulture, out decimal val))
             {
                 Value = val;
             }

@@ -15,6 +15,22 @@ namespace TORLANOR.ThermaDataStudio.Extension.ReadingHandler
 		Unknown,
 		Disabled,
 		Error,
-		RepresentsAudit
+		RepresentsAudit,
+		Count,
+		CountPerSecond,
+		TDSData,
+		Peak,
+		Temperature = Celsius,
+		TemperatureC = Celsius,
+		temperature = Celsius,
+		TDSDataCentigrade = Celsius,
+		TemperatureF = Fahrenheit,
+		TemperatureFahrenheit = Fahrenheit,
+		TDSDataFahrenheit = Fahrenheit,
+		Feels = Fahrenheit,
+		EvaporatorProbe = Kelvin,
+		RH = Humidity,
+		voltage = Voltage,
+		integer = Count
 	}
 }

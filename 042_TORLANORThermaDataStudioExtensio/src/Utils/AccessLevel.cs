@@ -17,6 +17,11 @@ namespace TORLANOR.ThermaDataStudio.Extension.Utils
     public enum BuildType
     {
         TORLANOR,
-        AlriVia
+        AlriVia,
+        DeveloperBuild,
+        Default = TORLANOR,
+        Generic = TORLANOR,
+        OEM = AlriVia,
+        TDAS = AlriVia
     }
 }

@@ -68,7 +68,16 @@ namespace TORLANOR.ThermaDataStudio.Win32.Helpers
             // Starts zeroed so hIcon stays zero if the shell fills nothing, which the check below
             // relies on.
             SHFILEINFO shinfo = default;
-            IntPtr hImgLarge = SHGetFileInfo(file, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), SHGFI_ICON | SHGFI_LARGEICON);
+            IntPtr hImgLarge;
+            try
+            {
+                hImgLarge = SHGetFileInfo(file, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), SHGFI_ICON | SHGFI_LARGEICON);
+            }
+            catch (DllNotFoundException)
+            {
+                // No Windows shell (as under mono): no icon, so callers show their own.
+                return null;
+            }
             // The success test is the filled handle, not the call's return value.
             if (shinfo.hIcon != IntPtr.Zero)
             {

@@ -8,5 +8,12 @@ namespace TORLANOR.ThermaDataStudio.Extension.Utils.Logger
         Unknown,
         Temperature,
         RelativeHumidity,
+        Counts,
+        CountsPerSecond,
+        C = Temperature,
+        F = Temperature,
+        K = Temperature,
+        temperature = Temperature,
+        Humidity = RelativeHumidity,
     }
 }

@@ -6,6 +6,8 @@ using System.IO;
 using TORLANOR.ThermaDataStudio.AddInViews.Standard;
 
 using Image = System.Drawing.Image;
+using ButtonStateChangedEventArgs = MSDataViewer.AddInViews.Standard.ButtonStateChangedEventArgs;
+using static MSDataViewer.AddInViews.Standard.NotifyExtensions;
 
 namespace MSDataSource.AddInViews.Standard
 {

@@ -1,0 +1,7 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+[assembly: AssemblyTitle("ThermaData Lite")]
+[assembly: AssemblyVersion("1.0.18.0")]
+[assembly: InternalsVisibleTo("TORLANOR.StainlessSteelPro")]
+[assembly: InternalsVisibleTo("TORLANOR.ThermaDataStudio.Tests")]

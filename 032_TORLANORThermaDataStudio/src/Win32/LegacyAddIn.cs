@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Threading.Tasks;
+using TORLANOR.ThermaDataStudio.Extension;
+using TORLANOR.ThermaDataStudio.Extension.Event_Arguments;
+using TORLANOR.ThermaDataStudio.Extension.Gui;
+using TORLANOR.ThermaDataStudio.Extension.Interfaces;
+using TORLANOR.ThermaDataStudio.Extension.Utils;
+using TORLANOR.ThermaDataStudio.Standard;
+using DSButton = MSDataSource.AddInViews.IButtonRequestObject;
+using DVButton = MSDataViewer.AddInViews.Standard.IButtonRequestObject;
+
+namespace TORLANOR.ThermaDataStudio.Win32
+{
+    /// <summary>
+    /// A legacy add-in as the Controller sees extensions: the add-in object and the host it was
+    /// initialised with. The platform layer reaches the add-in through it.
+    /// </summary>
+    public class LegacyAddIn : IStudioExtension
+    {
+        public LegacyAddIn(object addIn, Controller.LegacyAddInHost host, Guid id)
+        {
+            AddIn = addIn;
+            Host = host;
+            Id = id;
+        }
+
+        public object AddIn { get; }
+
+        public Controller.LegacyAddInHost Host { get; }
+
+        public IEnumerable<SearchToPlaceHint> Hints => new SearchToPlaceHint[0];
+
+        public string Name => AddIn.GetType().Assembly.GetName().Name;
+
+        public Version Version => AddIn.GetType().Assembly.GetName().Version;
+
+        public Guid Id { get; }
+
+        public Task InitialiseExtensionAsync(IStudioExtensionHost host)
+        {
+            return Task.FromResult(0);
+        }
+
+        public Task ExecuteSearchHintAsync(Guid hintID)
+        {
+            return Task.FromResult(0);
+        }
+
+        public Assembly GetAssemblyOfUnderlyingType()
+        {
+            return AddIn.GetType().Assembly;
+        }
+
+        public int GetHelpWeighting(BuildType audience)
+        {
+            return AddIn is Help.IProvideHelp help ? help.GetHelpWeighting(ToAudience(audience)) : 0;
+        }
+
+        public byte[] GetHelpFile(BuildType audience)
+        {
+            return AddIn is Help.IProvideHelp help ? help.GetHelpPDF(ToAudience(audience)) : null;
+        }
+
+        public string GetFAQContent(BuildType audience)
+        {
+            return AddIn is Help.IProvideHelp help ? help.GetFAQHtmlSnippet(ToAudience(audience)) : string.Empty;
+        }
+
+        private static Help.TargetAudience ToAudience(BuildType audience)
+        {
+            return audience == BuildType.OEM ? Help.TargetAudience.OEM : Help.TargetAudience.User;
+        }
+
+        /// <summary>
+        /// The assembly's GUID attribute identifies an add-in; without one, its name does.
+        /// </summary>
+        public static Guid IdOf(Type type)
+        {
+            var guid = type.Assembly.GetCustomAttribute<GuidAttribute>();
+            if (guid != null)
+                return new Guid(guid.Value);
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+            {
+                return new Guid(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(type.FullName)));
+            }
+        }
+    }
+
+    /// <summary>
+    /// A legacy add-in's button on the main window; a click reaches the add-in through its host.
+    /// </summary>
+    public class LegacyRibbonButton : RibbonButton
+    {
+        private readonly Guid id;
+
+        public LegacyRibbonButton(Guid id, string text, MemoryStream icon, bool isChecked, bool visible, bool enabled, bool showString, string category, string toolTip, LegacyAddIn owner)
+        {
+            this.id = id;
+            Owner = owner;
+            Name = text;
+            Image = icon?.ToArray();
+            CheckedState = isChecked;
+            Visible = visible;
+            Enabled = enabled;
+            ShowString = showString;
+            ShowIcon = icon != null;
+            Category = category;
+            ToolTipName = toolTip;
+        }
+
+        public static LegacyRibbonButton From(DSButton b, LegacyAddIn owner)
+        {
+            return new LegacyRibbonButton(b.Guid, b.Text, b.Icon, b.IsChecked, b.Visible, b.Enabled, b.ShowString, b.Category, b.ToolTipHeaderText ?? b.ToolTipBodyText, owner);
+        }
+
+        public static LegacyRibbonButton From(DVButton b, LegacyAddIn owner)
+        {
+            return new LegacyRibbonButton(b.Guid, b.Text, b.Icon, b.IsChecked, b.Visible, b.Enabled, b.ShowString, b.Category, b.ToolTipHeaderText ?? b.ToolTipBodyText, owner);
+        }
+
+        public override Guid Id => id;
+
+        public LegacyAddIn Owner { get; }
+
+        public override void OnOnClick(ButtonClickEventArgs args)
+        {
+            base.OnOnClick(args);
+            Owner.Host.RaiseButtonStateChange(args.Value, args.IsChecked, args.DocumentGuid, args.ControlGuid);
+            if (Owner.AddIn is MSDataSource.AddInViews.IMSDataSource dataSource)
+            {
+                dataSource.ButtonStateChangeOccured(args.Value, args.IsChecked);
+            }
+        }
+    }
+}

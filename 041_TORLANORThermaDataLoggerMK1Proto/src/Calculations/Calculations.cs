@@ -1,0 +1,3 @@
+namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Calculations
+{
+}

@@ -1,0 +1,7 @@
+// Stands in for DevExpress.Utils.BaseToolTipItem (DevExpress WinForms, not served).
+namespace DevExpress.Utils
+{
+    public class BaseToolTipItem
+    {
+    }
+}

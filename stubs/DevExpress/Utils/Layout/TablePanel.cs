@@ -1,0 +1,78 @@
+// Stands in for DevExpress.Utils.Layout.TablePanel (DevExpress WinForms, not served): a TableLayoutPanel whose
+// Columns and Rows lists are turned into column and row styles.
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace DevExpress.Utils.Layout
+{
+    public class TablePanel : TableLayoutPanel, ISupportInitialize
+    {
+        public TablePanel()
+        {
+            Columns = new TablePanelEntityCollection<TablePanelColumn>(this);
+            Rows = new TablePanelEntityCollection<TablePanelRow>(this);
+        }
+
+        public TablePanelEntityCollection<TablePanelColumn> Columns { get; }
+
+        public TablePanelEntityCollection<TablePanelRow> Rows { get; }
+
+        public bool UseSkinIndents { get; set; }
+
+        private AppearanceObject appearance;
+
+        public AppearanceObject Appearance => appearance ?? (appearance = new AppearanceObject(this));
+
+        private readonly Dictionary<Control, int> columnSpans = new Dictionary<Control, int>();
+
+        public new void SetColumn(Control control, int column)
+        {
+            base.SetColumn(control, column);
+            ApplyColumnSpan(control);
+        }
+
+        /// <summary>
+        /// A span reaching past the last column ends at it, as the panel lays it out (a WinForms
+        /// table would instead drop its whole layout).
+        /// </summary>
+        public new void SetColumnSpan(Control control, int value)
+        {
+            columnSpans[control] = value;
+            ApplyColumnSpan(control);
+        }
+
+        private void ApplyColumnSpan(Control control)
+        {
+            if (columnSpans.TryGetValue(control, out int span))
+            {
+                int room = System.Math.Max(1, Columns.Count - System.Math.Max(0, GetColumn(control)));
+                base.SetColumnSpan(control, System.Math.Max(1, System.Math.Min(span, room)));
+            }
+        }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+            ApplyStyles();
+        }
+
+        /// <summary>Rebuilds the WinForms styles from the Columns and Rows lists.</summary>
+        internal void ApplyStyles()
+        {
+            ColumnStyles.Clear();
+            foreach (var column in Columns)
+                ColumnStyles.Add(column.ToStyle());
+            RowStyles.Clear();
+            foreach (var row in Rows)
+                RowStyles.Add(row.ToStyle());
+            ColumnCount = System.Math.Max(1, Columns.Count);
+            RowCount = System.Math.Max(1, Rows.Count);
+            foreach (var control in new List<Control>(columnSpans.Keys))
+                ApplyColumnSpan(control);
+        }
+    }
+}

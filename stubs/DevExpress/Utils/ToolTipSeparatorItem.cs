@@ -1,0 +1,7 @@
+// Stands in for DevExpress.Utils.ToolTipSeparatorItem (DevExpress WinForms, not served).
+namespace DevExpress.Utils
+{
+    public class ToolTipSeparatorItem : BaseToolTipItem
+    {
+    }
+}

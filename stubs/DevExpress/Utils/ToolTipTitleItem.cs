@@ -1,0 +1,7 @@
+// Stands in for DevExpress.Utils.ToolTipTitleItem (DevExpress WinForms, not served).
+namespace DevExpress.Utils
+{
+    public class ToolTipTitleItem : ToolTipItem
+    {
+    }
+}

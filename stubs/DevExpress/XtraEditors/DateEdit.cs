@@ -1,0 +1,30 @@
+// Stands in for DevExpress.XtraEditors.DateEdit (DevExpress WinForms, not served): the members the program calls, on real WinForms controls.
+
+namespace DevExpress.XtraEditors
+{
+    public class DateEdit : System.Windows.Forms.DateTimePicker
+    {
+        private DevExpress.XtraEditors.Repository.RepositoryItemDateEdit properties;
+
+        public DateEdit()
+        {
+            ValueChanged += (sender, e) => DateTimeChanged?.Invoke(this, e);
+        }
+
+        public DevExpress.XtraEditors.Repository.RepositoryItemDateEdit Properties => properties ?? (properties = new DevExpress.XtraEditors.Repository.RepositoryItemDateEdit(this));
+
+        public event System.EventHandler DateTimeChanged;
+
+        public System.DateTime DateTime
+        {
+            get { return Value; }
+            set { Value = value; }
+        }
+
+        public object EditValue
+        {
+            get { return Value; }
+            set { if (value is System.DateTime d) Value = d; }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+// Stands in for DevExpress.XtraEditors.ImageAlignToText (DevExpress WinForms, not served).
+namespace DevExpress.XtraEditors
+{
+    public enum ImageAlignToText
+    {
+        None,
+        LeftTop,
+        LeftCenter,
+        LeftBottom,
+        RightTop,
+        RightCenter,
+        RightBottom,
+        TopLeft,
+        TopCenter,
+        TopRight,
+        BottomLeft,
+        BottomCenter,
+        BottomRight
+    }
+}

@@ -1,0 +1,11 @@
+// Stands in for PSTaskDialog.eSysIcons (PSTaskDialog, not served).
+namespace PSTaskDialog
+{
+    public enum eSysIcons
+    {
+        Information,
+        Question,
+        Warning,
+        Error
+    }
+}

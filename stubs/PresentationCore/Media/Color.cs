@@ -1,0 +1,8 @@
+// Stands in for System.Windows.Media.Color (WPF) under mono: only so that types declaring fields of it load.
+namespace System.Windows.Media
+{
+    public struct Color
+    {
+        public byte A, R, G, B;
+    }
+}

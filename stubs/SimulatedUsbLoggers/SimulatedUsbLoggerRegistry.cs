@@ -1,0 +1,30 @@
+// Simulated devices: the USB bus of the simulated loggers (stands in for the hardware these machines lack). A logger
+// plugged in under a device path is found by the protocols' Simulation transports when they open that path.
+using System;
+using System.Collections.Concurrent;
+
+namespace SimulatedUsbLoggers
+{
+    public static class SimulatedUsbLoggerRegistry
+    {
+        private static readonly ConcurrentDictionary<string, SimulatedUsbLogger> Plugged = new ConcurrentDictionary<string, SimulatedUsbLogger>(StringComparer.Ordinal);
+
+        public static void Plug(SimulatedUsbLogger logger)
+        {
+            Plugged[logger.DevicePath] = logger;
+        }
+
+        public static void Unplug(SimulatedUsbLogger logger)
+        {
+            SimulatedUsbLogger removed;
+            Plugged.TryRemove(logger.DevicePath, out removed);
+        }
+
+        /// <summary>The logger plugged in under this path, or null.</summary>
+        public static SimulatedUsbLogger Find(string devicePath)
+        {
+            SimulatedUsbLogger logger;
+            return devicePath != null && Plugged.TryGetValue(devicePath, out logger) ? logger : null;
+        }
+    }
+}

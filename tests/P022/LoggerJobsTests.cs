@@ -1,0 +1,235 @@
+using System;
+using System.Linq;
+using Microsoft.Win32;
+using MSDataSource.AddInViews;
+using SimulatedThermaDataLogger;
+using ThermaDataLoggerAddIn;
+using Xunit;
+
+namespace TORLANOR.ThermaDataStudio.Tests.P022
+{
+    /// <summary>
+    /// Jobs 1-9 of the Mk1/Mk2 add-in, run through the tasks its dialogs start, on simulated loggers in their cradle.
+    /// </summary>
+    public class LoggerJobsTests
+    {
+        /// <summary>The host's display format: °C, one decimal place.</summary>
+        private class CelsiusFormat : IMSReadingFormat2
+        {
+            public int NumberOfDecimalPlaces => 1;
+            public string Units => "°C";
+            public UnitsType UnitsAsEnum => UnitsType.DegreesC;
+            public decimal ConvertReading(ProbeTypeClass probeClassID, decimal reading, bool convertToSelectedUnits) => reading;
+            public decimal ConvertReading(ProbeTypeClass probeClassID, decimal reading, bool convertToSelectedUnits, bool isOffset) => reading;
+            public string FormatForDisplay(int probeID, decimal reading, bool convert) => reading.ToString();
+            public string FormatForDisplay(string serialNo, decimal reading, bool convert, bool isOffset) => reading.ToString();
+            public string FormatForDisplay(int probeID, decimal reading, bool convert, bool isOffset) => reading.ToString();
+        }
+
+        internal static readonly ReadingFormat Format = new ReadingFormat(new CelsiusFormat());
+
+        internal static string NewSerial()
+        {
+            return "S" + Guid.NewGuid().ToString("N").Substring(0, 8).ToUpperInvariant();
+        }
+
+        internal static ILogger Run(LoggerBase connection, params Task[] tasks)
+        {
+            foreach (var task in tasks)
+            {
+                Assert.True(task.DoWork(connection, IntPtr.Zero), task.GetType().Name);
+            }
+            return connection.Logger;
+        }
+
+        /// <summary>OpenPortTask as the dialogs run it (Mk1 probed first).</summary>
+        private static LoggerBase Open(SimulatedCradle logger)
+        {
+            var connection = new LoggerBase(logger.PortName, Format);
+            Run(connection, new OpenPortTask());
+            return connection;
+        }
+
+        /// <summary>A Mk2 connection without OpenPortTask's ten-second Mk1 probe.</summary>
+        internal static LoggerBase Mk2(SimulatedLoggerMk2 logger)
+        {
+            return new LoggerBase(logger.PortName, Format) { Logger = new LoggerMk2(logger.PortName, Format) };
+        }
+
+        [Fact]
+        public void Job1_OpenPortTaskFindsAMk1ThenAMk2()
+        {
+            using (var mk1 = new SimulatedLoggerMk1(NewSerial()))
+            using (var mk2 = new SimulatedLoggerMk2(NewSerial(), 0x12))
+            {
+                var connection = Open(mk1);
+                Assert.IsType<LoggerMk1>(connection.Logger);
+                Run(connection, new ClosePortTask());
+                Assert.IsType<LoggerMk2>(Open(mk2).Logger);
+            }
+        }
+
+        [Fact]
+        public void Job2_GetStatusTaskDecodesTheMk2Status()
+        {
+            using (var logger = new SimulatedLoggerMk2(NewSerial(), 0x12) { Status = SimulatedLoggerMk2.StatusLogging })
+            {
+                var connection = Mk2(logger);
+                Run(connection, new GetStatusTask("Getting logger status", true));
+                var info = connection.Logger.Info;
+                Assert.Equal(LoggerStatus.Logging, info.Status);
+                Assert.Equal(logger.SerialNumber, info.SerialNumber);
+                Assert.Equal("SIM MK2", info.Title);
+                Assert.Equal(3.5, info.BatteryLevel);
+                Assert.Equal(21.5m, info.CurrentReading1.GetValueAs(TemperatureIsIn.DegreesC));
+                Assert.Equal(4.0m, info.CurrentReading2.GetValueAs(TemperatureIsIn.DegreesC));
+                Assert.Equal("TB1F/TB1C", info.Type.Model);
+            }
+        }
+
+        [Fact]
+        public void Job3_GetSettingsTaskReadsAStoppedMk1()
+        {
+            using (var logger = new SimulatedLoggerMk1(NewSerial()))
+            {
+                var connection = Open(logger);
+                Run(connection, new GetSettingsTask(), new ClosePortTask());
+                var info = connection.Logger.Info;
+                Assert.True(info.IsFilled);
+                Assert.Equal("SIM MK1", info.Title);
+                Assert.Equal(600, info.LogIntervalInSeconds);
+                Assert.Equal(LoggerStatus.Stopped, info.Status);
+                Assert.Equal(85m, info.InternalAlarmHighLimit.GetValueAs(TemperatureIsIn.DegreesC));
+            }
+        }
+
+        [Fact]
+        public void Job4_SettingsAreSentThenTheLoggerStartsAndStops()
+        {
+            using (var logger = new SimulatedLoggerMk2(NewSerial(), 0x12))
+            {
+                var connection = Mk2(logger);
+                var settings = LoggerSettings.GetFactoryDefaults(0x12);
+                settings.Title = "FRIDGE 2";
+                settings.LogIntervalInSeconds = 300;
+                settings.RTC = DateTime.Now;
+                Run(connection, new GetStatusTask(false), new ResetLoggerTask(), new SendSettingsTask(settings), new StartLoggerTask());
+                Assert.Equal("FRIDGE 2", logger.Title);
+                Assert.Equal(SimulatedLoggerMk2.StatusLogging, logger.Status);
+                Run(connection, new StopLoggerTask(), new GetStatusTask(false));
+                Assert.Equal(LoggerStatus.Stopped, connection.Logger.Info.Status);
+                Assert.Equal(300, connection.Logger.Info.LogIntervalInSeconds);
+
+                Run(connection, new SendUserDefaultsTask());
+                Assert.Equal("NO TITLE ", logger.Title);
+            }
+        }
+
+        [Fact]
+        public void Job5_GetDataTaskDownloadsTheReadingsWithTheirTimes()
+        {
+            using (var logger = new SimulatedLoggerMk2(NewSerial(), 0x10))
+            {
+                foreach (short tenths in new short[] { 215, -200, 300 })
+                {
+                    logger.Readings(1).Add(tenths);
+                }
+                logger.LogStartTime = new DateTime(2024, 3, 1, 8, 0, 0);
+                var connection = Mk2(logger);
+                int progress = 0;
+                var getData = new GetDataTask();
+                getData.ProgressChanged += (s, e) => progress = ((DataReceivedEventArgs)e).Percentage;
+                Run(connection, new GetStatusTask(false), getData);
+                var readings = connection.Logger.Readings;
+                Assert.Equal(new[] { 21.5m, -20.0m, 30.0m }, readings.Select(r => r.reading));
+                Assert.Equal(new DateTime(2024, 3, 1, 8, 2, 0), readings[2].timeOfReading);
+                Assert.Equal(100, progress);
+                Assert.Equal(logger.SerialNumber, connection.Logger.LogAdditionalInfo.LoggerSerialNumber);
+                Assert.Equal("ThermaDataLogger TB", connection.Logger.LogAdditionalInfo.LoggerType);
+            }
+        }
+
+        [Fact]
+        public void Job6_EraseAndFactorySettingsKeepTrimsButFactoryResetClearsThem()
+        {
+            using (var mk1 = new SimulatedLoggerMk1(NewSerial()))
+            {
+                mk1.Log(20m, 21m, 22m);
+                var connection = Open(mk1);
+                Run(connection, new GetStatusTask(false), new ResetLoggerTask(), new ClosePortTask());
+                Assert.Equal(0, mk1.ReadingCount);
+                Assert.True(mk1.Running);
+            }
+            using (var logger = new SimulatedLoggerMk2(NewSerial(), 0x12))
+            {
+                logger.Settings[45] = 5;
+                var connection = Mk2(logger);
+                Run(connection, new GetStatusTask(false), new SendFactorySettingsTask());
+                Assert.Equal("NO TITLE ", logger.Title);
+                Assert.Equal(5, logger.Settings[45]);
+                Run(connection, new GetStatusTask(true), new FactoryResetTask());
+                Assert.Equal(0, logger.Settings[45]);
+            }
+        }
+
+        [Fact]
+        public void Job7_SendInformationTaskResynchronisesTheClock()
+        {
+            using (var logger = new SimulatedLoggerMk2(NewSerial(), 0x12) { Clock = DateTime.Now.AddHours(-3) })
+            {
+                var connection = Mk2(logger);
+                Run(connection, new GetStatusTask(false));
+                var info = connection.Logger.Info;
+                Assert.InRange((DateTime.Now - info.RTC).TotalHours, 2.9, 3.1);
+                info.RTC = DateTime.Now;
+                Run(connection, new SendInformationTask(info), new GetStatusTask(false));
+                Assert.InRange((DateTime.Now - connection.Logger.Info.RTC).TotalSeconds, -5, 5);
+                Assert.Equal("SIM MK2", connection.Logger.Info.Title);
+            }
+        }
+
+        [Fact]
+        public void Job8_TheReadingTrimIsStoredWithThePassword()
+        {
+            using (var logger = new SimulatedLoggerMk2(NewSerial(), 0x12))
+            {
+                var connection = Mk2(logger);
+                Run(connection, new GetStatusTask("Getting Logger Settings", true));
+                var info = connection.Logger.Info;
+                info.InternalTrim = new ThermaDataLoggerOffset(-0.5m, TemperatureIsIn.DegreesC);
+                info.CalPassword = "secret";
+                Run(connection, new ResetLoggerTask(logger.SerialNumber), new SendInformationTask(info), new GetStatusTask(false));
+                Assert.Equal(-0.5m, connection.Logger.Info.InternalTrim.GetValueAs(TemperatureIsIn.DegreesC));
+                Assert.Equal("secret", connection.Logger.Info.CalPassword);
+            }
+        }
+
+        [Fact]
+        public void Job9_UserDefaultsSavedByTheDefaultsPageAreSentToTheLogger()
+        {
+            // The values the defaults page saves for a logger type (DefaultSettings.SaveButton_Click).
+            using (var key = Registry.CurrentUser.CreateSubKey(@"Logger\18"))
+            {
+                key.SetValue("Title", "COLD ROOM");
+                key.SetValue("TypeCode", "18");
+                key.SetValue("Input1Type", "Temperature");
+                key.SetValue("LogIntervalInSeconds", "120");
+            }
+            try
+            {
+                Assert.Equal("COLD ROOM", LoggerSettings.GetUserDefaults(0x12).Title);
+                using (var logger = new SimulatedLoggerMk2(NewSerial(), 0x12))
+                {
+                    var connection = Mk2(logger);
+                    Run(connection, new GetStatusTask(false), new SendUserDefaultsTask(), new GetStatusTask(false));
+                    Assert.Equal("COLD ROOM", logger.Title);
+                    Assert.Equal(120, connection.Logger.Info.LogIntervalInSeconds);
+                }
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(@"Logger\18");
+            }
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using TORLANOR.ThermaDataStudio.Extension.Handlers;
+using Xunit;
+
+namespace TORLANOR.ThermaDataStudio.Tests.P031
+{
+    /// <summary>
+    /// The rules the document jobs rest on: files of both formats load and save back, readings
+    /// stored in °C are shown in the chosen units.
+    /// </summary>
+    public class DocumentRulesTests
+    {
+        /// <summary>An older-format (V1 MSDB) file: one temperature probe and its readings.</summary>
+        static void WriteV1File(string file, params Tuple<decimal, DateTime>[] readings)
+        {
+            using (var connection = new SQLiteConnection("Data Source=" + file))
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText =
+                    "CREATE TABLE databaseInfo(monitoringStudioID TEXT PRIMARY KEY, numberOfReadings INTEGER);" +
+                    "INSERT INTO databaseInfo VALUES ('aefa7f01-40f3-4c68-947a-24a992f69863', 0);" +
+                    "CREATE TABLE probeTypes(probeTypeID INTEGER, typeName TEXT, probeImage BLOB, canTrim BOOLEAN, canLimit BOOLEAN, isGuaranteedSimultaneous BOOLEAN, canAlterName BOOLEAN);" +
+                    "INSERT INTO probeTypes VALUES (1, 'Thermistor', x'00', 1, 1, 0, 1);" +
+                    "CREATE TABLE probes(probeID INTEGER, name TEXT, serialNumber TEXT, probeTypeID INTEGER, lastReading NUMERIC, lastReadingTime INTEGER, highLimit NUMERIC, lowLimit NUMERIC, offset NUMERIC, lastCalibrationDate INTEGER, probeTypeClass INTEGER);" +
+                    "INSERT INTO probes VALUES (1, 'Fridge', 'A100', 1, 4, 0, 8, 0, 0, 0, 1);" +
+                    "CREATE TABLE readings(probeID INTEGER, reading NUMERIC, time INTEGER, offset NUMERIC);";
+                command.ExecuteNonQuery();
+                foreach (var reading in readings)
+                {
+                    command.CommandText = "INSERT INTO readings VALUES (1, @reading, @time, 0)";
+                    command.Parameters.Clear();
+                    command.Parameters.AddWithValue("@reading", reading.Item1);
+                    command.Parameters.AddWithValue("@time", reading.Item2.ToBinary());
+                    command.ExecuteNonQuery();
+                }
+            }
+        }
+
+        [Fact]
+        public void Older_format_loads_its_valid_readings_and_saves_back_in_the_current_format()
+        {
+            using (var host = new Host())
+            {
+                var v1 = host.File("old.msdb");
+                var t = new DateTime(2023, 3, 1, 9, 0, 0);
+                WriteV1File(v1, Tuple.Create(3.5m, t), Tuple.Create(4.5m, t.AddMinutes(10)), Tuple.Create(200m, t.AddMinutes(20)));
+
+                host.Controller.OpenFile(v1, false);
+                var old = host.Documents.Values.Single();
+                Assert.Equal("A100", Assert.Single(old.RequestListOfProbes()).SerialNumber);
+                // 200 °C is outside a temperature probe's -40..150 and is dropped.
+                Assert.Equal(new[] { 3.5m, 4.5m }, old.GetAllReadings().Select(r => r.Reading).ToArray());
+
+                var current = host.File("new.msdb");
+                old.Save(current, false);
+                host.Controller.OpenFile(current, false);
+                var reloaded = host.Documents.Values.Single(d => d.FileName == current);
+                Assert.Equal(old.GetAllReadings().Select(r => Tuple.Create(r.Reading, r.Time)), reloaded.GetAllReadings().Select(r => Tuple.Create(r.Reading, r.Time)));
+                Assert.Equal("FRIDGE", reloaded.RequestListOfProbes().Single().Name);
+            }
+        }
+
+        [Fact]
+        public void A_file_that_is_not_a_studio_document_is_refused()
+        {
+            using (var host = new Host())
+            {
+                var file = host.File("other.msdb");
+                using (var connection = new SQLiteConnection("Data Source=" + file))
+                {
+                    connection.Open();
+                    var command = connection.CreateCommand();
+                    command.CommandText = "CREATE TABLE databaseInfo(monitoringStudioID TEXT PRIMARY KEY); INSERT INTO databaseInfo VALUES ('" + Guid.NewGuid() + "');";
+                    command.ExecuteNonQuery();
+                }
+                host.Controller.OpenFile(file, false);
+                Assert.Empty(host.Documents);
+                Assert.Contains(host.Forms.Asked, a => a.StartsWith("Message "));
+            }
+        }
+
+        [Fact]
+        public void Stored_celsius_readings_are_shown_in_the_chosen_units_and_decimal_places()
+        {
+            using (var host = new Host())
+            {
+                host.Start();
+                host.AddProbeWithReadings("SN1", 20m);
+                var format = (MSDataSource.AddInViews.Standard.IMSReadingFormat)host.Active.RequestDisplayFormat();
+                var probe = host.Active.RequestListOfProbes().Single().iProbeID;
+
+                host.Controller.UpdateUnitsFromMainForm(TemperatureDisplayUnit.Fahrenheit, 1, null, null);
+                Assert.Equal(68m, ((ReadingFormat2019)format).ConvertReading(MSDataSource.AddInViews.Standard.ProbeTypeClass.Temperature, 20m, true));
+                Assert.StartsWith("68.0", format.FormatForDisplay(probe, 20m, true));
+
+                host.Controller.UpdateUnitsFromMainForm(TemperatureDisplayUnit.Kelvin, 0, null, null);
+                Assert.Equal(293.15m, ((ReadingFormat2019)format).ConvertReading(MSDataSource.AddInViews.Standard.ProbeTypeClass.Temperature, 20m, true));
+                // The stored value itself stays in °C.
+                Assert.Equal(20m, host.Active.GetAllReadings().Single().Reading);
+            }
+        }
+    }
+}
