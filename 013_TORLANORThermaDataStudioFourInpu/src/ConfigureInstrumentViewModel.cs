@@ -52,7 +52,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
             StopLoggingAtMaximum = StopLoggingAtMinimum + TimeSpan.FromMinutes(4080000);
         }
 
-        public ConfigureInstrumentViewModel(ILoggerSettings2 source, UnitsType displayUnits, int? batteryLevel, Func<DateTime> getNow = null) : this()
+        public ConfigureInstrumentViewModel(ILoggerSettings2 source, UnitsType displayUnits, int? batteryLevel = null, Func<DateTime> getNow = null) : this()
         {
             Initialize(source, displayUnits, batteryLevel, getNow);
         }

@@ -50,7 +50,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 		private readonly List<ILoggerConnection> _connectedLoggers = new List<ILoggerConnection>();
 		private ITellYouWhichTargetAudience _passedInHostForAudience;
 		private IMSDataSourceHost8 theHost;
-		private System.Windows.Controls.UserControl defaultOptions;
+		private IDisposable defaultOptions;
 		private int TypeTProbeType = -1;
 		private int TypeKProbeType = -1;
 		private MethodInfo multiLogMassAdd;
@@ -1052,12 +1052,14 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 					TypeTProbeType = theHost.SignalNewProbeType("ThermaData® Logger 4 Channel Type T Input", s2, 1, false, false, false, false, 400.0m, -100m);
 				}
 
-				defaultOptions = new OptionsDefaults(theHost);
-				var wholeMeasure = new OptionsPage("ThermaData® Logger 4 Channel - Defaults", defaultOptions, Guid.NewGuid(), "ThermaData® Logger 4 Channel - Defaults")
+				try
 				{
-					MinimumSize = new Point(1000, 800)
-				};
-				optionPage.Add(wholeMeasure);
+					AddDefaultsOptionsPage();
+				}
+				catch (Exception e) when (e is FileNotFoundException || e is TypeLoadException)
+				{
+					// The Defaults page is WPF: where WPF is missing (mono), the add-in runs without it.
+				}
 
 				// this one tells us that we have started fully
 				DeviceChange(IntPtr.Zero, IntPtr.Zero, 0, new IntPtr(0x8000));
@@ -1067,6 +1069,18 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 
 			(theHost as IDiagnosticsLogger)?.Error("Not loading FourInput addin as host doesn't support IMSDataSourceHost8", nameof(InitialiseDataSource));
 			return false;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void AddDefaultsOptionsPage()
+		{
+			var options = new OptionsDefaults(theHost);
+			defaultOptions = options;
+			var wholeMeasure = new OptionsPage("ThermaData® Logger 4 Channel - Defaults", options, Guid.NewGuid(), "ThermaData® Logger 4 Channel - Defaults")
+			{
+				MinimumSize = new Point(1000, 800)
+			};
+			optionPage.Add(wholeMeasure);
 		}
 
 		public void InitialiseDefaults(ILoggerConnection connection)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using TORLANOR.ThermaDataStudio.AddInViews;
+using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 using TORLANOR.ThermaDataStudio.CommonInterfaces2;
 using TORLANOR.ThermaDataStudio.FourInputLogger.Interfaces;
 using MSDataSource.AddInViews;

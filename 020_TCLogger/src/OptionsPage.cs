@@ -4,7 +4,6 @@ using System.Windows.Media;
 using MSDataSource.AddInViews;
 using TORLANOR.ThermaDataLogger.Thermocouple;
 using System.Drawing;
-using TORLANOR.ThermaDataStudio.CommonInterfaces;
 using TORLANOR.ThermaDataStudio.AddInViews;
 
 namespace TCLogger

@@ -18,13 +18,13 @@ using TORLANOR.ThermaDataLogger.Thermocouple;
 using TORLANOR.ThermaDataStudio;
 // ReSharper disable once RedundantUsingDirective
 using TORLANOR.ThermaDataStudio.AddInViews;
-using TORLANOR.ThermaDataStudio.CommonInterfaces;
 using TORLANOR.ThermaDataStudio.Help;
 using TORLANOR.ThermaDataStudio.Logging;
 using TORLANOR.ThermaDataStudio.ThermaDataLogger.CommonInterfaces;
 using MSDataSource.AddInViews;
 using TCLogger.Properties;
 using IOptionsPage = MSDataSource.AddInViews.IOptionsPage;
+using IButtonRequestObject = MSDataSource.AddInViews.IButtonRequestObject;
 
 namespace TCLogger
 {
@@ -514,11 +514,11 @@ namespace TCLogger
             try
             {
                 isConnected = NativeMethods.InternetGetConnectedState(out _, 0);
-                // The reachability check against a fixed address runs only when the
+                // The reachability check against the configured address runs only when the
                 // connected-state call reports a connection.
                 if (isConnected)
                 {
-                    isConnected = NativeMethods.InternetCheckConnection(@"https://connectivity.example/blank.aspx", 1, 0);
+                    isConnected = NativeMethods.InternetCheckConnection(Settings.Default.ConnectivityCheckUrl, 1, 0);
                 }
                 
             }

@@ -7,6 +7,8 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
 	{
 		Unknown = 0,
 		OneInput = 1,
-		TwoInputs = 2
+		TwoInputs = 2,
+		One = OneInput,
+		Two = TwoInputs
 	}
 }

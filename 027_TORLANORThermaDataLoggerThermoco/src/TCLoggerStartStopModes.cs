@@ -21,7 +21,26 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
 		StopWithSoftware = 0x10,
 		StopWhenFull = 0x20,
 		StopAtPredefinedTime = 0x40,
-		StopAfterNumberOfReadings = 0x80
+		StopAfterNumberOfReadings = 0x80,
+
+		StartManually = ManualStart,
+		StartedByButton = ManualStart,
+		StartWithDelay = ManualStartWithStartDelay,
+		StartAt = StartAtPredefinedTime,
+		StartWithPressureAndSoftware = ManualStart,
+		StartWithSoftwareAndPressure = ManualStartWithStartDelay,
+		SynchronizedStart = StartAtPredefinedTime,
+		StoppedByButton = StopWithSoftware,
+		WhenFull = StopWhenFull,
+		StopAt = StopAtPredefinedTime,
+		StopAfterXReadings = StopAfterNumberOfReadings,
+		// A start mode and its variant count as the same start: here the variant is the mode once logging has started.
+		StartOnButton = ManualStart,
+		StartOnButtonAndStopOnAlarmOnce = ManualStart_HasStarted,
+		StartOnAlarm = ManualStartWithStartDelay,
+		StartOnAlarmAndStopOnAlarmOnce = ManualStartWithStartDelay_HasStarted,
+		StartOnRTC = StartAtPredefinedTime,
+		StartOnRTCAndStopOnAlarmOnce = StartAtPredefinedTime_HasStarted
 	}
 
 	public static class TCLoggerStartStopModesExtensions

@@ -16,6 +16,12 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
 		StoppedManually = 0x20,
 		StoppedTimedEnd = 0x21,
 		StoppedFull = 0x22,
-		StoppedAtRequestedQuantity = 0x23
+		StoppedAtRequestedQuantity = 0x23,
+
+		NotLogging = WaitToStart_Manual,
+		InStartDelay = WaitToStart_Delayed,
+		WaitingForStartTime = WaitToStart_Timed,
+		Stopped = StoppedManually,
+		Concluded = StoppedTimedEnd
 	}
 }

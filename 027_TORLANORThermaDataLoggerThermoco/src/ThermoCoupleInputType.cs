@@ -9,6 +9,10 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
 		Unknown = 0,
 		TypeK = 0x01,
 		TypeT = 0x02,
-		WidestLimits = 0xff
+		WidestLimits = 0xff,
+		Type_K_5TC = TypeK,
+		Type_T_6TC = TypeT,
+		Type_T = TypeT,
+		LoggerVoltage = WidestLimits
 	}
 }

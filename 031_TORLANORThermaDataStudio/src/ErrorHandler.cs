@@ -46,6 +46,7 @@ namespace TORLANOR.ThermaDataStudio
 				sb.AppendLine("        stack:   " + exception.InnerException.StackTrace);
 			}
 
+			System.Console.Error.WriteLine("H3DEBUG " + errorLocation + " " + sb); // H3DEBUG
 			string stringException = exception.TargetSite?.ToString() + EmbeddedStrings.SR___n + exception.Message + EmbeddedStrings.SR___space + exception.StackTrace;
 			if (LoggerFactory != null)
 			{

@@ -42,7 +42,7 @@ namespace TORLANOR.ThermaDataStudio
         private Guid activeDocument;
 
         private readonly MenuStrip menu = new MenuStrip { Name = "menu" };
-        private readonly ToolStrip addInBar = new ToolStrip { Name = "addInBar", ImageScalingSize = new Size(24, 24) };
+        private readonly ToolStrip addInBar = new ToolStrip { Name = "addInBar", ImageScalingSize = new Size(24, 24), LayoutStyle = ToolStripLayoutStyle.Flow };
         private readonly StatusStrip statusBar = new StatusStrip { Name = "statusBar" };
         private readonly ToolStripProgressBar progress = new ToolStripProgressBar { Name = "progress", Visible = false };
         private readonly ToolStripStatusLabel statusText = new ToolStripStatusLabel { Name = "statusText", Spring = true, TextAlign = ContentAlignment.MiddleLeft };
@@ -187,9 +187,11 @@ namespace TORLANOR.ThermaDataStudio
                 return;
             }
 
-            Form child = IsWpfElement(element)
+            // Under mono, the stand-in WindowsFormsHost hands over the WinForms view it wraps.
+            var adapter = element?.GetType().GetProperty("Adapter")?.GetValue(element) as Control;
+            Form child = adapter == null && IsWpfElement(element)
                 ? CreateHostForm(name, element, controlID, DocumentGuid, documentColor)
-                : new ControlHostForm(name, element as Control, controlID, DocumentGuid);
+                : new ControlHostForm(name, adapter ?? element as Control, controlID, DocumentGuid);
             child.Tag = viewerID;
             child.MdiParent = this;
             child.FormClosing += Child_FormClosing;

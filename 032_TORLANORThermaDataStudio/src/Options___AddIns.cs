@@ -158,7 +158,7 @@ namespace TORLANOR.ThermaDataStudio
                     OutputDebugString(supportExtension.MainDll);
                     OutputDebugString(Environment.NewLine);
 
-                    foreach (var type in toLoad.GetExportedTypes())
+                    foreach (var type in Win32.Win32ControllerPlatformExtensions.ExportedTypesOf(toLoad))
                     {
                         foreach (var attr in TypeDescriptor.GetAttributes(type))
                         {

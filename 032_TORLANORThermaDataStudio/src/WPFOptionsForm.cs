@@ -22,6 +22,7 @@ namespace TORLANOR.ThermaDataStudio
 
         private readonly List<Tuple<Guid, string, Control>> pages = new List<Tuple<Guid, string, Control>>();
         private readonly ListBox pageList = new ListBox { Dock = DockStyle.Left, Width = 170, Name = "pageList", IntegralHeight = false };
+        private readonly List<Win32.LegacyAddIn> legacyAddIns;
         private readonly Panel pageHost = new Panel { Dock = DockStyle.Fill, Name = "pageHost" };
 
         public WPFOptionsForm(IntPtr theFormHandle, List<IStudioExtension> listOfAddIns, List<ExtensionAvailable> latestUpdates,
@@ -42,6 +43,19 @@ namespace TORLANOR.ThermaDataStudio
             pages.Add(Tuple.Create(DeviceSupportPageID, "Device Support", (Control)new Options___AddIns(audience)));
             pages.Add(Tuple.Create(Controller.ResourcesPageID, "Resources", (Control)new Options___Resources(listOfAddIns.Cast<object>().ToList(), theFormHandle, audience)));
             pages.Add(Tuple.Create(Guid.Empty, "About", (Control)new OptionsAbout(listOfAddIns, latestUpdates, theFormHandle, audience, appSettings.UpdateFeed)));
+            legacyAddIns = listOfAddIns.OfType<Win32.LegacyAddIn>().ToList();
+            foreach (var addIn in legacyAddIns)
+            {
+                try
+                {
+                    AddLegacyPages(addIn.AddIn);
+                }
+                catch (Exception ex)
+                {
+                    // The legacy pages are WPF; where WPF is missing (mono) the add-in's pages are left out.
+                    ErrorHandler.LogException(ex, false, "Options pages of " + addIn.Name);
+                }
+            }
 
             foreach (var page in pages)
             {
@@ -69,6 +83,22 @@ namespace TORLANOR.ThermaDataStudio
             pageList.SelectedIndex = Math.Max(0, first);
         }
 
+        /// <summary>
+        /// A legacy add-in's own pages (WPF elements), each in an ElementHost.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void AddLegacyPages(object addIn)
+        {
+            var found = new List<Tuple<Guid, string, System.Windows.FrameworkElement>>();
+            if (addIn is MSDataSource.AddInViews.IMSDataSource dataSource && dataSource.OptionsPages != null)
+                found.AddRange(dataSource.OptionsPages.Select(p => Tuple.Create(p.pageReference, p.Title, p.page)));
+            if (addIn is MSDataViewer.AddInViews.IMSDataViewer dataViewer && dataViewer.OptionsPages != null)
+                found.AddRange(dataViewer.OptionsPages.Select(p => Tuple.Create(p.pageReference, p.Title, p.page)));
+            if (addIn is CommonInterfaces2.IAlertViewer alertViewer && alertViewer.OptionsPages != null)
+                found.AddRange(alertViewer.OptionsPages.Select(p => Tuple.Create(p.pageReference, p.Title, p.page)));
+            pages.AddRange(found.Select(p => Tuple.Create(p.Item1, p.Item2, (Control)new System.Windows.Forms.Integration.ElementHost { Child = p.Item3 })));
+        }
+
         private void ShowPage(int index)
         {
             for (int i = 0; i < pages.Count; i++)
@@ -83,6 +113,10 @@ namespace TORLANOR.ThermaDataStudio
             foreach (var page in pages)
             {
                 StandAlongOptionsHost.StorePage(page.Item3);
+            }
+            foreach (var addIn in legacyAddIns)
+            {
+                addIn.OptionsOkPressed();
             }
         }
     }

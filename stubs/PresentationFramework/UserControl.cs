@@ -1,7 +1,7 @@
 // Stands in for System.Windows.Controls.UserControl (WPF) under mono: only so that types declaring fields of it load.
 namespace System.Windows.Controls
 {
-    public class UserControl
+    public class UserControl : ContentControl
     {
     }
 }

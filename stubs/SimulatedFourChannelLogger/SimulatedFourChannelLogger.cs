@@ -101,16 +101,24 @@ namespace SimulatedFourChannelLogger
                 var until = DateTime.Now.AddMilliseconds(timeout);
                 while (DateTime.Now < until)
                 {
-                    if (generation != openGeneration || !IsOpen)
+                    byte[] report;
+                    lock (sync)
                     {
-                        return; // handle closed: the pending read ends with the handle
+                        if (generation != openGeneration || !IsOpen)
+                        {
+                            return; // handle closed: the pending read ends with the handle (and leaves the next handle's reports)
+                        }
+
+                        inputReports.TryTake(out report);
                     }
 
-                    if (inputReports.TryTake(out var report, 10))
+                    if (report != null)
                     {
                         callback(new HidDeviceData(report, HidDeviceData.ReadStatus.Success));
                         return;
                     }
+
+                    Thread.Sleep(1);
                 }
 
                 callback(new HidDeviceData(HidDeviceData.ReadStatus.WaitTimedOut));
@@ -345,7 +353,13 @@ namespace SimulatedFourChannelLogger
                 config.InstrumentConfiguration |= InstrumentConfigEnums.TemperatureDisplayedInF;
             }
             configuration = config.GetBytes();
-            alarms = new AlarmSettingsPacket().GetBytes();
+            // Limits as a new logger holds them: disabled, at 0 °C / 32 °F.
+            var limits = new AlarmSettingsPacket();
+            foreach (var limit in typeof(AlarmSettingsPacket).GetProperties().Where(p => p.PropertyType == typeof(TemperatureStorage)))
+            {
+                limit.SetValue(limits, limit.Name.EndsWith("InF") ? new TemperatureStorage(TemperatureReadingType.DegreesF, 32m) : new TemperatureStorage(TemperatureReadingType.DegreesC, 0m));
+            }
+            alarms = limits.GetBytes();
             names12 = new InputNames12Packet { Input1Name = "Input 1", Input2Name = "Input 2" }.GetBytes();
             names34 = new InputNames34Packet { Input3Name = "Input 3", Input4Name = "Input 4" }.GetBytes();
             trims = new TrimSettingsPacket().GetBytes();

@@ -99,6 +99,42 @@ namespace TORLANOR.ThermaDataStudio.Tests.P032
         }
 
         [Fact]
+        public void Add_in_button_changes_show_and_the_active_instruments_calls_reach_the_data_sources_with_their_probe_ids()
+        {
+            var folder = PlaceAddIn();
+            try
+            {
+                using (var host = new Host())
+                {
+                    host.Start();
+                    var source = TestDataSource.Last;
+                    ((ButtonRequestObject)source.Buttons[0]).Enabled = false;
+                    Application.DoEvents();
+                    Assert.False(AddInButton(host).Enabled);
+
+                    var sourceHost = (CommonInterfaces4.IMSDataSourceHost10)source.Host;
+                    var clicked = new List<int>();
+                    sourceHost.GetListOfSupportInstrumentForAdd += (s, e) => e.InstrumentsToAdd.Add(null);
+                    sourceHost.ActionMenuItem += (s, e) => clicked.Add(e.ProbeID);
+                    int type = source.Host.SignalNewProbeType("Pen", new MemoryStream(), 1, false, true, true, true, 125m, -40m);
+                    source.Host.SignalProbeAddition(type, "P0", DateTime.Now, 0);
+                    int probe = source.Host.SignalProbeAddition(type, "P1", DateTime.Now, 0);
+                    host.Controller.RequestNewDocument();
+                    int documentProbe = host.Active.RequestListOfProbes().Single(p => p.SerialNumber == "P1").iProbeID;
+
+                    var viewerHost = (ActiveInstrumentsInterfaces.IMSDataViewerHost2)source.Host;
+                    Assert.Single(viewerHost.GetListOfInstrumentSupportingAdd());
+                    viewerHost.MenuItemClicked(Guid.Empty, Guid.NewGuid(), host.Active.DocumentGuid, documentProbe, null);
+                    Assert.Equal(new[] { probe }, clicked);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void An_add_in_turned_off_in_options_is_not_loaded_at_the_next_start()
         {
             var folder = PlaceAddIn();

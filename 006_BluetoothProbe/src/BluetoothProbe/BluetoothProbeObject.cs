@@ -553,10 +553,10 @@ namespace BluetoothProbe
 				returnValue[3] |= (byte) Byte3Values.TypesAndUnits;
 				// The high nibble is always 0xF for sensor 1. The units nibble is 2 for DegreesF
 				// and 1 for anything else.
-				returnValue[120] = (byte) (0xF0 + ((Sensor1Units == TORLANOR.SimpleTherma.Common.Information.Units.DegreesF) ? 0x02 : 0x01));
+				returnValue[120] = (byte) (0xF0 + ((Sensor1Units == Units.DegreesF) ? 0x02 : 0x01));
 				// GetSensor2Value supplies the high nibble for sensor 2; the units rule matches
 				// sensor 1.
-				returnValue[121] = (byte) (GetSensor2Value(Sensor2Type) + ((Sensor2Units == TORLANOR.SimpleTherma.Common.Information.Units.DegreesF) ? 0x02 : 0x01));
+				returnValue[121] = (byte) (GetSensor2Value(Sensor2Type) + ((Sensor2Units == Units.DegreesF) ? 0x02 : 0x01));
 			}
 
 			// Readings are written without any flag bit in bytes 2 or 3.

@@ -574,7 +574,7 @@ namespace BluetoothProbe
                 localDetailsToUpdate = localDetailsToUpdate & ~DetailsToUpdate.AllBarCal;
             }
             // ProbeType carries sensor 2's type and the units of both sensors.
-            if ((localDetailsToUpdate & DetailsToUpdate.ProbeType) > 0)
+            if ((detailsToUpdate & DetailsToUpdate.ProbeType) > 0)
             {
                 upo.Sensor2Type = this.Sensor2Type;
                 upo.Sensor1Units = this.Sensor1Units;

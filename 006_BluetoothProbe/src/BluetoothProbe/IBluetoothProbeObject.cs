@@ -221,7 +221,9 @@ namespace BluetoothProbe
         Infrared = 0x00000005,
         // some status codes
         PresentButSwitchedOff = 0x0000000E,
-        RequestSwitchOnInput = 0x0000000F
+        RequestSwitchOnInput = 0x0000000F,
+        PresentButDisabled = NotPresent,
+        FitAndRunning = TemperatureThermocouple
     }
 
     internal enum Units
@@ -233,7 +235,9 @@ namespace BluetoothProbe
         DegreesC = 0x00000001,
         DegreesF = 0x00000002,
         Kelvin = 0x00000003,
-        RH = 0x00000004
+        RH = 0x00000004,
+        Celsius = DegreesC,
+        Fahrenheit = DegreesF
     }
 
     /// <summary>
@@ -264,6 +268,16 @@ namespace BluetoothProbe
         ProbeType = 0x00000000002000,      // UInt16
         FirmwareVersion = 0x00000000004000,      // UInt16
         Readings = 0x00000000008000, // Readings only
+
+        Sensor1Name = ProbeName,
+        Sensor2Name = ProbeName,
+        Sensor1HighLimit = HighLimit1,
+        Sensor1LowLimit = LowLimit1,
+        Sensor1Trim = Trim1,
+        Sensor2HighLimit = HighLimit2,
+        Sensor2LowLimit = LowLimit2,
+        Sensor2Trim = Trim2,
+        TypesAndUnits = ProbeType,
 
         /// <summary>
         /// Clears only bits 0x0100, 0x0200 and 0x0400 (Cal1 to Cal3) from All: 0xFFFF &amp; ~0x0700

@@ -16,7 +16,7 @@ namespace Calibration_Software
         /// <summary>
         /// Flag and type are stored independently; true with no type gives TypeOfError None.
         /// </summary>
-        public DecimalReading(decimal valueParameter, bool isErrorParameter, ErrorType typeOfErrorParameter = ErrorType.None)
+        public DecimalReading(decimal valueParameter, bool isErrorParameter = false, ErrorType typeOfErrorParameter = ErrorType.None)
         {
             privateValue = valueParameter;
             isError = isErrorParameter;

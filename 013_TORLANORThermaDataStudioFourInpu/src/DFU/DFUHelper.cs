@@ -3,8 +3,9 @@ using HidLibrary;
 using System;
 using System.Runtime.InteropServices;
 using PInvoke;
+using static PInvoke.Kernel32;
+using TORLANOR.ThermaDataLogger.FourChannel.Wrapper;
 using System.Text;
-using FirmwareUpdate;
 using TORLANOR.ThermaDataLogger.FourChannel.Protocol.Constants;
 using Microsoft.Win32.SafeHandles;
 using System.IO;
@@ -15,6 +16,13 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger.DFU
     {
         public static bool TryPeekFirmwareVersion(IHidDevice device, out Version newVersion)
         {
+            // A simulated logger gives its strings through the wrapper's mock seam, as TORLANOR4ChannelLogger reads them.
+            if (device is IMockInstrument mock)
+            {
+                mock.ReadMockIndexedString(170, out var data);
+                return Version.TryParse(Encoding.Unicode.GetString(data).Trim('\0'), out newVersion);
+            }
+
             Kernel32.SECURITY_ATTRIBUTES sa = new Kernel32.SECURITY_ATTRIBUTES()
             {
                 bInheritHandle = 1,

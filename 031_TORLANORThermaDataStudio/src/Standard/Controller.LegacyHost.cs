@@ -28,7 +28,8 @@ namespace TORLANOR.ThermaDataStudio.Standard
         /// one per add-in, passing its calls on to the Controller and raising to it the host's
         /// events (its buttons' clicks, documents activated, focus, print, readings and alarms).
         /// </summary>
-        public class LegacyAddInHost : IMSDataSourceHost8, IMSDataSourceHost11, IMSDataViewersHost, IAlertViewerHost
+        public class LegacyAddInHost : IMSDataSourceHost8, IMSDataSourceHost11, CommonInterfaces5.IMSDataSourceHost12, IMSDataViewersHost, IAlertViewerHost,
+            Help.ITellYouWhichTargetAudience, ActiveInstrumentsInterfaces.IMSDataViewerHost3
         {
             private readonly Controller controller;
 
@@ -60,6 +61,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
             public event EventHandler<InstrumentTypesEventArgs> GetInstrumentTypes;
             public event EventHandler<LoggerSettingsToSetEventArgs> SetLoggerSettings;
             public event EventHandler<GetLoggerSettingsEventArgs> GetLoggerSettings;
+            public event EventHandler<ActiveInstrumentsInterfaces.ProbeLatenessChangeEventArgs> ProbeLatenessChanged;
 
             private class CommonEvents : ButtonStateChangedEventArgs
             {
@@ -123,6 +125,36 @@ namespace TORLANOR.ThermaDataStudio.Standard
                 ApplicationWideDisplayFormatChanged?.Invoke(this, new DisplayFormatEventArgs());
             }
 
+            public void RaiseRemoveAddInstrumentButtons()
+            {
+                RemoveAddInstrumentButtons?.Invoke(this, EventArgs.Empty);
+            }
+
+            public void RaiseGetListOfSupportInstrumentForAdd(SupportInstrumentToShowForAddEventArgs e)
+            {
+                GetListOfSupportInstrumentForAdd?.Invoke(this, e);
+            }
+
+            public void RaiseRequestAddInstrument(AddInstrumentRequestEventArgs e)
+            {
+                RequestAddInstrument?.Invoke(this, e);
+            }
+
+            public void RaiseRequestMenuItems(RequestMenuItemsEventArgs e)
+            {
+                RequestMenuItems?.Invoke(this, e);
+            }
+
+            public void RaiseActionMenuItem(MenuItemToShowEventArgs e)
+            {
+                ActionMenuItem?.Invoke(this, e);
+            }
+
+            public void RaiseProbeLatenessChanged(Guid documentID, int probeID, bool state)
+            {
+                ProbeLatenessChanged?.Invoke(this, new ActiveInstrumentsInterfaces.ProbeLatenessChangeEventArgs { DocumentID = documentID, ProbeID = probeID, LateState = state });
+            }
+
             /// <summary>
             /// Alert viewers hear the readings, alarms and format changes of live documents.
             /// </summary>
@@ -180,6 +212,11 @@ namespace TORLANOR.ThermaDataStudio.Standard
                 return controller._targetAudience == Help.Standard.TargetAudience.User;
             }
 
+            public Help.TargetAudience GetTargetAudience()
+            {
+                return (Help.TargetAudience)(int)controller._targetAudience;
+            }
+
             public IntPtr GetHandle()
             {
                 return controller.GetParentWindowHandle();
@@ -203,6 +240,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
 
             public int SignalProbeAddition(int probeTypeID, string serialNumber, DateTime lastCalibrationDate, int probeTypeClass)
             {
+                Console.Error.WriteLine("H3PROBE " + AddInID + " " + serialNumber); // H3DEBUG
                 return controller.SignalProbeAddition(probeTypeID, serialNumber, lastCalibrationDate, (ProbeTypeClass)probeTypeClass);
             }
 
@@ -242,6 +280,11 @@ namespace TORLANOR.ThermaDataStudio.Standard
             public void MassAddHistoricDataNewFile(IList<LegacyHistoricReading> readings, string fileName, string additionalInformation)
             {
                 controller.MassAddHistoricData(readings.Cast<IHistoricReading>().ToList());
+            }
+
+            public void MassAddHistoricDataFromMultiLogForNewFile(IList<LegacyHistoricReading> readings, string fileName, string additionalInformation, Dictionary<int, Tuple<DateTime, DateTime>> logs)
+            {
+                MassAddHistoricDataNewFile(readings, fileName, additionalInformation);
             }
 
             public void UpdateProgress(bool showProgress, int position, int maximum)
@@ -348,9 +391,15 @@ namespace TORLANOR.ThermaDataStudio.Standard
 
             public void SignalLatenessStateChangeForProbe(int iProbeID, bool state)
             {
-                foreach (var extension in controller.listOfAddIns)
+                foreach (var document in controller.listOfOpenDocuments.Keys)
                 {
-                    controller._platformExtensions.SignalLatenessStateChangeForProbe(extension, controller.GetActiveDocument(), iProbeID, state);
+                    if (controller.mapOurProbeIDToDocumentsProbeID.TryGetValue(iProbeID, out var map) && map.TryGetValue(document, out int id))
+                    {
+                        foreach (var extension in controller.listOfAddIns)
+                        {
+                            controller._platformExtensions.SignalLatenessStateChangeForProbe(extension, document, id, state);
+                        }
+                    }
                 }
             }
 
@@ -368,6 +417,44 @@ namespace TORLANOR.ThermaDataStudio.Standard
             {
                 controller.displayedMinimum[probeID] = minimumValue;
             }
+            #endregion
+
+            #region IMSDataViewerHost2 and 3
+            /// <summary>
+            /// The active-instruments viewer's calls go to every data source through the platform layer;
+            /// the viewer names probes by the document's IDs, the data sources by the Controller's.
+            /// </summary>
+            public void SignalAddInsToRemoveAddInstrumentButtons()
+            {
+                controller._platformExtensions.SignalAddInsToRemoveAddInstrumentsButton();
+            }
+
+            public List<ActiveInstrumentsInterfaces.ISupportedInstrumentTypesToAdd> GetListOfInstrumentSupportingAdd()
+            {
+                return controller._platformExtensions.GetListOfInstrumentsSupportingAdd().Cast<ActiveInstrumentsInterfaces.ISupportedInstrumentTypesToAdd>().ToList();
+            }
+
+            void ActiveInstrumentsInterfaces.IMSDataViewerHost2.RequestAddInstrument(Guid dataSourceId, Guid InstrumentId, System.Windows.Forms.IWin32Window parent)
+            {
+                controller._platformExtensions.RequestAddInstrument(dataSourceId, InstrumentId, parent);
+            }
+
+            public List<ActiveInstrumentsInterfaces.IMenuItems> RequestMenuItemsToShowForProbe(Guid documentId, int probeId)
+            {
+                return controller._platformExtensions.RequestMenuItemsToShowForProbe(OurProbeID(documentId, probeId)).Cast<ActiveInstrumentsInterfaces.IMenuItems>().ToList();
+            }
+
+            public void MenuItemClicked(Guid dataSourceId, Guid menuItemId, Guid documentId, int probeId, System.Windows.Forms.IWin32Window parent)
+            {
+                controller._platformExtensions.TriggerMenuItemClicked(dataSourceId, menuItemId, OurProbeID(documentId, probeId), parent);
+            }
+
+            private int OurProbeID(Guid documentId, int documentProbeId)
+            {
+                return controller.mapOurProbeIDToDocumentsProbeID.Where(p => p.Value.TryGetValue(documentId, out int id) && id == documentProbeId).Select(p => p.Key).DefaultIfEmpty(documentProbeId).First();
+            }
+
+            public bool ShouldEnableShowingDisplayedMinMax => true;
             #endregion
 
             #region IMSDataViewersHost and IAlertViewerHost

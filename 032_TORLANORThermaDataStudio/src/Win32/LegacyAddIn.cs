@@ -75,6 +75,15 @@ namespace TORLANOR.ThermaDataStudio.Win32
             return audience == BuildType.OEM ? Help.TargetAudience.OEM : Help.TargetAudience.User;
         }
 
+        /// <summary>The button ID the legacy add-ins take as OK pressed on the Options dialog.</summary>
+        public static readonly Guid OptionsOkButtonID = new Guid("{5D708FE1-9C3D-43c5-A623-963D644A02DD}");
+
+        public void OptionsOkPressed()
+        {
+            Host.RaiseButtonStateChange(OptionsOkButtonID, true, Guid.Empty, Guid.Empty);
+            (AddIn as MSDataSource.AddInViews.IMSDataSource)?.ButtonStateChangeOccured(OptionsOkButtonID, true);
+        }
+
         /// <summary>
         /// The assembly's GUID attribute identifies an add-in; without one, its name does.
         /// </summary>
@@ -114,12 +123,47 @@ namespace TORLANOR.ThermaDataStudio.Win32
 
         public static LegacyRibbonButton From(DSButton b, LegacyAddIn owner)
         {
-            return new LegacyRibbonButton(b.Guid, b.Text, b.Icon, b.IsChecked, b.Visible, b.Enabled, b.ShowString, b.Category, b.ToolTipHeaderText ?? b.ToolTipBodyText, owner);
+            var button = new LegacyRibbonButton(b.Guid, b.Text, b.Icon, b.IsChecked, b.Visible, b.Enabled, b.ShowString, b.Category, b.ToolTipHeaderText ?? b.ToolTipBodyText, owner);
+            button.Follow(b, () => button.Update(b.Text, b.IsChecked, b.Visible, b.Enabled));
+            return button;
         }
 
         public static LegacyRibbonButton From(DVButton b, LegacyAddIn owner)
         {
-            return new LegacyRibbonButton(b.Guid, b.Text, b.Icon, b.IsChecked, b.Visible, b.Enabled, b.ShowString, b.Category, b.ToolTipHeaderText ?? b.ToolTipBodyText, owner);
+            var button = new LegacyRibbonButton(b.Guid, b.Text, b.Icon, b.IsChecked, b.Visible, b.Enabled, b.ShowString, b.Category, b.ToolTipHeaderText ?? b.ToolTipBodyText, owner);
+            button.Follow(b, () => button.Update(b.Text, b.IsChecked, b.Visible, b.Enabled));
+            return button;
+        }
+
+        public static LegacyRibbonButton From(AddInViews.IButtonRequestObject b, LegacyAddIn owner)
+        {
+            var button = new LegacyRibbonButton(b.Guid, b.Text, b.Icon, b.IsChecked, b.Visible, b.Enabled, b.ShowString, b.Category, b.ToolTipHeaderText, owner);
+            button.Follow(b, () => button.Update(b.Text, b.IsChecked, b.Visible, b.Enabled));
+            return button;
+        }
+
+        /// <summary>
+        /// An add-in changes its button through the button's own _PropertyChanged event (of one of the
+        /// studio's button views); the main window follows this button's PropertyChanged.
+        /// </summary>
+        private void Follow(object addInButton, Action update)
+        {
+            if (addInButton is DVButton viewerButton)
+                viewerButton._PropertyChanged += (s, e) => update();
+            else if (addInButton is AddInViews.Standard.IButtonRequestObject standardButton)
+                standardButton._PropertyChanged += (s, e) => update();
+            else if (addInButton is AddInViews.IButtonRequestObject button)
+                button._PropertyChanged += (s, e) => update();
+            else if (addInButton is MSDataSource.AddInViews.Standard.ButtonRequestObject dataSourceButton)
+                dataSourceButton._PropertyChanged += (s, e) => update();
+        }
+
+        private void Update(string text, bool isChecked, bool visible, bool enabled)
+        {
+            Name = text;
+            CheckedState = isChecked;
+            Visible = visible;
+            Enabled = enabled;
         }
 
         public override Guid Id => id;

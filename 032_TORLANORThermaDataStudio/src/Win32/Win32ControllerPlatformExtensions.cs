@@ -69,7 +69,7 @@ namespace TORLANOR.ThermaDataStudio.Win32
                 try
                 {
                     var assembly = Assembly.LoadFrom(extension.MainDll);
-                    foreach (var type in assembly.GetExportedTypes())
+                    foreach (var type in ExportedTypesOf(assembly))
                     {
                         if (type.GetCustomAttributes(typeof(AddInAttribute), false).Length > 0 && !type.IsAbstract)
                         {
@@ -104,6 +104,12 @@ namespace TORLANOR.ThermaDataStudio.Win32
                             listOfButtons[ribbonButton.Id] = ribbonButton;
                             addButton(ribbonButton);
                         }
+                        // A data source with no buttons of its own is driven through its logger commands.
+                        foreach (var ribbonButton in (dataSource.Buttons?.Count ?? 0) == 0 ? LegacyLoggerButton.For(legacy, dataSource.Name) : new List<LegacyLoggerButton>())
+                        {
+                            listOfButtons[ribbonButton.Id] = ribbonButton;
+                            addButton(ribbonButton);
+                        }
                     }
                     if (addIn is IMSDataViewer dataViewer)
                     {
@@ -120,7 +126,7 @@ namespace TORLANOR.ThermaDataStudio.Win32
                         alertViewer.InitializeAlertViewer(host);
                         foreach (var button in alertViewer.Buttons ?? new List<TORLANOR.ThermaDataStudio.AddInViews.IButtonRequestObject>())
                         {
-                            var ribbonButton = new LegacyRibbonButton(button.Guid, button.Text, button.Icon, button.IsChecked, button.Visible, button.Enabled, button.ShowString, button.Category, button.ToolTipHeaderText, legacy);
+                            var ribbonButton = LegacyRibbonButton.From(button, legacy);
                             listOfButtons[ribbonButton.Id] = ribbonButton;
                             addButton(ribbonButton);
                         }
@@ -131,6 +137,7 @@ namespace TORLANOR.ThermaDataStudio.Win32
                         smsProviders.Add(sms);
 
                     listOfAddIns.Add(legacy);
+                    Console.Error.WriteLine("H3LOADED " + type.FullName + " buttons=" + listOfButtons.Values.OfType<LegacyRibbonButton>().Count(b => b.Owner == legacy)); // H3DEBUG
                     foreach (var document in listOfOpenDocuments.Values)
                     {
                         SignalDocumentAdded(legacy, document);
@@ -143,6 +150,22 @@ namespace TORLANOR.ThermaDataStudio.Win32
                 }
             }
             return true;
+        }
+
+        /// <summary>
+        /// Under mono an add-in holding WPF classes fails to list its types (no PresentationFramework);
+        /// the types that did load are taken from the exception.
+        /// </summary>
+        public static Type[] ExportedTypesOf(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetExportedTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null).ToArray();
+            }
         }
 
         private static DSUnitsType ToUnitsType(TemperatureDisplayUnit units)
@@ -290,12 +313,14 @@ namespace TORLANOR.ThermaDataStudio.Win32
 
         public void SignalLatenessStateChangeForProbe(IStudioExtension extension, Guid documentID, int probeID, bool newState)
         {
+            (extension as LegacyAddIn)?.Host.RaiseProbeLatenessChanged(documentID, probeID, newState);
         }
 
         public void SendDeviceChangeEvent(IStudioExtension addIn, IntPtr eaHWnd, IntPtr eaValueLParam, int eaMsg, IntPtr eaValueWParam)
         {
             if (AddInOf(addIn) is IMSDataSource dataSource)
                 dataSource.DeviceChange(eaHWnd, eaValueLParam, eaMsg, eaValueWParam);
+            LegacyLoggerButton.Refresh(addIn);
         }
 
         public void OnClickIfRibbonButtonWrapper(RibbonButton button, Guid p1, bool p2, Guid p3, Guid p4)
@@ -305,26 +330,45 @@ namespace TORLANOR.ThermaDataStudio.Win32
         #endregion
 
         #region Active instruments
+        /// <summary>
+        /// The active-instruments calls reach every legacy data source through the events of its host.
+        /// </summary>
+        private IEnumerable<Controller.LegacyAddInHost> Hosts => controller.ListOfAddIns.OfType<LegacyAddIn>().Select(a => a.Host).ToList();
+
         public List<object> GetListOfInstrumentsSupportingAdd()
         {
-            return new List<object>();
+            var e = new CommonInterfaces4.SupportInstrumentToShowForAddEventArgs();
+            foreach (var host in Hosts)
+                host.RaiseGetListOfSupportInstrumentForAdd(e);
+            return e.InstrumentsToAdd.Cast<object>().ToList();
         }
 
         public void RequestAddInstrument(Guid dataSourceId, Guid instrumentId, object Window)
         {
+            var e = new CommonInterfaces4.AddInstrumentRequestEventArgs { dataSourceId = dataSourceId, InstrumentTypeID = instrumentId, ParentWindow = Window as IWin32Window };
+            foreach (var host in Hosts)
+                host.RaiseRequestAddInstrument(e);
         }
 
         public void SignalAddInsToRemoveAddInstrumentsButton()
         {
+            foreach (var host in Hosts)
+                host.RaiseRemoveAddInstrumentButtons();
         }
 
         public List<object> RequestMenuItemsToShowForProbe(int probeId)
         {
-            return new List<object>();
+            var e = new CommonInterfaces4.RequestMenuItemsEventArgs { ProbeId = probeId };
+            foreach (var host in Hosts)
+                host.RaiseRequestMenuItems(e);
+            return e.ItemsToShow.Cast<object>().ToList();
         }
 
         public void TriggerMenuItemClicked(Guid dataSourceId, Guid menuItemId, int value, object hostWindow)
         {
+            var e = new CommonInterfaces4.MenuItemToShowEventArgs { MenuItemID = menuItemId, ProbeID = value, ParentWindow = hostWindow as IWin32Window };
+            foreach (var host in Hosts)
+                host.RaiseActionMenuItem(e);
         }
 
         public bool SupportsActiveInstruments()

@@ -1,8 +1,16 @@
-// Stands in for DevExpress.LookAndFeel.UserLookAndFeel (DevExpress WinForms, not served). The program imports this namespace and calls nothing in it; the class gives the namespace its place in the assembly.
+// Stands in for DevExpress.LookAndFeel.UserLookAndFeel (DevExpress WinForms, not served): a form's skin choice. Skins are not drawn here; the choice is kept.
 
 namespace DevExpress.LookAndFeel
 {
     public class UserLookAndFeel
     {
+        public string SkinName { get; set; }
+
+        public bool UseDefaultLookAndFeel { get; set; } = true;
+
+        /// <summary>Skin elements are not drawn by the stand-in, so there is nothing to refresh.</summary>
+        public void UpdateStyleSettings()
+        {
+        }
     }
 }

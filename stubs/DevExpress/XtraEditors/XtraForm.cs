@@ -7,5 +7,11 @@ namespace DevExpress.XtraEditors
         private FormIconOptions iconOptions;
 
         public FormIconOptions IconOptions => iconOptions ?? (iconOptions = new FormIconOptions(this));
+
+        private DevExpress.Utils.AppearanceObject appearance;
+
+        public DevExpress.Utils.AppearanceObject Appearance => appearance ?? (appearance = new DevExpress.Utils.AppearanceObject(this));
+
+        public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel();
     }
 }

@@ -5,6 +5,10 @@ namespace DevExpress.Utils.Layout
 {
     public class TablePanelColumn : TablePanelEntity
     {
+        public TablePanelColumn() : base(TablePanelEntityStyle.Relative, 1F)
+        {
+        }
+
         public TablePanelColumn(TablePanelEntityStyle style, float width) : base(style, width)
         {
         }

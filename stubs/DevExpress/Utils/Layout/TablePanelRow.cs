@@ -5,6 +5,10 @@ namespace DevExpress.Utils.Layout
 {
     public class TablePanelRow : TablePanelEntity
     {
+        public TablePanelRow() : base(TablePanelEntityStyle.Relative, 1F)
+        {
+        }
+
         public TablePanelRow(TablePanelEntityStyle style, float height) : base(style, height)
         {
         }

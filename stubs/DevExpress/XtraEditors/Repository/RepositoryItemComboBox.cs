@@ -14,7 +14,9 @@ namespace DevExpress.XtraEditors.Repository
             this.owner = owner;
         }
 
-        public ComboBox.ObjectCollection Items => owner.Items;
+        private ComboBoxItemCollection items;
+
+        public ComboBoxItemCollection Items => items ?? (items = new ComboBoxItemCollection(owner));
 
         /// <summary>
         /// Without a text editor the box only offers its list.

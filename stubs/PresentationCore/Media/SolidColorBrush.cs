@@ -1,0 +1,13 @@
+// Stands in for System.Windows.Media.SolidColorBrush (WPF) under mono: a brush of one colour.
+namespace System.Windows.Media
+{
+    public sealed class SolidColorBrush : Brush
+    {
+        public SolidColorBrush(Color color)
+        {
+            Color = color;
+        }
+
+        public Color Color { get; }
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for System.Windows.Controls.Grid (WPF) under mono: only so that types deriving from it load.
+namespace System.Windows.Controls
+{
+    public class Grid
+    {
+    }
+}

@@ -1,0 +1,7 @@
+// Stands in for System.Windows.Controls.ItemsControl (WPF) under mono: only so that types built on it (017's chart stand-ins) load.
+namespace System.Windows.Controls
+{
+    public class ItemsControl : Control
+    {
+    }
+}

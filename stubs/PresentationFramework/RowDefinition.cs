@@ -1,0 +1,7 @@
+// Stands in for System.Windows.Controls.RowDefinition (WPF) under mono: only so that types declaring fields of it load (010's EmailServer).
+namespace System.Windows.Controls
+{
+    public class RowDefinition
+    {
+    }
+}

@@ -1,0 +1,11 @@
+// Simulated BlueTherm infrared probe: one infrared input with a settable emissivity.
+namespace SimulatedBluetoothProbe
+{
+    public class SimulatedBlueThermInfrared : SimulatedBlueTherm
+    {
+        public SimulatedBlueThermInfrared()
+            : base(0x000666C30003, "BlueTherm IR", "23030003", 0x5, 0x0)
+        {
+        }
+    }
+}
