@@ -174,12 +174,12 @@ namespace DataViewers.ActiveInstruments
                     }
 
                     // A last reading time before the year 2000 puts that row after the other row.
-                    if (probeX2.LastReadingTime.Year < 2000)
+                    if (probeX.LastReadingTime.Year < 2000)
                     {
                         return 1;
                     }
 
-                    if (probeY2.LastReadingTime.Year < 2000)
+                    if (probeY.LastReadingTime.Year < 2000)
                     {
                         return -1;
                     }
@@ -188,8 +188,8 @@ namespace DataViewers.ActiveInstruments
                     var now = DateTime.Now;
                     // This is the time left until the next transmission. It is negative when the
                     // transmission is overdue.
-                    var nextAx = probeX2.LastReadingTime + probeX2.TransmissionInterval.Value - now;
-                    var nextBy = probeY2.LastReadingTime + probeY2.TransmissionInterval.Value - now;
+                    var nextAx = probeX.LastReadingTime + probeX2.TransmissionInterval.Value - now;
+                    var nextBy = probeY.LastReadingTime + probeY2.TransmissionInterval.Value - now;
                     
                     // move overdue times of less than a day forward by whole transmission intervals
                     if (nextAx < TimeSpan.Zero && nextAx > TimeSpan.FromDays(-1))

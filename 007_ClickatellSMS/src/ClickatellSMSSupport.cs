@@ -71,8 +71,8 @@ namespace ClickatellSMS
         /// <summary>
         /// Runs once a second and counts every pending delay down by one second. It sends when the
         /// remaining time lands in [0, 1s). For example, a 5 s delay reads 4, 3, 2, 1 and then 0 s,
-        /// so it sends on the fifth tick. It then parks the delay at -1 s, so later ticks only push
-        /// it further negative and never send it again.
+        /// so it sends on the fifth tick. It then removes the entry, so it is never sent again and
+        /// the probe's next alarm is scheduled afresh.
         /// </summary>
         async void theCheckDelaysTimer_Tick(object sender, EventArgs e)
         {
@@ -82,8 +82,8 @@ namespace ClickatellSMS
                 ads.Value.delay = ads.Value.delay.Subtract(oneSecond);
                 if (ads.Value.delay < oneSecond && ads.Value.delay >= TimeSpan.Zero)
                 {
+                    alarms.TryRemove(ads.Key, out _);
                     await SendSMSMessage(ads.Value.PhoneNumbers, ads.Value.AlarmText);
-                    ads.Value.delay = TimeSpan.FromSeconds(-1);
                 }
             }
         }
@@ -378,11 +378,24 @@ namespace ClickatellSMS
         {
             theHost = host;
 
+            try
+            {
+                AddOptionsPages();
+            }
+            catch (Exception e) when (e is FileNotFoundException || e is TypeLoadException)
+            {
+                // The pages are WPF: where WPF is missing (mono), the add-in runs without them.
+            }
+            theHost.AlarmOccured += this.AlarmOccured;
+            theHost.ButtonStateChangeOccured += this.TheHostOnButtonStateChangeOccured;
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void AddOptionsPages()
+        {
             ListOfOptionsPages.Add(new OptionsPage(@"SMS - Alarm Filter", new SMSFilter(theHost, this), new Guid("{E545896E-4D21-4D84-A97D-AD22B9D47419}"), "SMS - Alarm Filter"));
             ListOfOptionsPages.Add(new OptionsPage(Properties.Resources.Options, new SMSOptions(theHost), new Guid(@"{405DAB0B-380B-40b5-BB67-677C1F01F564}"), Properties.Resources.Options));
             ListOfOptionsPages.Add(new OptionsPage(Properties.Resources.Account, new SMSAccountDetails(theHost), new Guid(@"{0C0AAF22-1050-47d0-ADE5-DBD91068223C}"), Properties.Resources.Account));
-            theHost.AlarmOccured += this.AlarmOccured;
-            theHost.ButtonStateChangeOccured += this.TheHostOnButtonStateChangeOccured;
         }
 
         private void TheHostOnButtonStateChangeOccured(object sender, ButtonStateChangedEventArgs e)

@@ -176,7 +176,12 @@ namespace FileSupport.AutoArchive
             {
                 SQLiteConnectionStringBuilder csb = new SQLiteConnectionStringBuilder();
                 csb.FailIfMissing = false;
-                csb.Password = password;
+                // An empty password means none: the SQLCipher library behind the provider would
+                // otherwise key the connection with an empty passphrase and fail on a plain file.
+                if (!string.IsNullOrEmpty(password))
+                {
+                    csb.Password = password;
+                }
                 csb.DataSource = filename;
                 csb.ReadOnly = true;
                 // FailIfMissing is set to true last, so a wrong path fails instead of creating an

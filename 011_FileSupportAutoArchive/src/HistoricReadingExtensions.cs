@@ -7,6 +7,7 @@ using TORLANOR.ThermaDataStudio.Extension.Handlers.Reading;
 using TORLANOR.ThermaDataStudio.Extension.Interfaces.Logger;
 using TORLANOR.ThermaDataStudio.Extension.Utils.Logger;
 using ReadingType = TORLANOR.ThermaDataStudio.Extension.ReadingHandler.ReadingType;
+using ReadingHandler = TORLANOR.ThermaDataStudio.Extension.ReadingHandler;
 
 namespace FileSupport.AutoArchive
 {
@@ -34,7 +35,8 @@ namespace FileSupport.AutoArchive
             ReadingHandler.Reading reading = new ReadingHandler.Reading(p.GetDecimal(1), readingType);
             DateTime dateTime = p.GetDateTime(3);
             DateTime localDateTime = dateTime;
-            if (dateTime.Year > 20000)
+            // Stored times are UTC; dates in 2000 or earlier are placeholders and kept as stored.
+            if (dateTime.Year > 2000)
             {
                 localDateTime = dateTime + tzOffset;
             }
@@ -46,14 +48,14 @@ namespace FileSupport.AutoArchive
         }
 
         /// <summary>
-        /// The checks run in order, so a code containing "c" is always Unknown even if it also
+        /// The checks run in order, so a code containing "c" is always Celsius even if it also
         /// contains "f" or "h". Matching is not case-sensitive.
         /// </summary>
         private static ReadingType MapTypes(string getString)
         {
             if (getString.ToLowerInvariant().Contains("c"))
             {
-                return ReadingType.Unknown;
+                return ReadingType.Celsius;
             }
 
             if (getString.ToLowerInvariant().Contains("f"))

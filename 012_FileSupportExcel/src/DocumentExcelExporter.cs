@@ -147,9 +147,9 @@ namespace FileSupport.Excel
             
             List<DateTimeOffset> timeHeaders = timeRead.Keys.ToList();
             IOrderedEnumerable<DateTimeOffset> timesOrder;
-            // With NewestToOldest false the rows are sorted descending, and with true they are
-            // sorted ascending; the flag is read exactly as written here.
-            if (result.NewestToOldest == false)
+            // With NewestToOldest true the rows are sorted descending (newest first), and with
+            // false they are sorted ascending.
+            if (result.NewestToOldest)
             {
                 timesOrder = timeHeaders.OrderByDescending(s => s);
             }

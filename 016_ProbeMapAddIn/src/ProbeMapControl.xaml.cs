@@ -16,7 +16,7 @@ using System.Windows.Markup;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
 using System.Windows.Threading;
-using ProbeMapAddInSettings;
+using static ProbeMapAddIn.ProbeMapAddInSettings;
 using ProbeMapAddIn.Properties;
 using MSDataViewer.AddInViews;
 using Image = System.Windows.Controls.Image;

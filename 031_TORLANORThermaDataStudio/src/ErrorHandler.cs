@@ -46,7 +46,6 @@ namespace TORLANOR.ThermaDataStudio
 				sb.AppendLine("        stack:   " + exception.InnerException.StackTrace);
 			}
 
-			System.Console.Error.WriteLine("H3DEBUG " + errorLocation + " " + sb); // H3DEBUG
 			string stringException = exception.TargetSite?.ToString() + EmbeddedStrings.SR___n + exception.Message + EmbeddedStrings.SR___space + exception.StackTrace;
 			if (LoggerFactory != null)
 			{

@@ -222,6 +222,36 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
         }
 
         [Fact]
+        public void A_data_source_download_becomes_a_new_saved_document_with_its_probes_readings_and_log_information()
+        {
+            using (var host = new Host())
+            {
+                host.Start();
+                int probe = host.AddProbeWithReadings("SN5", 20m);
+                var live = host.Active;
+                var readings = new List<MSDataSource.AddInViews.IHistoricReading> { new DownloadedReading(probe, 4m, new DateTime(2024, 5, 2, 8, 0, 0)), new DownloadedReading(probe, 5m, new DateTime(2024, 5, 2, 8, 10, 0)) };
+
+                new Controller.LegacyAddInHost(host.Controller, Guid.NewGuid()).MassAddHistoricDataFromMultiLogForNewFile(readings, "Lite SN5", "<info/>",
+                    new Dictionary<int, Tuple<DateTime, DateTime>> { { 1, Tuple.Create(readings[0].timeOfReading, readings[1].timeOfReading) } });
+
+                var download = host.Active;
+                Assert.NotSame(live, download);
+                Assert.Equal(host.File("Lite SN5.msdb"), download.FileName);
+                Assert.True(File.Exists(download.FileName) && download.IsReadOnly);
+                Assert.Equal("SN5", Assert.Single(download.RequestListOfProbes()).SerialNumber);
+                Assert.Equal(2, download.NumberOfReadings);
+                Assert.Equal(1, live.NumberOfReadings);
+                Assert.Equal("<info/>", download.GetAddInSettings(SpecialGuids.LogAdditionalInformation));
+                Assert.Contains("2024-05-02T08:10:00", download.GetAddInSettings(SpecialGuids.LogRangesAdditionalInformation));
+            }
+        }
+
+        class DownloadedReading : Reading, MSDataSource.AddInViews.IHistoricReading
+        {
+            public DownloadedReading(int probe, decimal value, DateTime time) : base(probe, value, time) { }
+        }
+
+        [Fact]
         public void Auto_archive_readings_become_a_saved_read_only_document_file()
         {
             using (var host = new Host())

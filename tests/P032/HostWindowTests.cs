@@ -38,7 +38,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P032
         public LoadForPreviewReturnType LoadForPreview(string filename) => null;
         public void OpenFile(string Filename) { }
         public bool ShouldOpenBlankDocument() => true;
-        public void ButtonStateChangeOccured(Guid buttonID, bool newState) => Clicks.Add(buttonID);
+        public void ButtonStateChangeOccured(Guid buttonID, bool newState) { if (newState) Clicks.Add(buttonID); }
         public void DeviceChange(IntPtr hWnd, IntPtr lParam, int msg, IntPtr wParam) { }
         public void UpdateProbeInformation(int probeID, string probeName, decimal highLimit, decimal lowLimit, decimal offset) { }
         public string STOODescription => "Test instrument";
@@ -122,6 +122,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P032
                     host.Controller.RequestNewDocument();
                     int documentProbe = host.Active.RequestListOfProbes().Single(p => p.SerialNumber == "P1").iProbeID;
 
+                    Assert.NotEqual(probe, documentProbe);
                     var viewerHost = (ActiveInstrumentsInterfaces.IMSDataViewerHost2)source.Host;
                     Assert.Single(viewerHost.GetListOfInstrumentSupportingAdd());
                     viewerHost.MenuItemClicked(Guid.Empty, Guid.NewGuid(), host.Active.DocumentGuid, documentProbe, null);

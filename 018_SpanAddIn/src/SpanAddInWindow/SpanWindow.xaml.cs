@@ -115,7 +115,7 @@ namespace SpanAddInWindow
                     int numDecimalPlaces = 1;
                     // Iterate through each of the readings, finding the minimum and maximum readings.
                     foreach (IProbeInformation probe in pi)
-                        if (probe.ProbeTypeClass == ProbeTypeClass.Gas) // Skip pressure, temperature and flow probes.
+                        if (probe.ProbeTypeClass == (int)ProbeTypeClass.Gas) // Skip pressure, temperature and flow probes.
                         {
                             // A reading whose timestamp is from another year counts as stale and
                             // is excluded.

@@ -21,6 +21,10 @@ namespace TORLANOR.StainlessSteelPro
 
     using MSDataSource.AddInViews;
 
+    using StartModeEnum = TORLANOR.ThermaDataStudio.CommonInterfaces2.StartModeEnum;
+    using StopModeEnum = TORLANOR.ThermaDataStudio.CommonInterfaces2.StopModeEnum;
+    using DateTimeOrNotSpecifiedState = TORLANOR.ThermaDataStudio.CommonInterfaces2.DateTimeOrNotSpecifiedState;
+
     /// <summary>
     /// the class contains the processing logic of ConfigureInstrumentUserControl.Designer.cs file
     /// </summary>

@@ -8,6 +8,9 @@ using TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Packets;
 using TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types;
 using TORLANOR.ThermaDataStudio.CommonInterfaces2;
 using SensorInformationPacket = TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Packets.SensorInformationPacket;
+using StartModeEnum = TORLANOR.ThermaDataStudio.CommonInterfaces2.StartModeEnum;
+using StopModeEnum = TORLANOR.ThermaDataStudio.CommonInterfaces2.StopModeEnum;
+using DateTimeOrNotSpecifiedState = TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types.DateTimeOrNotSpecifiedState;
 using Stateless;
 
 namespace TORLANOR.StainlessSteelPro

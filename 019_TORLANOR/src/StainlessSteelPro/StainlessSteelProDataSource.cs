@@ -24,6 +24,7 @@ using TORLANOR.ThermaDataStudio.CommonInterfaces2;
 using TORLANOR.ThermaDataStudio.Help;
 using TORLANOR.ThermaDataStudio.Logging;
 using TORLANOR.ThermaDataStudio.ThermaDataLogger.CommonInterfaces;
+using TORLANOR.ThermaDataStudio.ThermaDataLogger.CommonInterfaces.UserInterface.ContainerContents.AddIn.ButtonsAndCommands;
 using HidSharp;
 
 using LibUsbDotNet;
@@ -40,6 +41,7 @@ using Stateless.Graph;
 using IMSDataSourceHost8 = TORLANOR.ThermaDataStudio.CommonInterfaces2.IMSDataSourceHost8;
 using LogAdditionalInformationAcquiredIn = DataViewerPipelineCommon.LogAdditionalInformationAcquiredIn;
 using StartModeEnum = TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types.StartModeEnum;
+using DateTimeOrNotSpecifiedState = TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types.DateTimeOrNotSpecifiedState;
 using TimeSpan = System.TimeSpan;
 
 
@@ -950,10 +952,17 @@ namespace TORLANOR.StainlessSteelPro
 		/// </summary>
 		private void BlockWaitingForInstall()
 		{
-			while (NativeMethods.CMP_WaitNoPendingInstallEvents(0) != 0)
+			try
 			{
-				Thread.Sleep(100);
-			};
+				while (NativeMethods.CMP_WaitNoPendingInstallEvents(0) != 0)
+				{
+					Thread.Sleep(100);
+				};
+			}
+			catch (DllNotFoundException)
+			{
+				// Cfgmgr32 belongs to Windows: where it is missing, no device installation is pending.
+			}
 
 			// IsReady is tested first because DriveFormat and TotalSize throw on a drive that is
 			// not ready. Only a removable FAT drive whose TotalSize is exactly 81408 bytes ends
@@ -1080,14 +1089,7 @@ namespace TORLANOR.StainlessSteelPro
 			// other ID is passed on only when it belongs to one of this source's buttons.
 			if (buttonID.CompareTo(BroadcastButtonID.OptionsOKButton) == 0)
 			{
-				foreach (IOptionsPage x in _optionsPages)
-				{
-					ISaveable toSave = x.page as ISaveable;
-					if (null != toSave)
-					{
-						toSave.Save();
-					}
-				}
+				SaveOptionsPages();
 			}
 			else
 			{
@@ -1098,6 +1100,23 @@ namespace TORLANOR.StainlessSteelPro
 				}
 			}
 		}
+		/// <summary>
+		/// Kept apart because the pages are WPF: where WPF is missing (mono), the button handling
+		/// above still runs.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void SaveOptionsPages()
+		{
+			foreach (IOptionsPage x in _optionsPages)
+			{
+				ISaveable toSave = x.page as ISaveable;
+				if (null != toSave)
+				{
+					toSave.Save();
+				}
+			}
+		}
+
 		/// <summary>
 		/// IMsDataSource Interface infomation.
 		/// </summary>
@@ -1147,8 +1166,14 @@ namespace TORLANOR.StainlessSteelPro
 			// already there, and the returned handle is disposed at once.
 			Registry.CurrentUser.CreateSubKey("Software\\TORLANOR Ltd\\ThermaData Studio\\Stainless Steel Pro\\Defaults").Dispose();
 
-			_optionsPages.Add(new OptionsPage("Stainless Steel Pro - Defaults", new Options___Defaults(_host)
-				, new Guid("{e6a82571-0e9b-435f-9a5e-e6de34f36abe}"), "Defaults", new System.Drawing.Point(680, 550)));
+			try
+			{
+				AddDefaultsOptionsPage();
+			}
+			catch (Exception e) when (e is System.IO.FileNotFoundException || e is TypeLoadException)
+			{
+				// The Defaults page is WPF: where WPF is missing (mono), the add-in runs without it.
+			}
 
 			// This will force the reference to TORLANOR.Logger and Stateless to exist...
 			Trace.WriteLine(typeof(TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.TORLANOR_StainlessSteelMK2).Assembly.ToString());
@@ -1251,6 +1276,13 @@ namespace TORLANOR.StainlessSteelPro
 			DeviceList_Changed(this, null);
 
 			return true;
+		}
+
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void AddDefaultsOptionsPage()
+		{
+			_optionsPages.Add(new OptionsPage("Stainless Steel Pro - Defaults", new Options___Defaults(_host)
+				, new Guid("{e6a82571-0e9b-435f-9a5e-e6de34f36abe}"), "Defaults", new System.Drawing.Point(680, 550)));
 		}
 
 		/// <summary>
@@ -1438,11 +1470,6 @@ namespace TORLANOR.StainlessSteelPro
 									found = true;
 									break;
 								}
-							}
-							else
-							{
-								newConnectedLoggers[new SerialNumber(device.GetSerialNumber())] = new ConnectedStainlessSteelProLogger(device.DevicePath, _host as IDiagnosticsLogger);
-								found = true;
 							}
 						}
 

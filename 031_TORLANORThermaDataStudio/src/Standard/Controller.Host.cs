@@ -974,11 +974,53 @@ namespace TORLANOR.ThermaDataStudio.Standard
                     document.AddReading(id, reading.Reading.Value, reading.DateTimeOffset.LocalDateTime, 0);
             }
             document.IsReadOnly = true;
+            SaveInDefaultFolderAndShow(document, "Imported " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss") + ".msdb");
+        }
 
+        /// <summary>
+        /// A data source's download becomes a new read-only document holding the probes its readings
+        /// name (as the Controller knows them) and the log information it sends; a download of several
+        /// logs also keeps their time ranges. It is saved in the default folder under the given name.
+        /// </summary>
+        public void MassAddHistoricDataNewFile(IList<IHistoricReading> readings, string fileName, string additionalInformation, Dictionary<int, Tuple<DateTime, DateTime>> logs = null)
+        {
+            var document = CreateDocument(GetColorForDocument());
+            document.IsReadOnly = false;
+            var probeTypes = new Dictionary<int, int>();
+            var probeMapping = new ConcurrentDictionary<int, int>();
+            foreach (var probeID in readings.Select(r => r.probeID).Distinct())
+            {
+                if (!MapProbeIdToDetails.TryGetValue(probeID, out cachedProbeInformation probe))
+                    continue;
+                if (!probeTypes.TryGetValue(probe.probeTypeID, out int probeType))
+                {
+                    var type = MapProbeTypeIdToDetails[probe.probeTypeID];
+                    probeType = probeTypes[probe.probeTypeID] = document.AddNewProbeType(name: type.name, numberOfDecimalPlaces: type.numberOfDecimalPlaces, probeImage: type.probeImage,
+                        mayAlterTrim: type.mayAlterTrim, mayAlterLimits: type.mayAlterLimits, isGuaranteedSimultaneous: type.isGuaranteedSimultaneous, mayAlterName: type.mayAlterName).Value;
+                }
+                probeMapping[probeID] = document.AddNewProbe(name: string.IsNullOrEmpty(probe.Name) ? probe.SerialNumber : probe.Name, serialNumber: probe.SerialNumber,
+                    probeType: document.RequestProbeTypeInformation(probeType), probeTemperature: probe.LastReading, probeTemperatureLastUpdated: probe.LastReadingTime,
+                    highLimit: probe.HighLimit, lowLimit: probe.LowLimit, trimTemperature: probe.trim, lastTrimTime: probe.time, probeClasssOfInstrument: probe.ClassOfProbeType,
+                    simultaneousSample: true, absoluteAlarm: false, connectionStatus: false, highlimitdisabled: probe.HighLimitDisabled, lowlimitdisabled: probe.LowLimitDisabled).Value;
+            }
+            document.MassAddReadings(readings.Where(r => probeMapping.ContainsKey(r.probeID)).ToList(), probeMapping);
+            document.SetAddInSettings(SpecialGuids.LogAdditionalInformation, additionalInformation);
+            if (logs != null)
+                document.SetAddInSettings(SpecialGuids.LogRangesAdditionalInformation, System.Text.Json.JsonSerializer.Serialize(logs.ToList()));
+            document.IsReadOnly = true;
+            SaveInDefaultFolderAndShow(document, fileName.EndsWith(".msdb", StringComparison.OrdinalIgnoreCase) ? fileName : fileName + ".msdb");
+        }
+
+        /// <summary>
+        /// Saves a new document in the default folder and shows it; the legacy prompt then offers to
+        /// keep it there, change that folder, or save it elsewhere.
+        /// </summary>
+        private void SaveInDefaultFolderAndShow(Document document, string name)
+        {
             var directory = Configuration.GetValue<string>("Application:NewDocumentSavePath");
             if (string.IsNullOrEmpty(directory) || !Directory.Exists(directory))
                 directory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            var fileName = Path.Combine(directory, "Imported " + DateTime.Now.ToString("yyyy-MM-dd HH-mm-ss") + ".msdb");
+            var fileName = Path.Combine(directory, name);
             document.Save(fileName, false);
             document.FileName = fileName;
             document.IsDirty = false;

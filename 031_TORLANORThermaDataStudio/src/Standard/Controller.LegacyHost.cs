@@ -240,7 +240,6 @@ namespace TORLANOR.ThermaDataStudio.Standard
 
             public int SignalProbeAddition(int probeTypeID, string serialNumber, DateTime lastCalibrationDate, int probeTypeClass)
             {
-                Console.Error.WriteLine("H3PROBE " + AddInID + " " + serialNumber); // H3DEBUG
                 return controller.SignalProbeAddition(probeTypeID, serialNumber, lastCalibrationDate, (ProbeTypeClass)probeTypeClass);
             }
 
@@ -279,12 +278,17 @@ namespace TORLANOR.ThermaDataStudio.Standard
             /// </summary>
             public void MassAddHistoricDataNewFile(IList<LegacyHistoricReading> readings, string fileName, string additionalInformation)
             {
-                controller.MassAddHistoricData(readings.Cast<IHistoricReading>().ToList());
+                MassAddHistoricDataFromMultiLogForNewFile(readings, fileName, additionalInformation, null);
             }
 
             public void MassAddHistoricDataFromMultiLogForNewFile(IList<LegacyHistoricReading> readings, string fileName, string additionalInformation, Dictionary<int, Tuple<DateTime, DateTime>> logs)
             {
-                MassAddHistoricDataNewFile(readings, fileName, additionalInformation);
+                // Data sources download on their own threads; the new document is made on the window's.
+                Action add = () => controller.MassAddHistoricDataNewFile(readings.Cast<IHistoricReading>().ToList(), fileName, additionalInformation, logs);
+                if (controller.theForm != null && controller.theForm.InvokeRequired)
+                    controller.theForm.Invoke(add);
+                else
+                    add();
             }
 
             public void UpdateProgress(bool showProgress, int position, int maximum)

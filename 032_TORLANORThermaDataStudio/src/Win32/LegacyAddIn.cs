@@ -170,13 +170,18 @@ namespace TORLANOR.ThermaDataStudio.Win32
 
         public LegacyAddIn Owner { get; }
 
+        /// <summary>
+        /// Legacy add-ins take a press as the new state true (a push button puts itself back unchecked);
+        /// a press on a button they show checked is false.
+        /// </summary>
         public override void OnOnClick(ButtonClickEventArgs args)
         {
             base.OnOnClick(args);
-            Owner.Host.RaiseButtonStateChange(args.Value, args.IsChecked, args.DocumentGuid, args.ControlGuid);
+            var newState = !CheckedState;
+            Owner.Host.RaiseButtonStateChange(args.Value, newState, args.DocumentGuid, args.ControlGuid);
             if (Owner.AddIn is MSDataSource.AddInViews.IMSDataSource dataSource)
             {
-                dataSource.ButtonStateChangeOccured(args.Value, args.IsChecked);
+                dataSource.ButtonStateChangeOccured(args.Value, newState);
             }
         }
     }

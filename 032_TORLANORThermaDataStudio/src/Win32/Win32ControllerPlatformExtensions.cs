@@ -137,7 +137,6 @@ namespace TORLANOR.ThermaDataStudio.Win32
                         smsProviders.Add(sms);
 
                     listOfAddIns.Add(legacy);
-                    Console.Error.WriteLine("H3LOADED " + type.FullName + " buttons=" + listOfButtons.Values.OfType<LegacyRibbonButton>().Count(b => b.Owner == legacy)); // H3DEBUG
                     foreach (var document in listOfOpenDocuments.Values)
                     {
                         SignalDocumentAdded(legacy, document);

@@ -5,6 +5,16 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types {
     public enum DateTimeOrNotSpecifiedState {
         Unknown,
         ValidDateTime,
-        RepresentsInvalidValue
+        RepresentsInvalidValue,
+
+        // Names the Stainless Steel Pro add-in (019) uses for the same states.
+        Valid = ValidDateTime,
+        Specified = ValidDateTime,
+        DateTimeIsSpecific = ValidDateTime,
+        Value = ValidDateTime,
+        OnFixedDateModeAsSpecified = ValidDateTime,
+        NotNowAndNotOnFixedDate = RepresentsInvalidValue,
+        // No state of this type means "now": a value of its own.
+        NowMode = 3
     }
 }

@@ -9,6 +9,21 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types {
         ReadyNotManuallyStartable,
         StartedButInDelay,
         Logging,
-        Stopped
+        Stopped,
+
+        // Names the Stainless Steel Pro add-in (019) uses for the same states.
+        Invalid = Unknown,
+        NeedsConfiguraton = NeedsConfiguring,
+        WaitingForManualStart = ReadyManuallyStartable,
+        ReadyWaitingForStartCommand = ReadyManuallyStartable,
+        WaitingForStartCondition = ReadyNotManuallyStartable,
+        ReadyWaitingForCondition = ReadyNotManuallyStartable,
+        WaitingForStartTime = StartedButInDelay,
+        ReadingInStartDelay = StartedButInDelay,
+        NotStarted = StartedButInDelay,
+        Recording = Logging,
+        MemoryFullPleaseHurryUp = Logging,
+        Completed = Stopped,
+        InstrumentIsNeitherLoggingNorDelayed = Stopped
     }
 }

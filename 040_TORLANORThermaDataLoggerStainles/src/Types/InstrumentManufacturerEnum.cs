@@ -5,6 +5,7 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types {
     public enum InstrumentManufacturerEnum {
         Unknown,
         TORLANOR,
-        AlriVia
+        AlriVia,
+        TORSAVIO = AlriVia
     }
 }

@@ -24,6 +24,12 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types
             /// Represents that temperature is shown in deg f
             /// </summary>
             DegreesF = 1,
+
+            // Names the Stainless Steel Pro add-in (019) uses for the same units.
+            DegC = DegreesC,
+            Celsius = DegreesC,
+            DegF = DegreesF,
+            Fahrenheit = DegreesF,
         }
 
         /// <summary>

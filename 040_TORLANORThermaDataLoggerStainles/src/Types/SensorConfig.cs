@@ -9,6 +9,12 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types {
         None = 0,
         DisplayUnitsAsF = 1,
         HighAlarmEnabled = 2,
-        LowAlarmEnabled = 4
+        LowAlarmEnabled = 4,
+
+        // Names the Stainless Steel Pro add-in (019) uses for the units bit.
+        StainlessSteel_TemperatureSensor_in_CheckBit0_HasBitSet = DisplayUnitsAsF,
+        Fahrenheit = DisplayUnitsAsF,
+        DegreesF = DisplayUnitsAsF,
+        DataInF = DisplayUnitsAsF
     }
 }

@@ -7,6 +7,26 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types {
         ManualStartWithDelay,
         StartAtTempFallingOrTimeOut,
         StartAtTempRisingOrTimeout,
-        StartAtTime
+        StartAtTime,
+
+        // Names the Stainless Steel Pro add-in (019) uses for the same modes.
+        StartWhenButtonPressed = ManualStartWithDelay,
+        StartWhenTempFallsBelow = StartAtTempFallingOrTimeOut,
+        TemperatureRange = StartAtTempFallingOrTimeOut,
+        StartWhenTempRisesAboveThreshold = StartAtTempRisingOrTimeout,
+        TemperatureThreshold = StartAtTempRisingOrTimeout,
+        Timed = StartAtTime,
+        Time = StartAtTime,
+        EnterPressButton = ManualStartWithDelay,
+        StartAfterReadingInRange = StartAtTempFallingOrTimeOut,
+        StartAfterUp = StartAtTempRisingOrTimeout,
+        StartOnFixedDate = StartAtTime,
+        ManualWithDelay = ManualStartWithDelay,
+        FallingTemp = StartAtTempFallingOrTimeOut,
+        RisingTemp = StartAtTempRisingOrTimeout,
+        AbsoluteTimeAndDate = StartAtTime,
+        // No mode of this logger starts at power-on (immediately): a value of its own.
+        StartOnPowerOn = 5,
+        Immediate = StartOnPowerOn
     }
 }

@@ -8,6 +8,15 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types {
         StopAtXReadings,
         StopAtTempFalling,
         StopAtTempRising,
-        StopAtTime
+        StopAtTime,
+
+        // Names the Stainless Steel Pro add-in (019) uses for the same modes.
+        NeverStop = StopWhenFull,
+        StopAfterDown = StopAtTempFalling,
+        StopOnFixedDate = StopAtTime,
+        // No mode of this logger has these meanings: values of their own.
+        EnterPressButton = 6,
+        StopAfterDown720 = 7,
+        StopAfterDown1440 = 8
     }
 }

@@ -16,7 +16,7 @@ namespace TORLANOR.StainlessSteelPro.Comms_State_Machines
     class StartLoggingSupportObject : ICommsStateMachine, IDisposable
     {
 
-        enum StartLoggingResult { Unknown, CommunicationsError, AlreadyStarted, Succeeded, FailedToVerifyStart, Cancelled }
+        internal enum StartLoggingResult { Unknown, CommunicationsError, AlreadyStarted, Succeeded, FailedToVerifyStart, Cancelled }
         enum StartLoggingSupportObjectTrigger {DoneStartup, PacketRequestSucceed, PacketRequestFailed, PacketValidated, PacketInvalid, InstrumentHasStarted }
         enum StartLoggingSupportObjectState { Begin, ReadyToRequestConfigurationInformation, RequestedConfigurationInformation, ReadyToSendStart, SendingStart, ReadyToVerifyStart, VerifyingStart, DoneOK, Failed }
 
