@@ -394,7 +394,7 @@ namespace TORLANOR.BluetoothLE
             }
         }
 
-        public void TrackScreenName(string name, IDictionary<int, string> extraCustomDimensions)
+        public void TrackScreenName(string name, IDictionary<int, string> extraCustomDimensions = null)
         {
             try
             {

@@ -89,7 +89,7 @@ namespace DataWindowX
             public string Name;
             public int probeID;
 
-            public ListSortInstance(MSDataViewer.AddInViews.IProbeInformation value)
+            public ListSortInstance(MSDataViewer.AddInViews.Standard.IProbeInformation value)
             {
                 serialNo = value.SerialNumber;
                 Name = value.Name;
@@ -152,15 +152,15 @@ namespace DataWindowX
             {
                 if (probe.ProbeTypeClass.IsDisplayable())
                 {
-                    switch (probe.ProbeTypeClass)
+                    switch ((MSDataViewer.AddInViews.Standard.ProbeTypeClass)probe.ProbeTypeClass)
                     {
-                        case MSDataViewer.AddInViews.ProbeTypeClass.LogTemperature:
+                        case MSDataViewer.AddInViews.Standard.ProbeTypeClass.LogTemperature:
                             TemperatureEnabled = true;
                             break;
-                        case MSDataViewer.AddInViews.ProbeTypeClass.LogHumidity:
+                        case MSDataViewer.AddInViews.Standard.ProbeTypeClass.LogHumidity:
                             HumidityEnabled = true;
                             break;
-                        case MSDataViewer.AddInViews.ProbeTypeClass.LogVoltage:
+                        case MSDataViewer.AddInViews.Standard.ProbeTypeClass.LogVoltage:
                             VoltageEnabled = true;
                             break;
                     }
@@ -265,7 +265,7 @@ namespace DataWindowX
             return defaultValue;
         }
 
-        private void Document_ReloadDataViewer(object sender, MSDataViewer.AddInViews.ReloadDataViewerEventArgs e)
+        private void Document_ReloadDataViewer(object sender, MSDataViewer.AddInViews.Standard.ReloadDataViewerEventArgs e)
         {
             FormTitle = "Data Window - " + Document.FileNameTitleString;
         }
@@ -308,14 +308,14 @@ namespace DataWindowX
             }
         }
 
-        private void Document_ProbeAdded(object sender, MSDataViewer.AddInViews.ProbeInformationEventArgs e)
+        private void Document_ProbeAdded(object sender, MSDataViewer.AddInViews.Standard.ProbeInformationEventArgs e)
         {
             // Children may only be changed on the dispatcher's thread, so the work is queued
             // there. This handler returns before the column exists.
-            this.MainReadings.Dispatcher.BeginInvoke(new Action<object, MSDataViewer.AddInViews.ProbeInformationEventArgs>(ProbeAddedToDocument), sender, e);
+            this.MainReadings.Dispatcher.BeginInvoke(new Action<object, MSDataViewer.AddInViews.Standard.ProbeInformationEventArgs>(ProbeAddedToDocument), sender, e);
         }
 
-        private void ProbeAddedToDocument(object sender, MSDataViewer.AddInViews.ProbeInformationEventArgs e)
+        private void ProbeAddedToDocument(object sender, MSDataViewer.AddInViews.Standard.ProbeInformationEventArgs e)
         {
             var found = false;
             var probe = Document.RequestProbeInformation(e.probeID);

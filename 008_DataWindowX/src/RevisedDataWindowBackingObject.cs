@@ -482,7 +482,7 @@ namespace DataWindowX
 			this.ForceRefresh();
 		}
 
-		private void TheViewListChanged(object sender, MSDataViewer.AddInViews.ListChangedEventArgs e)
+		private void TheViewListChanged(object sender, MSDataViewer.AddInViews.Standard.ListChangedEventArgs e)
 		{
 			if (e.ListChangedType != 0)
 			{

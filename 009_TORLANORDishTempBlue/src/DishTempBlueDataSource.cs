@@ -359,7 +359,7 @@ namespace TORLANOR.DishTempBlue
             {
                 using (HttpClient cli = new HttpClient())
                 {
-                    return (await cli.GetStringAsync(new Uri("https://serials.example/api/DishTempBlueAssignTORLANORSerialNumber/" + selectedAddress.ToString() + "?code=YOUR_FUNCTION_KEY")).ConfigureAwait(true))?.Trim(new char[] { '"' });
+                    return (await cli.GetStringAsync(new Uri((Environment.GetEnvironmentVariable("THERMADATA_DISHTEMP_SERIAL_SERVICE") ?? "https://serials.example/api/") + "DishTempBlueAssignTORLANORSerialNumber/" + selectedAddress.ToString() + "?code=YOUR_FUNCTION_KEY")).ConfigureAwait(true))?.Trim(new char[] { '"' });
                 }
             } catch(HttpRequestException httpException)
             {

@@ -353,6 +353,21 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
             // send.
             AppDomain.CurrentDomain.AssemblyResolve -= CurrentDomain_AssemblyResolve;
 
+            try
+            {
+                AddOptionsPages();
+            }
+            catch (Exception e) when (e is System.IO.FileNotFoundException || e is TypeLoadException)
+            {
+                // The pages are WPF: where WPF is missing (mono), the add-in runs without them.
+            }
+
+            ListOfButtons.Add(alertsButtonOnHomeRibbon);
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void AddOptionsPages()
+        {
             emailSummaryPage = new OptionsPage("Email - Getting Started", new EmailGettingStarted(theHost), new Guid("{52DE2775-21E6-4482-9AF5-B4505C0A596C}"), "Getting Started");
 
             emailDestinationsOptionsPage = new OptionsPage("Email - Destinations", new EmailDestinations(theHost), new Guid("{4994A98F-ACE3-42de-A9EF-83E6AD024F26}"), "Destinations");
@@ -365,8 +380,6 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
             ListOfOptionsPages.Add(emailFiltersOptionsPage);
             ListOfOptionsPages.Add(emailServerOptionsPage);
             ListOfOptionsPages.Add(emailSummaryPage);
-
-            ListOfButtons.Add(alertsButtonOnHomeRibbon);
         }
 
         private void TheHostOnButtonStateChangeOccured(object sender, ButtonStateChangedEventArgs buttonStateChangedEventArgs)
@@ -486,8 +499,9 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
                 }
             }
 
-            // If no known server is configured, nothing is sent and false is returned.
-            switch (((EmailServer)emailServerOptionsPage.page).ConfiguredServer)
+            // If no known server is configured, nothing is sent and false is returned. Without the
+            // Server page (no WPF) SMTP is used, as the page picks when no sign-in is found.
+            switch ((emailServerOptionsPage?.page as EmailServer)?.ConfiguredServer ?? EmailServer.EmailServerConfiguredToUse.SMTP)
             {
                 case EmailServer.EmailServerConfiguredToUse.Office365:
                 {

@@ -54,7 +54,7 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
             {
                 // Profile probes never get a row, and a repeated serial number keeps only its
                 // first row.
-                if (probeInformation.ProbeTypeClass != ProbeTypeClass.ProfileProbe && !snLookup.ContainsKey(probeInformation.SerialNumber))//The Temperature profile probe should not be emailed
+                if (probeInformation.ProbeTypeClass != (int)ProbeTypeClass.ProfileProbe && !snLookup.ContainsKey(probeInformation.SerialNumber))//The Temperature profile probe should not be emailed
                 {
                     var filterItem = new EmailFilterItem(probeInformation.SerialNumber, probeInformation.ProbeType.TypeName, probeInformation.Name);
                     // Each row change recomputes the header check boxes.
@@ -265,9 +265,9 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
 
             // On every load, existing rows are refreshed with UpdateFromRegistry and newly listed
             // probes are appended. Rows for probes no longer listed remain.
-            foreach (MSDataViewer.AddInViews.IProbeInformation probeInformation in theHost.RequestListOfProbes())
+            foreach (IProbeInformation probeInformation in theHost.RequestListOfProbes())
             {
-                if(probeInformation.ProbeTypeClass != ProbeTypeClass.ProfileProbe)//The Temperature profile probe should not be emailed
+                if(probeInformation.ProbeTypeClass != (int)ProbeTypeClass.ProfileProbe)//The Temperature profile probe should not be emailed
                 {
                     EmailFilterItem filterItem;
                     if (snLookup.TryGetValue(probeInformation.SerialNumber, out filterItem))

@@ -28,7 +28,7 @@ namespace LogSettings
     {
         private readonly Guid controlID;
         private readonly IMSDocument theDocument;
-        private readonly DataTableProxyCollection theProxy;
+        private readonly IList<DataTableProxyRow> theProxy;
         private IMSReadingFormat theFormat;
         private bool alarmHasOccurred;
         private readonly LogAdditionalInformation3 information;
@@ -722,7 +722,7 @@ namespace LogSettings
 
                 // time gaps
                 // scan the points and report where the gap between readings grows to more than three times the previous gap
-                IList<RowToReturn> readings = null;
+                IList<TORLANOR.ThermaDataStudio.Extension.HostClasses.IRowToReturn> readings = null;
                 foreach (IProbeInformation probeInformation in theDocument.RequestListOfProbes())
                 {
                     DateTime last = DateTime.MinValue;

@@ -1,4 +1,4 @@
-using DataSummaryControl;
+using static LogSettings.DataSummaryControl;
 using MSDataViewer.AddInViews;
 using MSDataViewer.Annotations;
 using System;

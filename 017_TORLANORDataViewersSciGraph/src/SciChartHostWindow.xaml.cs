@@ -7,7 +7,7 @@ using SciChart.Charting.Visuals;
 using SciChart.Charting.Visuals.Annotations;
 using SciChart.Charting.Visuals.Axes;
 using SciChart.Charting.ChartModifiers;
-using SciChart.Charting.ThemeManager;
+using SciChart.Charting;
 using SciChart.Charting.Visuals.RenderableSeries;
 using SciChart.Charting.Model.ChartSeries;
 using SciChart.Charting.Model.DataSeries;
@@ -29,6 +29,30 @@ namespace TORLANOR.DataViewers.SciGraph
         internal SciChartViewModel ViewModel => model;
 
         public Guid ControlID => _controlID;
+
+        /// <summary>
+        /// The graph of one document: the view model's chart managers go to the surface, and the
+        /// view model gets the window's callbacks (axis width and colour, zoom, suspending drawing).
+        /// </summary>
+        internal SciChartHostWindow(SciChartViewModel model)
+        {
+            this.model = model;
+            _controlID = Guid.NewGuid();
+            InitializeComponent();
+            DataContext = model;
+
+            SciChart.ZoomHistoryManager = model.ZoomHistoryManager;
+            SciChart.ViewportManager = model.ViewportManager;
+            var zoomExtentsModifier = new NotifyZoomExtentsModifier();
+            zoomExtentsModifier.OnUserZoomExtents += NotifyZoomExtentsModifier_OnUserZoomExtents;
+            ((ModifierGroup)SciChart.ChartModifier).ChildModifiers.Add(zoomExtentsModifier);
+
+            model.GetAxisY1Width = GetAxisY1ActualWidth;
+            model.AxisBackingColor = GetAxisBackingColor;
+            model.SelectAllDataInRadioButtons = SelectAllDataInRadioButtons;
+            model.GetSuspendChart = () => SciChart.SuspendUpdates();
+            model.ZoomGraphToExtent = ZoomExtents;
+        }
 
         private void SelectAllDataInRadioButtons()
         {

@@ -513,5 +513,11 @@ namespace TORLANOR.DataViewers.SciGraph
         {
             return string.Empty;
         }
+
+        /// <summary>The graph offers no search hints, so there is none to run.</summary>
+        public override Task ExecuteSearchHintAsync(Guid hintID)
+        {
+            return Task.Delay(0);
+        }
     }
 }

@@ -379,7 +379,17 @@ namespace TORLANOR.ThermaDataStudio
             {
                 try
                 {
-                    button.Image = Image.FromStream(new MemoryStream(requestObject.Image));
+                    var image = Image.FromStream(new MemoryStream(requestObject.Image));
+                    // Add-ins hand icons over as BMP (ButtonRequestObject), which keeps no alpha: as for toolbar
+                    // bitmaps, the lower-left pixel's colour is the transparent one (copied to 32bppArgb first,
+                    // since mono's MakeTransparent turns a 32bppRgb bitmap white).
+                    if (!Image.IsAlphaPixelFormat(image.PixelFormat))
+                    {
+                        var keyed = new Bitmap(image);
+                        keyed.MakeTransparent();
+                        image = keyed;
+                    }
+                    button.Image = image;
                 }
                 catch (ArgumentException)
                 {

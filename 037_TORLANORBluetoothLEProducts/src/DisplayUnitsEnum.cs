@@ -7,5 +7,7 @@ namespace TORLANOR.BluetoothLEProducts
     {
         DegreesC = 0,
         DegreesF = 1,
+        Display_Units_Metric = DegreesC,
+        Display_Units_Imperial = DegreesF,
     }
 }

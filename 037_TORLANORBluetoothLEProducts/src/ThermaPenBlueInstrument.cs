@@ -1465,7 +1465,13 @@ namespace TORLANOR.BluetoothLEProducts {
 
             FixedTypeK = 2,
 
-            IR1 = 3
+            IR1 = 3,
+
+            None = NotPresent,
+
+            K1 = DetachableTypeK,
+
+            K2 = FixedTypeK
         }
     }
 }

@@ -4,7 +4,7 @@ namespace SimulatedBluetoothProbe
     public class SimulatedBlueThermDuo : SimulatedBlueTherm
     {
         public SimulatedBlueThermDuo()
-            : base(0x000780B20002, "BlueTherm Duo", "22020002", 0x1, 0x1)
+            : base(0x000780B20002, "BlueTherm Duo", "D22020002", 0x1, 0x1)
         {
         }
     }

@@ -4,7 +4,7 @@ namespace SimulatedBluetoothProbe
     public class SimulatedBlueThermInfrared : SimulatedBlueTherm
     {
         public SimulatedBlueThermInfrared()
-            : base(0x000666C30003, "BlueTherm IR", "23030003", 0x5, 0x0)
+            : base(0x000666C30003, "BlueTherm IR", "D23030003", 0x5, 0x0)
         {
         }
     }

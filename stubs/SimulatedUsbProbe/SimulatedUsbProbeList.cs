@@ -10,8 +10,8 @@ namespace SimulatedUsbProbe
     {
         public static readonly IList<SimulatedUsbProbe> Probes = new List<SimulatedUsbProbe>
         {
-            new SimulatedUsbProbe("USB1214001", 21.5m),
-            new SimulatedUsbProbe("USB1214002", 4.0m),
+            new SimulatedUsbProbe("D12140001", 21.5m),
+            new SimulatedUsbProbe("D12140002", 4.0m),
         };
 
         public override IEnumerable<Device> GetAllDevices()

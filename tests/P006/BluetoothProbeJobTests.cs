@@ -66,12 +66,12 @@ namespace TORLANOR.ThermaDataStudio.Tests.P006
             var sim = BluetoothRig.Sim<SimulatedBlueThermProbe>();
             using (var rig = new BluetoothRig())
             {
-                int id = rig.Connect(sim, "21010001", autoReconnect: true);
-                Assert.Equal("21010001", rig.Host.Names[id]);
+                int id = rig.Connect(sim, "D21010001", autoReconnect: true);
+                Assert.Equal("D21010001", rig.Host.Names[id]);
             }
             using (var rig = new BluetoothRig(keepRemembered: true))
             {
-                Assert.True(WaitFor(() => rig.Host.ProbeFor("21010001") > 0));
+                Assert.True(WaitFor(() => rig.Host.ProbeFor("D21010001") > 0));
             }
         }
 
@@ -80,7 +80,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P006
         {
             using (var rig = new BluetoothRig())
             {
-                int id = rig.Connect(BluetoothRig.Sim<SimulatedBlueThermProbe>(), "21010001", autoReconnect: true);
+                int id = rig.Connect(BluetoothRig.Sim<SimulatedBlueThermProbe>(), "D21010001", autoReconnect: true);
                 using (Answer(f =>
                 {
                     Field<ListView>(f, "listView1").Items[0].Selected = true;
@@ -109,9 +109,9 @@ namespace TORLANOR.ThermaDataStudio.Tests.P006
             sim.BatteryMillivolts = 1250;
             using (var rig = new BluetoothRig())
             {
-                int id1 = rig.Connect(sim, "22020002:1");
-                Assert.True(WaitFor(() => rig.Host.ProbeFor("22020002:2") > 0));
-                int id2 = rig.Host.ProbeFor("22020002:2");
+                int id1 = rig.Connect(sim, "D22020002:1");
+                Assert.True(WaitFor(() => rig.Host.ProbeFor("D22020002:2") > 0));
+                int id2 = rig.Host.ProbeFor("D22020002:2");
                 Assert.True(WaitFor(() => rig.Host.Reading(id1) == 30.25m + sim.Trim1 && rig.Host.Reading(id2) == 70m + sim.Trim2));
                 Assert.True(WaitFor(() => rig.Host.Locked(() => rig.Host.Battery.TryGetValue(id1, out var b) && b == 62)));
             }
@@ -124,8 +124,8 @@ namespace TORLANOR.ThermaDataStudio.Tests.P006
             sim.Sensor2Type = 1;
             using (var rig = new BluetoothRig())
             {
-                int id1 = rig.Connect(sim, "22020002:1");
-                Assert.True(WaitFor(() => rig.Host.ProbeFor("22020002:2") > 0));
+                int id1 = rig.Connect(sim, "D22020002:1");
+                Assert.True(WaitFor(() => rig.Host.ProbeFor("D22020002:2") > 0));
                 using (Answer(f =>
                 {
                     Field<TextEdit>(f, "Sensor1Name").Text = "Cold room";
@@ -151,7 +151,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P006
             decimal shown = 0;
             using (var rig = new BluetoothRig())
             {
-                rig.Connect(sim, "23030003");
+                rig.Connect(sim, "D23030003");
                 using (Answer(f =>
                 {
                     var emissivity = Field<SpinEdit>(f, "numericUpDown1");
@@ -179,9 +179,9 @@ namespace TORLANOR.ThermaDataStudio.Tests.P006
             var sim = BluetoothRig.Sim<SimulatedBlueThermProbe>();
             using (var rig = new BluetoothRig())
             {
-                int id = rig.Connect(sim, "21010001");
+                int id = rig.Connect(sim, "D21010001");
                 Assert.True(WaitFor(() => sim.Sensor1Units == 1));
-                rig.AddIn.UpdateProbeInformation(id, "21010001", 250m, 50m, 0.5m);
+                rig.AddIn.UpdateProbeInformation(id, "D21010001", 250m, 50m, 0.5m);
                 Assert.True(WaitFor(() => sim.HighLimit1 == 250m && sim.LowLimit1 == 50m && sim.Trim1 == 0.5m));
                 rig.Host.ChangeUnits(UnitsType.DegreesF);
                 Assert.True(WaitFor(() => sim.Sensor1Units == 2));

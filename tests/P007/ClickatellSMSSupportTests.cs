@@ -2,7 +2,6 @@ using System;
 using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using ClickatellSMS;
 using Microsoft.Win32;
@@ -27,9 +26,8 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
         }
 
         /// <summary>
-        /// The program with a live probe (limits 5..30) and the SMS add-in hooked to its alarms as
-        /// InitializeAlertViewer does (its WPF option pages aside), sending through the local
-        /// Clickatell replacement.
+        /// The program with a live probe (limits 5..30) and the SMS add-in initialised on its host
+        /// (under mono without its WPF option pages), sending through the local Clickatell replacement.
         /// </summary>
         private sealed class Rig : IDisposable
         {
@@ -59,8 +57,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
                 Host.Start();
                 AddIn = new ClickatellSMSSupport();
                 var legacyHost = new Controller.LegacyAddInHost(Host.Controller, Guid.NewGuid());
-                typeof(ClickatellSMSSupport).GetField("theHost", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(AddIn, legacyHost);
-                legacyHost.AlarmOccured += AddIn.AlarmOccured;
+                AddIn.InitializeAlertViewer(legacyHost);
                 Probe = Host.AddProbeWithReadings(Serial, 20m);
                 legacyHost.WatchDocument(Host.Active);
                 Host.Controller.UpdateProbeInformation(Probe, 30m, 5m, 0m, DateTime.Now, false, false);

@@ -26,7 +26,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
             Environment.SetEnvironmentVariable("THERMADATA_USB_TRANSPORT", "Simulation");
             Sim1.PluggedIn = Sim2.PluggedIn = true;
             Assert.True(AddIn.InitialiseDataSource(Host, true, UnitsType.DegreesC));
-            Assert.True(WaitFor(() => Host.ProbeFor("USB1214001") > 0 && Host.ProbeFor("USB1214002") > 0));
+            Assert.True(WaitFor(() => Host.ProbeFor("D12140001") > 0 && Host.ProbeFor("D12140002") > 0));
         }
 
         public void Configure() => AddIn.ButtonStateChangeOccured(AddIn.Buttons[0].Guid, true);
@@ -47,18 +47,18 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
         {
             using (var key = Registry.CurrentUser.CreateSubKey(UsbRig.NameCacheKey))
             {
-                key.SetValue("USB1214002", "Cold store");
+                key.SetValue("D12140002", "Cold store");
             }
             string chosen = null, title = null;
             using (var rig = new UsbRig())
             {
-                Assert.Equal("Cold store", rig.Host.Names[rig.Host.ProbeFor("USB1214002")]);
+                Assert.Equal("Cold store", rig.Host.Names[rig.Host.ProbeFor("D12140002")]);
                 using (Answer(f =>
                 {
                     if (f is ChooseAProbe)
                     {
                         var list = Field<ComboBoxEx>(f, "listOfProbes");
-                        list.SelectedItem = list.Items.Cast<object>().Single(i => i.ToString() == "USB1214002 Cold store");
+                        list.SelectedItem = list.Items.Cast<object>().Single(i => i.ToString() == "D12140002 Cold store");
                         Field<SimpleButton>(f, "OKBtn").PerformClick();
                         return true;
                     }
@@ -71,7 +71,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
                     rig.Configure();
                 }
             }
-            Assert.Equal("USB1214002", chosen);
+            Assert.Equal("D12140002", chosen);
             Assert.Equal("Cold store", title);
         }
 
@@ -80,13 +80,13 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
         {
             using (var rig = new UsbRig())
             {
-                int id = rig.Host.ProbeFor("USB1214001");
+                int id = rig.Host.ProbeFor("D12140001");
                 using (Answer(f =>
                 {
                     if (f is ChooseAProbe)
                     {
                         var list = Field<ComboBoxEx>(f, "listOfProbes");
-                        list.SelectedItem = list.Items.Cast<object>().First(i => i.ToString().StartsWith("USB1214001"));
+                        list.SelectedItem = list.Items.Cast<object>().First(i => i.ToString().StartsWith("D12140001"));
                         Field<SimpleButton>(f, "OKBtn").PerformClick();
                         return true;
                     }
@@ -105,7 +105,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
                 Assert.Equal("Fridge", rig.Host.Names[id]);
                 using (var key = Registry.CurrentUser.CreateSubKey(UsbRig.NameCacheKey))
                 {
-                    Assert.Equal("Fridge", key.GetValue("USB1214001"));
+                    Assert.Equal("Fridge", key.GetValue("D12140001"));
                 }
             }
         }
@@ -115,7 +115,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
         {
             using (var rig = new UsbRig())
             {
-                int id1 = rig.Host.ProbeFor("USB1214001"), id2 = rig.Host.ProbeFor("USB1214002");
+                int id1 = rig.Host.ProbeFor("D12140001"), id2 = rig.Host.ProbeFor("D12140002");
                 rig.Sim1.Temperature = 18.25m;
                 Assert.True(WaitFor(() => rig.Host.Reading(id1) == 18.25m + rig.Sim1.Trim));
                 rig.Sim2.PluggedIn = false;

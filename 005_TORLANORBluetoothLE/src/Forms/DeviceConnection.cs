@@ -50,6 +50,14 @@ namespace TORLANOR.BluetoothLE.Forms
             _dataSource.Blewatcher.Start();
         }
 
+        private void Watcher_Stopped(BluetoothLEAdvertisementWatcher sender, BluetoothLEAdvertisementWatcherStoppedEventArgs args)
+        {
+            // The watcher is the data source's and outlives this form, so the form's handlers are
+            // taken off when it stops.
+            sender.Received -= Watcher_Received;
+            sender.Stopped -= Watcher_Stopped;
+        }
+
         /// <summary>
         /// This is raised on a watcher thread, not the UI thread. Only advertisements carrying
         /// manufacturer data under company ID 886 are listed.
@@ -126,7 +134,7 @@ namespace TORLANOR.BluetoothLE.Forms
                         // devices are still tried.
                         try
                         {
-                            if (await _dataSource.AddDeviceAsync((long)item.GetAddress(), item.GetName()))
+                            if (await _dataSource.AddDeviceAsync((long)item.GetAddress(), item.GetName(), false))
                             {
                                 //We have successfully connect an instrument
 

@@ -60,6 +60,33 @@ namespace DevExpress.Utils.Layout
             ApplyStyles();
         }
 
+        /// <summary>
+        /// DevExpress lets controls share a cell (a progress panel over a list); a WinForms table moves
+        /// the later one to a free cell, so after layout it is put back over the cell it was given.
+        /// </summary>
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            base.OnLayout(levent);
+            int[] widths = GetColumnWidths(), heights = GetRowHeights();
+            foreach (Control control in Controls)
+            {
+                int column = GetColumn(control), row = GetRow(control);
+                var actual = GetPositionFromControl(control);
+                if (column < 0 || row < 0 || column >= widths.Length || row >= heights.Length || (actual.Column == column && actual.Row == row))
+                    continue;
+                var cell = new System.Drawing.Rectangle(Sum(widths, column), Sum(heights, row), widths[column], heights[row]);
+                control.Bounds = control.Dock == DockStyle.Fill ? cell : new System.Drawing.Rectangle(cell.Location, control.Size);
+            }
+        }
+
+        private static int Sum(int[] sizes, int count)
+        {
+            int sum = 0;
+            for (int i = 0; i < count; i++)
+                sum += sizes[i];
+            return sum;
+        }
+
         /// <summary>Rebuilds the WinForms styles from the Columns and Rows lists.</summary>
         internal void ApplyStyles()
         {

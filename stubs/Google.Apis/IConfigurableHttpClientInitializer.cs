@@ -1,0 +1,7 @@
+// Stands in for Google.Apis.Http.IConfigurableHttpClientInitializer.
+namespace Google.Apis.Http
+{
+    public interface IConfigurableHttpClientInitializer
+    {
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Windows.Devices.Bluetooth.GenericAttributeProfile.GattClientCharacteristicConfigurationDescriptorValue (Windows Runtime).
+namespace Windows.Devices.Bluetooth.GenericAttributeProfile
+{
+    public enum GattClientCharacteristicConfigurationDescriptorValue
+    {
+        None = 0,
+        Notify = 1,
+        Indicate = 2
+    }
+}

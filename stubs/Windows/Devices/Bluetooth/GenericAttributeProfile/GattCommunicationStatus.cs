@@ -1,0 +1,11 @@
+// Stand-in for Windows.Devices.Bluetooth.GenericAttributeProfile.GattCommunicationStatus (Windows Runtime).
+namespace Windows.Devices.Bluetooth.GenericAttributeProfile
+{
+    public enum GattCommunicationStatus
+    {
+        Success = 0,
+        Unreachable = 1,
+        ProtocolError = 2,
+        AccessDenied = 3
+    }
+}
