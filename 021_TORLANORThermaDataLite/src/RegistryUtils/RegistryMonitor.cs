@@ -3,7 +3,7 @@ using System.Text;
 using System.Threading;
 using Microsoft.Win32;
 
-namespace TORLANOR.ThermaDataLite.RegistryUtils
+namespace RegistryUtils
 {
     /// <summary>
     /// Watches a registry key and everything below it, and raises RegChanged (on a pool thread)
