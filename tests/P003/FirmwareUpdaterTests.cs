@@ -65,7 +65,8 @@ namespace TORLANOR.ThermaDataStudio.Tests.P003
         public void ShowsTheLoggersSerialAndFirmware_AndOffersTheHighestVersionFile()
         {
             Tick();
-            PumpUntil(() => Get<Label>("deviceVersion").Text != string.Empty);
+            // The version is set through BeginInvoke and the button through Invoke after it.
+            PumpUntil(() => Get<Label>("deviceVersion").Text != string.Empty && Get<Button>("UpdateFirmwareButton").Enabled);
 
             Assert.Equal("D12430001", Get<Label>("deviceSN").Text);
             Assert.Equal("1.4.8", Get<Label>("deviceVersion").Text);
