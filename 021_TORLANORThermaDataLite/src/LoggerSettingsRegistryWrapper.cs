@@ -40,6 +40,7 @@ namespace TORLANOR.ThermaDataLite
 
             // The sensor settings are read from the same key with the same readers, so they share
             // the formats Serialize writes. Only one sensor is kept.
+            if (PrefixedInputs == 0)
             Sensors = new ISensorSettings[]
             {
                 new SensorSettingsFromRegistry(
@@ -48,6 +49,13 @@ namespace TORLANOR.ThermaDataLite
                     GetFromRegistryReadingValue,
                     GetFromRegistryTimeSpan)
             };
+            else
+                Sensors = Enumerable.Range(1, PrefixedInputs).Select(input => (ISensorSettings)new SensorSettingsFromRegistry(
+                    source,
+                    (name, key) => GetFromRegistryBool("Input" + input + name, key),
+                    (name, key) => GetFromRegistryReadingValue("Input" + input + name, key),
+                    (name, key) => GetFromRegistryTimeSpan("Input" + input + name, key)))
+                    .ToArray();
 
             // The GetValue default only covers a missing value. A value that exists but is empty
             // is replaced here, while whitespace is kept.
@@ -440,11 +448,22 @@ namespace TORLANOR.ThermaDataLite
             SetToRegistryStringArray("InstructionText", destination, InstructionText);
             SetToRegistryEnum("DisplayUnitsForTemperature", destination, DisplayUnitsForTemperature);
 
+            if (PrefixedInputs == 0)
             ((SensorSettingsFromRegistry)Sensors[0])?.Serialize(
                 destination,
                 SetToRegistryBool,
                 SetToRegistryReadingValue,
                 SetToRegistryTimeSpan);
+            else
+                for (var index = 0; index < Sensors.Length; index++)
+                {
+                    var input = index + 1;
+                    ((SensorSettingsFromRegistry)Sensors[index])?.Serialize(
+                        destination,
+                        (name, key, value) => SetToRegistryBool("Input" + input + name, key, value),
+                        (name, key, value) => SetToRegistryReadingValue("Input" + input + name, key, value),
+                        (name, key, value) => SetToRegistryTimeSpan("Input" + input + name, key, value));
+                }
         }
 
         /// <summary>
@@ -694,6 +713,12 @@ namespace TORLANOR.ThermaDataLite
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        /// <summary>
+        /// A logger with several inputs keeps each in the same key under value names prefixed with
+        /// its input ("Input1HighLimit"); 0 keeps the one sensor under the plain names.
+        /// </summary>
+        protected int PrefixedInputs;
 
         private ILoggerType _instrumentType;
 
