@@ -144,3 +144,11 @@ namespace MSDataSource.AddInViews.Extensions
     {
     }
 }
+
+namespace TORLANOR.ThermaDataStudio.ThermaDataLogger.CommonInterfaces.UserInterface.ContainerContents.AddIn.ButtonsAndCommands
+{
+    /// <summary>Imported by 019 and 021 for UIButton, which is 005's UiButton.</summary>
+    public static class NamespaceDoc
+    {
+    }
+}

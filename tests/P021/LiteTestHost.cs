@@ -88,7 +88,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
         /// <summary>Presses the add-in's ribbon button with this text (the host's click).</summary>
         public void Press(string text)
         {
-            var button = AddIn.Buttons.Cast<TORLANOR.ThermaDataStudio.ThermaDataLogger.CommonInterfaces.UserInterface.ContainerContents.AddIn.ButtonsAndCommands.UIButton>().Single(b => b.Text == text);
+            var button = AddIn.Buttons.Cast<TORLANOR.BluetoothLE.UiButton>().Single(b => b.Text == text);
             Assert.True(button.Enabled);
             AddIn.ButtonStateChangeOccured(button.Guid, true);
         }

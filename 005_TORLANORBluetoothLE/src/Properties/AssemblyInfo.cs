@@ -8,3 +8,5 @@ using System.Runtime.InteropServices;
 [assembly: InternalsVisibleTo("TORLANOR.DishTempBlue")]
 [assembly: InternalsVisibleTo("TORLANOR.ThermaDataStudio.Tests")]
 [assembly: InternalsVisibleTo("TORLANOR.Extension.EmailAlerts")]
+[assembly: InternalsVisibleTo("TORLANOR.ThermaDataLite")]
+[assembly: InternalsVisibleTo("TORLANOR.StainlessSteelPro")]
