@@ -61,6 +61,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
         public Host(string autosaveFolder = null)
         {
             Directory.CreateDirectory(Folder);
+            Directory.CreateDirectory(Path.Combine(Controller.UserDataDirectory, "config"));
             Configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
             {
                 { "Application:AutoSaveDirectoryEntry", autosaveFolder ?? Path.Combine(Folder, "Autosave") },
