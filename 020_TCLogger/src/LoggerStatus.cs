@@ -8,19 +8,18 @@ using TORLANOR.ThermaDataLogger.Thermocouple;
 namespace TCLogger
 {
     /// <summary>
-    /// Shows the connected logger's status, read from it when the form opens and on Refresh.
+    /// Shows the connected logger's status, read from it when the form opens and on Refresh. Its readings and trims
+    /// are the logger's own, shown as temperatures (probe id -1: no look-up in the open document).
     /// </summary>
     internal class LoggerStatus : XtraForm
     {
         private readonly IConnectedDevice device;
-        private readonly Func<string, int, int> getProbeID;
         private readonly IMSReadingFormat2 readingFormat;
         private readonly LabelControl details = new LabelControl { Dock = DockStyle.Fill, Padding = new Padding(8) };
 
-        public LoggerStatus(IConnectedDevice device, Func<string, int, int> getProbeID, IMSReadingFormat2 readingFormat)
+        public LoggerStatus(IConnectedDevice device, IMSReadingFormat2 readingFormat)
         {
             this.device = device;
-            this.getProbeID = getProbeID;
             this.readingFormat = readingFormat;
             Text = "Logger Status";
             StartPosition = FormStartPosition.CenterParent;
@@ -58,13 +57,13 @@ namespace TCLogger
             sb.AppendLine("Logger clock: " + (config.RealTimeClock?.ToString() ?? "-"));
             sb.AppendLine("Battery level: " + config.BatteryLevel);
             sb.AppendLine("Firmware: " + config.LoggerFirmwareVersion);
-            sb.AppendLine("Last reading input 1: " + readingFormat.FormatForDisplay(getProbeID(config.SerialNumber, 1), config.Input1LastReading, true, false));
+            sb.AppendLine("Last reading input 1: " + readingFormat.FormatForDisplay(-1, config.Input1LastReading, true, false));
             if (config.NumberOfInputsValid == NumberOfInputsEnum.Two)
             {
-                sb.AppendLine("Last reading input 2: " + readingFormat.FormatForDisplay(getProbeID(config.SerialNumber, 2), config.Input2LastReading, true, false));
+                sb.AppendLine("Last reading input 2: " + readingFormat.FormatForDisplay(-1, config.Input2LastReading, true, false));
             }
-            sb.AppendLine("Trim input 1: " + readingFormat.FormatForDisplay(getProbeID(config.SerialNumber, 1), config.Input1Trim, true));
-            sb.AppendLine("Trim input 2: " + readingFormat.FormatForDisplay(getProbeID(config.SerialNumber, 2), config.Input2Trim, true));
+            sb.AppendLine("Trim input 1: " + readingFormat.FormatForDisplay(-1, config.Input1Trim, true));
+            sb.AppendLine("Trim input 2: " + readingFormat.FormatForDisplay(-1, config.Input2Trim, true));
             details.Text = sb.ToString();
         }
     }

@@ -8,24 +8,23 @@ namespace TCLogger
 {
     /// <summary>
     /// Sets the reading trim of each input (an offset added to its readings, within ±3 °C or
-    /// ±5.4 °F in the logger's units) and the password that protects it, beside the live readings.
+    /// ±5.4 °F in the logger's units) and the password that protects it, beside the live readings (shown as
+    /// temperatures, probe id -1: no look-up in the open document).
     /// </summary>
     internal class ReadingTrim : XtraForm
     {
         private readonly IConnectedDevice device;
         private readonly IMSReadingFormat readingFormat;
-        private readonly Func<string, int, int> getProbeID;
         private readonly ConfigPacket config;
         private readonly NumericUpDown trim1 = new NumericUpDown { DecimalPlaces = 1, Increment = 0.1M };
         private readonly NumericUpDown trim2 = new NumericUpDown { DecimalPlaces = 1, Increment = 0.1M };
         private readonly TextEdit password = new TextEdit { PasswordChar = '*', MaxLength = 8, Width = 120 };
         private readonly LabelControl live = new LabelControl { AutoSize = true };
 
-        public ReadingTrim(IConnectedDevice device, IMSReadingFormat readingFormat, Func<string, int, int> getProbeID, ConfigPacket config)
+        public ReadingTrim(IConnectedDevice device, IMSReadingFormat readingFormat, ConfigPacket config)
         {
             this.device = device;
             this.readingFormat = readingFormat;
-            this.getProbeID = getProbeID;
             this.config = config;
             Text = "Reading Trim for #" + config.SerialNumber;
             StartPosition = FormStartPosition.CenterParent;
@@ -72,8 +71,8 @@ namespace TCLogger
                 live.Text = "The logger did not answer.";
                 return;
             }
-            live.Text = "Now reading: input 1 " + readingFormat.FormatForDisplay(getProbeID(config.SerialNumber, 1), readings.Input1LiveReading, true)
-                + ", input 2 " + readingFormat.FormatForDisplay(getProbeID(config.SerialNumber, 2), readings.Input2LiveReading, true);
+            live.Text = "Now reading: input 1 " + readingFormat.FormatForDisplay(-1, readings.Input1LiveReading, true)
+                + ", input 2 " + readingFormat.FormatForDisplay(-1, readings.Input2LiveReading, true);
         }
 
         /// <summary>

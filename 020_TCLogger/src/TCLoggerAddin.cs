@@ -1124,7 +1124,7 @@ namespace TCLogger
 
             if (readValidPassword)
             {
-                using (var readingTrimForm = new ReadingTrim(o, theHost.RequestDisplayFormat(), GetProbeID, configgerReturned))
+                using (var readingTrimForm = new ReadingTrim(o, theHost.RequestDisplayFormat(), configgerReturned))
                 {
                     readingTrimForm.ShowDialog(new Win32WindowWrapper(theHost.GetHandle()));
                 } 
@@ -1173,7 +1173,7 @@ namespace TCLogger
         {
             // The cast assumes the host's display format also implements IMSReadingFormat2. If it
             // does not, an InvalidCastException is thrown.
-            using (var loggerStatusForm = new LoggerStatus(logger, GetProbeID, (IMSReadingFormat2)theHost.RequestDisplayFormat()))
+            using (var loggerStatusForm = new LoggerStatus(logger, (IMSReadingFormat2)theHost.RequestDisplayFormat()))
             {
                 loggerStatusForm.ShowDialog(new Win32WindowWrapper(theHost.GetHandle()));
             }

@@ -9,8 +9,8 @@ using TORLANOR.GALLAVIA;
 namespace SimulatedTCLogger
 {
     /// <summary>
-    /// Keeps the 191-byte configuration block (settings, trims, trim password, status, counters),
-    /// the saved readings of both inputs, and answers like the logger: report 1 commands
+    /// Keeps the 191-byte configuration block (settings, trims, trim password, status, counters,
+    /// its running clock), the saved readings of both inputs, and answers like the logger: report 1 commands
     /// (0x01 start, 0x02 send configuration, 0x03 stop, 0x04 erase, 0x09 live readings, 0xFF
     /// download: report 2 then the report-3 packets), report 2 writes the settings, and reports 5
     /// then 6 send it into its bootloader (off the bus for DfuSeconds).
@@ -27,6 +27,7 @@ namespace SimulatedTCLogger
         private readonly Queue<Action> replies = new Queue<Action>();
         private bool dfuArmed;
         private DateTime dfuUntil = DateTime.MinValue;
+        private TimeSpan clockOffset;
 
         public SimulatedTCLogger()
         {
@@ -35,7 +36,7 @@ namespace SimulatedTCLogger
             config[32] = 0x00;                                   // degrees C, 24 h, DMY, alarms off
             config[33] = 60;                                     // UTC
             config[34] = 0x01 | 0x08 | 0x10;                     // manual start (started), stop by software
-            Fill(35, 3, 0x00);                                   // calibration date
+            config[35] = 0x01; config[36] = 0x15; config[37] = 0x24;  // calibrated 15 January 2024
             Fill(38, 6, 0xFF);                                   // no automatic start
             Fill(44, 6, 0xFF);                                   // no automatic stop
             Fill(58, 8, 0x00);                                   // no trim password
@@ -125,6 +126,7 @@ namespace SimulatedTCLogger
         private void Command(byte command)
         {
             Catchup();
+            SetDate(148, DateTime.Now + clockOffset);
             switch (command)
             {
                 case 0x01:
@@ -195,7 +197,8 @@ namespace SimulatedTCLogger
             Array.Copy(value, 56, config, 56, 10);     // start delay, trim password
             Array.Copy(value, 67, config, 67, 20);     // interval, alarms, trims and their dates
             Array.Copy(value, 97, config, 97, 17);     // PC software, inputs, delays, stop count
-            Array.Copy(value, 148, config, 148, 6);    // clock
+            Array.Copy(value, 148, config, 148, 6);    // clock, running on from the time written
+            clockOffset = GetDate(148) - DateTime.Now;
             UpdateCounts();
         }
 
