@@ -1,13 +1,19 @@
 // Simulated ThermaData 4-channel logger: stands in for the USB HID device 0x0483:0xA35D. It answers the reports the
 // 4-channel wrapper writes (0x3F + packet) with input reports (report id + packet), keeps its configuration,
-// alarm, names, trims, status and saved readings, and is joined through the wrapper's IMockInstrument seam.
+// alarm, names, trims, status and saved readings, and is joined through the wrapper's IMockInstrument seam. The
+// bootloader request (0xDF) sends it off the bus and back in firmware-update mode (FirmwareUpdateMode, reached through
+// the DfuSe stand-in); leaving that mode it runs the firmware then written. Both moves are announced to the
+// LibUsbDotNet stand-in's device notifiers.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using DfuSe;
 using HidLibrary;
+using LibUsbDotNet.DeviceNotify;
+using LibUsbDotNet.DeviceNotify.Info;
 using TORLANOR.ThermaDataLogger.FourChannel.Protocol;
 using TORLANOR.ThermaDataLogger.FourChannel.Protocol.Packets;
 using TORLANOR.ThermaDataLogger.FourChannel.Protocol.Types;
@@ -19,6 +25,7 @@ namespace SimulatedFourChannelLogger
     {
         private const int ReportLength = 256;
         private const int MemorySize = 16000;
+        private const int ResetTime = 50;
 
         private readonly object sync = new object();
         private readonly BlockingCollection<byte[]> inputReports = new BlockingCollection<byte[]>();
@@ -289,6 +296,7 @@ namespace SimulatedFourChannelLogger
                     case 10: Send(names12); break;
                     case 11: Send(trims); break;
                     case 12: Send(names34); break;
+                    case 0xDF: EnterFirmwareUpdateMode(); break;
                 }
             }
             else if (packetNo == PacketNumbers.ActionPacket)
@@ -345,9 +353,65 @@ namespace SimulatedFourChannelLogger
             return image;
         }
 
+        /// <summary>
+        /// The logger resets into its chip's bootloader: it leaves the bus as the logger and comes back as the device in
+        /// firmware-update mode; leaving that mode it runs the firmware in its flash, back on the bus as the logger.
+        /// </summary>
+        private void EnterFirmwareUpdateMode()
+        {
+            var running = new Version(Firmware);
+            new Thread(() =>
+            {
+                Thread.Sleep(ResetTime);
+                lock (sync)
+                {
+                    openGeneration++;
+                    IsOpen = false;
+                    IsConnected = false;
+                }
+                DeviceNotifier.Announce(EventType.DeviceRemoveComplete, new BusDevice(Attributes.ProductId, Product));
+
+                FirmwareUpdateMode bootloader = null;
+                bootloader = new FirmwareUpdateMode(running, firmware =>
+                {
+                    Thread.Sleep(ResetTime);
+                    DfuDevices.Detach(bootloader);
+                    lock (sync)
+                    {
+                        Firmware = firmware.ToString();
+                        IsConnected = true;
+                    }
+                    DeviceNotifier.Announce(EventType.DeviceRemoveComplete, new BusDevice(bootloader.ProductId, "DFU"));
+                    DeviceNotifier.Announce(EventType.DeviceArrival, new BusDevice(Attributes.ProductId, Product));
+                });
+                DfuDevices.Attach(bootloader);
+                DeviceNotifier.Announce(EventType.DeviceArrival, new BusDevice(bootloader.ProductId, "DFU"));
+            }) { IsBackground = true, Name = "SimulatedFourChannelLogger.Reset" }.Start();
+        }
+
+        /// <summary>
+        /// The logger (or its bootloader) as a device notification names it.
+        /// </summary>
+        private class BusDevice : IUsbDeviceNotifyInfo
+        {
+            public BusDevice(int productId, string name)
+            {
+                IdProduct = productId;
+                Name = name;
+            }
+
+            public int IdVendor => 0x0483;
+
+            public int IdProduct { get; private set; }
+
+            public string Name { get; private set; }
+        }
+
         private void ResetToFactory(TemperatureReadingType units)
         {
             var config = new InstrumentConfigurationPacket { InstrumentName = "4 Channel Logger", LogInterval = TimeSpan.FromMinutes(10), StartMode = StartOptionsEnum.StartWithSoftwareOrButtonWithDelay, StopMode = StopOptionsEnum.ManualButtonOrSoftware };
+            // The time zone its clock keeps, as the settings write it: quarter hours from 52 (52 is UTC).
+            config.TimeZoneOffset = (sbyte)(52 + TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours * 4);
             if (units == TemperatureReadingType.DegreesF)
             {
                 config.InstrumentConfiguration |= InstrumentConfigEnums.TemperatureDisplayedInF;
@@ -434,7 +498,13 @@ namespace SimulatedFourChannelLogger
             Array.Copy(BitConverter.GetBytes((uint)0), 0, output, 7, 4);
             Array.Copy(BitConverter.GetBytes((uint)readings.Count), 0, output, 11, 4);
             output.SetDateTimeToArray(15, logStartedAt);
+            // The live readings are shown trimmed.
             var live = MakeReading(DateTime.Now);
+            var trim = new TrimSettingsPacket(trims, 0);
+            live.Input1Reading += new TrimStorage(trim.TrimSensorOneInC);
+            live.Input2Reading += new TrimStorage(trim.TrimSensorTwoInC);
+            live.Input3Reading += new TrimStorage(trim.TrimSensorThreeInC);
+            live.Input4Reading += new TrimStorage(trim.TrimSensorFourInC);
             Array.Copy(live.GetBytes(), 0, output, 21, SavedReading.SavedReadingSize);
             Array.Copy(BitConverter.GetBytes(numberOfLogs), 0, output, 34, 4);
             Array.Copy(BitConverter.GetBytes((ushort)2150), 0, output, 38, 2);
