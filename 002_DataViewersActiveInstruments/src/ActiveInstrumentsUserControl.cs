@@ -1062,7 +1062,7 @@ namespace DataViewers.ActiveInstruments
 
             new Thread(() =>
             {
-                 
+                AddIfNotAlreadyInList(e.probeID, theDocument.RequestProbeInformation);
             }).Start();
         }
 

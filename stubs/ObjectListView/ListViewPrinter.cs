@@ -12,6 +12,8 @@ namespace BrightIdeasSoftware
 {
     public class ListViewPrinter : PrintDocument
     {
+        private const float PointsPerUnit = 0.72f;
+
         private List<object> rows;
         private int nextRow;
         private int pageNumber;
@@ -101,7 +103,11 @@ namespace BrightIdeasSoftware
                 rows = CollectRows();
             pageNumber++;
             var g = e.Graphics;
+            // Drawn in points: on the print surface libgdiplus places text in points whatever the page
+            // unit. The margins and column widths (hundredths of an inch) are converted.
+            g.PageUnit = GraphicsUnit.Point;
             RectangleF bounds = e.MarginBounds;
+            bounds = new RectangleF(bounds.X * PointsPerUnit, bounds.Y * PointsPerUnit, bounds.Width * PointsPerUnit, bounds.Height * PointsPerUnit);
             float y = bounds.Top;
 
             if (!string.IsNullOrEmpty(Header))
@@ -119,7 +125,7 @@ namespace BrightIdeasSoftware
                 var columns = VisibleColumns();
                 float listWidth = columns.Sum(c => c.Width);
                 // a list wider than the page is shrunk to fit it
-                float scale = listWidth > bounds.Width ? bounds.Width / listWidth : 1f;
+                float scale = listWidth * PointsPerUnit > bounds.Width ? bounds.Width / listWidth : PointsPerUnit;
                 float left = bounds.Left;
                 if (AlwaysCenterListHeader && listWidth * scale < bounds.Width)
                     left += (bounds.Width - listWidth * scale) / 2;

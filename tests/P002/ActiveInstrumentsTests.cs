@@ -96,14 +96,17 @@ namespace TORLANOR.ThermaDataStudio.Tests.P002
 
         /// <summary>
         /// Needs a printer with Letter paper as the default one (CUPS with its PDF printer here): the
-        /// print dialog is accepted and the printed list lands in ~/PDF.
+        /// print dialog is accepted and the printed list lands where cups-pdf writes (its Out folder,
+        /// under the user's home as the password file gives it), holding the rows' text.
         /// </summary>
         [Fact]
         public void Job2_PrintAndPreviewOnLetterForTheUsAudience()
         {
             host.Audience = TargetAudience.US;
             var windowId = new Guid("2778b5f2-acf8-43c1-8646-ceb549eb0fff");
-            var pdfs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            var home = File.ReadAllLines("/etc/passwd").Select(l => l.Split(':')).First(f => f[0] == Environment.UserName)[5];
+            var pdfs = File.ReadAllLines("/etc/cups/cups-pdf.conf").Select(l => l.Trim()).Where(l => l.StartsWith("Out ")).Select(l => l.Substring(4).Trim())
+                .DefaultIfEmpty("${HOME}/PDF").Last().Replace("${HOME}", home);
             var started = DateTime.Now.AddSeconds(-1);
             Open();
             PrintDocument previewed = null;
@@ -134,6 +137,10 @@ namespace TORLANOR.ThermaDataStudio.Tests.P002
                 printed = Directory.Exists(pdfs) ? Directory.GetFiles(pdfs, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) >= started) : null;
             }
             Assert.NotNull(printed);
+            var text = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + printed + "\" -") { UseShellExecute = false, RedirectStandardOutput = true }).StandardOutput.ReadToEnd();
+            Assert.Contains("Freezer", text);
+            Assert.Contains("Fridge", text);
+            Assert.Contains("4.5", text);
         }
 
         [Fact]
@@ -258,7 +265,8 @@ namespace TORLANOR.ThermaDataStudio.Tests.P002
 
     /// <summary>
     /// The viewer in the program: placed in the add-ins folder, loaded at the start, its ribbon
-    /// button opens the list of the live document's instruments, which follows new readings.
+    /// button opens the list of the live document's instruments, which follows new readings and
+    /// new probes.
     /// </summary>
     public class ActiveInstrumentsInTheProgramTests
     {
@@ -292,6 +300,13 @@ namespace TORLANOR.ThermaDataStudio.Tests.P002
                     while (!row.SubItems[reading].Text.StartsWith("7°") && System.DateTime.Now < until)
                         Application.DoEvents();
                     Assert.StartsWith("7°", row.SubItems[reading].Text);
+
+                    // a probe connected while the list is open appears in it
+                    host.AddProbeWithReadings("A16501235:1", 5m);
+                    until = System.DateTime.Now.AddSeconds(3);
+                    while (list.Items.Count < 2 && System.DateTime.Now < until)
+                        Application.DoEvents();
+                    Assert.Equal(2, list.Items.Count);
                 }
             }
             finally
