@@ -1,5 +1,5 @@
 // Stands in for System.Windows.FrameworkElement (WPF) under mono: the members a WinForms view wrapped for WPF
-// touches (its logical parent, minimum size, Unloaded).
+// touches (its logical parent, minimum size, Unloaded), and the data context viewers read.
 namespace System.Windows
 {
     public class FrameworkElement : DependencyObject
@@ -9,6 +9,8 @@ namespace System.Windows
         public double MinHeight { get; set; }
 
         public double MinWidth { get; set; }
+
+        public object DataContext { get; set; }
 
         public event RoutedEventHandler Unloaded;
 
