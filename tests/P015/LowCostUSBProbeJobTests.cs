@@ -37,6 +37,24 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
             combo.SelectedItem = combo.Properties.Items.Cast<object>().Single(i => (decimal)i.GetType().GetProperty("Tag").GetValue(i) == value);
         }
 
+        /// <summary>Chooses the probe with this serial in the probe chooser.</summary>
+        public static void Choose(Form chooser, string serial)
+        {
+            var list = Field<ComboBoxEx>(chooser, "listOfProbes");
+            list.SelectedItem = list.Items.Cast<object>().First(i => i.ToString().StartsWith(serial));
+            Field<SimpleButton>(chooser, "OKBtn").PerformClick();
+        }
+
+        /// <summary>Types into a combo's box as the keyboard does (each character sent to the control).</summary>
+        public static void Type(Control control, string text)
+        {
+            foreach (var c in text)
+            {
+                var message = Message.Create(control.Handle, 0x0102, (IntPtr)c, IntPtr.Zero);
+                control.WindowTarget.OnMessage(ref message);
+            }
+        }
+
         public void Dispose() => AddIn.Dispose();
     }
 
@@ -85,9 +103,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
                 {
                     if (f is ChooseAProbe)
                     {
-                        var list = Field<ComboBoxEx>(f, "listOfProbes");
-                        list.SelectedItem = list.Items.Cast<object>().First(i => i.ToString().StartsWith("D12140001"));
-                        Field<SimpleButton>(f, "OKBtn").PerformClick();
+                        UsbRig.Choose(f, "D12140001");
                         return true;
                     }
                     Field<TextEdit>(f, "textBoxX1").Text = "Fridge";
@@ -107,6 +123,39 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
                 {
                     Assert.Equal("Fridge", key.GetValue("D12140001"));
                 }
+            }
+        }
+
+        /// <summary>
+        /// A limit typed rather than picked from the list is no list entry: the probe keeps its own, and
+        /// the picked limit and the title are written.
+        /// </summary>
+        [Fact]
+        public void ConfigureWithATypedLimitKeepsTheProbesOwnAndWritesTheRest()
+        {
+            using (var rig = new UsbRig())
+            {
+                int id = rig.Host.ProbeFor("D12140002");
+                decimal high = rig.Sim2.HighLimit;
+                using (Answer(f =>
+                {
+                    if (f is ChooseAProbe)
+                    {
+                        UsbRig.Choose(f, "D12140002");
+                        return true;
+                    }
+                    Field<TextEdit>(f, "textBoxX1").Text = "Chiller";
+                    UsbRig.Select(Field<ComboBoxEdit>(f, "lowLimitCombo"), 1.0m);
+                    UsbRig.Type(Field<ComboBoxEdit>(f, "highLimitCombo"), "9");
+                    Field<SimpleButton>(f, "buttonX1").PerformClick();
+                    return true;
+                }))
+                {
+                    rig.Configure();
+                }
+                Assert.Equal(new[] { high, 1.0m }, new[] { rig.Sim2.HighLimit, rig.Sim2.LowLimit });
+                Assert.Equal(Tuple.Create(high, 1.0m, rig.Sim2.Trim), rig.Host.Limits[id]);
+                Assert.Equal("Chiller", rig.Host.Names[id]);
             }
         }
 
