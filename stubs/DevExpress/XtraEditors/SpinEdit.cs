@@ -23,5 +23,32 @@ namespace DevExpress.XtraEditors
             get { return Value; }
             set { Value = System.Convert.ToDecimal(value); }
         }
+
+        /// <summary>
+        /// Shows the value in the display format when one is set ("n2" shows 0.95), else as the up-down does.
+        /// </summary>
+        protected override void UpdateEditText()
+        {
+            string format = Properties.DisplayFormat.FormatString;
+            if (string.IsNullOrEmpty(format))
+            {
+                base.UpdateEditText();
+                return;
+            }
+
+            if (UserEdit)
+                ParseEditText();
+            ChangingText = true;
+            Text = Value.ToString(format, System.Globalization.CultureInfo.CurrentCulture);
+        }
+
+        /// <summary>
+        /// The display format is set after the value's first display, so the text is made again once shown.
+        /// </summary>
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            UpdateEditText();
+        }
     }
 }
