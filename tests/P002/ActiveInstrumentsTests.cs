@@ -130,14 +130,14 @@ namespace TORLANOR.ThermaDataStudio.Tests.P002
             }
             Assert.Equal("ThermaData Studio - Active Instruments", previewed.DocumentName);
             Assert.Equal(PaperKind.Letter, previewed.DefaultPageSettings.PaperSize.Kind);
-            string printed = null;
-            for (int i = 0; i < 100 && printed == null; i++)
+            // the printed PDFs' text, read again until the job has been written (other jobs may print too)
+            string text = string.Empty;
+            for (int i = 0; i < 100 && !text.Contains("Freezer"); i++)
             {
                 System.Threading.Thread.Sleep(100);
-                printed = Directory.Exists(pdfs) ? Directory.GetFiles(pdfs, "*.pdf").FirstOrDefault(f => File.GetLastWriteTime(f) >= started) : null;
+                text = string.Concat((Directory.Exists(pdfs) ? Directory.GetFiles(pdfs, "*.pdf") : new string[0]).Where(f => File.GetLastWriteTime(f) >= started)
+                    .Select(f => System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + f + "\" -") { UseShellExecute = false, RedirectStandardOutput = true }).StandardOutput.ReadToEnd()));
             }
-            Assert.NotNull(printed);
-            var text = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", "\"" + printed + "\" -") { UseShellExecute = false, RedirectStandardOutput = true }).StandardOutput.ReadToEnd();
             Assert.Contains("Freezer", text);
             Assert.Contains("Fridge", text);
             Assert.Contains("4.5", text);
