@@ -37,13 +37,20 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
             combo.SelectedItem = combo.Properties.Items.Cast<object>().Single(i => (decimal)i.GetType().GetProperty("Tag").GetValue(i) == value);
         }
 
-        /// <summary>Chooses the probe with this serial in the probe chooser.</summary>
-        public static void Choose(Form chooser, string serial)
+        /// <summary>Chooses the probe with this serial in the probe chooser, fills the Configure dialog and presses OK.</summary>
+        public static IDisposable AnswerConfigure(string serial, Action<Form> fill) => Answer(f =>
         {
-            var list = Field<ComboBoxEx>(chooser, "listOfProbes");
-            list.SelectedItem = list.Items.Cast<object>().First(i => i.ToString().StartsWith(serial));
-            Field<SimpleButton>(chooser, "OKBtn").PerformClick();
-        }
+            if (f is ChooseAProbe)
+            {
+                var list = Field<ComboBoxEx>(f, "listOfProbes");
+                list.SelectedItem = list.Items.Cast<object>().First(i => i.ToString().StartsWith(serial));
+                Field<SimpleButton>(f, "OKBtn").PerformClick();
+                return true;
+            }
+            fill(f);
+            Field<SimpleButton>(f, "buttonX1").PerformClick();
+            return true;
+        });
 
         /// <summary>Types into a combo's box as the keyboard does (each character sent to the control).</summary>
         public static void Type(Control control, string text)
@@ -99,19 +106,12 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
             using (var rig = new UsbRig())
             {
                 int id = rig.Host.ProbeFor("D12140001");
-                using (Answer(f =>
+                using (UsbRig.AnswerConfigure("D12140001", f =>
                 {
-                    if (f is ChooseAProbe)
-                    {
-                        UsbRig.Choose(f, "D12140001");
-                        return true;
-                    }
                     Field<TextEdit>(f, "textBoxX1").Text = "Fridge";
                     UsbRig.Select(Field<ComboBoxEdit>(f, "highLimitCombo"), 8.0m);
                     UsbRig.Select(Field<ComboBoxEdit>(f, "lowLimitCombo"), 2.0m);
                     UsbRig.Select(Field<ComboBoxEdit>(f, "trimCombo"), 0.5m);
-                    Field<SimpleButton>(f, "buttonX1").PerformClick();
-                    return true;
                 }))
                 {
                     rig.Configure();
@@ -137,18 +137,11 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
             {
                 int id = rig.Host.ProbeFor("D12140002");
                 decimal high = rig.Sim2.HighLimit;
-                using (Answer(f =>
+                using (UsbRig.AnswerConfigure("D12140002", f =>
                 {
-                    if (f is ChooseAProbe)
-                    {
-                        UsbRig.Choose(f, "D12140002");
-                        return true;
-                    }
                     Field<TextEdit>(f, "textBoxX1").Text = "Chiller";
                     UsbRig.Select(Field<ComboBoxEdit>(f, "lowLimitCombo"), 1.0m);
                     UsbRig.Type(Field<ComboBoxEdit>(f, "highLimitCombo"), "9");
-                    Field<SimpleButton>(f, "buttonX1").PerformClick();
-                    return true;
                 }))
                 {
                     rig.Configure();
