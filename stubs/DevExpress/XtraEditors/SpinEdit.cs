@@ -39,7 +39,10 @@ namespace DevExpress.XtraEditors
             if (UserEdit)
                 ParseEditText();
             ChangingText = true;
-            Text = Value.ToString(format, System.Globalization.CultureInfo.CurrentCulture);
+            // A whole value is formatted as an integer, so that integer formats ("D") show it too.
+            Text = Value == decimal.Truncate(Value)
+                ? decimal.ToInt64(Value).ToString(format, System.Globalization.CultureInfo.CurrentCulture)
+                : Value.ToString(format, System.Globalization.CultureInfo.CurrentCulture);
         }
 
         /// <summary>
