@@ -2981,17 +2981,18 @@ namespace TORLANOR.ThermaDataStudio
 						else
 						{
 							decimal offset;
-							// Offsets are cached per source probe ID for the whole batch. A probe
-							// missing from the table keeps the default offset of 0.
+							// Offsets are cached per source probe ID for the whole batch, read from
+							// the document probe it maps to. A probe missing from the table keeps the
+							// default offset of 0.
 							if (!probeOffsets.TryGetValue(i.probeID, out offset))
 							{
 								//have to get the probe table lock to do this.
 								probeTableLock.EnterReadLock();
 								try
 								{
-									if (probeTable.Rows.Contains(i.probeID))
+									if (probeTable.Rows.Contains(map[i.probeID]))
 									{
-										offset = (decimal)probeTable.Rows.Find(i.probeID)["offset"];
+										offset = (decimal)probeTable.Rows.Find(map[i.probeID])["offset"];
 										probeOffsets[i.probeID] = offset;
 									}
 								}
@@ -3002,9 +3003,7 @@ namespace TORLANOR.ThermaDataStudio
 							}
 
 
-							// The offset is looked up by the incoming probe ID, but the reading is
-							// stored under map[probeID]. An unmapped ID throws, and the whole call
-							// returns false.
+							// An unmapped ID throws, and the whole call returns false.
 							LowLevelAddReadingMassAdd(map[i.probeID], i.reading, i.timeOfReading, offset);
 
 						}

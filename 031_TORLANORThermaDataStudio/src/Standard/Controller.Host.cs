@@ -978,32 +978,65 @@ namespace TORLANOR.ThermaDataStudio.Standard
         }
 
         /// <summary>
-        /// A data source's download becomes a new read-only document holding the probes its readings
-        /// name (as the Controller knows them) and the log information it sends; a download of several
-        /// logs also keeps their time ranges. It is saved in the default folder under the given name.
+        /// A data source's download becomes a new read-only document holding its readings and the log
+        /// information it sends; a download of several logs also keeps their time ranges. A reading's
+        /// probe that is a live probe of that data source is taken as the Controller knows it; any other
+        /// probe ID is an input of the logger, made a probe of its own from the log information: serial
+        /// "logger serial:ID", the ID-th input name (names are keyed by input number or by ID, in the
+        /// same order), the limits (-6666.6 = disabled), alarm switches and trim keyed by the ID, and
+        /// the first probe type the data source registered, if any. It is saved in the default folder
+        /// under the given name.
         /// </summary>
-        public void MassAddHistoricDataNewFile(IList<IHistoricReading> readings, string fileName, string additionalInformation, Dictionary<int, Tuple<DateTime, DateTime>> logs = null)
+        public void MassAddHistoricDataNewFile(IList<IHistoricReading> readings, string fileName, string additionalInformation, Dictionary<int, Tuple<DateTime, DateTime>> logs,
+            IEnumerable<int> sourceProbes, IEnumerable<int> sourceProbeTypes)
         {
             var document = CreateDocument(GetColorForDocument());
             document.IsReadOnly = false;
+            var information = new LogAdditionalInformation3(additionalInformation);
+            var inputNames = information.InputNames.OrderBy(n => n.Key).Select(n => n.Value).ToList();
             var probeTypes = new Dictionary<int, int>();
+            int DocumentProbeType(int probeTypeID)
+            {
+                if (!probeTypes.TryGetValue(probeTypeID, out int probeType))
+                {
+                    var type = MapProbeTypeIdToDetails[probeTypeID];
+                    probeType = probeTypes[probeTypeID] = document.AddNewProbeType(name: type.name, numberOfDecimalPlaces: type.numberOfDecimalPlaces, probeImage: type.probeImage,
+                        mayAlterTrim: type.mayAlterTrim, mayAlterLimits: type.mayAlterLimits, isGuaranteedSimultaneous: type.isGuaranteedSimultaneous, mayAlterName: type.mayAlterName).Value;
+                }
+                return probeType;
+            }
+            int? inputType = null;
             var probeMapping = new ConcurrentDictionary<int, int>();
             foreach (var probeID in readings.Select(r => r.probeID).Distinct())
             {
-                if (!MapProbeIdToDetails.TryGetValue(probeID, out cachedProbeInformation probe))
-                    continue;
-                if (!probeTypes.TryGetValue(probe.probeTypeID, out int probeType))
+                if (sourceProbes.Contains(probeID) && MapProbeIdToDetails.TryGetValue(probeID, out cachedProbeInformation probe))
                 {
-                    var type = MapProbeTypeIdToDetails[probe.probeTypeID];
-                    probeType = probeTypes[probe.probeTypeID] = document.AddNewProbeType(name: type.name, numberOfDecimalPlaces: type.numberOfDecimalPlaces, probeImage: type.probeImage,
-                        mayAlterTrim: type.mayAlterTrim, mayAlterLimits: type.mayAlterLimits, isGuaranteedSimultaneous: type.isGuaranteedSimultaneous, mayAlterName: type.mayAlterName).Value;
+                    probeMapping[probeID] = document.AddNewProbe(name: string.IsNullOrEmpty(probe.Name) ? probe.SerialNumber : probe.Name, serialNumber: probe.SerialNumber,
+                        probeType: document.RequestProbeTypeInformation(DocumentProbeType(probe.probeTypeID)), probeTemperature: probe.LastReading, probeTemperatureLastUpdated: probe.LastReadingTime,
+                        highLimit: probe.HighLimit, lowLimit: probe.LowLimit, trimTemperature: probe.trim, lastTrimTime: probe.time, probeClasssOfInstrument: probe.ClassOfProbeType,
+                        simultaneousSample: true, absoluteAlarm: false, connectionStatus: false, highlimitdisabled: probe.HighLimitDisabled, lowlimitdisabled: probe.LowLimitDisabled).Value;
+                    continue;
                 }
-                probeMapping[probeID] = document.AddNewProbe(name: string.IsNullOrEmpty(probe.Name) ? probe.SerialNumber : probe.Name, serialNumber: probe.SerialNumber,
-                    probeType: document.RequestProbeTypeInformation(probeType), probeTemperature: probe.LastReading, probeTemperatureLastUpdated: probe.LastReadingTime,
-                    highLimit: probe.HighLimit, lowLimit: probe.LowLimit, trimTemperature: probe.trim, lastTrimTime: probe.time, probeClasssOfInstrument: probe.ClassOfProbeType,
-                    simultaneousSample: true, absoluteAlarm: false, connectionStatus: false, highlimitdisabled: probe.HighLimitDisabled, lowlimitdisabled: probe.LowLimitDisabled).Value;
+                if (inputType == null && sourceProbeTypes.Any())
+                    inputType = DocumentProbeType(sourceProbeTypes.First());
+                if (inputType == null)
+                {
+                    var image = new MemoryStream();
+                    new Bitmap(32, 32).Save(image, System.Drawing.Imaging.ImageFormat.Png);
+                    inputType = document.AddNewProbeType(information.LoggerType ?? string.Empty, 1, image, false, false, true, false);
+                }
+                var high = information.HighLimits.TryGetValue(probeID, out decimal h) ? h : -6666.6m;
+                var low = information.LowLimits.TryGetValue(probeID, out decimal l) ? l : -6666.6m;
+                information.HighAlarmDisabled.TryGetValue(probeID, out bool highDisabled);
+                information.LowAlarmDisabled.TryGetValue(probeID, out bool lowDisabled);
+                information.readingTrims.TryGetValue(probeID, out decimal trim);
+                information.readingTrimsSetAt.TryGetValue(probeID, out DateTime trimSetAt);
+                probeMapping[probeID] = document.AddNewProbe(name: inputNames.ElementAtOrDefault(probeID), serialNumber: information.LoggerSerialNumber + ":" + probeID,
+                    probeType: document.RequestProbeTypeInformation(inputType.Value), probeTemperature: -6666.66m, probeTemperatureLastUpdated: DateTime.MinValue,
+                    highLimit: high, lowLimit: low, trimTemperature: trim, lastTrimTime: trimSetAt, probeClasssOfInstrument: ProbeTypeClass.Temperature,
+                    simultaneousSample: true, absoluteAlarm: false, connectionStatus: false, highlimitdisabled: highDisabled || high == -6666.6m, lowlimitdisabled: lowDisabled || low == -6666.6m).Value;
             }
-            document.MassAddReadings(readings.Where(r => probeMapping.ContainsKey(r.probeID)).ToList(), probeMapping);
+            document.MassAddReadings(readings, probeMapping);
             document.SetAddInSettings(SpecialGuids.LogAdditionalInformation, additionalInformation);
             if (logs != null)
                 document.SetAddInSettings(SpecialGuids.LogRangesAdditionalInformation, System.Text.Json.JsonSerializer.Serialize(logs.ToList()));

@@ -42,6 +42,9 @@ namespace TORLANOR.ThermaDataStudio.Standard
             /// <summary>The ID the add-in's windows are shown under.</summary>
             public Guid AddInID { get; }
 
+            /// <summary>The probe types and probes the add-in registered: its downloads keep its own live probes.</summary>
+            private readonly System.Collections.Concurrent.ConcurrentQueue<int> probeTypeIDs = new System.Collections.Concurrent.ConcurrentQueue<int>(), probeIDs = new System.Collections.Concurrent.ConcurrentQueue<int>();
+
             #region Events raised to the add-in
             public event EventHandler<ButtonStateChangedEventArgs> ButtonStateChangeOccured;
             public event EventHandler<CommonEventsEventArgs> DocumentActivated;
@@ -235,12 +238,16 @@ namespace TORLANOR.ThermaDataStudio.Standard
             public int SignalNewProbeType(string typeName, MemoryStream probeImage, int maximumNoDecimalPlaces, bool isGuaranteedSimultaneous,
                 bool viewerMayAlterName, bool viewerMayAlterAlarmLimits, bool viewerMayAlterTrim, decimal highestLegalValue, decimal lowestLegalValue)
             {
-                return controller.AddNewProbeType(typeName, maximumNoDecimalPlaces, probeImage, viewerMayAlterTrim, viewerMayAlterAlarmLimits, isGuaranteedSimultaneous, viewerMayAlterName, highestLegalValue, lowestLegalValue);
+                var probeTypeID = controller.AddNewProbeType(typeName, maximumNoDecimalPlaces, probeImage, viewerMayAlterTrim, viewerMayAlterAlarmLimits, isGuaranteedSimultaneous, viewerMayAlterName, highestLegalValue, lowestLegalValue);
+                probeTypeIDs.Enqueue(probeTypeID);
+                return probeTypeID;
             }
 
             public int SignalProbeAddition(int probeTypeID, string serialNumber, DateTime lastCalibrationDate, int probeTypeClass)
             {
-                return controller.SignalProbeAddition(probeTypeID, serialNumber, lastCalibrationDate, (ProbeTypeClass)probeTypeClass);
+                var probeID = controller.SignalProbeAddition(probeTypeID, serialNumber, lastCalibrationDate, (ProbeTypeClass)probeTypeClass);
+                probeIDs.Enqueue(probeID);
+                return probeID;
             }
 
             public void SignalProbeRemoval(int probeID)
@@ -284,7 +291,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
             public void MassAddHistoricDataFromMultiLogForNewFile(IList<LegacyHistoricReading> readings, string fileName, string additionalInformation, Dictionary<int, Tuple<DateTime, DateTime>> logs)
             {
                 // Data sources download on their own threads; the new document is made on the window's.
-                Action add = () => controller.MassAddHistoricDataNewFile(readings.Cast<IHistoricReading>().ToList(), fileName, additionalInformation, logs);
+                Action add = () => controller.MassAddHistoricDataNewFile(readings.Cast<IHistoricReading>().ToList(), fileName, additionalInformation, logs, probeIDs, probeTypeIDs);
                 if (controller.theForm != null && controller.theForm.InvokeRequired)
                     controller.theForm.Invoke(add);
                 else
