@@ -222,27 +222,52 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
         }
 
         [Fact]
-        public void A_data_source_download_becomes_a_new_saved_document_with_its_probes_readings_and_log_information()
+        public void A_download_becomes_a_saved_document_of_the_sources_own_live_probes_and_of_inputs_made_probes_from_its_log_information()
         {
             using (var host = new Host())
             {
                 host.Start();
-                int probe = host.AddProbeWithReadings("SN5", 20m);
+                host.AddProbeWithReadings("SN5", 20m);
                 var live = host.Active;
-                var readings = new List<MSDataSource.AddInViews.IHistoricReading> { new DownloadedReading(probe, 4m, new DateTime(2024, 5, 2, 8, 0, 0)), new DownloadedReading(probe, 5m, new DateTime(2024, 5, 2, 8, 10, 0)) };
+                var time = new DateTime(2024, 5, 2, 8, 0, 0);
 
-                new Controller.LegacyAddInHost(host.Controller, Guid.NewGuid()).MassAddHistoricDataFromMultiLogForNewFile(readings, "Lite SN5", "<info/>",
-                    new Dictionary<int, Tuple<DateTime, DateTime>> { { 1, Tuple.Create(readings[0].timeOfReading, readings[1].timeOfReading) } });
+                // A source that registered its input as a live probe (as the TC logger does): the probe is kept.
+                var tc = new Controller.LegacyAddInHost(host.Controller, Guid.NewGuid());
+                int own = tc.SignalProbeAddition(tc.SignalNewProbeType("TC input", new MemoryStream(), 1, false, false, false, false, 1372m, -100m), "D9:1", DateTime.MinValue, 4);
+                var readings = new List<MSDataSource.AddInViews.IHistoricReading> { new DownloadedReading(own, 4m, time), new DownloadedReading(own, 5m, time.AddMinutes(10)) };
+                tc.MassAddHistoricDataFromMultiLogForNewFile(readings, "TC D9", "<info/>", new Dictionary<int, Tuple<DateTime, DateTime>> { { 1, Tuple.Create(time, time.AddMinutes(10)) } });
 
                 var download = host.Active;
                 Assert.NotSame(live, download);
-                Assert.Equal(host.File("Lite SN5.msdb"), download.FileName);
-                Assert.True(File.Exists(download.FileName) && download.IsReadOnly);
-                Assert.Equal("SN5", Assert.Single(download.RequestListOfProbes()).SerialNumber);
-                Assert.Equal(2, download.NumberOfReadings);
-                Assert.Equal(1, live.NumberOfReadings);
+                Assert.Equal(host.File("TC D9.msdb"), download.FileName);
+                Assert.True(download.IsReadOnly);
                 Assert.Equal("<info/>", download.GetAddInSettings(SpecialGuids.LogAdditionalInformation));
                 Assert.Contains("2024-05-02T08:10:00", download.GetAddInSettings(SpecialGuids.LogRangesAdditionalInformation));
+                Assert.Equal(new[] { 4m, 5m }, Assert.Single(host.Reopen(download.FileName)).Value.Item2);
+
+                // A source that registered no live probe: its input IDs (0 is also the other add-in's
+                // live probe SN5) become probes named in input-number order, with limits and trims by ID.
+                var information = new LogAdditionalInformation3 { LoggerSerialNumber = "D7", LoggerType = "4 Channel" };
+                information.InputNames[1] = "Walk-in";
+                information.InputNames[3] = "Freezer";
+                information.HighLimits[0] = 8m;
+                information.LowLimits[0] = 2m;
+                information.HighLimits[1] = -6666.6m;
+                information.LowLimits[1] = -25m;
+                information.LowAlarmDisabled[1] = true;
+                information.readingTrims[0] = 0.2m;
+                readings = new List<MSDataSource.AddInViews.IHistoricReading> { new DownloadedReading(0, 3m, time), new DownloadedReading(1, -19.2m, time), new DownloadedReading(1, -19m, time.AddMinutes(10)) };
+                new Controller.LegacyAddInHost(host.Controller, Guid.NewGuid()).MassAddHistoricDataNewFile(readings, "Logger D7", information.Serialize());
+
+                var probes = host.Reopen(host.File("Logger D7.msdb"));
+                Assert.Equal(new[] { "D7:0", "D7:1" }, probes.Keys.OrderBy(k => k));
+                var walkIn = probes["D7:0"].Item1;
+                Assert.Equal(("WALK-IN", 8m, 2m, false, false, 0.2m), (walkIn.Name, walkIn.HighLimit, walkIn.LowLimit, walkIn.HighLimitDisabled, walkIn.LowLimitDisabled, walkIn.Offset));
+                Assert.Equal(new[] { 3.2m }, probes["D7:0"].Item2);
+                var freezer = probes["D7:1"].Item1;
+                Assert.Equal(("FREEZER", true, true, 0m), (freezer.Name, freezer.HighLimitDisabled, freezer.LowLimitDisabled, freezer.Offset));
+                Assert.Equal(new[] { -19.2m, -19.0m }, probes["D7:1"].Item2);
+                Assert.Equal(1, live.NumberOfReadings);
             }
         }
 

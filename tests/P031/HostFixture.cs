@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Extensions.Configuration;
@@ -128,6 +129,18 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
                 time = time.AddMinutes(1);
             }
             return probe;
+        }
+
+        /// <summary>
+        /// A saved file opened again in the program: its probes by serial number, each with the
+        /// values of its readings in time order.
+        /// </summary>
+        public Dictionary<string, Tuple<ProbeInformation, decimal[]>> Reopen(string file)
+        {
+            Controller.OpenFile(file, false);
+            var readings = Active.GetAllReadings();
+            return Active.RequestListOfProbes().Cast<ProbeInformation>().ToDictionary(p => p.SerialNumber,
+                p => Tuple.Create(p, readings.Where(r => r.iProbeID == p.iProbeID).Select(r => r.Reading).ToArray()));
         }
 
         public void Dispose()
