@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Text;
 using Microsoft.Win32;
@@ -131,25 +132,34 @@ namespace TORLANOR.ThermaDataStudio.Tests.P013
         }
 
         [Fact]
-        public void Download_of_several_logs_goes_to_the_hosts_multi_log_new_file()
+        public void Download_of_several_logs_becomes_a_saved_document_with_each_enabled_input_as_a_probe()
         {
             using (var rig = new FourInputRig())
             {
                 var settings = FourInputRig.Run(new GetSettingsOperation(rig.Device)).Settings.CloneAsWriteable();
                 settings.MultipleLogsAllowed = true;
                 foreach (IWriteableSensorSettings sensor in settings.Sensors)
-                    sensor.InputEnabled = true;
+                    sensor.InputEnabled = sensor != settings.Sensors[1];
+                var input3 = (IWriteableSensorSettings)settings.Sensors[2];
+                input3.SensorName = "Freezer";
+                input3.HighLimit = ReadingValue.DegC(30m);
+                input3.HighAlarmEnabled = true;
                 FourInputRig.Run(new SetSettingsOperation(settings, rig.Device));
                 rig.Mock.GenerateFortnightLog();
                 var total = Status(rig).TotalLogReadings;
 
                 rig.AddIn.DownloadLogger(rig.Connection);
-                FourInputRig.WaitFor(() => rig.AddInHost.NewFiles.Count > 0);
+                FourInputRig.WaitFor(() => rig.Studio.Documents.Values.Any(d => d.IsReadOnly));
 
-                var file = Assert.Single(rig.AddInHost.NewFiles);
-                Assert.Equal(4 * total, (uint)file.Item1.Count);
-                Assert.StartsWith("4 Channel Logger (", file.Item2);
-                Assert.Single(file.Item3);
+                var file = rig.Studio.Documents.Values.Single(d => d.IsReadOnly);
+                Assert.StartsWith("4 Channel Logger (", Path.GetFileName(file.FileName));
+                Assert.Contains("\"Item1\"", file.GetAddInSettings(SpecialGuids.LogRangesAdditionalInformation));
+                var probes = rig.Studio.Reopen(file.FileName).Values.OrderBy(p => p.Item1.SerialNumber).ToList();
+                Assert.Equal(new[] { "INPUT 1", "FREEZER", "INPUT 4" }, probes.Select(p => p.Item1.Name));
+                Assert.All(probes, p => Assert.Equal(total, (uint)p.Item2.Length));
+                Assert.Equal(new[] { 4m, 21m, 65m }, probes.Select(p => Math.Round(p.Item2.Average())));
+                Assert.Equal((30m, false, true), (probes[1].Item1.HighLimit, probes[1].Item1.HighLimitDisabled, probes[1].Item1.LowLimitDisabled));
+                Assert.True(probes[0].Item1.HighLimitDisabled);
             }
         }
 

@@ -20,26 +20,6 @@ using Xunit;
 
 namespace TORLANOR.ThermaDataStudio.Tests.P013
 {
-    /// <summary>The program's legacy host, recording the new documents the add-in asks for.</summary>
-    internal class RecordingHost : Controller.LegacyAddInHost, IMSDataSourceHost12, IMSDataSourceHost
-    {
-        public readonly List<Tuple<IList<IHistoricReading>, string, Dictionary<int, Tuple<DateTime, DateTime>>>> NewFiles = new List<Tuple<IList<IHistoricReading>, string, Dictionary<int, Tuple<DateTime, DateTime>>>>();
-
-        public RecordingHost(Controller controller) : base(controller, Guid.NewGuid())
-        {
-        }
-
-        public new void MassAddHistoricDataNewFile(IList<IHistoricReading> readings, string fileName, string additionalInformation)
-        {
-            lock (NewFiles) NewFiles.Add(Tuple.Create(readings, fileName, (Dictionary<int, Tuple<DateTime, DateTime>>)null));
-        }
-
-        public new void MassAddHistoricDataFromMultiLogForNewFile(IList<IHistoricReading> readings, string fileName, string additionalInformation, Dictionary<int, Tuple<DateTime, DateTime>> logs)
-        {
-            lock (NewFiles) NewFiles.Add(Tuple.Create(readings, fileName, logs));
-        }
-    }
-
     /// <summary>
     /// The program started, the add-in initialised on its host with the simulated logger plugged in; message boxes
     /// are answered with Reply (recorded in Shown). The logger's state is put back afterwards.
@@ -48,7 +28,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P013
     {
         public const string DevicePath = @"\\?\hid#vid_0483&pid_a35d#sim4ch0001#{4d1e55b2-f16f-11cf-88cb-001111000030}";
         public readonly Host Studio = new Host();
-        public readonly RecordingHost AddInHost;
+        public readonly Controller.LegacyAddInHost AddInHost;
         public readonly FourChannelDataSource AddIn = new FourChannelDataSource();
         public readonly IHidDevice Device = HidDevices.GetDevice(DevicePath);
         public readonly List<string> Shown = new List<string>();
@@ -80,7 +60,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P013
             saved = Mock.GetState();
             Mock.SetState("Connected=True");
             Studio.Start();
-            AddInHost = new RecordingHost(Studio.Controller);
+            AddInHost = new Controller.LegacyAddInHost(Studio.Controller, Guid.NewGuid());
             Assert.True(AddIn.InitialiseDataSource(AddInHost, false, UnitsType.DegreesC));
             answer.Tick += (s, e) =>
             {
