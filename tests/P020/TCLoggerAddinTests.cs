@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -8,6 +9,8 @@ using MSDataSource.AddInViews;
 using TCLogger;
 using TORLANOR.GALLAVIA;
 using TORLANOR.ThermaDataLogger.Thermocouple;
+using TORLANOR.ThermaDataStudio.Standard;
+using TORLANOR.ThermaDataStudio.Tests.P031;
 using Xunit;
 
 namespace TORLANOR.ThermaDataStudio.Tests.P020
@@ -109,18 +112,23 @@ namespace TORLANOR.ThermaDataStudio.Tests.P020
         }
 
         [Fact]
-        public void DownloadPutsTheReadingsOfBothInputsInANewDocument()
+        public void DownloadPutsTheReadingsOfBothInputsInANewSavedDocument()
         {
-            Press(GetData);
+            using (var studio = new Host())
+            using (var downloader = new TCLoggerAddin())
+            {
+                studio.Start();
+                Assert.True(downloader.InitialiseDataSource(new Controller.LegacyAddInHost(studio.Controller, Guid.NewGuid()), false, UnitsType.DegreesC));
+                Field<System.Timers.Timer>(downloader, "theTimer").Enabled = false;
+                downloader.ButtonStateChangeOccured(GetData, true);
 
-            var document = host.Documents.Single();
-            Assert.StartsWith("SIMULATED TC(", document.Item2);
-            Assert.EndsWith(").msdb", document.Item2);
-            Assert.Equal(new[] { "D12430001:1", "D12430001:2" }, host.Probes);
-            Assert.Equal(300, document.Item1.Count(r => r.probeID == 1));
-            Assert.Equal(300, document.Item1.Count(r => r.probeID == 2));
-            var first = document.Item1.Where(r => r.timeOfReading == document.Item1.Min(m => m.timeOfReading)).OrderBy(r => r.probeID).ToList();
-            Assert.Equal(first[0].reading + 1.5m, first[1].reading);
+                var file = studio.Documents.Values.Single(d => d.IsReadOnly).FileName;
+                Assert.StartsWith("SIMULATED TC(", Path.GetFileName(file));
+                var probes = studio.Reopen(file);
+                Assert.Equal(new[] { "D12430001:1", "D12430001:2" }, probes.Keys.OrderBy(k => k));
+                Assert.All(probes.Values, p => Assert.Equal(300, p.Item2.Length));
+                Assert.Equal(probes["D12430001:1"].Item2[0] + 1.5m, probes["D12430001:2"].Item2[0]);
+            }
         }
 
         [Fact]

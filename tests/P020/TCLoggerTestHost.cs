@@ -12,13 +12,12 @@ namespace TORLANOR.ThermaDataStudio.Tests.P020
 {
     /// <summary>
     /// The host side the TC add-in talks to: display format in °C, probes numbered as registered,
-    /// downloaded documents kept.
+    /// downloads dropped.
     /// </summary>
     internal class TCLoggerTestHost : IMSDataSourceHost3, ITellYouWhichTargetAudience, IMSReadingFormat2
     {
         private readonly Form window = new Form();
         public readonly List<string> Probes = new List<string>();
-        public readonly List<Tuple<IList<IHistoricReading>, string>> Documents = new List<Tuple<IList<IHistoricReading>, string>>();
 
         /// <summary>
         /// Puts a fresh simulated logger on the bus in place of any other.
@@ -41,7 +40,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P020
         public void SignalNewReading(decimal reading, DateTime time, int probeID) { }
         public void UpdateProbeName(int probeID, string name) { }
         public void UpdateProbeInformation(int probeID, decimal highLimit, decimal lowLimit, decimal offset, DateTime lastCalibrationDate) { }
-        public void MassAddHistoricDataNewFile(IList<IHistoricReading> readings, string fileName, string additionalInformation) => Documents.Add(Tuple.Create(readings, fileName));
+        public void MassAddHistoricDataNewFile(IList<IHistoricReading> readings, string fileName, string additionalInformation) { }
         public void UpdateProgress(bool showProgress, int position, int maximum) { }
         public bool IsAnTORLANORBuild() => true;
         public TargetAudience GetTargetAudience() => TargetAudience.Technical;
