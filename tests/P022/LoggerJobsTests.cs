@@ -1,9 +1,14 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Win32;
 using MSDataSource.AddInViews;
 using SimulatedThermaDataLogger;
 using ThermaDataLoggerAddIn;
+using TORLANOR.ThermaDataLogger.MK1_MK2;
+using TORLANOR.ThermaDataStudio.Standard;
+using TORLANOR.ThermaDataStudio.Tests.P031;
 using Xunit;
 
 namespace TORLANOR.ThermaDataStudio.Tests.P022
@@ -126,26 +131,38 @@ namespace TORLANOR.ThermaDataStudio.Tests.P022
         }
 
         [Fact]
-        public void Job5_GetDataTaskDownloadsTheReadingsWithTheirTimes()
+        public void Job5_GetDataBecomesASavedDocumentWithEachInputAsAProbe()
         {
-            using (var logger = new SimulatedLoggerMk2(NewSerial(), 0x10))
+            using (var studio = new Host())
+            using (var mk2 = new SimulatedLoggerMk2(NewSerial(), 0x12))
+            using (var mk1 = new SimulatedLoggerMk1(NewSerial()))
             {
+                studio.Start();
+                var source = new ThermaDataLoggerDataSource();
+                Assert.True(source.InitialiseDataSource(new Controller.LegacyAddInHost(studio.Controller, Guid.NewGuid()), false, UnitsType.DegreesC));
+                // what the "New Document" button does once its CommunicationDialog (WPF) has run the tasks
+                Action<ILogger> newDocument = logger => typeof(ThermaDataLoggerDataSource).GetMethod("NewDocument", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(source, new object[] { logger });
+
                 foreach (short tenths in new short[] { 215, -200, 300 })
                 {
-                    logger.Readings(1).Add(tenths);
+                    mk2.Readings(1).Add(tenths);
+                    mk2.Readings(2).Add((short)(tenths / 5));
                 }
-                logger.LogStartTime = new DateTime(2024, 3, 1, 8, 0, 0);
-                var connection = Mk2(logger);
-                int progress = 0;
-                var getData = new GetDataTask();
-                getData.ProgressChanged += (s, e) => progress = ((DataReceivedEventArgs)e).Percentage;
-                Run(connection, new GetStatusTask(false), getData);
-                var readings = connection.Logger.Readings;
-                Assert.Equal(new[] { 21.5m, -20.0m, 30.0m }, readings.Select(r => r.reading));
-                Assert.Equal(new DateTime(2024, 3, 1, 8, 2, 0), readings[2].timeOfReading);
-                Assert.Equal(100, progress);
-                Assert.Equal(logger.SerialNumber, connection.Logger.LogAdditionalInfo.LoggerSerialNumber);
-                Assert.Equal("ThermaDataLogger TB", connection.Logger.LogAdditionalInfo.LoggerType);
+                newDocument(Run(Mk2(mk2), new GetSettingsTask(), new GetDataTask()));
+                var probes = studio.Reopen(studio.Active.FileName);
+                Assert.Equal(2, probes.Count);
+                var input1 = probes[mk2.SerialNumber + ":0"];
+                Assert.Equal((85m, -40m), (input1.Item1.HighLimit, input1.Item1.LowLimit));
+                Assert.Equal(new[] { 21.5m, -20.0m, 30.0m }, input1.Item2);
+                var input2 = probes[mk2.SerialNumber + ":1"];
+                Assert.Equal((125m, -40m), (input2.Item1.HighLimit, input2.Item1.LowLimit));
+                Assert.Equal(new[] { 4.3m, -4.0m, 6.0m }, input2.Item2);
+
+                // a Mk1 has no serial number: "n/a"
+                mk1.Log(20m, 21m, 22m);
+                newDocument(Run(Open(mk1), new GetSettingsTask(), new GetDataTask(), new ClosePortTask()));
+                Assert.StartsWith("ThermaDataLogger n-a ", Path.GetFileName(studio.Active.FileName));
+                Assert.Equal(new[] { 20m, 21m, 22m }, Assert.Single(studio.Reopen(studio.Active.FileName)).Value.Item2);
             }
         }
 

@@ -189,11 +189,20 @@ namespace TORLANOR.ThermaDataLogger.MK1_MK2
             var connection = RunTasks(new GetSettingsTask(), new GetDataTask());
             if (connection != null)
             {
-                var logger = connection.Logger;
-                var writer = new StringWriter();
-                new XmlSerializer(typeof(LogAdditionalInformation)).Serialize(writer, logger.LogAdditionalInfo);
-                _host.MassAddHistoricDataNewFile(logger.Readings, Resources.AddInName + " " + logger.Info.SerialNumber + " " + DateTime.Now.ToString("yyyy-MM-dd HHmm"), writer.ToString());
+                NewDocument(connection.Logger);
             }
+        }
+
+        /// <summary>
+        /// Hands the downloaded readings and the logger's details to the host as a new document, named after the
+        /// serial number (a Mk1's "n/a" with its "/" made a "-") and the time.
+        /// </summary>
+        private void NewDocument(ILogger logger)
+        {
+            var writer = new StringWriter();
+            new XmlSerializer(typeof(LogAdditionalInformation)).Serialize(writer, logger.LogAdditionalInfo);
+            var name = Resources.AddInName + " " + logger.Info.SerialNumber + " " + DateTime.Now.ToString("yyyy-MM-dd HHmm");
+            _host.MassAddHistoricDataNewFile(logger.Readings, string.Join("-", name.Split(Path.GetInvalidFileNameChars())), writer.ToString());
         }
 
         /// <summary>
