@@ -85,7 +85,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P005
         /// </summary>
         public static void Complete(System.Threading.Tasks.Task task)
         {
-            WaitFor(() => task.IsCompleted);
+            Xunit.Assert.True(WaitFor(() => task.IsCompleted, 60000));
             task.Wait();
         }
 
