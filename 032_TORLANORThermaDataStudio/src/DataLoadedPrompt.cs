@@ -94,7 +94,6 @@ namespace TORLANOR.ThermaDataStudio
 			tlpMain.Controls.Add(lblDescription);
 			tlpMain.Controls.Add(lblDescription2);
 			tlpMain.Controls.Add(lblDescription3);
-			tlpMain.Controls.Add(ContinueButton);
 			tlpMain.Dock = System.Windows.Forms.DockStyle.Fill;
 			tlpMain.Location = new System.Drawing.Point(0, 0);
 			tlpMain.Margin = new System.Windows.Forms.Padding(48, 22, 48, 22);
@@ -122,6 +121,7 @@ namespace TORLANOR.ThermaDataStudio
 			tlpMain.SetColumnSpan(tablePanel1, 3);
 			tablePanel1.Controls.Add(ChangeDefaultButton);
 			tablePanel1.Controls.Add(SaveAsButton);
+			tablePanel1.Controls.Add(ContinueButton);
 			tablePanel1.Dock = System.Windows.Forms.DockStyle.Fill;
 			tablePanel1.Location = new System.Drawing.Point(3, 147);
 			tablePanel1.Name = "tablePanel1";
@@ -200,15 +200,16 @@ namespace TORLANOR.ThermaDataStudio
 			// 
 			// ContinueButton
 			// 
-			ContinueButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom;
-			tlpMain.SetColumn(ContinueButton, 2);
-			ContinueButton.Location = new System.Drawing.Point(422, 168);
-			ContinueButton.Margin = new System.Windows.Forms.Padding(48, 22, 48, 22);
+			// In the button row's free last column: the outer table's cell is the button row's own.
+			tablePanel1.SetColumn(ContinueButton, 3);
+			ContinueButton.Dock = System.Windows.Forms.DockStyle.Top;
+			ContinueButton.Location = new System.Drawing.Point(420, 3);
+			ContinueButton.MinimumSize = new System.Drawing.Size(0, 29);
 			ContinueButton.Name = "ContinueButton";
-			ContinueButton.Size = new System.Drawing.Size(29, 0);
+			ContinueButton.Size = new System.Drawing.Size(70, 29);
 			ContinueButton.TabIndex = 5;
 			ContinueButton.Text = "Continue";
-			tlpMain.SetRow(ContinueButton, 3);
+			tablePanel1.SetRow(ContinueButton, 0);
 			ContinueButton.Click += ContinueButton_Click;
 			// 
 			// DataLoadedPrompt

@@ -94,6 +94,12 @@ namespace TORLANOR.ThermaDataStudio
             tools.DropDownItems.Add(Item("&Options...", (s, e) => OptionsClicked?.Invoke(this, EventArgs.Empty)));
             var window = new ToolStripMenuItem("&Window");
             menu.MdiWindowListItem = window;
+            // Mono can keep a closed child in the list (choosing it throws): the list is rebuilt as it opens.
+            window.DropDownOpening += (s, e) =>
+            {
+                menu.MdiWindowListItem = null;
+                menu.MdiWindowListItem = window;
+            };
             var help = new ToolStripMenuItem("&Help");
             help.DropDownItems.Add(Item("&Help", (s, e) => HelpButtonClicked?.Invoke(this, new CancelEventArgs()), Keys.F1));
             help.DropDownItems.Add(Item("&FAQ", (s, e) => FAQClicked?.Invoke(this, EventArgs.Empty)));
@@ -101,6 +107,8 @@ namespace TORLANOR.ThermaDataStudio
             help.DropDownItems.Add(Item("&About", (s, e) => InformationClicked?.Invoke(this, EventArgs.Empty)));
             menu.Items.AddRange(new ToolStripItem[] { file, tools, window, help, searchBox, searchResults });
             searchBox.KeyDown += SearchBox_KeyDown;
+            // Mono's menu gives a text box the width it is offered (none): the box keeps a width of its own.
+            searchBox.TextBox.MinimumSize = new Size(160, 0);
 
             statusBar.Items.Add(statusText);
             statusBar.Items.Add(progress);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
@@ -32,7 +33,22 @@ namespace TORLANOR.ThermaDataStudio.Win32
 
         public Controller.LegacyAddInHost Host { get; }
 
-        public IEnumerable<SearchToPlaceHint> Hints => new SearchToPlaceHint[0];
+        /// <summary>
+        /// The add-in's own search entries (IProvideSearchHints) as hints of this extension, each with
+        /// an id made from this add-in's id and the entry's first line, so it stays the same at every start.
+        /// </summary>
+        public IEnumerable<SearchToPlaceHint> Hints => NativeHints.Select(h => new SearchToPlaceHint
+        {
+            ExtensionID = Id,
+            UniqueSearchID = HintId(h),
+            DisplayLine1 = h.DisplayLine1,
+            DisplayLine2 = h.DisplayLine2,
+            StringsToMatch = h.StringsToMatch,
+        });
+
+        private IEnumerable<Help.INativeSearchPlaceToHint> NativeHints => (AddIn as Help.IProvideSearchHints)?.Hints ?? new List<Help.INativeSearchPlaceToHint>();
+
+        private Guid HintId(Help.INativeSearchPlaceToHint hint) => GuidOf(Id + hint.DisplayLine1);
 
         public string Name => AddIn.GetType().Assembly.GetName().Name;
 
@@ -45,8 +61,10 @@ namespace TORLANOR.ThermaDataStudio.Win32
             return Task.FromResult(0);
         }
 
+        /// <summary>Runs the action of the add-in's entry that the chosen hint was made from.</summary>
         public Task ExecuteSearchHintAsync(Guid hintID)
         {
+            NativeHints.FirstOrDefault(h => HintId(h) == hintID)?.Execute();
             return Task.FromResult(0);
         }
 
@@ -92,9 +110,14 @@ namespace TORLANOR.ThermaDataStudio.Win32
             var guid = type.Assembly.GetCustomAttribute<GuidAttribute>();
             if (guid != null)
                 return new Guid(guid.Value);
+            return GuidOf(type.FullName);
+        }
+
+        private static Guid GuidOf(string name)
+        {
             using (var md5 = System.Security.Cryptography.MD5.Create())
             {
-                return new Guid(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(type.FullName)));
+                return new Guid(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(name)));
             }
         }
     }

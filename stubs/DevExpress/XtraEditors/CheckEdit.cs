@@ -8,6 +8,18 @@ namespace DevExpress.XtraEditors
 
         public DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit Properties => properties ?? (properties = new DevExpress.XtraEditors.Repository.RepositoryItemCheckEdit(this));
 
+        public CheckEdit()
+        {
+            AutoCheck = false;
+        }
+
+        /// <summary>As DevExpress raises them: Click first, then the check changes (CheckedChanged).</summary>
+        protected override void OnClick(System.EventArgs e)
+        {
+            base.OnClick(e);
+            Checked = !Checked;
+        }
+
         public object EditValue
         {
             get { return Checked; }

@@ -4,6 +4,12 @@ namespace DevExpress.XtraEditors
 {
     public class LabelControl : System.Windows.Forms.Label
     {
+        /// <summary>In DevExpress's default size mode the label takes the size of its text.</summary>
+        public LabelControl()
+        {
+            AutoSize = true;
+        }
+
         private DevExpress.Utils.AppearanceObject appearance;
 
         public DevExpress.Utils.AppearanceObject Appearance => appearance ?? (appearance = new DevExpress.Utils.AppearanceObject(this));

@@ -13,5 +13,8 @@ namespace DevExpress.XtraEditors
         public DevExpress.Utils.AppearanceObject Appearance => appearance ?? (appearance = new DevExpress.Utils.AppearanceObject(this));
 
         public DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new DevExpress.LookAndFeel.UserLookAndFeel();
+
+        /// <summary>The form's DPI, read from its graphics (mono's WinForms has no Control.DeviceDpi).</summary>
+        public new int DeviceDpi => XtraUserControl.DpiOf(this);
     }
 }

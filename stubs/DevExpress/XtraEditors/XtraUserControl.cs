@@ -9,13 +9,12 @@ namespace DevExpress.XtraEditors
         public DevExpress.Utils.AppearanceObject Appearance => appearance ?? (appearance = new DevExpress.Utils.AppearanceObject(this));
 
         /// <summary>The control's DPI, read from its graphics (mono's WinForms has no Control.DeviceDpi).</summary>
-        public new int DeviceDpi
+        public new int DeviceDpi => DpiOf(this);
+
+        internal static int DpiOf(System.Windows.Forms.Control control)
         {
-            get
-            {
-                using (var graphics = CreateGraphics())
-                    return (int)graphics.DpiX;
-            }
+            using (var graphics = control.CreateGraphics())
+                return (int)graphics.DpiX;
         }
     }
 }

@@ -433,7 +433,7 @@ namespace TORLANOR.ThermaDataStudio.Win32.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ThermaData Database (*.tdd)|*.tdd.
+        ///   Looks up a localized string similar to ThermaData Studio Document (*.msdb)|*.msdb.
         /// </summary>
         internal static string MSDB_FILE_FILTER {
             get {
