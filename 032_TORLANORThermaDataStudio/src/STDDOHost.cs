@@ -13,7 +13,7 @@ namespace TORLANOR.ThermaDataStudio
     /// descriptions and pictures: it takes their calls and acts on none, so these copies never
     /// add probes or readings to the open documents.
     /// </summary>
-    internal class STDDOHost : IMSDataSourceHost, IMSDataViewersHost
+    internal class STDDOHost : IMSDataSourceHost, IMSDataViewersHost, Help.ITellYouWhichTargetAudience
     {
         private readonly Help.TargetAudience audience;
 
@@ -29,6 +29,8 @@ namespace TORLANOR.ThermaDataStudio
         public event EventHandler<CommonEventsEventArgs> ControlLostFocus;
         public event EventHandler<CommonEventsEventArgs> Print;
         public event EventHandler<CommonEventsEventArgs> PrintPreview;
+
+        public Help.TargetAudience GetTargetAudience() => audience;
 
         public IMSReadingFormat RequestDisplayFormat() => null;
 

@@ -20,14 +20,23 @@ namespace TORLANOR.ThermaDataStudio.Tests.P032
     /// A legacy data source as an add-in assembly holds it: marked [AddIn], one button.
     /// </summary>
     [AddIn("Test data source")]
-    public class TestDataSource : IMSDataSource, ISupportTurningOnOff
+    public class TestDataSource : IMSDataSource, ISupportTurningOnOff, Help.IProvideSearchHints
     {
         public static readonly Guid ButtonID = new Guid("6E9A3C1B-5D2F-4B7A-9C0E-1A2B3C4D5E6F");
         public static TestDataSource Last;
         public IMSDataSourceHost Host;
         public readonly List<Guid> Clicks = new List<Guid>();
+        public int Calibrations;
 
-        public TestDataSource() { Last = this; }
+        public TestDataSource()
+        {
+            Last = this;
+            Hints = new List<Help.INativeSearchPlaceToHint>
+            {
+                new Help.NativeSearchPlaceToHint<EventArgs>(Guid.Empty, "Calibrate", "Calibrate the test instrument", new[] { "Calibrate", "Trim" }, (s, e) => Calibrations++),
+            };
+        }
+        public IList<Help.INativeSearchPlaceToHint> Hints { get; }
         public IList<IButtonRequestObject> Buttons { get; } = new List<IButtonRequestObject> { new ButtonRequestObject(ButtonID, null, false, true, false, "Download", "Test", true) };
         public bool InhibitReadings { get; set; }
         public string Name => "Test data source";
@@ -148,6 +157,29 @@ namespace TORLANOR.ThermaDataStudio.Tests.P032
                     host.Start();
                     Assert.Null(TestDataSource.Last);
                     Assert.DoesNotContain(host.Controller.ListOfAddIns, a => a is LegacyAddIn);
+                }
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void A_legacy_add_ins_search_entry_is_found_by_its_words_and_choosing_it_runs_its_action()
+        {
+            var folder = PlaceAddIn();
+            try
+            {
+                using (var host = new Host())
+                {
+                    host.Start();
+                    var hint = host.Controller.SearchStudioHints("calib").Single();
+                    Assert.Equal("Calibrate the test instrument", hint.DisplayLine2);
+                    Assert.Equal(hint.UniqueSearchID, host.Controller.SearchStudioHints("trim").Single().UniqueSearchID);
+
+                    host.Controller.ExecuteHint(hint, "calib");
+                    Assert.Equal(1, TestDataSource.Last.Calibrations);
                 }
             }
             finally

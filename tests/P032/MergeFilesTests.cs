@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
+using System.IO;
 using System.Linq;
-using System.Reflection;
+using System.Windows.Forms;
 using Microsoft.Extensions.Logging;
 using TORLANOR.ThermaDataStudio.Tests.P031;
 using Xunit;
@@ -15,7 +15,34 @@ namespace TORLANOR.ThermaDataStudio.Tests.P032
     /// </summary>
     public class MergeFilesTests
     {
-        static object Private(object o, string name) => o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        static IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        /// <summary>Answers the next file dialog as a user does: types the name and presses Open or Save.</summary>
+        static void AnswerFileDialog(string name)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    var button = All(form).OfType<Button>().FirstOrDefault(b => b.Visible && (b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save"));
+                    if (button != null)
+                    {
+                        timer.Dispose();
+                        All(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = name;
+                        button.PerformClick();
+                        return;
+                    }
+                }
+            };
+            timer.Start();
+        }
+
+        static void Click(Form form, string button, string answer)
+        {
+            AnswerFileDialog(answer);
+            ((Button)form.Controls.Find(button, true).Single()).PerformClick();
+        }
 
         [Fact]
         public void Merge_writes_every_probe_of_every_file_with_readings_in_time_order()
@@ -29,28 +56,23 @@ namespace TORLANOR.ThermaDataStudio.Tests.P032
                 host.Active.Save(first, false);
                 host.Click("Close");
                 host.Controller.RequestNewDocument();
-                int probe = host.AddProbeWithReadings("SN-B", 30m);
+                host.AddProbeWithReadings("SN-B", 30m);
                 host.Active.Save(second, false);
 
-                var merged = host.File("merged.msdb");
                 string opened = null;
                 using (var form = new MergeFilesForm(f => opened = f, () => host.Controller.ListOfAddIns, new LoggerFactory(), host.Format, host.Forms, host.Configuration))
                 {
-                    var documents = (List<Document>)Private(form, "documents");
-                    foreach (var file in new[] { second, first })
-                    {
-                        var source = new Document(host.Format, System.Drawing.Color.Blue, null, null, host.Forms, new LoggerFactory().CreateLogger<Document>(), host.Configuration);
-                        source.Load(file, null);
-                        documents.Add(source);
-                    }
-                    // As the Merge button counts them: readings times probes, the progress total.
-                    typeof(MergeFilesForm).GetField("_totalNumberOfReadings", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .SetValue(form, documents.Sum(d => (int)d.NumberOfReadings * d.RequestListOfProbes().Count));
-                    typeof(MergeFilesForm).GetField("_outputFileName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, merged);
-                    typeof(MergeFilesForm).GetMethod("backgroundWorker1_DoWork", BindingFlags.NonPublic | BindingFlags.Instance)
-                        .Invoke(form, new object[] { new BackgroundWorker(), new DoWorkEventArgs(null) });
+                    form.Show();
+                    Click(form, "buttonAdd", second);
+                    Click(form, "buttonAdd", first);
+                    // Saved under the name typed, with the extension of the dialog's document type.
+                    Click(form, "buttonMerge", host.File("merged"));
+                    for (var end = DateTime.Now.AddSeconds(20); opened == null && DateTime.Now < end;)
+                        Application.DoEvents();
                 }
 
+                var merged = host.File("merged.msdb");
+                Assert.Equal(merged, opened);
                 host.Controller.OpenFile(merged, false);
                 var result = host.Documents.Values.Single(d => d.FileName == merged);
                 Assert.Equal(new[] { "SN-A", "SN-B" }, result.RequestListOfProbes().Select(p => p.SerialNumber).OrderBy(s => s).ToArray());

@@ -31,8 +31,14 @@ namespace DevExpress.XtraEditors
 
         private LabelAutoSizeMode autoSizeMode;
 
-        /// <summary>HTML tags in the text are shown as written.</summary>
+        /// <summary>With HTML allowed, a line break tag breaks the line and the other tags are left out (not drawn).</summary>
         public bool AllowHtmlString { get; set; }
+
+        public override string Text
+        {
+            get { return base.Text; }
+            set { base.Text = AllowHtmlString && value != null ? System.Text.RegularExpressions.Regex.Replace(System.Text.RegularExpressions.Regex.Replace(value, "<br */?>", "\n"), "<[^>]*>", "") : value; }
+        }
 
         private LabelControlImageOptions imageOptions;
 

@@ -26,6 +26,8 @@ namespace DevExpress.Utils.Layout
 
         private readonly Dictionary<Control, int> columnSpans = new Dictionary<Control, int>();
 
+        private readonly HashSet<Control> displaced = new HashSet<Control>();
+
         public new void SetColumn(Control control, int column)
         {
             base.SetColumn(control, column);
@@ -63,17 +65,31 @@ namespace DevExpress.Utils.Layout
         /// <summary>
         /// DevExpress lets controls share a cell (a progress panel over a list); a WinForms table moves
         /// the later one to a free cell, so after layout it is put back over the cell it was given.
+        /// A control that sizes itself and is anchored to the right only keeps its width where its cell is
+        /// narrower (a WinForms table cuts it to the cell), growing to the left.
+        /// A control put back takes no room in the free cell the table gave it (an auto-sized row there
+        /// would grow to its height).
         /// </summary>
         protected override void OnLayout(LayoutEventArgs levent)
         {
+            foreach (var control in displaced)
+                control.Size = System.Drawing.Size.Empty;
             base.OnLayout(levent);
             int[] widths = GetColumnWidths(), heights = GetRowHeights();
             foreach (Control control in Controls)
             {
+                bool right = (control.Anchor & (AnchorStyles.Left | AnchorStyles.Right)) == AnchorStyles.Right;
+                int width = right && control.AutoSize && control.Dock == DockStyle.None ? control.GetPreferredSize(System.Drawing.Size.Empty).Width : 0;
+                if (width > control.Width)
+                    control.Bounds = new System.Drawing.Rectangle(control.Right - width, control.Top, width, control.Height);
                 int column = GetColumn(control), row = GetRow(control);
                 var actual = GetPositionFromControl(control);
                 if (column < 0 || row < 0 || column >= widths.Length || row >= heights.Length || (actual.Column == column && actual.Row == row))
+                {
+                    displaced.Remove(control);
                     continue;
+                }
+                displaced.Add(control);
                 var cell = new System.Drawing.Rectangle(Sum(widths, column), Sum(heights, row), widths[column], heights[row]);
                 control.Bounds = control.Dock == DockStyle.Fill ? cell : new System.Drawing.Rectangle(cell.Location, control.Size);
             }
