@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 [assembly: AssemblyTitle("TORLANOR.BluetoothLE")]
 [assembly: AssemblyVersion("1.0.25.0")]
-[assembly: Guid("4f2b6c1e-8a3d-4e57-9b10-2c6d7e8f9a01")]
+[assembly: Guid("97a99f4c-8da0-462d-a571-e51cfa424be2")]
 [assembly: InternalsVisibleTo("TORLANOR.DishTempBlue")]
 [assembly: InternalsVisibleTo("TORLANOR.ThermaDataStudio.Tests")]
 [assembly: InternalsVisibleTo("TORLANOR.Extension.EmailAlerts")]
