@@ -14,7 +14,7 @@ namespace TORLANOR.ThermaDataLite
     /// </summary>
     internal class ConnectedMK1Logger : ILoggerConnection, IDisposable
     {
-        public const string TransportSetting = "THERMADATA_USB_TRANSPORT";
+        public const string TransportSetting = TORLANOR.ThermaDataStudio.UsbDeviceList.TransportSetting;
 
         private readonly string _devicePath;
         private readonly object _lock = new object();

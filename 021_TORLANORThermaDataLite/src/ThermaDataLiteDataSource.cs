@@ -1209,7 +1209,7 @@ namespace TORLANOR.ThermaDataLite
 
             supportedInstrumentTypes.Add(new TORLANOR_StainlessSteelReplacement());
             supportedInstrumentTypes.Add(new TORSAVIO_StainlessSteelReplacement());
-            list = HidSharp.DeviceList.Local;
+            list = UsbDeviceList.Open(typeof(ThermaDataLiteDataSource), "SimulatedUsbLoggers", "SimulatedUsbLoggers.SimulatedUsbLoggerList");
             list.Changed += DeviceList_Changed;
             // Runs one scan straight away with null arguments, so loggers already plugged in are
             // picked up without waiting for a change event.

@@ -50,6 +50,8 @@ namespace SimulatedUsbLoggers
             Images[1][StatusOffset] = ReadyManuallyStartable;
         }
 
+        public override int ProductID => 0xA271;
+
         /// <summary>Readings the memory holds when full.</summary>
         public const int Capacity = 16000;
 
@@ -212,7 +214,6 @@ namespace SimulatedUsbLoggers
             si[32] = trimSetAt0;
             si[33] = trimSetAt1;
             si[34] = trim;
-            Array.Copy(BitConverter.GetBytes((ushort)6650), 0, si, 35, 2);
 
             for (int i = 0; i < InstructionLines.Length; i++) InstructionLines[i] = string.Empty;
         }

@@ -1,7 +1,8 @@
 // Simulated device: the 'Lite' USB HID temperature logger (vid_0483&pid_a270), standing in for the hardware these
 // machines lack. On top of the shared SimulatedUsbLogger it holds the Lite's packet images (configuration, calibration
-// with the trim password, logger information, sensor with trim), its string descriptors, and its factory reset,
-// which also returns the settings, the trim and the trim password to the factory values.
+// with the trim password, logger information, sensor with trim), its string descriptors, its memory cleared when the
+// sensor packet is written, and its factory reset, which also returns the settings, the trim and the trim password to
+// the factory values.
 using System;
 using System.Text;
 
@@ -40,6 +41,8 @@ namespace SimulatedUsbLoggers
             Images[4][0] = 4;
             FactoryReset(DateTime.Now);
         }
+
+        public override int ProductID => 0xA270;
 
         public bool BootloaderRequested { get; private set; }
 
@@ -102,23 +105,12 @@ namespace SimulatedUsbLoggers
             base.Answer(packetNo);
         }
 
-        /// <summary>Alarm counts and the average follow the memory too.</summary>
-        protected override void UpdateSensorImage(byte[] image)
+        /// <summary>Writing the sensor packet (the settings and the trim writes both do) clears the memory.</summary>
+        protected override void Store(byte[] packet)
         {
-            base.UpdateSensorImage(image);
-            int high = BitConverter.ToUInt16(image, 2), low = BitConverter.ToUInt16(image, 4);
-            uint overHigh = 0, underLow = 0;
-            long sum = 0;
-            foreach (byte[] r in Readings)
-            {
-                int raw = BitConverter.ToUInt16(r, 4) & 0x7FFF;
-                sum += raw;
-                if ((image[1] & 0x02) != 0 && raw > high) overHigh++;
-                if ((image[1] & 0x04) != 0 && raw < low) underLow++;
-            }
-            Array.Copy(BitConverter.GetBytes(overHigh), 0, image, 6, 4);
-            Array.Copy(BitConverter.GetBytes(underLow), 0, image, 10, 4);
-            Array.Copy(BitConverter.GetBytes((ushort)(Readings.Count == 0 ? 0xFFFF : sum / Readings.Count)), 0, image, 35, 2);
+            base.Store(packet);
+            if (packet[0] == 4)
+                Readings.Clear();
         }
 
         /// <summary>Clears memory and name, and returns settings, trim and trim password to the factory values.</summary>

@@ -1,16 +1,18 @@
 // Stand-in for the USB HID temperature loggers themselves (hardware these machines lack): what the
 // 'Lite' and 'Stainless Steel Pro' loggers share. It keeps its state as the packet images it
 // answers with, takes 65-byte output reports (0x3F, then the packet), stores what is written and
-// answers requests [0x5E, N] with 65-byte input reports on its own thread, as the device would.
+// answers requests [0x5E, N] with 65-byte input reports on its own thread, as the device would. As a
+// HidSharp HID device it shows its path, vendor/product ids and serial number to the add-ins' device list.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Text;
 using System.Threading;
+using HidSharp;
 
 namespace SimulatedUsbLoggers
 {
-    public abstract class SimulatedUsbLogger : IDisposable
+    public abstract class SimulatedUsbLogger : HidDevice, IDisposable
     {
         public const byte ReportId = 0x3F;
         public const byte RequestCommand = 0x5E;
@@ -42,7 +44,27 @@ namespace SimulatedUsbLoggers
             _replyThread.Start();
         }
 
-        public string DevicePath { get; private set; }
+        public override string DevicePath { get; }
+
+        public override int VendorID => 0x0483;
+
+        public override int ReleaseNumberBcd => 0;
+
+        public override int GetMaxInputReportLength() => 65;
+
+        public override int GetMaxOutputReportLength() => 65;
+
+        public override int GetMaxFeatureReportLength() => 0;
+
+        public override string GetFileSystemName() => DevicePath;
+
+        public override string GetSerialNumber(GetStringFlags flags) => Strings[3];
+
+        /// <summary>The protocols' Simulation transports talk to the logger itself, not through a HID stream.</summary>
+        protected override DeviceStream OpenDeviceDirectly(OpenConfiguration openConfig)
+        {
+            throw new NotSupportedException("A simulated logger is opened through the Simulation transport.");
+        }
 
         public int MaxPacketSize
         {
@@ -187,18 +209,27 @@ namespace SimulatedUsbLoggers
             Array.Copy(BitConverter.GetBytes((uint)Readings.Count), 0, image, 48, 4);
         }
 
-        /// <summary>Max, min and last readings follow the memory.</summary>
+        /// <summary>Alarm counts (readings past an enabled limit), max, min, last and average readings follow the memory.</summary>
         protected virtual void UpdateSensorImage(byte[] image)
         {
             byte[] max = null, min = null;
+            int high = BitConverter.ToUInt16(image, 2), low = BitConverter.ToUInt16(image, 4);
+            uint overHigh = 0, underLow = 0;
+            long sum = 0;
             foreach (byte[] r in Readings)
             {
                 if (max == null || Raw(r) > Raw(max)) max = r;
                 if (min == null || Raw(r) < Raw(min)) min = r;
+                sum += Raw(r);
+                if ((image[1] & 0x02) != 0 && Raw(r) > high) overHigh++;
+                if ((image[1] & 0x04) != 0 && Raw(r) < low) underLow++;
             }
+            Array.Copy(BitConverter.GetBytes(overHigh), 0, image, 6, 4);
+            Array.Copy(BitConverter.GetBytes(underLow), 0, image, 10, 4);
             CopyReading(max, image, 14);
             CopyReading(min, image, 20);
             CopyReading(Readings.Count > 0 ? Readings[Readings.Count - 1] : null, image, 26);
+            Array.Copy(BitConverter.GetBytes((ushort)(Readings.Count == 0 ? 0xFFFF : sum / Readings.Count)), 0, image, 35, 2);
         }
 
         private static int Raw(byte[] reading)

@@ -1,7 +1,9 @@
 // Simulated devices: the USB bus of the simulated loggers (stands in for the hardware these machines lack). A logger
-// plugged in under a device path is found by the protocols' Simulation transports when they open that path.
+// plugged in under a device path is found by the protocols' Simulation transports when they open that path, and
+// listed by SimulatedUsbLoggerList.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 
 namespace SimulatedUsbLoggers
 {
@@ -18,6 +20,11 @@ namespace SimulatedUsbLoggers
         {
             SimulatedUsbLogger removed;
             Plugged.TryRemove(logger.DevicePath, out removed);
+        }
+
+        public static ICollection<SimulatedUsbLogger> PluggedIn
+        {
+            get { return Plugged.Values; }
         }
 
         /// <summary>The logger plugged in under this path, or null.</summary>

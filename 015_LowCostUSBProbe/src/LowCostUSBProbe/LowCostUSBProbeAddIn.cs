@@ -9,7 +9,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Resources = LowCostUSBProbe.Properties.Resources;
@@ -26,12 +25,6 @@ namespace LowCostUSBProbe
     {
         internal const int VendorID = 0x04D8;
         internal const int ProductID = 0x003F;
-
-        /// <summary>
-        /// Environment setting: "Simulation" takes the simulated probes' device list (SimulatedUsbProbe.dll beside this
-        /// add-in) instead of the machine's.
-        /// </summary>
-        internal const string TransportSetting = "THERMADATA_USB_TRANSPORT";
 
         private const string NameCacheKey = @"Software\TORLANOR Ltd\ThermaData Studio\USB Probe\NameCache";
         private const int PollPeriod = 1000;
@@ -283,12 +276,7 @@ namespace LowCostUSBProbe
 
         private static DeviceList OpenDeviceList()
         {
-            if (Environment.GetEnvironmentVariable(TransportSetting) == "Simulation")
-            {
-                string path = Path.Combine(Path.GetDirectoryName(typeof(LowCostUSBProbeAddIn).Assembly.Location), "SimulatedUsbProbe.dll");
-                return (DeviceList)Activator.CreateInstance(Assembly.LoadFrom(path).GetType("SimulatedUsbProbe.SimulatedUsbProbeList", true));
-            }
-            return DeviceList.Local;
+            return TORLANOR.ThermaDataStudio.UsbDeviceList.Open(typeof(LowCostUSBProbeAddIn), "SimulatedUsbProbe", "SimulatedUsbProbe.SimulatedUsbProbeList");
         }
 
         /// <summary>

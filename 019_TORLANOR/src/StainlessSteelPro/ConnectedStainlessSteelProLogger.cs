@@ -15,7 +15,7 @@ namespace TORLANOR.StainlessSteelPro
     /// </summary>
     internal class ConnectedStainlessSteelProLogger : ILoggerConnection, IDisposable
     {
-        public const string TransportSetting = "THERMADATA_USB_TRANSPORT";
+        public const string TransportSetting = TORLANOR.ThermaDataStudio.UsbDeviceList.TransportSetting;
 
         private readonly string _devicePath;
         private readonly IDiagnosticsLogger _diagnostics;

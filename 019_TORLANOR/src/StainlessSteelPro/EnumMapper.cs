@@ -102,7 +102,7 @@ namespace TORLANOR.StainlessSteelPro
         }
 
         /// <summary>
-        /// EnterPressButton has no case here and reaches the device as StartAfterUp.
+        /// EnterPressButton and StartManually are StartOnPowerOn's value, so they reach the device as its manual start.
         /// </summary>
         internal static ThermaDataLogger.StainlessSteel.Protocol.Types.StartModeEnum MapStartToThermaDataLite(StartModeEnum value)
         {

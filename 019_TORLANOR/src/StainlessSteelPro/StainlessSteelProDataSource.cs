@@ -1271,7 +1271,7 @@ namespace TORLANOR.StainlessSteelPro
 			// call inside DeviceList_Changed can reach them. The direct call picks up loggers
 			// already plugged in at start-up. Changed only reports later changes. A null event
 			// argument is fine because the handler never reads it.
-			list = DeviceList.Local;
+			list = UsbDeviceList.Open(typeof(StainlessSteelProDataSource), "SimulatedUsbLoggers", "SimulatedUsbLoggers.SimulatedUsbLoggerList");
 			list.Changed += new EventHandler<DeviceListChangedEventArgs>(DeviceList_Changed);
 			DeviceList_Changed(this, null);
 

@@ -17,7 +17,6 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types {
         TemperatureThreshold = StartAtTempRisingOrTimeout,
         Timed = StartAtTime,
         Time = StartAtTime,
-        EnterPressButton = ManualStartWithDelay,
         StartAfterReadingInRange = StartAtTempFallingOrTimeOut,
         StartAfterUp = StartAtTempRisingOrTimeout,
         StartOnFixedDate = StartAtTime,
@@ -25,8 +24,10 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types {
         FallingTemp = StartAtTempFallingOrTimeOut,
         RisingTemp = StartAtTempRisingOrTimeout,
         AbsoluteTimeAndDate = StartAtTime,
-        // No mode of this logger starts at power-on (immediately): a value of its own.
-        StartOnPowerOn = 5,
-        Immediate = StartOnPowerOn
+        // The mode 019 writes for its "starts when you say go" default: waiting for the start command.
+        StartOnPowerOn = ManualStartWithDelay,
+        // No mode of this logger starts immediately or on a button of its own: values of their own.
+        Immediate = 5,
+        EnterPressButton = 6
     }
 }

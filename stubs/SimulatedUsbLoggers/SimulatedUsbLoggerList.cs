@@ -1,0 +1,41 @@
+// Simulated USB loggers' device list: a HidSharp DeviceList holding the simulated loggers plugged in (stands in for the
+// machine's list, which has none of these loggers). One 'Lite' and one 'Stainless Steel Pro' are plugged in at their
+// default paths once per process, holding a day of readings as loggers brought back from use.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using HidSharp;
+
+namespace SimulatedUsbLoggers
+{
+    public class SimulatedUsbLoggerList : DeviceList
+    {
+        public static readonly SimulatedThermaDataLiteLogger Lite = new SimulatedThermaDataLiteLogger(SimulatedThermaDataLiteLogger.DefaultDevicePath, "D24150007");
+        public static readonly SimulatedStainlessSteelProLogger StainlessSteelPro = new SimulatedStainlessSteelProLogger(SimulatedStainlessSteelProLogger.DefaultDevicePath, "D24160009");
+
+        static SimulatedUsbLoggerList()
+        {
+            DateTime first = DateTime.Now.AddHours(-25);
+            first = first.AddTicks(-(first.Ticks % TimeSpan.TicksPerMinute));
+            for (int i = 0; i < 96; i++)
+            {
+                decimal degreesC = Math.Round(4m + 2m * (decimal)Math.Sin(i / 8.0), 2);
+                Lite.LogReading(first.AddMinutes(15 * i), degreesC);
+                StainlessSteelPro.LogReading(first.AddMinutes(15 * i), degreesC);
+            }
+            StainlessSteelPro.Status = SimulatedStainlessSteelProLogger.Stopped;
+            SimulatedUsbLoggerRegistry.Plug(Lite);
+            SimulatedUsbLoggerRegistry.Plug(StainlessSteelPro);
+        }
+
+        public override IEnumerable<Device> GetAllDevices()
+        {
+            return SimulatedUsbLoggerRegistry.PluggedIn.Cast<Device>().ToList();
+        }
+
+        public override bool AreDriversBeingInstalled
+        {
+            get { return false; }
+        }
+    }
+}
