@@ -1,6 +1,6 @@
 // Simulated USB loggers' device list: a HidSharp DeviceList holding the simulated loggers plugged in (stands in for the
 // machine's list, which has none of these loggers). One 'Lite' and one 'Stainless Steel Pro' are plugged in at their
-// default paths once per process, holding a day of readings as loggers brought back from use.
+// default paths once per process, holding readings logged at their recording intervals, as loggers brought back from use.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,13 +15,12 @@ namespace SimulatedUsbLoggers
 
         static SimulatedUsbLoggerList()
         {
-            DateTime first = DateTime.Now.AddHours(-25);
-            first = first.AddTicks(-(first.Ticks % TimeSpan.TicksPerMinute));
-            for (int i = 0; i < 96; i++)
+            DateTime last = DateTime.Now.AddMinutes(-1);
+            for (int i = 95; i >= 0; i--)
             {
                 decimal degreesC = Math.Round(4m + 2m * (decimal)Math.Sin(i / 8.0), 2);
-                Lite.LogReading(first.AddMinutes(15 * i), degreesC);
-                StainlessSteelPro.LogReading(first.AddMinutes(15 * i), degreesC);
+                Lite.LogReading(last - TimeSpan.FromTicks(Lite.RecordingInterval.Ticks * i), degreesC);
+                StainlessSteelPro.LogReading(last - TimeSpan.FromTicks(StainlessSteelPro.RecordingInterval.Ticks * i), degreesC);
             }
             StainlessSteelPro.Status = SimulatedStainlessSteelProLogger.Stopped;
             SimulatedUsbLoggerRegistry.Plug(Lite);
