@@ -1,25 +1,23 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using SimulatedUsbLoggers;
 using TORLANOR.StainlessSteelPro;
-using TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types;
 using TORLANOR.ThermaDataStudio.Tests.P021;
-using TORLANOR.ThermaDataStudio.ThermaDataLogger.CommonInterfaces;
 using Xunit;
 
 namespace TORLANOR.ThermaDataStudio.Tests.P019
 {
     /// <summary>
-    /// The simulated Stainless Steel Pro plugged in, the add-in started on the test host (021's LiteTestHost) and
-    /// the logger in its connected list, as discovery would leave it. Dialogs are answered by Answer, else accepted.
+    /// The add-in started as the program starts it (Simulation transport) on the test host (021's LiteTestHost) or the
+    /// one given; it finds the simulated Stainless Steel Pro of the simulated loggers' device list, which is then reset
+    /// to its factory state. Dialogs are answered by Answer, else accepted.
     /// </summary>
     internal sealed class SspRig : IDisposable
     {
-        public readonly SimulatedStainlessSteelProLogger Sim;
+        public readonly SimulatedStainlessSteelProLogger Sim = SimulatedUsbLoggerList.StainlessSteelPro;
         public readonly LiteTestHost Host = new LiteTestHost();
         public readonly StainlessSteelProDataSource AddIn = new StainlessSteelProDataSource();
         public readonly ConnectedStainlessSteelProLogger Connection;
@@ -28,17 +26,14 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
         private readonly System.Threading.Timer _driver;
         private readonly HashSet<Form> _answered = new HashSet<Form>();
 
-        public SspRig()
+        public SspRig(MSDataSource.AddInViews.IMSDataSourceHost host = null)
         {
             Environment.SetEnvironmentVariable(ConnectedStainlessSteelProLogger.TransportSetting, "Simulation");
-            Sim = new SimulatedStainlessSteelProLogger("sim-p019-" + Guid.NewGuid(), "D24160009");
             SimulatedUsbLoggerRegistry.Plug(Sim);
-            AddIn.InitialiseDataSource(Host, false, MSDataSource.AddInViews.UnitsType.DegreesC);
-            Connection = new ConnectedStainlessSteelProLogger(Sim.DevicePath, null);
-            var loggers = (ConcurrentDictionary<SerialNumber, ILoggerConnection>)typeof(StainlessSteelProDataSource)
-                .GetField("_connectedLoggers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AddIn);
-            loggers[new SerialNumber(Sim.Strings[3])] = Connection;
-            typeof(StainlessSteelProDataSource).GetMethod("UpdateButtonEnables", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(AddIn, null);
+            Assert.True(AddIn.InitialiseDataSource(host ?? Host, false, MSDataSource.AddInViews.UnitsType.DegreesC));
+            Connection = (ConnectedStainlessSteelProLogger)AddIn.ConnectedLoggers.Single();
+            Connection.RequestFactoryReset();
+            Connection.Dispose();
             _driver = new System.Threading.Timer(_ => Drive(), null, 200, 200);
         }
 
@@ -104,8 +99,6 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
             _driver.Dispose();
             AddIn.Dispose();
             Connection.Dispose();
-            SimulatedUsbLoggerRegistry.Unplug(Sim);
-            Sim.Dispose();
         }
     }
 }

@@ -1,15 +1,14 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
-using HidSharp;
 using SimulatedUsbLoggers;
 using TORLANOR.StainlessSteelPro;
 using TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Packets;
 using TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types;
 using TORLANOR.ThermaDataStudio.Help;
+using TORLANOR.ThermaDataStudio.Standard;
 using TORLANOR.ThermaDataStudio.Tests.P021;
+using TORLANOR.ThermaDataStudio.Tests.P031;
 using Xunit;
 
 namespace TORLANOR.ThermaDataStudio.Tests.P019
@@ -17,70 +16,57 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
     /// <summary>Each job of the 'Stainless Steel Pro' add-in from its ribbon button, on the simulated logger.</summary>
     public class StainlessSteelProJobTests
     {
-        private class Devices : DeviceList
-        {
-            public readonly List<Device> Present = new List<Device>();
-            public override IEnumerable<Device> GetAllDevices() => Present.ToList();
-            public override bool AreDriversBeingInstalled => false;
-        }
-
-        private class Ssp : HidDevice
-        {
-            private readonly string _path, _serial;
-            public Ssp(SimulatedUsbLogger sim) { _path = sim.DevicePath; _serial = sim.Strings[3]; }
-            public override string DevicePath => _path;
-            public override string GetSerialNumber(GetStringFlags flags) => _serial;
-            public override int VendorID => 0x0483;
-            public override int ProductID => 0xA271;
-            public override int ReleaseNumberBcd => 0;
-            public override int GetMaxInputReportLength() => 65;
-            public override int GetMaxOutputReportLength() => 65;
-            public override int GetMaxFeatureReportLength() => 0;
-            public override string GetFileSystemName() => _path;
-            public override string GetFriendlyName() => "Stainless Steel Pro";
-            protected override DeviceStream OpenDeviceDirectly(OpenConfiguration openConfig) => throw new NotSupportedException();
-        }
-
         [Fact]
-        public void ArrivalAndRemovalRescansListTheLoggersAndRefuseTheFactorySerial()
-        {
-            var addIn = new StainlessSteelProDataSource();
-            addIn.InitialiseDataSource(new LiteTestHost(), false, MSDataSource.AddInViews.UnitsType.DegreesC);
-            Assert.Empty(addIn.ConnectedLoggers);
-            var devices = new Devices();
-            typeof(StainlessSteelProDataSource).GetField("list", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(addIn, devices);
-            var rescan = typeof(StainlessSteelProDataSource).GetMethod("DeviceList_Changed", BindingFlags.NonPublic | BindingFlags.Instance);
-            var a = new SimulatedStainlessSteelProLogger(@"\\?\hid#vid_0483&pid_a271#" + Guid.NewGuid(), "D24160009");
-            var factory = new SimulatedStainlessSteelProLogger(@"\\?\hid#vid_0483&pid_a271#" + Guid.NewGuid(), "D01010101");
-
-            devices.Present.Add(new Ssp(a));
-            rescan.Invoke(addIn, new object[] { null, null });
-            var first = addIn.ConnectedLoggers.Single();
-            Assert.Equal(a.DevicePath, first.ConnectionID);
-            Assert.All(addIn.Buttons, b => Assert.True(b.Enabled));
-
-            devices.Present.Insert(0, new Ssp(factory));
-            rescan.Invoke(addIn, new object[] { null, null });
-            Assert.Same(first, addIn.ConnectedLoggers.Single());
-
-            devices.Present.Clear();
-            rescan.Invoke(addIn, new object[] { null, null });
-            Assert.Empty(addIn.ConnectedLoggers);
-            Assert.All(addIn.Buttons, b => Assert.False(b.Enabled));
-            addIn.Dispose();
-        }
-
-        [Fact]
-        public void StatusShowsTheLoggerAndDownloadNowOpensItsReadings()
+        public void StartingTheAddInFindsTheSimulatedLoggerAndTurnsItsButtonsOn()
         {
             using (var rig = new SspRig())
             {
-                rig.LogReadings(3);
+                Assert.Equal(SimulatedStainlessSteelProLogger.DefaultDevicePath, rig.Connection.ConnectionID);
+                Assert.All(rig.AddIn.Buttons, b => Assert.True(b.Enabled));
+            }
+        }
+
+        [Fact]
+        public void NoLoggerIsListedWhileNoneIsPluggedInButOneWithTheFactorySerial()
+        {
+            var factory = new SimulatedStainlessSteelProLogger(SimulatedStainlessSteelProLogger.DefaultDevicePath.Replace("#sim#", "#factory#"), "D01010101");
+            var addIn = new StainlessSteelProDataSource();
+            SimulatedUsbLoggerRegistry.Unplug(SimulatedUsbLoggerList.StainlessSteelPro);
+            SimulatedUsbLoggerRegistry.Plug(factory);
+            try
+            {
+                Environment.SetEnvironmentVariable(ConnectedStainlessSteelProLogger.TransportSetting, "Simulation");
+                Assert.True(addIn.InitialiseDataSource(new LiteTestHost(), false, MSDataSource.AddInViews.UnitsType.DegreesC));
+                Assert.Empty(addIn.ConnectedLoggers);
+                Assert.All(addIn.Buttons, b => Assert.False(b.Enabled));
+            }
+            finally
+            {
+                addIn.Dispose();
+                SimulatedUsbLoggerRegistry.Unplug(factory);
+                SimulatedUsbLoggerRegistry.Plug(SimulatedUsbLoggerList.StainlessSteelPro);
+            }
+        }
+
+        [Fact]
+        public void StatusShowsTheAlarmCountAndAverageOfTheStoredReadings()
+        {
+            using (var rig = new SspRig())
+            {
+                foreach (var degrees in new[] { 80m, 90m, 95m, 3m })
+                    rig.Sim.LogReading(DateTime.Now.AddMinutes(-10), degrees);
                 rig.Sim.Status = SimulatedStainlessSteelProLogger.Stopped;
-                rig.Answer = f => f is StatusDialog && SspRig.Click(SspRig.Field<Control>(f, "DownloadNowButton"));
+                string shown = null;
+                rig.Answer = f =>
+                {
+                    if (!(f is StatusDialog)) return false;
+                    shown = SspRig.Field<Control>(f, "statusText").Text;
+                    f.Close();
+                    return true;
+                };
                 rig.Press("St&atus");
-                Assert.Contains(rig.Shown, s => s.StartsWith("StatusDialog"));
-                Assert.Equal(3, rig.Host.NewFiles.Single().Item1.Count);
+                Assert.Contains("Readings In Alarm:\t\t2", shown);
+                Assert.Contains("Average Temperature:\t67.0 °C", shown);
             }
         }
 
@@ -133,10 +119,12 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
         }
 
         [Fact]
-        public void StartAndStopChangeTheLoggersStatus()
+        public void ALoggerSetFromTheProgramStartsWithStartAndStopsWithStop()
         {
             using (var rig = new SspRig())
             {
+                rig.Press("&Initialise Existing Settings");
+                Assert.Equal(SimulatedStainlessSteelProLogger.ReadyManuallyStartable, rig.Sim.Status);
                 rig.Press("&Start");
                 Assert.Equal(SimulatedStainlessSteelProLogger.Logging, rig.Sim.Status);
                 rig.Press("S&top");
@@ -197,21 +185,25 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
         }
 
         [Fact]
-        public void DownloadOpensTheReadingsWithTheDisabledLimitMarked()
+        public void DownloadSavesANewDocumentWithTheLoggersProbeAndEveryReading()
         {
-            using (var rig = new SspRig())
+            using (var studio = new Host())
             {
-                rig.Connection.WritePacket(new InstrumentConfigurationPacket(6, UtcDateTimeOrNotSpecified.NotSpecified, "Fridge"));
-                rig.Connection.Dispose();
-                rig.LogReadings(25);
-                rig.Sim.Status = SimulatedStainlessSteelProLogger.Stopped;
-                rig.Press("&Download");
-                var file = rig.Host.NewFiles.Single();
-                Assert.Equal(25, file.Item1.Count);
-                Assert.StartsWith("Fridge(", file.Item2);
-                Assert.EndsWith(").msdb", file.Item2);
-                Assert.Contains("D24160009", file.Item3);
-                Assert.Contains("-6666.6", file.Item3);
+                studio.Start();
+                using (var rig = new SspRig(new Controller.LegacyAddInHost(studio.Controller, Guid.NewGuid())))
+                {
+                    rig.Connection.WritePacket(new InstrumentConfigurationPacket(6, UtcDateTimeOrNotSpecified.NotSpecified, "Fridge"));
+                    rig.Connection.WritePacket(new SensorInformationPacket(SensorConfig.HighAlarmEnabled, new LimitTemperature { Reading = 8m },
+                        new LimitTemperature { RepresentsDisabledLimit = true }, TimeSpan.Zero, new ThermaDataLiteTrim(), UtcDateTimeOrNotSpecified.NotSpecified));
+                    rig.Connection.Dispose();
+                    rig.LogReadings(25);
+                    rig.Sim.Status = SimulatedStainlessSteelProLogger.Stopped;
+                    rig.Press("&Download");
+                }
+                var probe = Assert.Single(studio.Reopen(studio.Active.FileName)).Value;
+                Assert.Equal("FRIDGE", probe.Item1.Name);
+                Assert.Equal((8m, false, true), (probe.Item1.HighLimit, probe.Item1.HighLimitDisabled, probe.Item1.LowLimitDisabled));
+                Assert.Equal(Enumerable.Range(0, 25).Select(i => 4m + i / 10m), probe.Item2);
             }
         }
 

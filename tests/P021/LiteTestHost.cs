@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -9,10 +8,8 @@ using System.Windows.Forms;
 using MSDataSource.AddInViews;
 using SimulatedUsbLoggers;
 using TORLANOR.ThermaDataLite;
-using TORLANOR.ThermaDataLoggerMK1.Protocol.Types;
 using TORLANOR.ThermaDataStudio.AddInViews;
 using TORLANOR.ThermaDataStudio.CommonInterfaces2;
-using TORLANOR.ThermaDataStudio.ThermaDataLogger.CommonInterfaces;
 using IOptionsPage = TORLANOR.ThermaDataStudio.AddInViews.IOptionsPage;
 using Xunit;
 
@@ -57,12 +54,13 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
     }
 
     /// <summary>
-    /// The simulated Lite plugged in, the add-in started on the test host and the logger in its connected list, as
-    /// discovery would leave it. Dialogs are answered by Answer (called for each form the add-in shows).
+    /// The add-in started as the program starts it (Simulation transport) on the test host or the one given; it finds
+    /// the simulated Lite of the simulated loggers' device list, which is then reset to its factory state. Dialogs are
+    /// answered by Answer (called for each form the add-in shows).
     /// </summary>
     internal sealed class LiteRig : IDisposable
     {
-        public readonly SimulatedThermaDataLiteLogger Sim;
+        public readonly SimulatedThermaDataLiteLogger Sim = SimulatedUsbLoggerList.Lite;
         public readonly LiteTestHost Host = new LiteTestHost();
         public readonly ThermaDataLiteDataSource AddIn = new ThermaDataLiteDataSource();
         public readonly ConnectedMK1Logger Connection;
@@ -71,17 +69,13 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
         private readonly System.Threading.Timer _driver;
         private readonly HashSet<Form> _answered = new HashSet<Form>();
 
-        public LiteRig()
+        public LiteRig(IMSDataSourceHost host = null)
         {
             Environment.SetEnvironmentVariable(ConnectedMK1Logger.TransportSetting, "Simulation");
-            Sim = new SimulatedThermaDataLiteLogger("sim-p021-" + Guid.NewGuid(), "D24150007");
             SimulatedUsbLoggerRegistry.Plug(Sim);
-            AddIn.InitialiseDataSource(Host, false, UnitsType.DegreesC);
-            Connection = new ConnectedMK1Logger(Sim.DevicePath);
-            var loggers = (ConcurrentDictionary<SerialNumber, ILoggerConnection>)typeof(ThermaDataLiteDataSource)
-                .GetField("_connectedLoggers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AddIn);
-            loggers[new SerialNumber(Sim.Strings[3])] = Connection;
-            typeof(ThermaDataLiteDataSource).GetMethod("UpdateButtonEnables", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(AddIn, null);
+            Assert.True(AddIn.InitialiseDataSource(host ?? Host, false, UnitsType.DegreesC));
+            Connection = (ConnectedMK1Logger)AddIn.ConnectedLoggers.Single();
+            Connection.RequestFactoryReset();
             _driver = new System.Threading.Timer(_ => Drive(), null, 200, 200);
         }
 
@@ -138,7 +132,6 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
             _driver.Dispose();
             AddIn.Dispose();
             Connection.Dispose();
-            SimulatedUsbLoggerRegistry.Unplug(Sim);
         }
     }
 }

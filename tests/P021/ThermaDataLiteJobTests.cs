@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using TORLANOR.ThermaDataLite;
@@ -6,6 +7,8 @@ using TORLANOR.ThermaDataLite.ProductVariants;
 using TORLANOR.ThermaDataLoggerMK1.Protocol.Packets;
 using TORLANOR.ThermaDataLoggerMK1.Protocol.Types;
 using TORLANOR.ThermaDataStudio.Help;
+using TORLANOR.ThermaDataStudio.Standard;
+using TORLANOR.ThermaDataStudio.Tests.P031;
 using Xunit;
 
 namespace TORLANOR.ThermaDataStudio.Tests.P021
@@ -21,42 +24,42 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
         }
 
         [Fact]
-        public void StartingTheAddInFindsNoHidLoggerAndLeavesItsButtonsOff()
-        {
-            var addIn = new ThermaDataLiteDataSource();
-            Assert.True(addIn.InitialiseDataSource(new LiteTestHost(), false, MSDataSource.AddInViews.UnitsType.DegreesC));
-            Assert.Empty(addIn.ConnectedLoggers);
-            Assert.Equal(10, addIn.Buttons.Count);
-            Assert.All(addIn.Buttons, b => Assert.False(b.Enabled));
-            addIn.Dispose();
-        }
-
-        [Fact]
-        public void StatusShowsTheLoggerAndDownloadNowOpensItsReadings()
+        public void StatusShowsTheLoggersReadings()
         {
             using (var rig = new LiteRig())
             {
                 LogReadings(rig, 3);
-                rig.Answer = f => f is StatusDialog && Click(LiteRig.Field<Button>(f, "DownloadNowButton"));
+                string shown = null;
+                rig.Answer = f =>
+                {
+                    if (!(f is StatusDialog)) return false;
+                    shown = LiteRig.Field<Control>(f, "statusText").Text;
+                    f.Close();
+                    return true;
+                };
                 rig.Press("St&atus");
-                Assert.Contains(rig.Shown, s => s.StartsWith("StatusDialog"));
-                Assert.Equal(3, rig.Host.NewFiles.Single().Item1.Count);
+                Assert.Contains("Instrument Serial:\t\tD24150007", shown);
+                Assert.Contains("Readings:\t\t3", shown);
             }
         }
 
         [Fact]
-        public void DownloadOpensEveryReadingInANewDocument()
+        public void DownloadSavesANewDocumentWithTheLoggersProbeAndEveryReading()
         {
-            using (var rig = new LiteRig())
+            using (var studio = new Host())
             {
-                rig.Connection.WritePacket(new InstrumentConfigurationPacket(0, UtcDateTimeOrNotSpecified.NotSpecified, "Fridge"));
-                LogReadings(rig, 25);
-                rig.Press("&Download");
-                var file = rig.Host.NewFiles.Single();
-                Assert.Equal(25, file.Item1.Count);
-                Assert.StartsWith("Fridge(", file.Item2);
-                Assert.EndsWith(").msdb", file.Item2);
-                Assert.Contains("D24150007", file.Item3);
+                studio.Start();
+                using (var rig = new LiteRig(new Controller.LegacyAddInHost(studio.Controller, Guid.NewGuid())))
+                {
+                    rig.Connection.WritePacket(new InstrumentConfigurationPacket(0, UtcDateTimeOrNotSpecified.NotSpecified, "Fridge"));
+                    LogReadings(rig, 25);
+                    rig.Press("&Download");
+                }
+                Assert.StartsWith("Fridge(", Path.GetFileName(studio.Active.FileName));
+                var probe = Assert.Single(studio.Reopen(studio.Active.FileName)).Value;
+                Assert.Equal("FRIDGE", probe.Item1.Name);
+                Assert.Equal((85m, -40m), (probe.Item1.HighLimit, probe.Item1.LowLimit));
+                Assert.Equal(Enumerable.Range(0, 25).Select(i => 3m + i % 5), probe.Item2);
             }
         }
 
@@ -72,9 +75,11 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
                     LiteRig.Field<Control>(settings, "textBox1").Text = "Walk-in 2";
                     return Click(LiteRig.Field<Button>(f, "okButton"));
                 };
+                LogReadings(rig, 3);
                 rig.Press("&Logger Settings");
                 Assert.Contains(rig.Shown, s => s.StartsWith("SettingsDialog"));
                 Assert.Equal("Walk-in 2", rig.Sim.InstrumentName);
+                Assert.Empty(rig.Sim.Readings);
             }
         }
 
@@ -130,9 +135,11 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
                     }
                     return false;
                 };
+                LogReadings(rig, 3);
                 rig.Press("&Reading    Trim");
                 Assert.Equal(1.5m, rig.Sim.Trim);
                 Assert.Equal("1234", rig.Sim.TrimPassword);
+                Assert.Empty(rig.Sim.Readings);
             }
         }
 
