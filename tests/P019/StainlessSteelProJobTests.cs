@@ -29,23 +29,8 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
         [Fact]
         public void NoLoggerIsListedWhileNoneIsPluggedInButOneWithTheFactorySerial()
         {
-            var factory = new SimulatedStainlessSteelProLogger(SimulatedStainlessSteelProLogger.DefaultDevicePath.Replace("#sim#", "#factory#"), "D01010101");
-            var addIn = new StainlessSteelProDataSource();
-            SimulatedUsbLoggerRegistry.Unplug(SimulatedUsbLoggerList.StainlessSteelPro);
-            SimulatedUsbLoggerRegistry.Plug(factory);
-            try
-            {
-                Environment.SetEnvironmentVariable(ConnectedStainlessSteelProLogger.TransportSetting, "Simulation");
-                Assert.True(addIn.InitialiseDataSource(new LiteTestHost(), false, MSDataSource.AddInViews.UnitsType.DegreesC));
-                Assert.Empty(addIn.ConnectedLoggers);
-                Assert.All(addIn.Buttons, b => Assert.False(b.Enabled));
-            }
-            finally
-            {
-                addIn.Dispose();
-                SimulatedUsbLoggerRegistry.Unplug(factory);
-                SimulatedUsbLoggerRegistry.Plug(SimulatedUsbLoggerList.StainlessSteelPro);
-            }
+            ThermaDataLiteDiscoveryTests.ListsNoneWithOnlyTheFactorySerialPluggedIn<StainlessSteelProDataSource>(SimulatedUsbLoggerList.StainlessSteelPro,
+                new SimulatedStainlessSteelProLogger(SimulatedStainlessSteelProLogger.DefaultDevicePath.Replace("#sim#", "#factory#"), "D01010101"));
         }
 
         [Fact]

@@ -1,6 +1,8 @@
 using System;
+using MSDataSource.AddInViews;
 using SimulatedUsbLoggers;
 using TORLANOR.ThermaDataLite;
+using TORLANOR.ThermaDataStudio.ThermaDataLogger.CommonInterfaces;
 using Xunit;
 
 namespace TORLANOR.ThermaDataStudio.Tests.P021
@@ -24,14 +26,24 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
         [Fact]
         public void NoLoggerIsListedWhileNoneIsPluggedInButOneWithTheFactorySerial()
         {
-            var factory = new SimulatedThermaDataLiteLogger(SimulatedThermaDataLiteLogger.DefaultDevicePath.Replace("#sim#", "#factory#"), "D01010101");
-            var addIn = new ThermaDataLiteDataSource();
-            SimulatedUsbLoggerRegistry.Unplug(SimulatedUsbLoggerList.Lite);
+            ListsNoneWithOnlyTheFactorySerialPluggedIn<ThermaDataLiteDataSource>(SimulatedUsbLoggerList.Lite,
+                new SimulatedThermaDataLiteLogger(SimulatedThermaDataLiteLogger.DefaultDevicePath.Replace("#sim#", "#factory#"), "D01010101"));
+        }
+
+        /// <summary>
+        /// The add-in started with its simulated logger unplugged and a logger with the factory's serial plugged in: it
+        /// lists no logger and leaves its buttons off. The simulated logger is plugged in again afterwards.
+        /// </summary>
+        internal static void ListsNoneWithOnlyTheFactorySerialPluggedIn<T>(SimulatedUsbLogger logger, SimulatedUsbLogger factory)
+            where T : IMSDataSource, IProvideLoggers, IDisposable, new()
+        {
+            var addIn = new T();
+            SimulatedUsbLoggerRegistry.Unplug(logger);
             SimulatedUsbLoggerRegistry.Plug(factory);
             try
             {
-                Environment.SetEnvironmentVariable(ConnectedMK1Logger.TransportSetting, "Simulation");
-                Assert.True(addIn.InitialiseDataSource(new LiteTestHost(), false, MSDataSource.AddInViews.UnitsType.DegreesC));
+                Environment.SetEnvironmentVariable(UsbDeviceList.TransportSetting, "Simulation");
+                Assert.True(addIn.InitialiseDataSource(new LiteTestHost(), false, UnitsType.DegreesC));
                 Assert.Empty(addIn.ConnectedLoggers);
                 Assert.All(addIn.Buttons, b => Assert.False(b.Enabled));
             }
@@ -39,7 +51,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
             {
                 addIn.Dispose();
                 SimulatedUsbLoggerRegistry.Unplug(factory);
-                SimulatedUsbLoggerRegistry.Plug(SimulatedUsbLoggerList.Lite);
+                SimulatedUsbLoggerRegistry.Plug(logger);
             }
         }
     }
