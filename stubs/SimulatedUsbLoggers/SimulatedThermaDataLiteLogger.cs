@@ -60,9 +60,18 @@ namespace SimulatedUsbLoggers
             get { lock (Sync) return Encoding.GetEncoding(1252).GetString(Images[1], 8, 32).Replace('\xDE', '\0').TrimEnd('\0'); }
         }
 
+        /// <summary>The password a trim change asks for; set, as the maker or dealer sets it (up to 16 characters).</summary>
         public string TrimPassword
         {
             get { lock (Sync) return Encoding.UTF8.GetString(Images[2], 4, 16).TrimEnd('\0'); }
+            set
+            {
+                lock (Sync)
+                {
+                    Array.Clear(Images[2], 4, 16);
+                    Encoding.UTF8.GetBytes(value, 0, Math.Min(16, value.Length), Images[2], 4);
+                }
+            }
         }
 
         /// <summary>Trim in degrees: one byte of (trim + 4) * 10.</summary>

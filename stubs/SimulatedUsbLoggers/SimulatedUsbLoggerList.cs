@@ -1,6 +1,7 @@
 // Simulated USB loggers' device list: a HidSharp DeviceList holding the simulated loggers plugged in (stands in for the
 // machine's list, which has none of these loggers). One 'Lite' and one 'Stainless Steel Pro' are plugged in at their
-// default paths once per process, holding readings logged at their recording intervals, as loggers brought back from use.
+// default paths once per process, holding readings logged at their recording intervals, as loggers brought back from use
+// (the Lite's trim password is 1234).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -22,6 +23,7 @@ namespace SimulatedUsbLoggers
                 Lite.LogReading(last - TimeSpan.FromTicks(Lite.RecordingInterval.Ticks * i), degreesC);
                 StainlessSteelPro.LogReading(last - TimeSpan.FromTicks(StainlessSteelPro.RecordingInterval.Ticks * i), degreesC);
             }
+            Lite.TrimPassword = "1234";
             StainlessSteelPro.Status = SimulatedStainlessSteelProLogger.Stopped;
             SimulatedUsbLoggerRegistry.Plug(Lite);
             SimulatedUsbLoggerRegistry.Plug(StainlessSteelPro);
