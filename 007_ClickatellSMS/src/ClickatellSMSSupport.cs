@@ -421,9 +421,9 @@ namespace ClickatellSMS
             string messageToSend = gsmEncoding.GetString(Encoding.Convert(Encoding.UTF8, gsmEncoding, utf8bytes));
 
             // Template arguments in order are base URL, user, API id, password, number and the
-            // GSM-converted message. The message and the from-address are not HTML-encoded here,
+            // GSM-converted message. The message and the from-address are not URL-encoded here,
             // unlike the other values.
-            string completeurl = string.Format(CultureInfo.InvariantCulture, Properties.Resources.SendSMSViaClickatellURL, Properties.Settings.Default.ClickatellURL, WebUtility.HtmlEncode(Properties.Settings.Default.ClickatellUser), WebUtility.HtmlEncode(Properties.Settings.Default.ClickatellAPI), WebUtility.HtmlEncode(Properties.Settings.Default.ClickatellPassword), WebUtility.HtmlEncode(phoneNo), messageToSend);
+            string completeurl = string.Format(CultureInfo.InvariantCulture, Properties.Resources.SendSMSViaClickatellURL, Properties.Settings.Default.ClickatellURL, WebUtility.UrlEncode(Properties.Settings.Default.ClickatellUser), WebUtility.UrlEncode(Properties.Settings.Default.ClickatellAPI), WebUtility.UrlEncode(Properties.Settings.Default.ClickatellPassword), WebUtility.UrlEncode(phoneNo), messageToSend);
             if (!string.IsNullOrEmpty(Properties.Settings.Default.ClickatellFromAddress))
             {
                 completeurl += @"&mo=1&from=" + Properties.Settings.Default.ClickatellFromAddress;

@@ -39,7 +39,6 @@ namespace AegisImplicitMail
                 using (var client = new MailKit.Net.Smtp.SmtpClient())
                 {
                     client.Timeout = Timeout;
-                    client.ServerCertificateValidationCallback = (s, c, h, e) => true;
                     client.Connect(Host, Port, SslType == SslMode.Ssl ? SecureSocketOptions.SslOnConnect
                         : SslType == SslMode.Tls ? SecureSocketOptions.StartTls
                         : SslType == SslMode.Auto ? SecureSocketOptions.Auto : SecureSocketOptions.None);

@@ -46,7 +46,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
                 settings.ClickatellURL = Sms.BaseUrl;
                 settings.ClickatellUser = "studio";
                 settings.ClickatellAPI = "3456";
-                settings.ClickatellPassword = "pw";
+                settings.ClickatellPassword = "p&w";
                 settings.TextNos = new StringCollection();
                 settings.TextNos.AddRange(numbers.Length > 0 ? numbers : new[] { "447700900123", "12125550123" });
                 using (var filters = Registry.CurrentUser.CreateSubKey(@"Software\TORLANOR Ltd\ThermaData Studio\SMS\Filters"))
@@ -110,6 +110,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
                 Assert.Contains("entered high alarm", first.Text);
                 Assert.Equal("studio", first.User);
                 Assert.Equal("3456", first.ApiId);
+                Assert.Equal("p&w", first.Password);
             }
         }
 
