@@ -382,7 +382,7 @@ namespace ClickatellSMS
             {
                 AddOptionsPages();
             }
-            catch (Exception e) when (e is FileNotFoundException || e is TypeLoadException)
+            catch (Exception e) when (e is FileNotFoundException || e is TypeLoadException || e is MissingMemberException)
             {
                 // The pages are WPF: where WPF is missing (mono), the add-in runs without them.
             }

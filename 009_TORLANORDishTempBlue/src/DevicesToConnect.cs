@@ -74,9 +74,9 @@ namespace TORLANOR.DishTempBlue
                     if (manufacturerData.CompanyId == 305)
                     {
                         // Scanning starts in the constructor, so adverts can arrive before the
-                        // window handle exists. Invoke would fail then, so they are skipped and a
-                        // later advert adds the unit.
-                        if (!IsHandleCreated || IsDisposed)
+                        // list's window handle exists. Invoke would fail then, so they are skipped
+                        // and a later advert adds the unit.
+                        if (!listView1.IsHandleCreated || IsDisposed)
                         {
                             // Handle not created yet or being disposed, don't do anything.
                             continue;
