@@ -246,7 +246,8 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
                 Assert.Equal(new[] { 4m, 5m }, Assert.Single(host.Reopen(download.FileName)).Value.Item2);
 
                 // A source that registered no live probe: its input IDs (0 is also the other add-in's
-                // live probe SN5) become probes named in input-number order, with limits and trims by ID.
+                // live probe SN5) become probes named in input-number order, with limits and trims by ID;
+                // the readings stay as the logger trimmed them.
                 var information = new LogAdditionalInformation3 { LoggerSerialNumber = "D7", LoggerType = "4 Channel" };
                 information.InputNames[1] = "Walk-in";
                 information.InputNames[3] = "Freezer";
@@ -263,7 +264,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
                 Assert.Equal(new[] { "D7:0", "D7:1" }, probes.Keys.OrderBy(k => k));
                 var walkIn = probes["D7:0"].Item1;
                 Assert.Equal(("WALK-IN", 8m, 2m, false, false, 0.2m), (walkIn.Name, walkIn.HighLimit, walkIn.LowLimit, walkIn.HighLimitDisabled, walkIn.LowLimitDisabled, walkIn.Offset));
-                Assert.Equal(new[] { 3.2m }, probes["D7:0"].Item2);
+                Assert.Equal(new[] { 3m }, probes["D7:0"].Item2);
                 var freezer = probes["D7:1"].Item1;
                 Assert.Equal(("FREEZER", true, true, 0m), (freezer.Name, freezer.HighLimitDisabled, freezer.LowLimitDisabled, freezer.Offset));
                 Assert.Equal(new[] { -19.2m, -19.0m }, probes["D7:1"].Item2);

@@ -983,9 +983,9 @@ namespace TORLANOR.ThermaDataStudio.Standard
         /// probe that is a live probe of that data source is taken as the Controller knows it; any other
         /// probe ID is an input of the logger, made a probe of its own from the log information: serial
         /// "logger serial:ID", the ID-th input name (names are keyed by input number or by ID, in the
-        /// same order), the limits (-6666.6 = disabled), alarm switches and trim keyed by the ID, and
-        /// the first probe type the data source registered, if any. It is saved in the default folder
-        /// under the given name.
+        /// same order), the limits (-6666.6 = disabled), alarm switches and trim keyed by the ID (the
+        /// readings already hold the trim), and the first probe type the data source registered, if any.
+        /// It is saved in the default folder under the given name.
         /// </summary>
         public void MassAddHistoricDataNewFile(IList<IHistoricReading> readings, string fileName, string additionalInformation, Dictionary<int, Tuple<DateTime, DateTime>> logs,
             IEnumerable<int> sourceProbes, IEnumerable<int> sourceProbeTypes)
@@ -1006,6 +1006,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
                 return probeType;
             }
             int? inputType = null;
+            var inputTrims = new List<Action>();
             var probeMapping = new ConcurrentDictionary<int, int>();
             foreach (var probeID in readings.Select(r => r.probeID).Distinct())
             {
@@ -1031,12 +1032,17 @@ namespace TORLANOR.ThermaDataStudio.Standard
                 information.LowAlarmDisabled.TryGetValue(probeID, out bool lowDisabled);
                 information.readingTrims.TryGetValue(probeID, out decimal trim);
                 information.readingTrimsSetAt.TryGetValue(probeID, out DateTime trimSetAt);
-                probeMapping[probeID] = document.AddNewProbe(name: inputNames.ElementAtOrDefault(probeID), serialNumber: information.LoggerSerialNumber + ":" + probeID,
+                var name = inputNames.ElementAtOrDefault(probeID);
+                var documentProbe = probeMapping[probeID] = document.AddNewProbe(name: name, serialNumber: information.LoggerSerialNumber + ":" + probeID,
                     probeType: document.RequestProbeTypeInformation(inputType.Value), probeTemperature: -6666.66m, probeTemperatureLastUpdated: DateTime.MinValue,
-                    highLimit: high, lowLimit: low, trimTemperature: trim, lastTrimTime: trimSetAt, probeClasssOfInstrument: ProbeTypeClass.Temperature,
+                    highLimit: high, lowLimit: low, trimTemperature: 0m, lastTrimTime: trimSetAt, probeClasssOfInstrument: ProbeTypeClass.Temperature,
                     simultaneousSample: true, absoluteAlarm: false, connectionStatus: false, highlimitdisabled: highDisabled || high == -6666.6m, lowlimitdisabled: lowDisabled || low == -6666.6m).Value;
+                // The logger's readings already hold its trim (022 adds it as it converts them): the
+                // input probe takes the trim once its readings are in, so it is not added twice.
+                inputTrims.Add(() => document.UpdateProbeInformation(documentProbe, name, high, low, trim, trimSetAt, highDisabled || high == -6666.6m, lowDisabled || low == -6666.6m));
             }
             document.MassAddReadings(readings, probeMapping);
+            inputTrims.ForEach(setTrim => setTrim());
             document.SetAddInSettings(SpecialGuids.LogAdditionalInformation, additionalInformation);
             if (logs != null)
                 document.SetAddInSettings(SpecialGuids.LogRangesAdditionalInformation, System.Text.Json.JsonSerializer.Serialize(logs.ToList()));
