@@ -604,9 +604,9 @@ namespace TORLANOR.ThermaDataStudio
 				{
 					var e = i;
 					int currentID = (int)e["probeTypeID"];
-					// The stored name is upper-cased by SafeCastToString before comparison, so an
-					// existing type is returned only when name matches that upper-case form.
-					if (SafeCastToString(e["typeName"]).CompareTo(name) == 0)
+					// Names are compared upper-cased (as SafeCastToString gives them), so an
+					// existing type of that name is returned.
+					if (SafeCastToString(e["typeName"]).CompareTo(SafeCastToString(name)) == 0)
 					{
 						return currentID;
 					}

@@ -177,6 +177,10 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
                 Assert.True(restored.IsDirty);
                 Assert.False(restored.IsReadOnly);
                 Assert.Equal(2, restored.NumberOfReadings);
+
+                // The data source registers its probe type again: the restored one is reused.
+                next.AddProbeWithReadings("SN1", 22m);
+                Assert.Single(restored.GetListOfProbeTypes(false), t => t.TypeName == "TEST PROBE");
             }
             Directory.Delete(autosave, true);
         }
