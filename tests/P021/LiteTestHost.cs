@@ -54,20 +54,67 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
     }
 
     /// <summary>
-    /// The add-in started as the program starts it (Simulation transport) on the test host or the one given; it finds
-    /// the simulated Lite of the simulated loggers' device list, which is then reset to its factory state. Dialogs are
-    /// answered by Answer (called for each form the add-in shows).
+    /// Answers the dialogs a logger add-in shows, from a timer, as a user would: by Answer (called for each form
+    /// shown), else Yes/OK on a message box, the form's accept button, or closing it. Progress windows close by
+    /// themselves.
     /// </summary>
-    internal sealed class LiteRig : IDisposable
+    internal abstract class DialogAnsweringRig : IDisposable
+    {
+        public readonly List<string> Shown = new List<string>();
+        public Func<Form, bool> Answer = f => false;
+        private readonly HashSet<Form> _answered = new HashSet<Form>();
+        private System.Threading.Timer _driver;
+
+        protected void StartAnswering() => _driver = new System.Threading.Timer(_ => Drive(), null, 200, 200);
+
+        private void Drive()
+        {
+            try
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (!form.Visible || form.GetType().Name == "USBOperationProgress")
+                        continue;
+                    lock (_answered)
+                    {
+                        if (!_answered.Add(form))
+                            continue;
+                    }
+                    form.BeginInvoke((Action)(() =>
+                    {
+                        lock (Shown) Shown.Add(form.GetType().Name + ": " + form.Text);
+                        if (Answer(form))
+                            return;
+                        if (form.GetType().Name == "MessageBoxForm")
+                            form.DialogResult = form.Controls.OfType<Button>().Any(b => b.Text.Contains("Yes")) ? DialogResult.Yes : DialogResult.OK;
+                        else if (form.AcceptButton != null)
+                            form.AcceptButton.PerformClick();
+                        else
+                            form.Close();
+                    }));
+                }
+            }
+            catch (InvalidOperationException)
+            {
+                // The UI thread changed the open forms meanwhile: the next tick looks again.
+            }
+        }
+
+        public static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
+
+        public virtual void Dispose() => _driver.Dispose();
+    }
+
+    /// <summary>
+    /// The add-in started as the program starts it (Simulation transport) on the test host or the one given; it finds
+    /// the simulated Lite of the simulated loggers' device list, which is then reset to its factory state.
+    /// </summary>
+    internal sealed class LiteRig : DialogAnsweringRig
     {
         public readonly SimulatedThermaDataLiteLogger Sim = SimulatedUsbLoggerList.Lite;
         public readonly LiteTestHost Host = new LiteTestHost();
         public readonly ThermaDataLiteDataSource AddIn = new ThermaDataLiteDataSource();
         public readonly ConnectedMK1Logger Connection;
-        public readonly List<string> Shown = new List<string>();
-        public Func<Form, bool> Answer = f => false;
-        private readonly System.Threading.Timer _driver;
-        private readonly HashSet<Form> _answered = new HashSet<Form>();
 
         public LiteRig(IMSDataSourceHost host = null)
         {
@@ -76,7 +123,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
             Assert.True(AddIn.InitialiseDataSource(host ?? Host, false, UnitsType.DegreesC));
             Connection = (ConnectedMK1Logger)AddIn.ConnectedLoggers.Single();
             Connection.RequestFactoryReset();
-            _driver = new System.Threading.Timer(_ => Drive(), null, 200, 200);
+            StartAnswering();
         }
 
         /// <summary>Presses the add-in's ribbon button with this text (the host's click).</summary>
@@ -87,49 +134,9 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
             AddIn.ButtonStateChangeOccured(button.Guid, true);
         }
 
-        private void Drive()
+        public override void Dispose()
         {
-            try
-            {
-                DriveOpenForms();
-            }
-            catch (InvalidOperationException)
-            {
-                // The UI thread changed the open forms meanwhile: the next tick looks again.
-            }
-        }
-
-        private void DriveOpenForms()
-        {
-            foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-            {
-                if (!form.Visible || form.GetType().Name == "USBOperationProgress")
-                    continue;
-                lock (_answered)
-                {
-                    if (!_answered.Add(form))
-                        continue;
-                }
-                form.BeginInvoke((Action)(() =>
-                {
-                    lock (Shown) Shown.Add(form.GetType().Name + ": " + form.Text);
-                    if (Answer(form))
-                        return;
-                    if (form.GetType().Name == "MessageBoxForm")
-                        form.DialogResult = form.Controls.OfType<Button>().Any(b => b.Text.Contains("Yes")) ? DialogResult.Yes : DialogResult.OK;
-                    else if (form.AcceptButton != null)
-                        form.AcceptButton.PerformClick();
-                    else
-                        form.Close();
-                }));
-            }
-        }
-
-        public static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
-
-        public void Dispose()
-        {
-            _driver.Dispose();
+            base.Dispose();
             AddIn.Dispose();
             Connection.Dispose();
         }
