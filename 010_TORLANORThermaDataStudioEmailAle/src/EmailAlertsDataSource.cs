@@ -44,6 +44,8 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
 
             public string AlarmText;
 
+            public string Subject;
+
             public System.Net.Mail.MailAddressCollection EmailAddresses;
 
             public AlarmDelayStructure()
@@ -63,6 +65,8 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
         private List<IOptionsPage2> ListOfOptionsPages = new List<IOptionsPage2>();
 
         private ConcurrentDictionary<int, AlarmDelayStructure> alarms = new ConcurrentDictionary<int, AlarmDelayStructure>();
+
+        private System.Windows.Forms.Timer theCheckDelaysTimer;
 
         private List<IButtonRequestObject> ListOfButtons = new List<IButtonRequestObject>();
         private List<INativeSearchPlaceToHint> _hints = new List<INativeSearchPlaceToHint>();
@@ -163,8 +167,8 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
             if (filter != null && filter.DelayAlarmBy > TimeSpan.Zero)
             {
                 // With a delay set, a probe's events alternate. The first event stores a pending
-                // entry, and the next event for the same probe removes it. Neither event sends
-                // mail here.
+                // entry, and the next event for the same probe removes it before it is sent.
+                // Neither event sends mail here; the delay timer sends the pending entry.
                 if (alarms.ContainsKey(e.ProbeId))
                 {
                     AlarmDelayStructure ds;
@@ -176,11 +180,12 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
                     delay.EmailAddresses = new System.Net.Mail.MailAddressCollection();
                     delay.delay = filter.DelayAlarmBy;
                     delay.AlarmText = text;
+                    delay.Subject = subject;
                     alarms.TryAdd(e.ProbeId, delay);
                 }
 
-                // This returns true without sending, because the delayed alarm is only recorded in
-                // the dictionary.
+                // This returns true without sending; the delay timer sends the recorded alarm when
+                // its delay has run out.
                 return true;
             }
             else
@@ -202,6 +207,24 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
             // This blocks the host's event thread while the async handler is started on the thread
             // pool. The event signature is void, so no task can be returned to the host.
             Task.Factory.StartNew(async () => { await AlarmOccuredAsync(sender, e); }).Wait();
+        }
+
+        /// <summary>
+        /// Runs once a second and counts every pending delay down by one second. It sends when the
+        /// remaining time lands in [0, 1s), then removes the entry, so it is sent once.
+        /// </summary>
+        private async void theCheckDelaysTimer_Tick(object sender, EventArgs e)
+        {
+            TimeSpan oneSecond = TimeSpan.FromSeconds(1);
+            foreach (KeyValuePair<int, AlarmDelayStructure> ads in alarms)
+            {
+                ads.Value.delay = ads.Value.delay.Subtract(oneSecond);
+                if (ads.Value.delay < oneSecond && ads.Value.delay >= TimeSpan.Zero)
+                {
+                    alarms.TryRemove(ads.Key, out _);
+                    await SendEmailAsync(ads.Value.EmailAddresses.Select(a => a.Address), ads.Value.Subject, ads.Value.AlarmText, null);
+                }
+            }
         }
 
         public Tuple<Guid, string> GetDescriptionAndID()
@@ -322,6 +345,13 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
 
             theHost.AlarmOccured += AlarmOccured;
             theHost.ButtonStateChangeOccured += TheHostOnButtonStateChangeOccured;
+
+            // A Windows Forms timer raises Tick on the creating thread's message loop. The
+            // delayed-alarm countdown only advances while that loop runs.
+            theCheckDelaysTimer = new System.Windows.Forms.Timer();
+            theCheckDelaysTimer.Tick += new EventHandler(theCheckDelaysTimer_Tick);
+            theCheckDelaysTimer.Interval = 1000;
+            theCheckDelaysTimer.Start();
 
             // The resolve handler is attached only while the dependencies are preloaded, and it is
             // removed again below.
@@ -813,6 +843,9 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
             if (disposing)
             {
                 theHost.AlarmOccured -= AlarmOccured;
+                theCheckDelaysTimer.Tick -= theCheckDelaysTimer_Tick;
+                theCheckDelaysTimer.Dispose();
+                theCheckDelaysTimer = null;
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Specialized;
+using System.Diagnostics;
 using System.Linq;
+using System.Windows.Forms;
 using AegisImplicitMail;
 using Microsoft.Win32;
 using MSDataViewer.AddInViews.Standard;
@@ -57,7 +59,18 @@ namespace TORLANOR.ThermaDataStudio.Tests.P010
                 Host.Controller.SignalNewReading(value, time, Probe);
             }
 
-            public MailReceived Next(int seconds) => Smtp.Messages.TryTake(out MailReceived mail, seconds * 1000) ? mail : null;
+            /// <summary>The next mail received within the time, the message loop (and so the delay timer) running meanwhile.</summary>
+            public MailReceived Next(int seconds)
+            {
+                var watch = Stopwatch.StartNew();
+                while (watch.Elapsed.TotalSeconds < seconds)
+                {
+                    Application.DoEvents();
+                    if (Smtp.Messages.TryTake(out MailReceived mail, 50))
+                        return mail;
+                }
+                return null;
+            }
 
             public void Dispose()
             {
@@ -91,6 +104,30 @@ namespace TORLANOR.ThermaDataStudio.Tests.P010
                 Assert.Null(rig.Next(2));
                 rig.Reading(20m);
                 Assert.Contains("left high alarm", rig.Next(10).Data);
+            }
+        }
+
+        [Fact]
+        public void A_delayed_alarm_is_mailed_after_its_delay_with_its_subject()
+        {
+            using (var rig = new Rig("True|True|True|True|PT3S"))
+            {
+                rig.Reading(35m);
+                Assert.Null(rig.Next(1));
+                var mail = rig.Next(5);
+                Assert.Contains("Subject: High Alarm alert", mail.Data);
+                Assert.Contains("entered high alarm", mail.Data);
+            }
+        }
+
+        [Fact]
+        public void An_alarm_cleared_within_the_delay_is_never_mailed()
+        {
+            using (var rig = new Rig("True|True|True|True|PT3S"))
+            {
+                rig.Reading(35m);
+                rig.Reading(20m);
+                Assert.Null(rig.Next(6));
             }
         }
 
