@@ -421,12 +421,12 @@ namespace ClickatellSMS
             string messageToSend = gsmEncoding.GetString(Encoding.Convert(Encoding.UTF8, gsmEncoding, utf8bytes));
 
             // Template arguments in order are base URL, user, API id, password, number and the
-            // GSM-converted message. The message and the from-address are not URL-encoded here,
-            // unlike the other values.
-            string completeurl = string.Format(CultureInfo.InvariantCulture, Properties.Resources.SendSMSViaClickatellURL, Properties.Settings.Default.ClickatellURL, WebUtility.UrlEncode(Properties.Settings.Default.ClickatellUser), WebUtility.UrlEncode(Properties.Settings.Default.ClickatellAPI), WebUtility.UrlEncode(Properties.Settings.Default.ClickatellPassword), WebUtility.UrlEncode(phoneNo), messageToSend);
+            // GSM-converted message. The message and the from-address are URL-encoded like the
+            // other values, so "&" and "#" in them stay part of the text.
+            string completeurl = string.Format(CultureInfo.InvariantCulture, Properties.Resources.SendSMSViaClickatellURL, Properties.Settings.Default.ClickatellURL, WebUtility.UrlEncode(Properties.Settings.Default.ClickatellUser), WebUtility.UrlEncode(Properties.Settings.Default.ClickatellAPI), WebUtility.UrlEncode(Properties.Settings.Default.ClickatellPassword), WebUtility.UrlEncode(phoneNo), WebUtility.UrlEncode(messageToSend));
             if (!string.IsNullOrEmpty(Properties.Settings.Default.ClickatellFromAddress))
             {
-                completeurl += @"&mo=1&from=" + Properties.Settings.Default.ClickatellFromAddress;
+                completeurl += @"&mo=1&from=" + WebUtility.UrlEncode(Properties.Settings.Default.ClickatellFromAddress);
             }
 
             return new Uri(completeurl);

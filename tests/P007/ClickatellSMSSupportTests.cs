@@ -47,6 +47,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
                 settings.ClickatellUser = "studio";
                 settings.ClickatellAPI = "3456";
                 settings.ClickatellPassword = "p&w";
+                settings.ClickatellFromAddress = "Lab & Co";
                 settings.TextNos = new StringCollection();
                 settings.TextNos.AddRange(numbers.Length > 0 ? numbers : new[] { "447700900123", "12125550123" });
                 using (var filters = Registry.CurrentUser.CreateSubKey(@"Software\TORLANOR Ltd\ThermaData Studio\SMS\Filters"))
@@ -59,6 +60,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
                 var legacyHost = new Controller.LegacyAddInHost(Host.Controller, Guid.NewGuid());
                 AddIn.InitializeAlertViewer(legacyHost);
                 Probe = Host.AddProbeWithReadings(Serial, 20m);
+                legacyHost.UpdateProbeName(Probe, "Cold & Dry #1");
                 legacyHost.WatchDocument(Host.Active);
                 Host.Controller.UpdateProbeInformation(Probe, 30m, 5m, 0m, DateTime.Now, false, false);
             }
@@ -107,7 +109,8 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
                 var first = rig.Next(10);
                 var second = rig.Next(5);
                 Assert.Equal(new[] { "12125550123", "447700900123" }, new[] { first.To, second.To }.OrderBy(t => t));
-                Assert.Contains("entered high alarm", first.Text);
+                Assert.StartsWith("Cold & Dry #1 entered high alarm", first.Text);
+                Assert.Equal("Lab & Co", first.From);
                 Assert.Equal("studio", first.User);
                 Assert.Equal("3456", first.ApiId);
                 Assert.Equal("p&w", first.Password);
