@@ -106,9 +106,13 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
             using (var rig = new UsbRig())
             {
                 int id = rig.Host.ProbeFor("D12140001");
+                bool okWhileTyped = true;
                 using (UsbRig.AnswerConfigure("D12140001", f =>
                 {
                     Field<TextEdit>(f, "textBoxX1").Text = "Fridge";
+                    // a typed limit is no list entry: OK stays off until one is chosen
+                    UsbRig.Type(Field<ComboBoxEdit>(f, "highLimitCombo"), "10");
+                    okWhileTyped = Field<SimpleButton>(f, "buttonX1").Enabled;
                     UsbRig.Select(Field<ComboBoxEdit>(f, "highLimitCombo"), 8.0m);
                     UsbRig.Select(Field<ComboBoxEdit>(f, "lowLimitCombo"), 2.0m);
                     UsbRig.Select(Field<ComboBoxEdit>(f, "trimCombo"), 0.5m);
@@ -116,6 +120,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
                 {
                     rig.Configure();
                 }
+                Assert.False(okWhileTyped);
                 Assert.Equal(new[] { 8.0m, 2.0m, 0.5m }, new[] { rig.Sim1.HighLimit, rig.Sim1.LowLimit, rig.Sim1.Trim });
                 Assert.Equal(Tuple.Create(8.0m, 2.0m, 0.5m), rig.Host.Limits[id]);
                 Assert.Equal("Fridge", rig.Host.Names[id]);
@@ -123,32 +128,6 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
                 {
                     Assert.Equal("Fridge", key.GetValue("D12140001"));
                 }
-            }
-        }
-
-        /// <summary>
-        /// A limit typed rather than picked from the list is no list entry: the probe keeps its own, and
-        /// the picked limit and the title are written.
-        /// </summary>
-        [Fact]
-        public void ConfigureWithATypedLimitKeepsTheProbesOwnAndWritesTheRest()
-        {
-            using (var rig = new UsbRig())
-            {
-                int id = rig.Host.ProbeFor("D12140002");
-                decimal high = rig.Sim2.HighLimit;
-                using (UsbRig.AnswerConfigure("D12140002", f =>
-                {
-                    Field<TextEdit>(f, "textBoxX1").Text = "Chiller";
-                    UsbRig.Select(Field<ComboBoxEdit>(f, "lowLimitCombo"), 1.0m);
-                    UsbRig.Type(Field<ComboBoxEdit>(f, "highLimitCombo"), "9");
-                }))
-                {
-                    rig.Configure();
-                }
-                Assert.Equal(new[] { high, 1.0m }, new[] { rig.Sim2.HighLimit, rig.Sim2.LowLimit });
-                Assert.Equal(Tuple.Create(high, 1.0m, rig.Sim2.Trim), rig.Host.Limits[id]);
-                Assert.Equal("Chiller", rig.Host.Names[id]);
             }
         }
 

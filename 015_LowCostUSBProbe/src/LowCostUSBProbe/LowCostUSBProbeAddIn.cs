@@ -235,11 +235,9 @@ namespace LowCostUSBProbe
                     return;
                 }
                 decimal? offset = dialog.GetOffset();
-                decimal? highLimit = dialog.GetSelectedHighLimit();
-                decimal? lowLimit = dialog.GetSelectedLowLimit();
                 WriteSettings(cpi, dialog.GetNewName(),
-                    highLimit.HasValue ? rf.ConvertReading(ProbeTypeClass.TAg, highLimit.Value, false, false) : cpi.highLimit,
-                    lowLimit.HasValue ? rf.ConvertReading(ProbeTypeClass.TAg, lowLimit.Value, false, false) : cpi.lowLimit,
+                    rf.ConvertReading(ProbeTypeClass.TAg, dialog.GetSelectedHighLimit().Value, false, false),
+                    rf.ConvertReading(ProbeTypeClass.TAg, dialog.GetSelectedLowLimit().Value, false, false),
                     offset.HasValue ? rf.ConvertReading(ProbeTypeClass.TAg, offset.Value, false, true) : cpi.offset);
                 host.UpdateProbeName(cpi.probeID, cpi.name);
                 host.UpdateProbeInformation(cpi.probeID, cpi.highLimit, cpi.lowLimit, cpi.offset, cpi.lastBlock.CalibratedAt);

@@ -7,5 +7,15 @@ namespace DevExpress.XtraEditors
         private DevExpress.XtraEditors.Repository.RepositoryItemComboBox properties;
 
         public DevExpress.XtraEditors.Repository.RepositoryItemComboBox Properties => properties ?? (properties = new DevExpress.XtraEditors.Repository.RepositoryItemComboBox(this));
+
+        /// <summary>Typed text changes the edit value as a chosen item does, so it raises SelectedValueChanged too.</summary>
+        protected override void OnTextChanged(System.EventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (SelectedIndex == -1)
+            {
+                OnSelectedValueChanged(e);
+            }
+        }
     }
 }
