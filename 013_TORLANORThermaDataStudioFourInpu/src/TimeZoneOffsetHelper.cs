@@ -19,7 +19,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
             var value = source.TotalHours;
             value *= 4.0;
             value += 52.0;
-            return (byte) value;
+            return (byte) Math.Round(value);
         }
     }
 }

@@ -70,6 +70,8 @@ namespace TORLANOR.ThermaDataStudio.Tests.P013
                 Assert.Equal("Freezer", again.InstrumentName);
                 Assert.Equal(TimeSpan.FromMinutes(5), again.IntervalBetweenReadings);
                 Assert.True(again.Sensors[1].InputEnabled);
+                // the PC's offset, in quarter hours from 52
+                Assert.Equal(52 + TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours * 4, FourInputRig.Run(new GetStatusOperation(rig.Device)).InstrumentConfig.TimeZoneOffset);
             }
         }
 
