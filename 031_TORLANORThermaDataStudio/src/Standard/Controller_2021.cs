@@ -827,6 +827,13 @@ namespace TORLANOR.ThermaDataStudio.Standard
                 childForm.Close();
             }
 
+            // Under mono a document has no window: those are closed as File > Close closes one.
+            foreach (Guid documentID in listOfOpenDocuments.Keys)
+            {
+                if (!theForm.MdiChildren.Any(childForm => childForm.DocumentID == documentID))
+                    CloseDocument(documentID);
+            }
+
             foreach (IStudioExtension ext in listOfAddIns)
             {
                 _platformExtensions.NotifyCloseAllWindows(ext);
