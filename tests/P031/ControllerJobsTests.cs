@@ -40,7 +40,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
                 Assert.Single(host.Documents);
 
                 host.Click("Close");
-                host.Controller.RequestNewDocument();
+                host.Click("New");
                 Assert.False(Assert.Single(host.Documents.Values).IsReadOnly);
             }
         }

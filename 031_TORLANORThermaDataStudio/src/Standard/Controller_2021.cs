@@ -559,6 +559,10 @@ namespace TORLANOR.ThermaDataStudio.Standard
 
                 //Remove Autosave File
                 RemoveAutosaveFile(document);
+
+                // The close handler, which refreshes the New button, is detached above and under
+                // mono a document has no child window: refresh it here.
+                UpdateNewButtonState();
             }
         }
 
