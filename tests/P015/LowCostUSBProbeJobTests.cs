@@ -26,7 +26,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
             Environment.SetEnvironmentVariable("THERMADATA_USB_TRANSPORT", "Simulation");
             Sim1.PluggedIn = Sim2.PluggedIn = true;
             Assert.True(AddIn.InitialiseDataSource(Host, true, UnitsType.DegreesC));
-            Assert.True(WaitFor(() => Host.ProbeFor("D12140001") > 0 && Host.ProbeFor("D12140002") > 0));
+            Assert.True(WaitFor(() => Host.ProbeFor("D12140001:1") > 0 && Host.ProbeFor("D12140002:1") > 0));
         }
 
         public void Configure() => AddIn.ButtonStateChangeOccured(AddIn.Buttons[0].Guid, true);
@@ -77,7 +77,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
             string chosen = null, title = null;
             using (var rig = new UsbRig())
             {
-                Assert.Equal("Cold store", rig.Host.Names[rig.Host.ProbeFor("D12140002")]);
+                Assert.Equal("Cold store", rig.Host.Names[rig.Host.ProbeFor("D12140002:1")]);
                 using (Answer(f =>
                 {
                     if (f is ChooseAProbe)
@@ -105,7 +105,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
         {
             using (var rig = new UsbRig())
             {
-                int id = rig.Host.ProbeFor("D12140001");
+                int id = rig.Host.ProbeFor("D12140001:1");
                 using (UsbRig.AnswerConfigure("D12140001", f =>
                 {
                     Field<TextEdit>(f, "textBoxX1").Text = "Fridge";
@@ -135,7 +135,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
         {
             using (var rig = new UsbRig())
             {
-                int id = rig.Host.ProbeFor("D12140002");
+                int id = rig.Host.ProbeFor("D12140002:1");
                 decimal high = rig.Sim2.HighLimit;
                 using (UsbRig.AnswerConfigure("D12140002", f =>
                 {
@@ -157,7 +157,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P015
         {
             using (var rig = new UsbRig())
             {
-                int id1 = rig.Host.ProbeFor("D12140001"), id2 = rig.Host.ProbeFor("D12140002");
+                int id1 = rig.Host.ProbeFor("D12140001:1"), id2 = rig.Host.ProbeFor("D12140002:1");
                 rig.Sim1.Temperature = 18.25m;
                 Assert.True(WaitFor(() => rig.Host.Reading(id1) == 18.25m + rig.Sim1.Trim));
                 rig.Sim2.PluggedIn = false;

@@ -153,20 +153,40 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
             }
         }
 
+        /// <summary>015's add-in on the host, as the program loads it, with both simulated USB probes plugged in (their probes only, no readings).</summary>
+        static IDisposable PlugInUsbProbes(Host host)
+        {
+            Environment.SetEnvironmentVariable("THERMADATA_USB_TRANSPORT", "Simulation");
+            SimulatedUsbProbe.SimulatedUsbProbeList.Probes[0].PluggedIn = SimulatedUsbProbe.SimulatedUsbProbeList.Probes[1].PluggedIn = true;
+            var addIn = new LowCostUSBProbe.LowCostUSBProbeAddIn { InhibitReadings = true };
+            addIn.InitialiseDataSource(new Controller.LegacyAddInHost(host.Controller, Guid.NewGuid()), true, MSDataSource.AddInViews.UnitsType.DegreesC);
+            var probes = (System.Collections.ICollection)addIn.GetType().GetField("probes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(addIn);
+            Assert.True(P006.ProbeTestHost.WaitFor(() => probes.Count == 2));
+            return addIn;
+        }
+
+        static void Autosave(Host host, string file)
+        {
+            File.Delete(file);
+            typeof(Controller).GetMethod("AutosaveNow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(host.Controller, null);
+            for (int i = 0; i < 50 && !File.Exists(file); i++)
+                System.Threading.Thread.Sleep(100);
+            System.Threading.Thread.Sleep(300);
+            Assert.True(File.Exists(file));
+        }
+
         [Fact]
         public void Autosave_writes_live_documents_and_the_next_start_restores_them()
         {
             var autosave = Path.Combine(Path.GetTempPath(), "tds-autosave-" + Guid.NewGuid().ToString("N"));
+            string file;
             using (var host = new Host(autosave))
             {
                 host.Start();
                 host.AddProbeWithReadings("SN1", 20m, 21m);
-                typeof(Controller).GetMethod("AutosaveNow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(host.Controller, null);
-                var file = Path.Combine(autosave, host.Active.DocumentGuid.ToString("N") + ".msdb");
-                for (int i = 0; i < 50 && !File.Exists(file); i++)
-                    System.Threading.Thread.Sleep(100);
-                System.Threading.Thread.Sleep(300);
-                Assert.True(File.Exists(file));
+                file = Path.Combine(autosave, host.Active.DocumentGuid.ToString("N") + ".msdb");
+                using (PlugInUsbProbes(host))
+                    Autosave(host, file);
             }
 
             using (var next = new Host(autosave))
@@ -181,6 +201,17 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
                 // The data source registers its probe type again: the restored one is reused.
                 next.AddProbeWithReadings("SN1", 22m);
                 Assert.Single(restored.GetListOfProbeTypes(false), t => t.TypeName == "TEST PROBE");
+                using (PlugInUsbProbes(next))
+                    Autosave(next, file);
+            }
+
+            // Restored a second time, the live USB probes are still matched: one probe each.
+            using (var last = new Host(autosave))
+            {
+                last.Forms.TaskDialogAnswer = 0; // Restore
+                last.Start();
+                using (PlugInUsbProbes(last))
+                    Assert.Equal(3, last.Active.RequestListOfProbes().Count);
             }
             Directory.Delete(autosave, true);
         }

@@ -339,7 +339,8 @@ namespace LowCostUSBProbe
             {
                 cpi.name = (string)key.GetValue(MakeCleanKeyForMap(cpi.serialNumber), cpi.serialNumber);
             }
-            cpi.probeID = host.SignalProbeAddition(probeType, cpi.serialNumber, block.CalibratedAt, (int)ProbeTypeClass.TAg);
+            // Registered as the host keeps a probe, "serial:sensor" (its one sensor is 1), so a restored document matches it.
+            cpi.probeID = host.SignalProbeAddition(probeType, cpi.serialNumber + ":1", block.CalibratedAt, (int)ProbeTypeClass.TAg);
             probes[cpi.serialNumber] = cpi;
             host.UpdateProbeName(cpi.probeID, cpi.name);
             host.UpdateProbeInformation(cpi.probeID, cpi.highLimit, cpi.lowLimit, cpi.offset, block.CalibratedAt);
