@@ -246,10 +246,6 @@ namespace TORLANOR.ThermaDataStudio.Standard
             theForm.SendCurrentDocumentByEmail += TheForm_SendCurrentDocumentByEmail;
             theForm.FeedbackHubClicked += (s, e) => _platformExtensions.LaunchFeedbackHub();
             theForm.InformationClicked += (s, e) => formFactory.ShowStandloneAboutWindowAsDialog(ListOfAddIns, GetExtensionsFromUpdate(), theForm.Handle, _targetAudience, applicationSettings.UpdateFeed);
-            foreach (var recent in rso.RecentFiles)
-            {
-                theForm.AddRecentDocumentButton(recent);
-            }
         }
 
         #region Start and close
