@@ -559,6 +559,10 @@ namespace TORLANOR.ThermaDataStudio.Standard
 
                 //Remove Autosave File
                 RemoveAutosaveFile(document);
+
+                // The close handler, which refreshes the New button, is detached above and under
+                // mono a document has no child window: refresh it here.
+                UpdateNewButtonState();
             }
         }
 
@@ -825,6 +829,13 @@ namespace TORLANOR.ThermaDataStudio.Standard
             foreach (ISupportPluggingIntoMainForm childForm in theForm.MdiChildren)
             {
                 childForm.Close();
+            }
+
+            // Under mono a document has no window: those are closed as File > Close closes one.
+            foreach (Guid documentID in listOfOpenDocuments.Keys)
+            {
+                if (!theForm.MdiChildren.Any(childForm => childForm.DocumentID == documentID))
+                    CloseDocument(documentID);
             }
 
             foreach (IStudioExtension ext in listOfAddIns)
