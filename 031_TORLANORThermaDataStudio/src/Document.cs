@@ -3264,9 +3264,8 @@ namespace TORLANOR.ThermaDataStudio
 				qq++;
 			}
 
-			// The range starts at midnight of the start date and extends one second past the end.
-			// A start of 14:30, for example, copies from 00:00 that day.
-			foreach (var reading in toCopy.GetAllReadingsBetweenTimes(resStartTime.Date, (resEndTime.DateTime + new TimeSpan(0, 0, 1))))
+			// The range starts at the start time and extends one second past the end.
+			foreach (var reading in toCopy.GetAllReadingsBetweenTimes(resStartTime.DateTime, (resEndTime.DateTime + new TimeSpan(0, 0, 1))))
 			{
 				if (mapOldToNew.ContainsKey(reading.iProbeID))
 				{

@@ -290,7 +290,7 @@ namespace TORLANOR.ThermaDataStudio
         #region Commands
         private void OpenClicked(object sender, EventArgs e)
         {
-            var fileName = formFactory.ShowOpenFileDialog(Handle, "msdb", "ThermaData Studio Document (*.msdb)|*.msdb|All files (*.*)|*.*");
+            var fileName = formFactory.ShowOpenFileDialog(Handle, "msdb", Win32.Properties.Resources.MSDB_FILE_FILTER + "|All Files|*.*");
             if (!string.IsNullOrEmpty(fileName))
             {
                 OpenDocumentClicked?.Invoke(this, new OpenDocumentEventArgs(fileName));

@@ -237,12 +237,12 @@ namespace TORLANOR.ThermaDataStudio
             }
 
             var jsonLogRangesAdditionalInformation = document.GetAddInSettings(SpecialGuids.LogRangesAdditionalInformation);
-            // A missing or blank setting leaves the log list empty, so the logs group stays
-            // disabled.
+            // A missing or blank setting, or a stored "null" (no subset), leaves the log list empty,
+            // so the logs group stays disabled.
             if (!string.IsNullOrWhiteSpace(jsonLogRangesAdditionalInformation))
             {
                 var logRanges = JsonSerializer.Deserialize<IList<KeyValuePair<int, Tuple<DateTime, DateTime>>>>(jsonLogRangesAdditionalInformation);
-                if (logRanges.Count > 0)
+                if (logRanges?.Count > 0)
                 {
                     foreach (var logRange in logRanges)
                     {

@@ -7,6 +7,7 @@ using MSDataSource.AddInViews;
 using SimulatedThermaDataLogger;
 using ThermaDataLoggerAddIn;
 using TORLANOR.ThermaDataLogger.MK1_MK2;
+using TORLANOR.ThermaDataStudio.Extension.Interfaces;
 using TORLANOR.ThermaDataStudio.Standard;
 using TORLANOR.ThermaDataStudio.Tests.P031;
 using Xunit;
@@ -130,8 +131,18 @@ namespace TORLANOR.ThermaDataStudio.Tests.P022
             }
         }
 
+        /// <summary>Save As with 032's options form as the program shows it, its start typed as given.</summary>
+        private static SaveAsOptionsPageResult SaveAsWithOptions(Host studio, Document document, string file, DateTime start)
+        {
+            using (var options = new SaveAsOptions(document.GetDateTimeForFirstReading(), document.GetDateTimeForLastReading(), studio.Format, document))
+            {
+                options.StartTimeDTPValue = start;
+                return new SaveAsOptionsPageResult2(file) { StartTime = options.StartTime, EndTime = options.EndTime, SensorSubSet = options.SensoSerialList, LogsSubSet = options.LogList };
+            }
+        }
+
         [Fact]
-        public void Job5_GetDataBecomesASavedDocumentWithEachInputAsAProbe()
+        public void Job5_GetDataBecomesASavedDocumentWithEachInputAsAProbeThatSaveAsWithOptionsCopies()
         {
             using (var studio = new Host())
             using (var mk2 = new SimulatedLoggerMk2(NewSerial(), 0x12))
@@ -157,6 +168,20 @@ namespace TORLANOR.ThermaDataStudio.Tests.P022
                 var input2 = probes[mk2.SerialNumber + ":1"];
                 Assert.Equal((125m, -40m), (input2.Item1.HighLimit, input2.Item1.LowLimit));
                 Assert.Equal(new[] { 4.3m, -4.0m, 6.0m }, input2.Item2);
+
+                // The "Data Loaded" prompt's Save As, from the second reading on; the inputs are named by their serials.
+                var part = studio.File("part.msdb");
+                studio.Forms.LegacyAnswer = LegacySaveAsDialogResult.SaveAs;
+                studio.Forms.SaveAnswer = d => SaveAsWithOptions(studio, d, part, d.GetAllReadings().Select(r => r.Time).Distinct().OrderBy(t => t).ElementAt(1));
+                newDocument(Run(Mk2(mk2), new GetSettingsTask(), new GetDataTask()));
+                probes = studio.Reopen(part);
+                Assert.Equal(mk2.SerialNumber + ":0", probes[mk2.SerialNumber + ":0"].Item1.Name);
+                Assert.Equal(new[] { -20.0m, 30.0m }, probes[mk2.SerialNumber + ":0"].Item2);
+                // That file again, its start typed a day before its first reading: all of it.
+                studio.Forms.SaveAnswer = d => SaveAsWithOptions(studio, d, studio.File("again.msdb"), d.GetDateTimeForFirstReading().AddDays(-1));
+                studio.Click("SaveAs");
+                Assert.Equal(new[] { -4.0m, 6.0m }, studio.Reopen(studio.File("again.msdb"))[mk2.SerialNumber + ":1"].Item2);
+                studio.Forms.LegacyAnswer = LegacySaveAsDialogResult.Continue;
 
                 // a Mk1 has no serial number: "n/a"
                 mk1.Log(20m, 21m, 22m);

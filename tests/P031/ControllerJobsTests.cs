@@ -78,7 +78,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
         }
 
         [Fact]
-        public void Save_as_options_keep_the_chosen_time_range_from_midnight_of_its_start_day()
+        public void Save_as_options_keep_the_chosen_time_range()
         {
             using (var host = new Host())
             {
@@ -95,7 +95,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
 
                 host.Controller.OpenFile(file, false);
                 var opened = host.Documents.Values.Single(d => d.FileName == file);
-                Assert.Equal(new[] { 20m, 21m, 22m }, opened.GetAllReadings().Select(r => r.Reading).ToArray());
+                Assert.Equal(new[] { 21m, 22m }, opened.GetAllReadings().Select(r => r.Reading).ToArray());
             }
         }
 

@@ -649,7 +649,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
         public bool SaveAsDocument(Document document, bool overwrite, bool isClosing)
         {
             var formatList = new Dictionary<string, IFileSupportExtension>();
-            var filters = new List<string> { "ThermaData Studio Document (*.msdb)|*.msdb" };
+            var filters = new List<string> { EmbeddedStrings.MSDB_FILE_FILTER };
             foreach (var extension in listOfAddIns)
             {
                 IFileSupportExtension writer = extension as IFileSupportExtension;
@@ -862,7 +862,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
 
         void ClickedOnOpenFile()
         {
-            var fileName = formFactory.ShowOpenFileDialog(theForm.Handle, "msdb", "ThermaData Studio Document (*.msdb)|*.msdb|All files (*.*)|*.*");
+            var fileName = formFactory.ShowOpenFileDialog(theForm.Handle, "msdb", EmbeddedStrings.Files);
             OpenFile(fileName, false);
         }
 
@@ -983,9 +983,9 @@ namespace TORLANOR.ThermaDataStudio.Standard
         /// probe that is a live probe of that data source is taken as the Controller knows it; any other
         /// probe ID is an input of the logger, made a probe of its own from the log information: serial
         /// "logger serial:ID", the ID-th input name (names are keyed by input number or by ID, in the
-        /// same order), the limits (-6666.6 = disabled), alarm switches and trim keyed by the ID (the
-        /// readings already hold the trim), and the first probe type the data source registered, if any.
-        /// It is saved in the default folder under the given name.
+        /// same order; with none, its serial), the limits (-6666.6 = disabled), alarm switches and trim
+        /// keyed by the ID (the readings already hold the trim), and the first probe type the data source
+        /// registered, if any. It is saved in the default folder under the given name.
         /// </summary>
         public void MassAddHistoricDataNewFile(IList<IHistoricReading> readings, string fileName, string additionalInformation, Dictionary<int, Tuple<DateTime, DateTime>> logs,
             IEnumerable<int> sourceProbes, IEnumerable<int> sourceProbeTypes)
@@ -1032,7 +1032,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
                 information.LowAlarmDisabled.TryGetValue(probeID, out bool lowDisabled);
                 information.readingTrims.TryGetValue(probeID, out decimal trim);
                 information.readingTrimsSetAt.TryGetValue(probeID, out DateTime trimSetAt);
-                var name = inputNames.ElementAtOrDefault(probeID);
+                var name = inputNames.ElementAtOrDefault(probeID) ?? information.LoggerSerialNumber + ":" + probeID;
                 var documentProbe = probeMapping[probeID] = document.AddNewProbe(name: name, serialNumber: information.LoggerSerialNumber + ":" + probeID,
                     probeType: document.RequestProbeTypeInformation(inputType.Value), probeTemperature: -6666.66m, probeTemperatureLastUpdated: DateTime.MinValue,
                     highLimit: high, lowLimit: low, trimTemperature: 0m, lastTrimTime: trimSetAt, probeClasssOfInstrument: ProbeTypeClass.Temperature,

@@ -15,6 +15,16 @@ namespace DevExpress.XtraEditors
 
         public event System.EventHandler DateTimeChanged;
 
+        /// <summary>A date typed outside MinValue/MaxValue is brought within them, as DevExpress does.</summary>
+        protected override void OnValueChanged(System.EventArgs eventargs)
+        {
+            var kept = Properties.KeepInRange(Value);
+            if (kept != Value)
+                Value = kept;
+            else
+                base.OnValueChanged(eventargs);
+        }
+
         public System.DateTime DateTime
         {
             get { return Value; }

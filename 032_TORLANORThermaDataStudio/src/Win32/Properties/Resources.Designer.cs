@@ -433,7 +433,7 @@ namespace TORLANOR.ThermaDataStudio.Win32.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ThermaData Studio Document (*.msdb)|*.msdb.
+        ///   Looks up a localized string similar to ThermaData® Studio Database(*.msdb)|*.msdb.
         /// </summary>
         internal static string MSDB_FILE_FILTER {
             get {

@@ -26,17 +26,26 @@ namespace DevExpress.XtraEditors.Repository
             }
         }
 
+        private DateTime minValue = DateTimePicker.MinimumDateTime;
+        private DateTime maxValue = DateTimePicker.MaximumDateTime;
+
+        // DevExpress keeps the editor's value within these; the WinForms picker would throw on a typed
+        // date outside its own MinDate/MaxDate, so they are kept here and the value held in them.
         public DateTime MinValue
         {
-            get { return owner.MinDate; }
-            // DevExpress takes any date; the WinForms picker only its own range.
-            set { owner.MinDate = value < DateTimePicker.MinimumDateTime ? DateTimePicker.MinimumDateTime : value; }
+            get { return minValue; }
+            set { minValue = value; owner.Value = KeepInRange(owner.Value); }
         }
 
         public DateTime MaxValue
         {
-            get { return owner.MaxDate; }
-            set { owner.MaxDate = value > DateTimePicker.MaximumDateTime ? DateTimePicker.MaximumDateTime : value; }
+            get { return maxValue; }
+            set { maxValue = value; owner.Value = KeepInRange(owner.Value); }
+        }
+
+        internal DateTime KeepInRange(DateTime value)
+        {
+            return value < minValue ? minValue : value > maxValue ? maxValue : value;
         }
     }
 }
