@@ -1032,7 +1032,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
                 information.LowAlarmDisabled.TryGetValue(probeID, out bool lowDisabled);
                 information.readingTrims.TryGetValue(probeID, out decimal trim);
                 information.readingTrimsSetAt.TryGetValue(probeID, out DateTime trimSetAt);
-                var name = inputNames.ElementAtOrDefault(probeID) ?? information.LoggerSerialNumber + ":" + probeID;
+                var name = string.IsNullOrEmpty(inputNames.ElementAtOrDefault(probeID)) ? information.LoggerSerialNumber + ":" + probeID : inputNames[probeID];
                 var documentProbe = probeMapping[probeID] = document.AddNewProbe(name: name, serialNumber: information.LoggerSerialNumber + ":" + probeID,
                     probeType: document.RequestProbeTypeInformation(inputType.Value), probeTemperature: -6666.66m, probeTemperatureLastUpdated: DateTime.MinValue,
                     highLimit: high, lowLimit: low, trimTemperature: 0m, lastTrimTime: trimSetAt, probeClasssOfInstrument: ProbeTypeClass.Temperature,
