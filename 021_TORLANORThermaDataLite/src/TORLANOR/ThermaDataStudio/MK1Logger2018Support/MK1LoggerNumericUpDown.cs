@@ -19,6 +19,7 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 		private decimal _nudMin = -40m;
 		private ReadingValue _lowLimitCantGoBelow;
 		private ReadingValue _highLimitCantGoAbove;
+		private ReadingValue _value;
 
 		public MK1LoggerNumericUpDown()
 		{
@@ -86,10 +87,13 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 			set { _highLimitCantGoAbove = value; UpdateRange(); }
 		}
 
-		/// <summary>The value in DisplayUnits; a value set in other units is converted, then kept within the range.</summary>
+		/// <summary>
+		/// The value in DisplayUnits; a value set in other units is converted, then kept within the range. The same
+		/// object is given while the value stays, so settings that compare what they hold see no change.
+		/// </summary>
 		public ReadingValue Value
 		{
-			get { return new ReadingValue(_displayUnits, _nud.Value); }
+			get { return _value != null && _value.Units == _displayUnits && _value.Reading == _nud.Value ? _value : (_value = new ReadingValue(_displayUnits, _nud.Value)); }
 			set
 			{
 				if (value == null)
