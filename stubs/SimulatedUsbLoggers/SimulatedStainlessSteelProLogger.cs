@@ -2,7 +2,8 @@
 // hardware these machines lack. On top of the shared SimulatedUsbLogger it keeps the logging status the
 // configuration packet reports at offset 2: start (0x0A) and stop (0x0B) change it, writing the logger information
 // arms it, a factory reset (9) returns it to 'needs configuring'. While logging it stores a reading at each
-// recording interval from the start.
+// recording interval from the start; its readings, live and stored, hold its trim as the Lite's do. An alarm switched
+// off in the sensor packet reads back as a disabled limit (0xEFEF).
 using System;
 using System.Text;
 
@@ -118,6 +119,15 @@ namespace SimulatedUsbLoggers
         protected override void Answer(byte packetNo)
         {
             CatchUp();
+            if (packetNo == 5)
+            {
+                // The live reading carries the trim, as stored readings do.
+                byte[] live = new byte[64];
+                live[0] = 5;
+                Array.Copy(MakeReading(Now, CurrentTemperature + Trim), 0, live, 2, 6);
+                Send(live);
+                return;
+            }
             base.Answer(packetNo);
         }
 
@@ -152,6 +162,13 @@ namespace SimulatedUsbLoggers
                         Images[1][StatusOffset] = packet[1] == 1 ? ReadyManuallyStartable : ReadyNotManuallyStartable;
                     }
                     break;
+                case 4:
+                    base.Store(packet);
+                    // A limit whose alarm flag (high 0x02, low 0x04) is clear is disabled, as the factory low limit is.
+                    for (int bit = 0; bit < 2; bit++)
+                        if ((Images[4][1] & (0x02 << bit)) == 0)
+                            Images[4][2 + 2 * bit] = Images[4][3 + 2 * bit] = 0xEF;
+                    break;
                 default:
                     base.Store(packet);
                     break;
@@ -177,7 +194,7 @@ namespace SimulatedUsbLoggers
                 && (_readingsSinceStart == 0 || interval > TimeSpan.Zero)
                 && Readings.Count < Capacity)
             {
-                Readings.Add(MakeReading(_startedAt + TimeSpan.FromTicks(interval.Ticks * _readingsSinceStart), CurrentTemperature));
+                Readings.Add(MakeReading(_startedAt + TimeSpan.FromTicks(interval.Ticks * _readingsSinceStart), CurrentTemperature + Trim));
                 _readingsSinceStart++;
             }
         }
