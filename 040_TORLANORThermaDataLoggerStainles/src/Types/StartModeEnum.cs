@@ -26,7 +26,8 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types {
         AbsoluteTimeAndDate = StartAtTime,
         // The mode 019 writes for its "starts when you say go" default: waiting for the start command.
         StartOnPowerOn = ManualStartWithDelay,
-        // No mode of this logger starts immediately or on a button of its own: values of their own.
+        // Names 019's switches list beside the modes above: this logger has no immediate start, and its button start is
+        // ManualStartWithDelay. Values of their own that no packet carries, so no case repeats another's value.
         Immediate = 5,
         EnterPressButton = 6
     }
