@@ -56,22 +56,32 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
         }
 
         [Fact]
-        public void LoggerSettingsAreReadEditedAndWrittenBack()
+        public void LoggerSettingsAreReadEditedAndWrittenBackAndTheLoggerCanThenBeStarted()
         {
             using (var rig = new SspRig())
             {
+                string startShownAs = null;
                 rig.Answer = f =>
                 {
                     if (!(f is SettingsDialog)) return false;
                     var settings = SspRig.Field<ConfigureInstrumentUserControl>(f, "configureInstrumentUserControl1");
                     SspRig.Field<Control>(settings, "textBox1").Text = "Walk-in 2";
                     SspRig.Click(SspRig.Field<Control>(f, "okButton"));
-                    f.Close();
+                    var button = SspRig.Field<Control>(f, "StartStopButton");
+                    var timer = new Timer { Interval = 1500 };
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Dispose();
+                        startShownAs = button.Enabled + " " + button.Text;
+                        f.Close();
+                    };
+                    timer.Start();
                     return true;
                 };
                 rig.Press("&Logger Settings");
                 Assert.Contains(rig.Shown, s => s.StartsWith("SettingsDialog"));
                 Assert.Equal("Walk-in 2", rig.Sim.InstrumentName);
+                Assert.Equal("True Start", startShownAs);
             }
         }
 
@@ -104,16 +114,29 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
         }
 
         [Fact]
-        public void ALoggerSetFromTheProgramStartsWithStartAndStopsWithStop()
+        public void ATrimmedLoggerSetFromTheProgramLogsFromStartToStopWithItsTrim()
         {
-            using (var rig = new SspRig())
+            using (var studio = new Host())
             {
-                rig.Press("&Initialise Existing Settings");
-                Assert.Equal(SimulatedStainlessSteelProLogger.ReadyManuallyStartable, rig.Sim.Status);
-                rig.Press("&Start");
-                Assert.Equal(SimulatedStainlessSteelProLogger.Logging, rig.Sim.Status);
-                rig.Press("S&top");
-                Assert.Equal(SimulatedStainlessSteelProLogger.Stopped, rig.Sim.Status);
+                studio.Start();
+                using (var rig = new SspRig(new Controller.LegacyAddInHost(studio.Controller, Guid.NewGuid())))
+                {
+                    rig.Connection.WritePacket(new InstrumentCalibrationPacket { TrimPassword = "1234" });
+                    rig.Connection.Dispose();
+                    rig.Answer = f =>
+                    {
+                        if (!(f is ReadingTrimDialog t)) return false;
+                        t.TrimBox.Value = 2m;
+                        return SspRig.Click((Control)t.AcceptButton);
+                    };
+                    rig.Press("&Reading    Trim");
+                    rig.Press("&Initialise Existing Settings");
+                    rig.Press("&Start");
+                    rig.Press("S&top");
+                    rig.Press("&Download");
+                }
+                // The logger's reading (21.5) holds its trim, once.
+                Assert.Equal(new[] { 23.5m }, Assert.Single(studio.Reopen(studio.Active.FileName)).Value.Item2);
             }
         }
 
