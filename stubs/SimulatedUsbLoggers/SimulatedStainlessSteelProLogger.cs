@@ -81,12 +81,6 @@ namespace SimulatedUsbLoggers
             get { lock (Sync) return Images[4][1]; }
         }
 
-        /// <summary>Trim in degrees: one byte of (trim + 4) * 10.</summary>
-        public decimal Trim
-        {
-            get { lock (Sync) return Images[4][34] / 10m - 4; }
-        }
-
         public string TrimPassword
         {
             get { lock (Sync) return Encoding.UTF8.GetString(Images[2], 4, 16).TrimEnd('\0'); }
@@ -119,15 +113,6 @@ namespace SimulatedUsbLoggers
         protected override void Answer(byte packetNo)
         {
             CatchUp();
-            if (packetNo == 5)
-            {
-                // The live reading carries the trim, as stored readings do.
-                byte[] live = new byte[64];
-                live[0] = 5;
-                Array.Copy(MakeReading(Now, CurrentTemperature + Trim), 0, live, 2, 6);
-                Send(live);
-                return;
-            }
             base.Answer(packetNo);
         }
 

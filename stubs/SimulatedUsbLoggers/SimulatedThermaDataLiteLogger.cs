@@ -74,12 +74,6 @@ namespace SimulatedUsbLoggers
             }
         }
 
-        /// <summary>Trim in degrees: one byte of (trim + 4) * 10.</summary>
-        public decimal Trim
-        {
-            get { lock (Sync) return Images[4][34] / 10m - 4; }
-        }
-
         public byte SensorConfiguration
         {
             get { lock (Sync) return Images[4][1]; }
@@ -100,15 +94,6 @@ namespace SimulatedUsbLoggers
             if (packetNo == 223)
             {
                 BootloaderRequested = true;
-                return;
-            }
-            if (packetNo == 5)
-            {
-                // The live reading carries the trim, as stored readings do.
-                byte[] live = new byte[64];
-                live[0] = 5;
-                Array.Copy(MakeReading(Now, CurrentTemperature + Trim), 0, live, 2, 6);
-                Send(live);
                 return;
             }
             base.Answer(packetNo);

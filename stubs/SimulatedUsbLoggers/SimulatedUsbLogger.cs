@@ -89,6 +89,12 @@ namespace SimulatedUsbLoggers
             return true;
         }
 
+        /// <summary>Trim in degrees: one byte of (trim + 4) * 10.</summary>
+        public decimal Trim
+        {
+            get { lock (Sync) return Images[4][34] / 10m - 4; }
+        }
+
         protected virtual void Answer(byte packetNo)
         {
             switch (packetNo)
@@ -109,9 +115,10 @@ namespace SimulatedUsbLoggers
                     Send(Images[2]);
                     break;
                 case 5:
+                    // The live reading carries the trim, as stored readings do.
                     byte[] live = new byte[64];
                     live[0] = 5;
-                    Array.Copy(MakeReading(Now, CurrentTemperature), 0, live, 2, 6);
+                    Array.Copy(MakeReading(Now, CurrentTemperature + Trim), 0, live, 2, 6);
                     Send(live);
                     break;
                 case 7:
