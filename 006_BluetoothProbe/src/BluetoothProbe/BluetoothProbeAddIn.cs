@@ -343,7 +343,9 @@ namespace BluetoothProbe
             probe.newReading += this.Probe_NewReading;
             probe.HasBeenShutdown += this.Probe_HasBeenShutdown;
             this.probes[address] = probe;
-            this.writeTimers[address] = new System.Threading.Timer(probe.WritePacketTimerCallback, new KeyValuePair<BluetoothAddress, ConnectedProbe>(address, probe), WritePacketPeriod, WritePacketPeriod);
+            // Each tick writes under the probe's lock, so Disconnect can wait for a write in progress (mono's
+            // Timer.Dispose(WaitHandle) does not wait for a callback that is running).
+            this.writeTimers[address] = new System.Threading.Timer(state => { lock (probe) probe.WritePacketTimerCallback(state); }, new KeyValuePair<BluetoothAddress, ConnectedProbe>(address, probe), WritePacketPeriod, WritePacketPeriod);
         }
 
         private void Disconnect(BluetoothAddress address)
@@ -364,7 +366,10 @@ namespace BluetoothProbe
             if (this.probes.TryRemove(address, out probe))
             {
                 probe.newReading -= this.Probe_NewReading;
-                probe.Dispose();
+                lock (probe)
+                {
+                    probe.Dispose();
+                }
             }
         }
 
