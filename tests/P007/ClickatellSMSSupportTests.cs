@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Specialized;
-using System.Diagnostics;
 using System.Linq;
 using System.Windows.Forms;
 using ClickatellSMS;
@@ -71,18 +70,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
                 Host.Controller.SignalNewReading(value, time, Probe);
             }
 
-            /// <summary>The next SMS received within the time, the message loop (and so the delay timer) running meanwhile.</summary>
-            public SmsMessage Next(double seconds)
-            {
-                var watch = Stopwatch.StartNew();
-                while (watch.Elapsed.TotalSeconds < seconds)
-                {
-                    Application.DoEvents();
-                    if (Sms.Messages.TryTake(out SmsMessage message, 50))
-                        return message;
-                }
-                return null;
-            }
+            public SmsMessage Next(double seconds) => Host.Next(Sms.Messages, seconds);
 
             /// <summary>The task's result, the message loop running meanwhile (its continuations run there).</summary>
             public T Wait<T>(System.Threading.Tasks.Task<T> task)

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Specialized;
-using System.Diagnostics;
 using System.Linq;
-using System.Windows.Forms;
 using AegisImplicitMail;
 using Microsoft.Win32;
 using MSDataViewer.AddInViews.Standard;
@@ -59,18 +57,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P010
                 Host.Controller.SignalNewReading(value, time, Probe);
             }
 
-            /// <summary>The next mail received within the time, the message loop (and so the delay timer) running meanwhile.</summary>
-            public MailReceived Next(int seconds)
-            {
-                var watch = Stopwatch.StartNew();
-                while (watch.Elapsed.TotalSeconds < seconds)
-                {
-                    Application.DoEvents();
-                    if (Smtp.Messages.TryTake(out MailReceived mail, 50))
-                        return mail;
-                }
-                return null;
-            }
+            public MailReceived Next(int seconds) => Host.Next(Smtp.Messages, seconds);
 
             public void Dispose()
             {

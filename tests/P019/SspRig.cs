@@ -47,6 +47,20 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
             return true;
         }
 
+        /// <summary>Reading Trim with the logger's trim password set to 1234, its dialog answered with the trim.</summary>
+        public void PressReadingTrim(decimal trim)
+        {
+            Connection.WritePacket(new TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Packets.InstrumentCalibrationPacket { TrimPassword = "1234" });
+            Connection.Dispose();
+            Answer = f =>
+            {
+                if (!(f is ReadingTrimDialog t)) return false;
+                t.TrimBox.Value = trim;
+                return Click((Control)t.AcceptButton);
+            };
+            Press("&Reading    Trim");
+        }
+
         public void LogReadings(int count)
         {
             var first = DateTime.Now.AddHours(-3);

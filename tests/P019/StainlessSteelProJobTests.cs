@@ -121,15 +121,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
                 studio.Start();
                 using (var rig = new SspRig(new Controller.LegacyAddInHost(studio.Controller, Guid.NewGuid())))
                 {
-                    rig.Connection.WritePacket(new InstrumentCalibrationPacket { TrimPassword = "1234" });
-                    rig.Connection.Dispose();
-                    rig.Answer = f =>
-                    {
-                        if (!(f is ReadingTrimDialog t)) return false;
-                        t.TrimBox.Value = 2m;
-                        return SspRig.Click((Control)t.AcceptButton);
-                    };
-                    rig.Press("&Reading    Trim");
+                    rig.PressReadingTrim(2m);
                     rig.Press("&Initialise Existing Settings");
                     rig.Press("&Start");
                     rig.Press("S&top");
@@ -178,15 +170,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
         {
             using (var rig = new SspRig())
             {
-                rig.Connection.WritePacket(new InstrumentCalibrationPacket { TrimPassword = "1234" });
-                rig.Connection.Dispose();
-                rig.Answer = f =>
-                {
-                    if (!(f is ReadingTrimDialog t)) return false;
-                    t.TrimBox.Value = 1.5m;
-                    return SspRig.Click((Control)t.AcceptButton);
-                };
-                rig.Press("&Reading    Trim");
+                rig.PressReadingTrim(1.5m);
                 Assert.Equal(1.5m, rig.Sim.Trim);
                 Assert.Equal("1234", rig.Sim.TrimPassword);
             }

@@ -52,6 +52,19 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
     /// </summary>
     public sealed class Host : IDisposable
     {
+        /// <summary>The next item a simulated server received within the time, the message loop (and so an add-in's timer) running meanwhile.</summary>
+        public static T Next<T>(BlockingCollection<T> received, double seconds) where T : class
+        {
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (watch.Elapsed.TotalSeconds < seconds)
+            {
+                Application.DoEvents();
+                if (received.TryTake(out T item, 50))
+                    return item;
+            }
+            return null;
+        }
+
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "tds-" + Guid.NewGuid().ToString("N"));
         public readonly IConfiguration Configuration;
         public readonly AnsweringFormFactory Forms = new AnsweringFormFactory();
