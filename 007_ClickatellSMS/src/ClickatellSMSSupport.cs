@@ -71,8 +71,8 @@ namespace ClickatellSMS
         /// <summary>
         /// Runs once a second and counts every pending delay down by one second. It sends when the
         /// remaining time lands in [0, 1s). For example, a 5 s delay reads 4, 3, 2, 1 and then 0 s,
-        /// so it sends on the fifth tick. It then removes the entry, so it is never sent again and
-        /// the probe's next alarm is scheduled afresh.
+        /// so it sends on the fifth tick. It then parks the delay at -1 s, so later ticks only push
+        /// it further negative and never send it again.
         /// </summary>
         async void theCheckDelaysTimer_Tick(object sender, EventArgs e)
         {
@@ -82,8 +82,8 @@ namespace ClickatellSMS
                 ads.Value.delay = ads.Value.delay.Subtract(oneSecond);
                 if (ads.Value.delay < oneSecond && ads.Value.delay >= TimeSpan.Zero)
                 {
-                    alarms.TryRemove(ads.Key, out _);
                     await SendSMSMessage(ads.Value.PhoneNumbers, ads.Value.AlarmText);
+                    ads.Value.delay = TimeSpan.FromSeconds(-1);
                 }
             }
         }

@@ -211,7 +211,8 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
 
         /// <summary>
         /// Runs once a second and counts every pending delay down by one second. It sends when the
-        /// remaining time lands in [0, 1s), then removes the entry, so it is sent once.
+        /// remaining time lands in [0, 1s). It then parks the delay at -1 s, so later ticks only push
+        /// it further negative and never send it again.
         /// </summary>
         private async void theCheckDelaysTimer_Tick(object sender, EventArgs e)
         {
@@ -221,8 +222,8 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
                 ads.Value.delay = ads.Value.delay.Subtract(oneSecond);
                 if (ads.Value.delay < oneSecond && ads.Value.delay >= TimeSpan.Zero)
                 {
-                    alarms.TryRemove(ads.Key, out _);
                     await SendEmailAsync(ads.Value.EmailAddresses.Select(a => a.Address), ads.Value.Subject, ads.Value.AlarmText, null);
+                    ads.Value.delay = TimeSpan.FromSeconds(-1);
                 }
             }
         }

@@ -139,7 +139,9 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
                 Assert.Null(rig.Next(1));
                 Assert.Contains("entered high alarm", rig.Next(5).Text);
                 rig.Reading(20m);
-                Assert.Contains("left high alarm", rig.Next(8).Text);
+                rig.Reading(35m);
+                Assert.Null(rig.Next(1));
+                Assert.Contains("entered high alarm", rig.Next(5).Text);
                 Assert.Null(rig.Next(3));
             }
         }

@@ -104,6 +104,10 @@ namespace TORLANOR.ThermaDataStudio.Tests.P010
                 var mail = rig.Next(5);
                 Assert.Contains("Subject: High Alarm alert", mail.Data);
                 Assert.Contains("entered high alarm", mail.Data);
+                rig.Reading(20m);
+                rig.Reading(35m);
+                Assert.Null(rig.Next(1));
+                Assert.Contains("entered high alarm", rig.Next(5).Data);
             }
         }
 

@@ -345,7 +345,7 @@ namespace BluetoothProbe
             this.probes[address] = probe;
             // Each tick writes under the probe's lock, so Disconnect can wait for a write in progress (mono's
             // Timer.Dispose(WaitHandle) does not wait for a callback that is running).
-            this.writeTimers[address] = new System.Threading.Timer(state => { lock (probe) probe.WritePacketTimerCallback(state); }, new KeyValuePair<BluetoothAddress, ConnectedProbe>(address, probe), WritePacketPeriod, WritePacketPeriod);
+            this.writeTimers[address] = new System.Threading.Timer(state => { lock (probe) { probe.WritePacketTimerCallback(state); } }, new KeyValuePair<BluetoothAddress, ConnectedProbe>(address, probe), WritePacketPeriod, WritePacketPeriod);
         }
 
         private void Disconnect(BluetoothAddress address)
