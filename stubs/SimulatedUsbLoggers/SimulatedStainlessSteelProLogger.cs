@@ -1,9 +1,9 @@
 // Simulated device: the 'Stainless Steel Pro' USB HID temperature logger (vid_0483&pid_a271), standing in for the
 // hardware these machines lack. On top of the shared SimulatedUsbLogger it keeps the logging status the
 // configuration packet reports at offset 2: start (0x0A) and stop (0x0B) change it, writing the logger information
-// arms it, a factory reset (9) returns it to 'needs configuring'. While logging it stores a reading at each
-// recording interval from the start; its readings, live and stored, hold its trim as the Lite's do. An alarm switched
-// off in the sensor packet reads back as a disabled limit (0xEFEF).
+// clears the memory and arms it, a factory reset (9) returns it to 'needs configuring'. While logging it stores a
+// reading at each recording interval from the start; its readings, live and stored, hold its trim as the Lite's do.
+// An alarm switched off in the sensor packet reads back as a disabled limit (0xEFEF).
 using System;
 using System.Text;
 
@@ -141,6 +141,7 @@ namespace SimulatedUsbLoggers
                     break;
                 case 3:
                     base.Store(packet);
+                    Readings.Clear();
                     // New logger settings arm it: to wait for the start command, or for its start condition.
                     if (Images[1][StatusOffset] != Logging && Images[1][StatusOffset] != StartedButInDelay)
                     {

@@ -28,6 +28,15 @@ namespace DevExpress.Utils.Layout
 
         private readonly HashSet<Control> displaced = new HashSet<Control>();
 
+        private System.Drawing.Size designSize;
+
+        /// <summary>The size the designer gives it, kept for EndInit (a docked panel is resized before).</summary>
+        public new System.Drawing.Size Size
+        {
+            get => base.Size;
+            set => base.Size = designSize = value;
+        }
+
         public new void SetColumn(Control control, int column)
         {
             base.SetColumn(control, column);
@@ -57,9 +66,40 @@ namespace DevExpress.Utils.Layout
         {
         }
 
+        /// <summary>
+        /// A control given no cell lies in the cell its designer Location is in, at the panel's designer size (a
+        /// WinForms table would flow it into the next free cell).
+        /// </summary>
         public void EndInit()
         {
             ApplyStyles();
+            foreach (Control control in Controls)
+            {
+                if (GetColumn(control) < 0)
+                    SetColumn(control, CellAt(Columns, designSize.Width, control.Left));
+                if (GetRow(control) < 0)
+                    SetRow(control, CellAt(Rows, designSize.Height, control.Top));
+            }
+        }
+
+        /// <summary>The column or row a position lies in: absolute sizes first, relative ones share the rest in whole pixels.</summary>
+        private static int CellAt<T>(IList<T> entities, int length, int position) where T : TablePanelEntity
+        {
+            float absolute = 0, relative = 0, end = 0;
+            foreach (var entity in entities)
+                if (entity.Style == TablePanelEntityStyle.Absolute)
+                    absolute += entity.Extent;
+                else if (entity.Style == TablePanelEntityStyle.Relative)
+                    relative += entity.Extent;
+            for (int i = 0; i < entities.Count; i++)
+            {
+                var entity = entities[i];
+                end += entity.Style == TablePanelEntityStyle.Absolute ? entity.Extent
+                    : entity.Style == TablePanelEntityStyle.Relative ? (int)((length - absolute) * entity.Extent / relative) : 0;
+                if (position < end)
+                    return i;
+            }
+            return System.Math.Max(0, entities.Count - 1);
         }
 
         /// <summary>

@@ -31,6 +31,9 @@ namespace DevExpress.Utils.Layout
 
         public bool Visible { get; set; } = true;
 
+        /// <summary>The size it takes: none while hidden.</summary>
+        internal float Extent => Visible ? size : 0;
+
         internal SizeType SizeType
         {
             get
