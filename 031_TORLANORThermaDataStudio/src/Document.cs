@@ -3226,9 +3226,10 @@ namespace TORLANOR.ThermaDataStudio
 				{
 					if (resSensorSubSet != null)
 					{
-						// Sensor subsets match on the upper-cased serial and key the dictionary by
-						// it. The other branches key by the serial as given.
-						if (resSensorSubSet.Contains(new SerialKey(pi.SerialNumber.ToUpperInvariant())))
+						// Sensor subsets match on the key GetSensorInformation gives the probe (the
+						// options' list is made from it) and key the dictionary by the upper-cased
+						// serial. The other branches key by the serial as given.
+						if (resSensorSubSet.Contains(makeSerialKey(toCopy.GetProbeInformation(pi.iProbeID, false).SerialNumber, appConfiguration)))
 						{
 							dictProbes.Add(pi.SerialNumber.ToUpperInvariant(), pi);
 						}

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using MSDataSource.AddInViews;
 using SimulatedThermaDataLogger;
@@ -131,15 +133,41 @@ namespace TORLANOR.ThermaDataStudio.Tests.P022
             }
         }
 
-        /// <summary>Save As with 032's options form as the program shows it, its start typed as given.</summary>
-        private static SaveAsOptionsPageResult SaveAsWithOptions(Host studio, Document document, string file, DateTime start)
+        /// <summary>
+        /// Answers the dialogs the program shows next, in turn, as a user does: each step waits for
+        /// its dialog to be the topmost one shown, then acts on it.
+        /// </summary>
+        private static void Answer(params (Func<Form, bool> Shown, Action<Form> Act)[] steps)
         {
-            using (var options = new SaveAsOptions(document.GetDateTimeForFirstReading(), document.GetDateTimeForLastReading(), studio.Format, document))
+            int next = 0;
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
             {
-                options.StartTimeDTPValue = start;
-                return new SaveAsOptionsPageResult2(file) { StartTime = options.StartTime, EndTime = options.EndTime, SensorSubSet = options.SensoSerialList, LogsSubSet = options.LogList };
-            }
+                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (form == null || !steps[next].Shown(form))
+                    return;
+                var act = steps[next++].Act;
+                if (next == steps.Length)
+                    timer.Dispose();
+                form.BeginInvoke(act, form);
+            };
+            timer.Start();
         }
+
+        private static IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+
+        private static Button ButtonOn(Form form, string text) => All(form).OfType<Button>().FirstOrDefault(b => b.Visible && b.Text.Replace("&", "") == text);
+
+        /// <summary>Types the name into a file dialog (the system's or the Save As one) and presses its button.</summary>
+        private static (Func<Form, bool>, Action<Form>) FileDialog(string button, string name) => (f => ButtonOn(f, button) != null && !(f is MergeFilesForm), f =>
+        {
+            All(f).First(c => c.Name == "FileName" || c is ComboBox combo && combo.DropDownStyle == ComboBoxStyle.DropDown).Text = name;
+            ButtonOn(f, button).PerformClick();
+        });
+
+        private static (Func<Form, bool>, Action<Form>) Press(string button) => (f => f is MergeFilesForm, f => ((Button)f.Controls.Find(button, true).Single()).PerformClick());
+
+        private static void Click(CheckBox box) => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
 
         [Fact]
         public void Job5_GetDataBecomesASavedDocumentWithEachInputAsAProbeThatSaveAsWithOptionsCopies()
@@ -160,34 +188,41 @@ namespace TORLANOR.ThermaDataStudio.Tests.P022
                     mk2.Readings(2).Add((short)(tenths / 5));
                 }
                 newDocument(Run(Mk2(mk2), new GetSettingsTask(), new GetDataTask()));
-                var probes = studio.Reopen(studio.Active.FileName);
+                var mk2File = studio.Active.FileName;
+                var probes = studio.Reopen(mk2File);
                 Assert.Equal(2, probes.Count);
+                // the inputs are named by their serials
                 var input1 = probes[mk2.SerialNumber + ":0"];
+                Assert.Equal(mk2.SerialNumber + ":0", input1.Item1.Name);
                 Assert.Equal((85m, -40m), (input1.Item1.HighLimit, input1.Item1.LowLimit));
                 Assert.Equal(new[] { 21.5m, -20.0m, 30.0m }, input1.Item2);
                 var input2 = probes[mk2.SerialNumber + ":1"];
                 Assert.Equal((125m, -40m), (input2.Item1.HighLimit, input2.Item1.LowLimit));
                 Assert.Equal(new[] { 4.3m, -4.0m, 6.0m }, input2.Item2);
 
-                // The "Data Loaded" prompt's Save As, from the second reading on; the inputs are named by their serials.
-                var part = studio.File("part.msdb");
-                studio.Forms.LegacyAnswer = LegacySaveAsDialogResult.SaveAs;
-                studio.Forms.SaveAnswer = d => SaveAsWithOptions(studio, d, part, d.GetAllReadings().Select(r => r.Time).Distinct().OrderBy(t => t).ElementAt(1));
-                newDocument(Run(Mk2(mk2), new GetSettingsTask(), new GetDataTask()));
-                probes = studio.Reopen(part);
-                Assert.Equal(mk2.SerialNumber + ":0", probes[mk2.SerialNumber + ":0"].Item1.Name);
-                Assert.Equal(new[] { -20.0m, 30.0m }, probes[mk2.SerialNumber + ":0"].Item2);
-                // That file again, its start typed a day before its first reading: all of it.
-                studio.Forms.SaveAnswer = d => SaveAsWithOptions(studio, d, studio.File("again.msdb"), d.GetDateTimeForFirstReading().AddDays(-1));
-                studio.Click("SaveAs");
-                Assert.Equal(new[] { -4.0m, 6.0m }, studio.Reopen(studio.File("again.msdb"))[mk2.SerialNumber + ":1"].Item2);
-                studio.Forms.LegacyAnswer = LegacySaveAsDialogResult.Continue;
-
                 // a Mk1 has no serial number: "n/a"
                 mk1.Log(20m, 21m, 22m);
                 newDocument(Run(Open(mk1), new GetSettingsTask(), new GetDataTask(), new ClosePortTask()));
                 Assert.StartsWith("ThermaDataLogger n-a ", Path.GetFileName(studio.Active.FileName));
-                Assert.Equal(new[] { 20m, 21m, 22m }, Assert.Single(studio.Reopen(studio.Active.FileName)).Value.Item2);
+                var mk1File = studio.Active.FileName;
+                Assert.Equal(new[] { 20m, 21m, 22m }, Assert.Single(studio.Reopen(mk1File)).Value.Item2);
+
+                // Both downloads merged (File > Merge), then Save As > Options > Sensors with the Mk1's input chosen.
+                Answer(Press("buttonAdd"), FileDialog("Open", mk2File), Press("buttonAdd"), FileDialog("Open", mk1File), Press("buttonMerge"), FileDialog("Save", studio.File("both.msdb")));
+                studio.Click("Merge");
+                studio.Forms.SaveAnswer = null;
+                Answer((f => ButtonOn(f, "Options") != null, f => ButtonOn(f, "Options").PerformClick()),
+                    (f => f is SaveAsOptions, f =>
+                    {
+                        Click((CheckBox)f.Controls.Find("chkExportAll", true).Single());
+                        Click((CheckBox)f.Controls.Find("chkSensors", true).Single());
+                        var sensors = (CheckedListBox)f.Controls.Find("sensorListBox", true).Single();
+                        sensors.SetItemChecked(sensors.Items.Cast<string>().ToList().FindIndex(i => i.Equals("n/a:0", StringComparison.OrdinalIgnoreCase)), true);
+                        ((Button)f.Controls.Find("btnOK", true).Single()).PerformClick();
+                    }),
+                    FileDialog("Save", studio.File("mk1")));
+                studio.Click("SaveAs");
+                Assert.Equal(new[] { 20m, 21m, 22m }, Assert.Single(studio.Reopen(studio.File("mk1.msdb"))).Value.Item2);
             }
         }
 

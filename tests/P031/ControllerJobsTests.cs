@@ -197,6 +197,9 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
                 Assert.True(restored.IsDirty);
                 Assert.False(restored.IsReadOnly);
                 Assert.Equal(2, restored.NumberOfReadings);
+                // The restored document is live: New makes no second one.
+                next.Click("New");
+                Assert.Single(next.Documents);
 
                 // The data source registers its probe type again: the restored one is reused.
                 next.AddProbeWithReadings("SN1", 22m);

@@ -23,13 +23,15 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
     public class AnsweringFormFactory : IFormFactory
     {
         public readonly List<string> Asked = new List<string>();
+        /// <summary>The Save As answer; null shows the program's own Save As dialog (032's factory).</summary>
         public Func<Document, SaveAsOptionsPageResult> SaveAnswer = d => null;
+        public readonly Win32FormFactory Program = new Win32FormFactory();
         public int TaskDialogAnswer = 1;
         public LegacySaveAsDialogResult LegacyAnswer = LegacySaveAsDialogResult.Continue;
         public Guid? OptionsPageAsked;
 
         public IMainForm ConstructMainForm(uint globalMessage, IDisplayFormat format, ILoggerFactory loggerFactory, IConfiguration configuration, IMainFormCallBackArguments args, Action closeSplashScreen)
-            => new Win32FormFactory().ConstructMainForm(globalMessage, format, loggerFactory, configuration, args, closeSplashScreen);
+            => Program.ConstructMainForm(globalMessage, format, loggerFactory, configuration, args, closeSplashScreen);
 
         public void ShowOptionsFormAsDialog(IntPtr h, List<IStudioExtension> a, List<ExtensionAvailable> u, Action<TemperatureDisplayUnit?, int?, TimeFormat?, DateFormat?> units, IDisplayFormat f, Func<bool> dp, ApplicationSettings s, Guid? initialPage, TargetAudience t, IConfiguration c)
         { Asked.Add("Options"); OptionsPageAsked = initialPage; }
@@ -41,7 +43,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
         public void ShowChangeDefaultDirectoryAsDialog(IntPtr h, IConfiguration c) => Asked.Add("ChangeDefaultDirectory");
         public ShowMBReturnType ShowMessageBox(string body, string title, ShowMBButtonChoice b, ShowMBIcon i) { Asked.Add("Message " + body); return ShowMBReturnType.OK; }
         public SaveAsOptionsPageResult ShowSaveFileDialog(IntPtr h, string[] filter, Dictionary<string, IFileSupportExtension> formats, bool showOptions, Document document, string initialFileName)
-        { Asked.Add("SaveAs"); return SaveAnswer(document); }
+        { Asked.Add("SaveAs"); return SaveAnswer == null ? Program.ShowSaveFileDialog(h, filter, formats, showOptions, document, initialFileName) : SaveAnswer(document); }
         public int ShowTaskDialog(IntPtr handle, string text, string title, string buttons, ShowMBIcon icon) { Asked.Add("Task " + title); return TaskDialogAnswer; }
         public string ShowOpenFileDialog(IntPtr h, string ext, string filters) => null;
     }

@@ -509,6 +509,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
                 theForm?.AddRecentDocumentButton(fileName);
             }
             AddDocument(document);
+            UpdateNewButtonState();
         }
 
         private void UpdateLoadingCallback(bool show, int position, int maximum, string text)

@@ -79,8 +79,8 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 form.Controls.Add(cancel);
                 form.AcceptButton = ok;
                 form.CancelButton = cancel;
-                // As the system dialog, Save with no file name keeps the dialog open.
-                form.FormClosing += (s, e) => e.Cancel = form.DialogResult == DialogResult.OK && Path.GetFileName(name.Text).Length == 0;
+                // As the system dialog, Save with no file name (or a blank one) keeps the dialog open.
+                form.FormClosing += (s, e) => e.Cancel = form.DialogResult == DialogResult.OK && string.IsNullOrWhiteSpace(Path.GetFileName(name.Text));
                 if (form.ShowDialog() != DialogResult.OK || (EnsureValidNames && name.Text.IndexOfAny(Path.GetInvalidPathChars()) >= 0))
                     return CommonFileDialogResult.Cancel;
                 FileName = ApplyExtension(name.Text);
