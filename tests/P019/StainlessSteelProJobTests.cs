@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using SimulatedUsbLoggers;
@@ -60,28 +61,43 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
         {
             using (var rig = new SspRig())
             {
-                string startShownAs = null;
+                // The over alarm off: its limit reads back as disabled, which bounds nothing.
+                rig.Connection.WritePacket(new SensorInformationPacket(SensorConfig.LowAlarmEnabled, new LimitTemperature { RepresentsDisabledLimit = true },
+                    new LimitTemperature { Reading = -20m }, TimeSpan.Zero, new ThermaDataLiteTrim(), UtcDateTimeOrNotSpecified.NotSpecified));
+                rig.Connection.Dispose();
+                var startShownAs = new List<string>();
                 rig.Answer = f =>
                 {
                     if (!(f is SettingsDialog)) return false;
-                    var settings = SspRig.Field<ConfigureInstrumentUserControl>(f, "configureInstrumentUserControl1");
-                    SspRig.Field<Control>(settings, "textBox1").Text = "Walk-in 2";
-                    SspRig.Click(SspRig.Field<Control>(f, "okButton"));
                     var button = SspRig.Field<Control>(f, "StartStopButton");
-                    var timer = new Timer { Interval = 1500 };
+                    if (startShownAs.Count == 0)
+                    {
+                        var settings = SspRig.Field<ConfigureInstrumentUserControl>(f, "configureInstrumentUserControl1");
+                        SspRig.Field<Control>(settings, "textBox1").Text = "Walk-in 2";
+                        // The under alarm's box takes 3 as typed (its class is named alike in 019 and 021, hence reflection).
+                        var under = SspRig.Field<Control>(settings, "DisplayInput1Low");
+                        under.GetType().GetProperty("Value").SetValue(under, TORLANOR.ThermaDataStudio.CommonInterfaces2.ReadingValue.DegC(3m));
+                        SspRig.Click(SspRig.Field<Control>(f, "okButton"));
+                    }
+                    // Start shows once the logger's status is read; it stays disabled while unsent edits are held.
+                    var timer = new Timer { Interval = 100 };
+                    var until = DateTime.Now.AddSeconds(10);
                     timer.Tick += (s, e) =>
                     {
+                        if (!(button.Enabled && button.Text == "Start") && DateTime.Now < until) return;
                         timer.Dispose();
-                        startShownAs = button.Enabled + " " + button.Text;
+                        startShownAs.Add(button.Enabled + " " + button.Text);
                         f.Close();
                     };
                     timer.Start();
                     return true;
                 };
                 rig.Press("&Logger Settings");
-                Assert.Contains(rig.Shown, s => s.StartsWith("SettingsDialog"));
                 Assert.Equal("Walk-in 2", rig.Sim.InstrumentName);
-                Assert.Equal("True Start", startShownAs);
+                Assert.Equal((3 + 45) * 100, rig.Sim.RawLowLimit);
+                // Reopened untouched, the dialog leaves Start enabled.
+                rig.Press("&Logger Settings");
+                Assert.Equal(new[] { "True Start", "True Start" }, startShownAs);
             }
         }
 

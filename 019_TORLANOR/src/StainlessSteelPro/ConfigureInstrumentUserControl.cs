@@ -110,8 +110,17 @@ namespace TORLANOR.StainlessSteelPro
                         }
                 }
 
-                ((IWriteableSensorSettings)this._settings.Sensors[0]).HighLimit = this.DisplayInput1High.Value;
-                ((IWriteableSensorSettings)this._settings.Sensors[0]).LowLimit = this.DisplayInput1Low.Value;
+                // A limit whose alarm is off keeps what it holds (a disabled limit stays disabled).
+                if (this.Input1HighAlarmEnabled)
+                {
+                    ((IWriteableSensorSettings)this._settings.Sensors[0]).HighLimit = this.DisplayInput1High.Value;
+                }
+
+                if (this.Input1LowAlarmEnabled)
+                {
+                    ((IWriteableSensorSettings)this._settings.Sensors[0]).LowLimit = this.DisplayInput1Low.Value;
+                }
+
                 return this._settings;
             }
 
@@ -1585,9 +1594,6 @@ namespace TORLANOR.StainlessSteelPro
 
             this.DisplayInput1High.DisplayUnits = this.DisplayTemperatureUnits;
             this.DisplayInput1Low.DisplayUnits = this.DisplayTemperatureUnits;
-
-            this.DisplayInput1High.Value = this._settings.Sensors[0].HighLimit;
-            this.DisplayInput1Low.Value = this._settings.Sensors[0].LowLimit;
 
             this.UpdateLimitNumberics();
 

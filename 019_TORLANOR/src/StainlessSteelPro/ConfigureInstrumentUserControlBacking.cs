@@ -6,8 +6,8 @@ namespace TORLANOR.StainlessSteelPro
 {
     /// <summary>
     /// Editable logger settings for the configure screen. Each setter raises IsDirty only when the
-    /// new value differs. No setter ever clears it, so only the IsDirty setter or SetIsDirty resets
-    /// it.
+    /// new value differs (the start time only under a scheduled start). No setter ever clears it,
+    /// so only the IsDirty setter or SetIsDirty resets it.
     /// </summary>
     public class ConfigureInstrumentUserControlBacking : IWriteableLoggerSettings
     {
@@ -75,7 +75,8 @@ namespace TORLANOR.StainlessSteelPro
             get => logStartsAutomaticallyAt;
             set
             {
-                if (value != logStartsAutomaticallyAt) IsDirty = true;
+                // Only a scheduled start uses the time; the screen moves an unused one on with the clock.
+                if (value != logStartsAutomaticallyAt && startMode == StartModeEnum.StartScheduled) IsDirty = true;
                 logStartsAutomaticallyAt = value;
             }
         }

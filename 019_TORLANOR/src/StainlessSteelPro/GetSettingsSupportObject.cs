@@ -427,9 +427,9 @@ namespace TORLANOR.StainlessSteelPro
 
         string ISensorSettings.SensorName => ConfigurationInformation.InstrumentName;
 
-        bool ISensorSettings.HighAlarmEnabled => true; //Stainless Steel doesnt support this
+        bool ISensorSettings.HighAlarmEnabled => SensorInformation.SensorConfiguration.HasFlag(SensorConfig.HighAlarmEnabled);
 
-        bool ISensorSettings.LowAlarmEnabled => true; //Stainless Steel doesnt support this
+        bool ISensorSettings.LowAlarmEnabled => SensorInformation.SensorConfiguration.HasFlag(SensorConfig.LowAlarmEnabled);
 
         ReadingValue ISensorSettings.HighLimit => ToReadingValue(SensorInformation.SensorHighLimit);
 

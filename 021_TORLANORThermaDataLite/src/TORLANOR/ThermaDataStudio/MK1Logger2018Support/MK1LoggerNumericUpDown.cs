@@ -6,8 +6,8 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 
 	/// <summary>
 	/// A temperature entry box: the value is shown and edited in DisplayUnits (°C or °F), within
-	/// nudMin..nudMax (held in °C, taken from InputType's alarm limits) and, where set, above
-	/// LowLimitCantGoBelow and below HighLimitCantGoAbove.
+	/// nudMin..nudMax (held in °C, taken from InputType's alarm limits) and, where set and not Disabled,
+	/// above LowLimitCantGoBelow and below HighLimitCantGoAbove.
 	/// </summary>
 	public class MK1LoggerNumericUpDown : UserControl
 	{
@@ -23,7 +23,7 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 
 		public MK1LoggerNumericUpDown()
 		{
-			_nud = new NumericUpDown { DecimalPlaces = 1, Increment = 0.1m, Dock = DockStyle.Fill, TextAlign = HorizontalAlignment.Right };
+			_nud = new NumericUpDown { DecimalPlaces = 1, Increment = 0.1m, Dock = DockStyle.Fill };
 			_units = new Label { Dock = DockStyle.Right, Width = 24, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
 			_nud.ValueChanged += (s, e) => ValueChanged?.Invoke(this, e);
 			Controls.Add(_nud);
@@ -88,18 +88,26 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 		}
 
 		/// <summary>
-		/// The value in DisplayUnits; a value set in other units is converted, then kept within the range. The same
-		/// object is given while the value stays, so settings that compare what they hold see no change.
+		/// The value in DisplayUnits; a value set in other units is converted, then kept within the range. The object
+		/// set, or last given, is given again while the value stays, so settings that compare what they hold see no change.
 		/// </summary>
 		public ReadingValue Value
 		{
-			get { return _value != null && _value.Units == _displayUnits && _value.Reading == _nud.Value ? _value : (_value = new ReadingValue(_displayUnits, _nud.Value)); }
+			get
+			{
+				if (_value == null || _value.Units != _displayUnits || _value.Reading != _nud.Value)
+				{
+					_value = new ReadingValue(_displayUnits, _nud.Value);
+				}
+				return _value;
+			}
 			set
 			{
 				if (value == null)
 				{
 					return;
 				}
+				_value = value;
 				var v = InDisplayUnits(value);
 				_nud.Value = Math.Max(_nud.Minimum, Math.Min(_nud.Maximum, v));
 			}
@@ -124,11 +132,11 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 		{
 			var min = InDisplayUnits(new ReadingValue(ReadingValueUnitsOrSpecialEnum.DegreesC, _nudMin));
 			var max = InDisplayUnits(new ReadingValue(ReadingValueUnitsOrSpecialEnum.DegreesC, _nudMax));
-			if (_lowLimitCantGoBelow != null)
+			if (_lowLimitCantGoBelow != null && _lowLimitCantGoBelow.Units != ReadingValueUnitsOrSpecialEnum.Disabled)
 			{
 				min = Math.Max(min, InDisplayUnits(_lowLimitCantGoBelow));
 			}
-			if (_highLimitCantGoAbove != null)
+			if (_highLimitCantGoAbove != null && _highLimitCantGoAbove.Units != ReadingValueUnitsOrSpecialEnum.Disabled)
 			{
 				max = Math.Min(max, InDisplayUnits(_highLimitCantGoAbove));
 			}
