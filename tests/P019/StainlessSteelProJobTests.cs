@@ -74,9 +74,8 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
                     {
                         var settings = SspRig.Field<ConfigureInstrumentUserControl>(f, "configureInstrumentUserControl1");
                         SspRig.Field<Control>(settings, "textBox1").Text = "Walk-in 2";
-                        // The under alarm's box takes 3 as typed (its class is named alike in 019 and 021, hence reflection).
-                        var under = SspRig.Field<Control>(settings, "DisplayInput1Low");
-                        under.GetType().GetProperty("Value").SetValue(under, TORLANOR.ThermaDataStudio.CommonInterfaces2.ReadingValue.DegC(3m));
+                        // The under alarm's box takes 3 as typed.
+                        SspRig.Field<Control>(settings, "DisplayInput1Low").Controls.OfType<NumericUpDown>().Single().Value = 3m;
                         SspRig.Click(SspRig.Field<Control>(f, "okButton"));
                     }
                     // Start shows once the logger's status is read; it stays disabled while unsent edits are held.

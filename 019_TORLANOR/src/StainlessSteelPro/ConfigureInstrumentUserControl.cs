@@ -1595,6 +1595,9 @@ namespace TORLANOR.StainlessSteelPro
             this.DisplayInput1High.DisplayUnits = this.DisplayTemperatureUnits;
             this.DisplayInput1Low.DisplayUnits = this.DisplayTemperatureUnits;
 
+            this.DisplayInput1High.Value = this._settings.Sensors[0].HighLimit;
+            this.DisplayInput1Low.Value = this._settings.Sensors[0].LowLimit;
+
             this.UpdateLimitNumberics();
 
             // Suppresses the battery warning while reselecting the stored interval; an interval

@@ -20,12 +20,13 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 		private ReadingValue _lowLimitCantGoBelow;
 		private ReadingValue _highLimitCantGoAbove;
 		private ReadingValue _value;
+		private bool _valueSetByCode;
 
 		public MK1LoggerNumericUpDown()
 		{
 			_nud = new NumericUpDown { DecimalPlaces = 1, Increment = 0.1m, Dock = DockStyle.Fill };
 			_units = new Label { Dock = DockStyle.Right, Width = 24, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
-			_nud.ValueChanged += (s, e) => ValueChanged?.Invoke(this, e);
+			_nud.ValueChanged += (s, e) => { if (!_valueSetByCode) ValueChanged?.Invoke(this, e); };
 			Controls.Add(_nud);
 			Controls.Add(_units);
 			UpdateRange();
@@ -90,6 +91,7 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 		/// <summary>
 		/// The value in DisplayUnits; a value set in other units is converted, then kept within the range. The object
 		/// set, or last given, is given again while the value stays, so settings that compare what they hold see no change.
+		/// ValueChanged is raised for the user's edits, not for a value set here.
 		/// </summary>
 		public ReadingValue Value
 		{
@@ -109,7 +111,9 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 				}
 				_value = value;
 				var v = InDisplayUnits(value);
+				_valueSetByCode = true;
 				_nud.Value = Math.Max(_nud.Minimum, Math.Min(_nud.Maximum, v));
+				_valueSetByCode = false;
 			}
 		}
 
