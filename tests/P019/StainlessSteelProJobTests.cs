@@ -61,10 +61,6 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
         {
             using (var rig = new SspRig())
             {
-                // The over alarm off: its limit reads back as disabled, which bounds nothing.
-                rig.Connection.WritePacket(new SensorInformationPacket(SensorConfig.LowAlarmEnabled, new LimitTemperature { RepresentsDisabledLimit = true },
-                    new LimitTemperature { Reading = -20m }, TimeSpan.Zero, new ThermaDataLiteTrim(), UtcDateTimeOrNotSpecified.NotSpecified));
-                rig.Connection.Dispose();
                 var startShownAs = new List<string>();
                 rig.Answer = f =>
                 {
@@ -74,8 +70,10 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
                     {
                         var settings = SspRig.Field<ConfigureInstrumentUserControl>(f, "configureInstrumentUserControl1");
                         SspRig.Field<Control>(settings, "textBox1").Text = "Walk-in 2";
-                        // The under alarm's box takes 3 as typed.
-                        SspRig.Field<Control>(settings, "DisplayInput1Low").Controls.OfType<NumericUpDown>().Single().Value = 3m;
+                        // The over alarm off and the (disabled) under alarm on: the under box takes 3 as typed.
+                        SspRig.Field<CheckBox>(settings, "OverAlarmEnabled").Checked = false;
+                        SspRig.Field<CheckBox>(settings, "UnderAlarmEnabled").Checked = true;
+                        SspRig.Field<Control>(settings, "DisplayInput1Low").Controls.OfType<NumericUpDown>().Single().Controls[1].Text = "3";
                         SspRig.Click(SspRig.Field<Control>(f, "okButton"));
                     }
                     // Start shows once the logger's status is read; it stays disabled while unsent edits are held.

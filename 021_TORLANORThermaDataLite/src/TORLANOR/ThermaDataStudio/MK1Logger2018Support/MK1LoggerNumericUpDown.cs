@@ -56,7 +56,11 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 				{
 					_nudMin = value.MinimumAlarmLimitInC;
 					_nudMax = value.MaximumAlarmLimitInC;
-					_nud.DecimalPlaces = value.MaxNoDecimalPlacesToShow;
+					// Only a change: mono's NumericUpDown rewrites its text even when unchanged and then takes the user's next edit for its own.
+					if (_nud.DecimalPlaces != value.MaxNoDecimalPlacesToShow)
+					{
+						_nud.DecimalPlaces = value.MaxNoDecimalPlacesToShow;
+					}
 				}
 				UpdateRange();
 			}
