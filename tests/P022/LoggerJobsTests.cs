@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -154,14 +153,12 @@ namespace TORLANOR.ThermaDataStudio.Tests.P022
             timer.Start();
         }
 
-        private static IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
-
-        private static Button ButtonOn(Form form, string text) => All(form).OfType<Button>().FirstOrDefault(b => b.Visible && b.Text.Replace("&", "") == text);
+        private static Button ButtonOn(Form form, string text) => P032.MergeFilesTests.All(form).OfType<Button>().FirstOrDefault(b => b.Visible && b.Text.Replace("&", "") == text);
 
         /// <summary>Types the name into a file dialog (the system's or the Save As one) and presses its button.</summary>
         private static (Func<Form, bool>, Action<Form>) FileDialog(string button, string name) => (f => ButtonOn(f, button) != null && !(f is MergeFilesForm), f =>
         {
-            All(f).First(c => c.Name == "FileName" || c is ComboBox combo && combo.DropDownStyle == ComboBoxStyle.DropDown).Text = name;
+            P032.MergeFilesTests.All(f).First(c => c.Name == "FileName" || c is ComboBox combo && combo.DropDownStyle == ComboBoxStyle.DropDown).Text = name;
             ButtonOn(f, button).PerformClick();
         });
 

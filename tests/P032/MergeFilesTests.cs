@@ -15,7 +15,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P032
     /// </summary>
     public class MergeFilesTests
     {
-        static IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        internal static IEnumerable<Control> All(Control parent) => parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
 
         /// <summary>Answers the next file dialog as a user does: types the name and presses Open or Save.</summary>
         static void AnswerFileDialog(string name)

@@ -450,7 +450,6 @@ namespace TORLANOR.ThermaDataStudio.Standard
             {
                 _platformExtensions.BroadcastNewDocumentCreatedToDataSources(extension);
             }
-            UpdateNewButtonState();
         }
 
         /// <summary>
@@ -509,7 +508,6 @@ namespace TORLANOR.ThermaDataStudio.Standard
                 theForm?.AddRecentDocumentButton(fileName);
             }
             AddDocument(document);
-            UpdateNewButtonState();
         }
 
         private void UpdateLoadingCallback(bool show, int position, int maximum, string text)
@@ -518,7 +516,8 @@ namespace TORLANOR.ThermaDataStudio.Standard
         }
 
         /// <summary>
-        /// Puts the document in the list, makes it the active one and tells the viewers and add-ins.
+        /// Puts the document in the list, makes it the active one, tells the viewers and add-ins and
+        /// refreshes the New button.
         /// </summary>
         private void AddDocument(Document document)
         {
@@ -534,6 +533,7 @@ namespace TORLANOR.ThermaDataStudio.Standard
             {
                 theForm.ActiveDocument = document.DocumentGuid;
             }
+            UpdateNewButtonState();
         }
 
         private void document_ProbeUpdated(object sender, ProbeUpdatedEventArgs e)
