@@ -45,7 +45,9 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         {
             using (var form = new Form { Text = Title, Width = 560, Height = 180, StartPosition = FormStartPosition.CenterParent, FormBorderStyle = FormBorderStyle.FixedDialog, MinimizeBox = false, MaximizeBox = false })
             {
-                var name = new TextBox { Left = 110, Top = 12, Width = 420, Name = "FileName", Text = Path.Combine(InitialDirectory ?? string.Empty, DefaultFileName ?? string.Empty) };
+                // The folder with its separator, then the default name: with none, the box holds no file name.
+                var folder = string.IsNullOrEmpty(InitialDirectory) ? string.Empty : InitialDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                var name = new TextBox { Left = 110, Top = 12, Width = 420, Name = "FileName", Text = folder + DefaultFileName };
                 var types = new ComboBox { Left = 110, Top = 44, Width = 420, DropDownStyle = ComboBoxStyle.DropDownList, Name = "FileType" };
                 foreach (var filter in Filters)
                     types.Items.Add(filter);
@@ -83,7 +85,8 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 form.FormClosing += (s, e) => e.Cancel = form.DialogResult == DialogResult.OK && string.IsNullOrWhiteSpace(Path.GetFileName(name.Text));
                 if (form.ShowDialog() != DialogResult.OK || (EnsureValidNames && name.Text.IndexOfAny(Path.GetInvalidPathChars()) >= 0))
                     return CommonFileDialogResult.Cancel;
-                FileName = ApplyExtension(name.Text);
+                // A name typed without a folder goes into the dialog's folder, as in the system dialog.
+                FileName = ApplyExtension(Path.Combine(InitialDirectory ?? string.Empty, name.Text));
                 return CommonFileDialogResult.Ok;
             }
         }
