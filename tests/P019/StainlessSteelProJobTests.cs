@@ -70,10 +70,15 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
                     {
                         var settings = SspRig.Field<ConfigureInstrumentUserControl>(f, "configureInstrumentUserControl1");
                         SspRig.Field<Control>(settings, "textBox1").Text = "Walk-in 2";
-                        // The over alarm off and the (disabled) under alarm on: the under box takes 3 as typed.
+                        // The over alarm off and the (disabled) under alarm on: the under box typed as 4.5 and, once
+                        // the status has been read (each second), corrected to 3 (select all, 3).
                         SspRig.Field<CheckBox>(settings, "OverAlarmEnabled").Checked = false;
                         SspRig.Field<CheckBox>(settings, "UnderAlarmEnabled").Checked = true;
-                        SspRig.Field<Control>(settings, "DisplayInput1Low").Controls.OfType<NumericUpDown>().Single().Controls[1].Text = "3";
+                        var low = SspRig.Field<Control>(settings, "DisplayInput1Low").Controls.OfType<NumericUpDown>().Single().Controls[1];
+                        low.Text = "4.5";
+                        for (var pause = DateTime.Now.AddSeconds(1.5); DateTime.Now < pause; )
+                            Application.DoEvents();
+                        low.Text = "3";
                         SspRig.Click(SspRig.Field<Control>(f, "okButton"));
                     }
                     // Start shows once the logger's status is read; it stays disabled while unsent edits are held.

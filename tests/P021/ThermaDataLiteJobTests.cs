@@ -73,12 +73,20 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
                     if (!(f is SettingsDialog)) return false;
                     var settings = LiteRig.Field<ConfigureInstrumentUserControl>(f, "configureInstrumentUserControl1");
                     LiteRig.Field<Control>(settings, "textBox1").Text = "Walk-in 2";
+                    // The over alarm typed as 7.0 and left (Tab), then corrected: select all, 9.
+                    var high = LiteRig.Field<Control>(settings, "DisplayInput1High").Controls.OfType<NumericUpDown>().Single().Controls[1];
+                    high.Focus();
+                    high.Text = "7.0";
+                    f.SelectNextControl(high, true, true, true, true);
+                    high.Focus();
+                    high.Text = "9";
                     return Click(LiteRig.Field<Button>(f, "okButton"));
                 };
                 LogReadings(rig, 3);
                 rig.Press("&Logger Settings");
                 Assert.Contains(rig.Shown, s => s.StartsWith("SettingsDialog"));
                 Assert.Equal("Walk-in 2", rig.Sim.InstrumentName);
+                Assert.Equal(9m, rig.Sim.HighLimit);
                 Assert.Empty(rig.Sim.Readings);
             }
         }

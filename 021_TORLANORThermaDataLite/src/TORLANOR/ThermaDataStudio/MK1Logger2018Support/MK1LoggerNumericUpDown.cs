@@ -11,7 +11,7 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 	/// </summary>
 	public class MK1LoggerNumericUpDown : UserControl
 	{
-		private readonly NumericUpDown _nud;
+		private readonly Box _nud;
 		private readonly Label _units;
 		private ReadingValueUnitsOrSpecialEnum _displayUnits = ReadingValueUnitsOrSpecialEnum.DegreesC;
 		private ILoggerTypeSensorInformation _inputType;
@@ -24,7 +24,7 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 
 		public MK1LoggerNumericUpDown()
 		{
-			_nud = new NumericUpDown { DecimalPlaces = 1, Increment = 0.1m, Dock = DockStyle.Fill };
+			_nud = new Box { DecimalPlaces = 1, Increment = 0.1m, Dock = DockStyle.Fill };
 			_units = new Label { Dock = DockStyle.Right, Width = 24, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
 			_nud.ValueChanged += (s, e) => { if (!_valueSetByCode) ValueChanged?.Invoke(this, e); };
 			Controls.Add(_nud);
@@ -56,11 +56,7 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 				{
 					_nudMin = value.MinimumAlarmLimitInC;
 					_nudMax = value.MaximumAlarmLimitInC;
-					// Only a change: mono's NumericUpDown rewrites its text even when unchanged and then takes the user's next edit for its own.
-					if (_nud.DecimalPlaces != value.MaxNoDecimalPlacesToShow)
-					{
-						_nud.DecimalPlaces = value.MaxNoDecimalPlacesToShow;
-					}
+					_nud.DecimalPlaces = value.MaxNoDecimalPlacesToShow;
 				}
 				UpdateRange();
 			}
@@ -95,15 +91,16 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 		/// <summary>
 		/// The value in DisplayUnits; a value set in other units is converted, then kept within the range. The object
 		/// set, or last given, is given again while the value stays, so settings that compare what they hold see no change.
-		/// ValueChanged is raised for the user's edits, not for a value set here.
+		/// ValueChanged is raised for the user's edits, not for a value set here. Text still being typed is left as it is.
 		/// </summary>
 		public ReadingValue Value
 		{
 			get
 			{
-				if (_value == null || _value.Units != _displayUnits || _value.Reading != _nud.Value)
+				var reading = _nud.Typed;
+				if (_value == null || _value.Units != _displayUnits || _value.Reading != reading)
 				{
-					_value = new ReadingValue(_displayUnits, _nud.Value);
+					_value = new ReadingValue(_displayUnits, reading);
 				}
 				return _value;
 			}
@@ -161,6 +158,32 @@ namespace TORLANOR.ThermaDataStudio.MK1Logger2018Support
 			_nud.Minimum = min;
 			_nud.Maximum = max;
 			_units.Text = DisplayInF ? "°F" : "°C";
+		}
+
+		/// <summary>
+		/// Mono's NumericUpDown leaves ChangingText set when its rewritten text is unchanged, and then takes the user's
+		/// next edit for its own; it is cleared after the write, as .NET does.
+		/// </summary>
+		private class Box : NumericUpDown
+		{
+			/// <summary>The typed text's value within the range (else the value held), without rewriting the text.</summary>
+			public decimal Typed
+			{
+				get
+				{
+					var edit = UserEdit;
+					UserEdit = false;
+					var held = Value;
+					UserEdit = edit;
+					return edit && decimal.TryParse(Text, out var typed) ? Math.Max(Minimum, Math.Min(Maximum, typed)) : held;
+				}
+			}
+
+			protected override void UpdateEditText()
+			{
+				base.UpdateEditText();
+				ChangingText = false;
+			}
 		}
 	}
 }
