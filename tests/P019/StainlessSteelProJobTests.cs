@@ -70,15 +70,19 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
                     {
                         var settings = SspRig.Field<ConfigureInstrumentUserControl>(f, "configureInstrumentUserControl1");
                         SspRig.Field<Control>(settings, "textBox1").Text = "Walk-in 2";
-                        // The over alarm off and the (disabled) under alarm on: the under box typed as 4.5 and, once
-                        // the status has been read (each second), corrected to 3 (select all, 3).
+                        // The over alarm off and the (disabled) under alarm on: the under box typed as 4.5 and, each time
+                        // the status has been read (each second), corrected: select all, 1, then 2 after the next read.
                         SspRig.Field<CheckBox>(settings, "OverAlarmEnabled").Checked = false;
                         SspRig.Field<CheckBox>(settings, "UnderAlarmEnabled").Checked = true;
-                        var low = SspRig.Field<Control>(settings, "DisplayInput1Low").Controls.OfType<NumericUpDown>().Single().Controls[1];
-                        low.Text = "4.5";
-                        for (var pause = DateTime.Now.AddSeconds(1.5); DateTime.Now < pause; )
-                            Application.DoEvents();
-                        low.Text = "3";
+                        var low = (TextBoxBase)SspRig.Field<Control>(settings, "DisplayInput1Low").Controls.OfType<NumericUpDown>().Single().Controls[1];
+                        foreach (var typed in new[] { "4.5", "1", "2" })
+                        {
+                            if (typed != "2")
+                                low.SelectAll();
+                            low.SelectedText = typed;
+                            for (var pause = DateTime.Now.AddSeconds(1.5); DateTime.Now < pause; )
+                                Application.DoEvents();
+                        }
                         SspRig.Click(SspRig.Field<Control>(f, "okButton"));
                     }
                     // Start shows once the logger's status is read; it stays disabled while unsent edits are held.
@@ -96,7 +100,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
                 };
                 rig.Press("&Logger Settings");
                 Assert.Equal("Walk-in 2", rig.Sim.InstrumentName);
-                Assert.Equal((3 + 45) * 100, rig.Sim.RawLowLimit);
+                Assert.Equal((12 + 45) * 100, rig.Sim.RawLowLimit);
                 // Reopened untouched, the dialog leaves Start enabled.
                 rig.Press("&Logger Settings");
                 Assert.Equal(new[] { "True Start", "True Start" }, startShownAs);
