@@ -3241,7 +3241,7 @@ namespace TORLANOR.ThermaDataStudio
 							foreach (var s in resInstrumentSubSet)
 							{
 								s.SensorNumber = SensorNumber.All;
-								if (s.CompareSerial(makeSerialKey(pi.SerialNumber.Split(':')[0], appConfiguration)) == 0)
+								if (s.CompareSerial(makeSerialKey(toCopy.GetProbeInformation(pi.iProbeID, false).SerialNumber, appConfiguration)) == 0)
 								{
 									dictProbes.Add(pi.SerialNumber, pi);
 								}

@@ -166,6 +166,22 @@ namespace TORLANOR.ThermaDataStudio.Tests.P022
 
         private static void Click(CheckBox box) => typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { EventArgs.Empty });
 
+        /// <summary>File > Save As > Options: Export all unticked, the group ticked with the item chosen, Ok, saved under the name.</summary>
+        private static void SaveAsWithOptions(Host studio, string group, string list, Predicate<string> item, string name)
+        {
+            Answer((f => ButtonOn(f, "Options") != null, f => ButtonOn(f, "Options").PerformClick()),
+                (f => f is SaveAsOptions, f =>
+                {
+                    Click((CheckBox)f.Controls.Find("chkExportAll", true).Single());
+                    Click((CheckBox)f.Controls.Find(group, true).Single());
+                    var items = (CheckedListBox)f.Controls.Find(list, true).Single();
+                    items.SetItemChecked(items.Items.Cast<string>().ToList().FindIndex(item), true);
+                    ((Button)f.Controls.Find("btnOK", true).Single()).PerformClick();
+                }),
+                FileDialog("Save", studio.File(name)));
+            studio.Click("SaveAs");
+        }
+
         [Fact]
         public void Job5_GetDataBecomesASavedDocumentWithEachInputAsAProbeThatSaveAsWithOptionsCopies()
         {
@@ -186,6 +202,11 @@ namespace TORLANOR.ThermaDataStudio.Tests.P022
                 }
                 newDocument(Run(Mk2(mk2), new GetSettingsTask(), new GetDataTask()));
                 var mk2File = studio.Active.FileName;
+                // Save As > Options > Instruments with the entry of the Mk2's first input (the key the document gives it)
+                studio.Forms.SaveAnswer = null;
+                var mk2Entry = studio.Active.GetSensorInformation().Single(i => i.Value.SensorName == mk2.SerialNumber + ":0").Key.ToSerialNumberString();
+                SaveAsWithOptions(studio, "chkInstruments", "instrumentsListBox", i => i == mk2Entry, "mk2");
+                Assert.Equal(new[] { 21.5m, -20.0m, 30.0m }, Assert.Single(studio.Reopen(studio.File("mk2.msdb"))).Value.Item2);
                 var probes = studio.Reopen(mk2File);
                 Assert.Equal(2, probes.Count);
                 // the inputs are named by their serials
@@ -207,19 +228,10 @@ namespace TORLANOR.ThermaDataStudio.Tests.P022
                 // Both downloads merged (File > Merge), then Save As > Options > Sensors with the Mk1's input chosen.
                 Answer(Press("buttonAdd"), FileDialog("Open", mk2File), Press("buttonAdd"), FileDialog("Open", mk1File), Press("buttonMerge"), FileDialog("Save", studio.File("both.msdb")));
                 studio.Click("Merge");
-                studio.Forms.SaveAnswer = null;
-                Answer((f => ButtonOn(f, "Options") != null, f => ButtonOn(f, "Options").PerformClick()),
-                    (f => f is SaveAsOptions, f =>
-                    {
-                        Click((CheckBox)f.Controls.Find("chkExportAll", true).Single());
-                        Click((CheckBox)f.Controls.Find("chkSensors", true).Single());
-                        var sensors = (CheckedListBox)f.Controls.Find("sensorListBox", true).Single();
-                        sensors.SetItemChecked(sensors.Items.Cast<string>().ToList().FindIndex(i => i.Equals("n/a:0", StringComparison.OrdinalIgnoreCase)), true);
-                        ((Button)f.Controls.Find("btnOK", true).Single()).PerformClick();
-                    }),
-                    FileDialog("Save", studio.File("mk1")));
-                studio.Click("SaveAs");
+                SaveAsWithOptions(studio, "chkSensors", "sensorListBox", i => i.Equals("n/a:0", StringComparison.OrdinalIgnoreCase), "mk1");
                 Assert.Equal(new[] { 20m, 21m, 22m }, Assert.Single(studio.Reopen(studio.File("mk1.msdb"))).Value.Item2);
+                // the Save As after the Instruments one still writes the settings (its recent file): no error box
+                Assert.DoesNotContain(studio.Forms.Asked, a => a.StartsWith("Message"));
             }
         }
 

@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using ConfigTest.Config;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using TORLANOR.ThermaDataStudio.Extension;
@@ -50,7 +51,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
 
     /// <summary>
     /// The program as Main builds it (settings, factories, Controller, platform layer, main
-    /// window), with its settings in memory and its folders in a temporary one.
+    /// window), with its settings (a settings.json) and its folders in a temporary folder.
     /// </summary>
     public sealed class Host : IDisposable
     {
@@ -82,7 +83,8 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
             {
                 { "Application:AutoSaveDirectoryEntry", autosaveFolder ?? Path.Combine(Folder, "Autosave") },
                 { "Application:NewDocumentSavePath", Folder },
-            }).Build();
+            }).AddWritableJsonFile(File("settings.json"), true, false).Build();
+            ErrorHandler.forms = Forms;
             Format = new DisplayFormatBackedOnConfiguration(Configuration);
             var loggers = new LoggerFactory();
             Controller = new Controller(Configuration, loggers, Forms, Format, new ApplicationSettings(Configuration), new RecentSupportObject(Configuration),
