@@ -3224,12 +3224,14 @@ namespace TORLANOR.ThermaDataStudio
 				}
 				else
 				{
+					// Both subsets match on the key GetSensorInformation gives the probe (the options'
+					// lists are made from it).
+					var key = makeSerialKey(toCopy.GetProbeInformation(pi.iProbeID, false).SerialNumber, appConfiguration);
 					if (resSensorSubSet != null)
 					{
-						// Sensor subsets match on the key GetSensorInformation gives the probe (the
-						// options' list is made from it) and key the dictionary by the upper-cased
-						// serial. The other branches key by the serial as given.
-						if (resSensorSubSet.Contains(makeSerialKey(toCopy.GetProbeInformation(pi.iProbeID, false).SerialNumber, appConfiguration)))
+						// Sensor subsets key the dictionary by the upper-cased serial. The other
+						// branches key by the serial as given.
+						if (resSensorSubSet.Contains(key))
 						{
 							dictProbes.Add(pi.SerialNumber.ToUpperInvariant(), pi);
 						}
@@ -3241,7 +3243,7 @@ namespace TORLANOR.ThermaDataStudio
 							foreach (var s in resInstrumentSubSet)
 							{
 								s.SensorNumber = SensorNumber.All;
-								if (s.CompareSerial(makeSerialKey(toCopy.GetProbeInformation(pi.iProbeID, false).SerialNumber, appConfiguration)) == 0)
+								if (s.CompareSerial(key) == 0)
 								{
 									dictProbes.Add(pi.SerialNumber, pi);
 								}
