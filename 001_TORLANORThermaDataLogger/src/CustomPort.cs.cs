@@ -25,6 +25,7 @@ namespace TORLANOR.ThermaDataLogger
         }
 
         private System.Threading.Timer checkTimer;
+        private int timerBusy;
         internal CustomPort.PortMode portMode;
         #region Class variables for Serial mode
         // These are used when the port is in simulated serial mode
@@ -59,11 +60,11 @@ namespace TORLANOR.ThermaDataLogger
             : this("COM1")
         {
             // This runs after the chained constructor, so a parameterless instance starts in
-            // Unknown mode with a zero handle even though it holds the COM1 settings. IsOpen then
-            // reports true, since zero is not -1, and a property access falls through to the USB
+            // Unknown mode with a closed handle of -1 even though it holds the COM1 settings.
+            // IsOpen then reports false, and a property access falls through to the USB
             // branch.
             this.portMode = CustomPort.PortMode.Unknown;
-            this.USBHandle = IntPtr.Zero;
+            this.USBHandle = new IntPtr(-1);
             this.COMport = null;
         }
 
@@ -140,6 +141,7 @@ namespace TORLANOR.ThermaDataLogger
             this.USBDSR = USBXpress.IOPinCharacteristics.SI_HELD_INACTIVE;
             this.USBDCD = USBXpress.IOPinCharacteristics.SI_HELD_INACTIVE;
             this.USBXonXoff = false;
+            this.USBNewLine = "\r\n";
         }
         #endregion
 
@@ -162,12 +164,21 @@ namespace TORLANOR.ThermaDataLogger
                 if (USBXpress.CheckRXQueue(((CustomPort)state).USBHandle, ref i, ref j) == 0)
                 {
                     waiting = i;
-                    if (waiting > 0)
+                    if ((waiting > 0)
+                        && (Interlocked.CompareExchange(ref ((CustomPort)state).timerBusy, 1, 0) == 0))
                     {
                         // In USB mode handlers receive null event args, so a shared handler must
                         // not read EventType from the args without checking for null first.
+                        // A tick that arrives while the handler still runs is skipped.
                         SerialDataReceivedEventArgs args = null;
-                        ((CustomPort)state).DataReceivedHandler.Invoke((CustomPort)state, args);
+                        try
+                        {
+                            ((CustomPort)state).DataReceivedHandler.Invoke((CustomPort)state, args);
+                        }
+                        finally
+                        {
+                            Interlocked.Exchange(ref ((CustomPort)state).timerBusy, 0);
+                        }
                     }
                 }
             }
@@ -247,7 +258,7 @@ namespace TORLANOR.ThermaDataLogger
         /// <value></value>
         /// <returns></returns>
         [Browsable(true)]
-        [DefaultValue(9600)]
+        [DefaultValue(19200)]
         [MonitoringDescription("BaudRate")]
         public int BaudRate
         {
@@ -269,7 +280,7 @@ namespace TORLANOR.ThermaDataLogger
                     ((SerialPort)this.COMport).BaudRate = value;
                     // The mirrored field is kept in step because Open rebuilds the SerialPort from
                     // it. DataBits, Parity, StopBits and the other setters do not update their
-                    // mirrors in serial mode, so those changes are lost on the next Open.
+                    // mirrors in serial mode; Open copies those settings from the old port instead.
                     this.USBbaudRate = value;
                 }
                 else
@@ -1304,8 +1315,8 @@ namespace TORLANOR.ThermaDataLogger
         /// <param name="disposing"></param>
         protected override void Dispose(bool disposing)
         {
-            // The poll timer is stopped in every mode, but a USB handle is not closed here, and
-            // the timer object itself is not disposed.
+            // The poll timer is stopped in every mode and an open USB handle is closed. The timer
+            // is kept, since callers open a disposed port again (Open restarts it).
             this.checkTimer.Change(Timeout.Infinite, 10);
             if (this.portMode == CustomPort.PortMode.Serial)
             {
@@ -1313,6 +1324,11 @@ namespace TORLANOR.ThermaDataLogger
                 this.COMport = null;
                 this.portMode = CustomPort.PortMode.Unknown;
             }
+            else
+            {
+                this.Close();
+            }
+            base.Dispose(disposing);
         }
 
         /// <summary>
@@ -1401,10 +1417,22 @@ namespace TORLANOR.ThermaDataLogger
             // Open USB and Serial emulation mode
             if (this.portMode == CustomPort.PortMode.Serial) // it's a real serial port - refresh it incase it's been closed
             {
-                // A new SerialPort is built on every Open, so settings made directly on the old
-                // COMport object are lost, and only the mirrored USB* fields carry over.
+                // A new SerialPort is built on every Open; settings made directly on the old
+                // COMport object are copied across, and name and baud rate come from the mirrors.
+                SerialPort previous = this.COMport;
                 this.COMport = null;
                 this.COMport = new SerialPort(this.USBID, this.USBbaudRate, this.USBparity, this.USBdataBits, this.USBstopBits);
+                if (previous != null)
+                {
+                    this.COMport.DataBits = previous.DataBits;
+                    this.COMport.Parity = previous.Parity;
+                    this.COMport.StopBits = previous.StopBits;
+                    this.COMport.Handshake = previous.Handshake;
+                    this.COMport.ReadTimeout = previous.ReadTimeout;
+                    this.COMport.WriteTimeout = previous.WriteTimeout;
+                    this.COMport.DtrEnable = previous.DtrEnable;
+                    this.COMport.RtsEnable = previous.RtsEnable;
+                }
                 this.COMport.DataReceived += new SerialDataReceivedEventHandler(this.FireDataReceivedEvent);
                 this.COMport.ErrorReceived += new SerialErrorReceivedEventHandler(this.FireErrorReceivedEvent);
                 this.COMport.PinChanged += new SerialPinChangedEventHandler(this.FirePinChangedEvent);
@@ -1609,9 +1637,15 @@ namespace TORLANOR.ThermaDataLogger
                 byte[] Bytes = new byte[1];
                 int BytesRead = 0;
                 USBXpress.Read(this.USBHandle, out Bytes, 1, ref BytesRead);
-                // BytesRead is not checked, so an empty read returns whatever the array holds at
-                // index 0, and an empty array throws IndexOutOfRangeException.
-                return (Bytes[0]);
+                // An empty read reports that there is no data, as ReadByte does.
+                if (BytesRead > 0)
+                {
+                    return (Bytes[0]);
+                }
+                else
+                {
+                    throw (new InvalidOperationException("No Data to return"));
+                }
             }
         }
 
@@ -1788,13 +1822,13 @@ namespace TORLANOR.ThermaDataLogger
             {
                 // construct the right array of bytes, including the terminator
                 byte[] tosend;
-                // make the required array big enough.  Each character is 2 bytes
-                tosend = new byte[((text.Length + this.NewLine.Length)) * 2];
+                // make the required array big enough.  Each character is 1 byte
+                tosend = new byte[((text.Length + this.NewLine.Length))];
                 // now copy the text into it
-                Array.Copy(System.Text.Encoding.Unicode.GetBytes(text), (Array)tosend, System.Text.Encoding.Unicode.GetByteCount(text));
+                Array.Copy(System.Text.Encoding.ASCII.GetBytes(text), (Array)tosend, System.Text.Encoding.ASCII.GetByteCount(text));
                 // and add the new line at the end
-                Array.Copy(System.Text.Encoding.Unicode.GetBytes(this.NewLine), 0, (Array)tosend, System.Text.Encoding.Unicode.GetByteCount(text),
-                System.Text.Encoding.Unicode.GetByteCount(this.NewLine));
+                Array.Copy(System.Text.Encoding.ASCII.GetBytes(this.NewLine), 0, (Array)tosend, System.Text.Encoding.ASCII.GetByteCount(text),
+                System.Text.Encoding.ASCII.GetByteCount(this.NewLine));
                 // Now do the USB calldown
                 int nbyteswritten = 0;
                 USBXpress.Write(this.USBHandle, tosend, ref nbyteswritten);
