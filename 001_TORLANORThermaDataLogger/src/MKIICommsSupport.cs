@@ -262,8 +262,16 @@ namespace TORLANOR.ThermaDataLogger
 			int recvBytesLength = ((SendCommandHelper)value).bytesToReceive;
 			// Serialises commands: a second worker spins here until the first clears the flag in
 			// its finally block.
-			while (isHandlingComms)
+			while (true)
 			{
+				lock (this)
+				{
+					if (!isHandlingComms)
+					{
+						isHandlingComms = true;
+						break;
+					}
+				}
 #pragma warning disable IDE4008
 				Thread.Sleep(10);
 #pragma warning restore IDE4008
@@ -291,9 +299,13 @@ namespace TORLANOR.ThermaDataLogger
 						WaitForBytes(1);
 						// Command ACK/NACK
 						var readByte = serRead();
-						// A reply of 63 ends the exchange with no retry and no GotPayload or
-						// TimedOut event.
-						if (readByte == 63) return;
+						// A reply of 63 ends the exchange with no retry; TimedOut is raised so a
+						// waiting caller is released.
+						if (readByte == 63)
+						{
+							TimedOut?.Invoke(this, new EventArgs());
+							return;
+						}
 						if (readByte == 21)
 							throw new NACKException();
 						// A reply of 102 is taken as an acknowledgement and selects the two-byte
@@ -617,11 +629,11 @@ namespace TORLANOR.ThermaDataLogger
 					catch (InvalidOperationException)
 					{
 						NativeMethods.OutputDebugString(Resources.InvalOp);
-						while (BytesToRead > 0)
-							ReadByte();
 						// Flush the buffers (in cases of partial receipt by the Surveyor...)
 						try
 						{
+							while (BytesToRead > 0)
+								ReadByte();
 							DiscardInBuffer();
 							DiscardOutBuffer();
 						}
