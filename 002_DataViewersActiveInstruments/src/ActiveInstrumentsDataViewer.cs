@@ -86,6 +86,9 @@ namespace DataViewers.ActiveInstruments
 			// Read-only documents are ignored, so the button stays disabled for them.
 			if (theDocument != null && theDocument.IsReadOnly == false)
 			{
+				if (activeDocument != null)
+					DocumentRemoved(activeDocument.DocumentGuid);
+
 				activeDocument = theDocument;
 
 				if (_primaryButton != null)
