@@ -489,7 +489,7 @@ namespace DataViewers.ActiveInstruments
                             if (pi.ProbeType.TypeName.ToUpperInvariant().Contains("DISHTEMP"))
                             {
                                 item.SubItems[subindex].Text = pi.Name.ToUpperInvariant().Contains("BLUE")
-                                ? pi.Name.Substring(pi.Name.ToUpperInvariant().IndexOf("BLUE", StringComparison.OrdinalIgnoreCase) + 5)
+                                ? pi.Name.Substring(Math.Min(pi.Name.Length, pi.Name.ToUpperInvariant().IndexOf("BLUE", StringComparison.OrdinalIgnoreCase) + 5))
                                 : string.Empty;
 
                                 item.SubItems[subindex].Font = NormalEntryFont;
