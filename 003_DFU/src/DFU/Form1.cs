@@ -63,7 +63,7 @@ namespace DFU
             }
             // This holds the full path returned by GetFiles.
             selectedFirmware = chosenDFU.Value;
-            newVersion.Text = chosenDFU.Key.ToString(3);
+            newVersion.Text = chosenDFU.Key.ToString(chosenDFU.Key.Build >= 0 ? 3 : 2);
           
         }
 
