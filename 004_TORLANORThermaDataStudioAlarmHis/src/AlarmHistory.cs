@@ -214,7 +214,7 @@ namespace TORLANOR.ThermaDataStudio.AlarmHistory
                 var history = new AlarmHistoryWPF(e.DocumentId, documentAlarmsMap[e.DocumentId], RemoveRowFromCache);
                 history.Unloaded += historyControl_Unloaded;
                 theHost.ShowMDIChild(this, "Alarm History", history, new Guid("{28279953-93DA-434F-8289-B02732DC5343}"), true, e.DocumentId);
-                _mapOfWindows.TryAdd(e.DocumentId, history);
+                _mapOfWindows[e.DocumentId] = history;
                 return;
             }
             foreach (var keyValuePair in _mapOfWindows)
