@@ -296,16 +296,17 @@ namespace TORLANOR.BluetoothLE.Forms
                     && type1.IsInRange(sensor1Low.Value, _instrument.Instrument.DisplayUnits))
                     ret = true;
             }
-            else if (s2HighSwitch && s2LowSwitch)
-            {
-                if ((int)(sensor2High.Value * 10.0M) > (int)(sensor2Low.Value * 10.0M)
-                    && type2.IsInRange(sensor2High.Value, _instrument.Instrument.DisplayUnits)
-                    && type2.IsInRange(sensor2Low.Value, _instrument.Instrument.DisplayUnits))
-                    ret = true;
-            }
             else
             {
                 ret = true;
+            }
+
+            if (s2HighSwitch && s2LowSwitch)
+            {
+                if (!((int)(sensor2High.Value * 10.0M) > (int)(sensor2Low.Value * 10.0M)
+                    && type2.IsInRange(sensor2High.Value, _instrument.Instrument.DisplayUnits)
+                    && type2.IsInRange(sensor2Low.Value, _instrument.Instrument.DisplayUnits)))
+                    ret = false;
             }
 
             return ret;
@@ -331,8 +332,16 @@ namespace TORLANOR.BluetoothLE.Forms
         /// </summary>
         private async void UpdateProbe(int id, string name, decimal hiVal, decimal loVal, TemperatureReading trim)
         {
-            _dataSource.Host.UpdateProbeName(id, name);
-            await _dataSource.UpdateProbeInformation2(id, name, hiVal, loVal, trim?.Reading ?? 0);
+            try
+            {
+                _dataSource.Host.UpdateProbeName(id, name);
+                await _dataSource.UpdateProbeInformation2(id, name, hiVal, loVal, trim?.Reading ?? 0);
+            }
+            catch (Exception)
+            {
+                XtraMessageBox.Show(@"Error updating the device settings.", @"Settings Error",
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         private async void wizard1_FinishButtonClickAsync(object sender, CancelEventArgs e)
