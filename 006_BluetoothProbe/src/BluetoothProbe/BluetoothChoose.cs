@@ -111,11 +111,11 @@ namespace BluetoothProbe
         private void LoadImageList()
         {
             string moduleFileName = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), "DDORes.dll");
+            this.bluetoothImages = new ImageList();
+            this.bluetoothImages.ColorDepth = ColorDepth.Depth32Bit;
+            this.bluetoothImages.ImageSize = new Size(64, 64);
             if (System.IO.File.Exists(moduleFileName))
             {
-                this.bluetoothImages = new ImageList();
-                this.bluetoothImages.ColorDepth = ColorDepth.Depth32Bit;
-                this.bluetoothImages.ImageSize = new Size(64, 64);
                 //// One would suppose that ComponentResourceManager reads resource ID "n" ICON
                 //// type from the file, but I can't find on MSDN where the "n" is defined.
                 //// Developed via trial and error, starting at 400 up to 3000. Not well.
@@ -135,7 +135,17 @@ namespace BluetoothProbe
                         // The key is the decimal ID, e.g. "2011", which is the form
                         // MapDeviceToIcon returns. A returned key whose icon was not loaded leaves
                         // the item without an image.
-                        this.bluetoothImages.Images.Add(i.ToString(), Icon.FromHandle(icoHandle));
+                        try
+                        {
+                            using (Icon icon = Icon.FromHandle(icoHandle))
+                            {
+                                this.bluetoothImages.Images.Add(i.ToString(), icon);
+                            }
+                        }
+                        finally
+                        {
+                            NativeMethods.DestroyIcon(icoHandle);
+                        }
                     }
                 }
             }
@@ -624,6 +634,9 @@ namespace BluetoothProbe
 
             [DllImport("shell32.dll", EntryPoint = "ExtractIcon", SetLastError = true)]
             public static extern IntPtr ExtractIcon(IntPtr hInst, string lpszExeFileName, int nIconIndex);
+
+            [DllImport("user32.dll", EntryPoint = "DestroyIcon", SetLastError = true)]
+            public static extern bool DestroyIcon(IntPtr hIcon);
         }
     }
 }
