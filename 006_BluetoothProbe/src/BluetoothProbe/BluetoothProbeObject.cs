@@ -166,8 +166,8 @@ namespace BluetoothProbe
 				{
 					calibratedAt = value;
 
-					// calibrationBytes is created only here, and only when the value changes.
-					// CalibratedAtAsBytes depends on that having happened.
+					// calibrationBytes is created with the field and is refilled here only when
+					// the value changes. Until then CalibratedAtAsBytes shows zero bytes.
 					if ( calibrationBytes == null )
 						calibrationBytes = new byte[4];
 
@@ -295,7 +295,7 @@ namespace BluetoothProbe
 			}
 		}
 
-		private byte[] calibrationBytes;
+		private byte[] calibrationBytes = new byte[4];
 
 		public event PropertyChangedEventHandler PropertyChanged;
 
