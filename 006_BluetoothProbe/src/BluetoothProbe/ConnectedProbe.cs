@@ -424,9 +424,15 @@ namespace BluetoothProbe
                     Debug.WriteLine($"Three-line caught exception for second SetPin(): {ex}");
                 }
 
-                // This call is not wrapped, so an exception here goes to the outer catch, which
-                // logs it and ends without connecting.
-                client.SetPin(_deviceInfo.DeviceAddress, "1234");
+                // This call is wrapped like the ones above, so a failure here is only logged.
+                try
+                {
+                    client.SetPin(_deviceInfo.DeviceAddress, "1234");
+                }
+                catch (Exception ex)
+                {
+                    Debug.WriteLine($"Caught exception for repeated SetPin(): {ex}");
+                }
 
                 int tries = 10;
                 while (tries > 0)
@@ -801,6 +807,9 @@ namespace BluetoothProbe
                                 removeProbe(battValueID);
                                 removeProbe(battLevelID);
                             }
+                            probeID = -1;
+                            probeID2 = -1;
+                            Input2NotifiedToHostAsConnected = false;
 
                             _stream.Close();
                             _stream.Dispose();
@@ -1235,7 +1244,13 @@ namespace BluetoothProbe
                 try
                 {
                     if(_stream != null)
-                        bytesRead += _stream.Read(packet, bytesRead, BluetoothProbeObject.packetSize - bytesRead);
+                    {
+                        int count = _stream.Read(packet, bytesRead, BluetoothProbeObject.packetSize - bytesRead);
+                        // A zero-byte read means the remote side closed the connection.
+                        if (count == 0)
+                            break;
+                        bytesRead += count;
+                    }
                 }
                 catch(Exception ex)
                 {
