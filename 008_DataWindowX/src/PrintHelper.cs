@@ -8,7 +8,7 @@ using TORLANOR.ThermaDataStudio.Help;
 
 namespace DataWindowX {
 	public static class PrintHelper {
-		private static readonly PageMediaSize A4PaperSize = new PageMediaSize(816d, 1248d);
+		private static readonly PageMediaSize A4PaperSize = new PageMediaSize(210d / 25.4d * 96d, 297d / 25.4d * 96d);
 		private static readonly PageMediaSize LetterPaperSize = new PageMediaSize(816d, 1054d);
 		public static bool PrintPreview(DocumentPaginator data, ITellYouWhichTargetAudience tellYouWhichTargetAudience) {
 			try {
