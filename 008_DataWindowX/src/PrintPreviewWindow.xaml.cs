@@ -13,7 +13,7 @@ namespace DataWindowX {
 			// The file is opened read-only, and PrintHelper deletes it after this window closes.
 			var xps = new XpsDocument(fn, FileAccess.Read);
 			document.Document = xps.GetFixedDocumentSequence();
-			xps.Close();
+			Closed += (s, e) => xps.Close();
 		}
 	}
 }
