@@ -261,13 +261,21 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
 					{
 						BaseClientService.Initializer initializer = new BaseClientService.Initializer();
 						initializer.HttpClientInitializer = this.googleCredential;
-						using (Oauth2Service oauthService = new Oauth2Service(initializer))
+						try
 						{
-							this.GmailInfo = await oauthService.Userinfo.Get().ExecuteAsync();
-							if (this.GmailInfo == null)
+							using (Oauth2Service oauthService = new Oauth2Service(initializer))
 							{
-								succeded = false;
+								this.GmailInfo = await oauthService.Userinfo.Get().ExecuteAsync();
+								if (this.GmailInfo == null)
+								{
+									succeded = false;
+								}
 							}
+						}
+						catch (Exception ex)
+						{
+							Trace.WriteLine(ex.ToString());
+							succeded = false;
 						}
 					}
 				}
