@@ -206,7 +206,7 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
                 }
 
                 // don't auto set if we've already entered SMTP server details, in case we're overwriting something manually entered
-                if (SMTPServerEntered.Length < 2)
+                if (SMTPServerEntered == null || SMTPServerEntered.Length < 2)
                 {
                     // don't bother to try and suggest details for an email we can't use anyway
                     if (IsValidEmail(value))
