@@ -184,7 +184,7 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
                 if (SettingFromCIAUpdateUI) return;
 
                 // the user has edited the text
-                if (SMTPServerEntered.Length < 2)
+                if (SMTPServerEntered == null || SMTPServerEntered.Length < 2)
                 {
                     if (IsValidEmail(value))
                     {
