@@ -73,8 +73,8 @@ namespace FileSupport.Excel
                         {
                             // columnNames is a SortedDictionary keyed by "name (serial)", so
                             // columns come out in alphabetical order of that text; Add throws if
-                            // the same key is added twice, for example when a sensor matches both
-                            // the instrument and the sensor subsets.
+                            // the same key is added twice, so the sensor subset below assigns by
+                            // key for a sensor that matches both the instrument and sensor subsets.
                             columnNames.Add(MakeRowName(keyValuePair.Key, keyValuePair.Value), keyValuePair.Key);
                             break;
                         }
@@ -82,7 +82,7 @@ namespace FileSupport.Excel
                 }
                 if (result.SensorSubSet is { Count: > 0 } && result.SensorSubSet.Contains(keyValuePair.Key))
                 {
-                    columnNames.Add(MakeRowName(keyValuePair.Key, keyValuePair.Value), keyValuePair.Key);
+                    columnNames[MakeRowName(keyValuePair.Key, keyValuePair.Value)] = keyValuePair.Key;
                 }
 
                 if (result.SensorSubSet == null && result.InstrumentSubSet == null)
