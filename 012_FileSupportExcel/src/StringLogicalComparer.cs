@@ -123,14 +123,14 @@ namespace FileSupport.Excel
                 }
 
                 // When s1 runs out first it is the shorter prefix and sorts lower; when s2 runs
-                // out first, the loop ends and the method still returns -1.
+                // out first, the loop ends and the method returns 1.
                 if (i1 >= s1.Length)
                 {
                     return -1;
                 }
             } while (i2 < s2.Length);
 
-            return -1;
+            return 1;
         }
 
         /// <summary>
