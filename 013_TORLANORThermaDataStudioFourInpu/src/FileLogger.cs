@@ -178,7 +178,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
         }
 
         public IEnumerator<T> GetEnumerator() {
-            return new ObservableCollectionWithNewEntryEnumerator<T>(this);
+            return new ObservableCollectionWithNewEntryEnumerator<T>(_underlying);
         }
 
         IEnumerator IEnumerable.GetEnumerator() {
@@ -199,7 +199,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 
         public void CopyTo(T[] array, int arrayIndex) {
             var j = 0;
-            foreach (var item in _underlying) {
+            foreach (var item in this) {
                 array[arrayIndex + j] = item;
                 ++j;
             }

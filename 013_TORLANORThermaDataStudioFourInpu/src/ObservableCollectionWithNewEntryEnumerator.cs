@@ -14,7 +14,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
         private T current;
         private int curIndex = -1;
 
-        public ObservableCollectionWithNewEntryEnumerator(ObservableCollectionWithNewEntry<T> source)
+        public ObservableCollectionWithNewEntryEnumerator(RegistryObservableCollection<T> source)
         {
             // Items are copied now, so later changes to the collection are not seen.
             this.source = source.ToArray();
