@@ -400,6 +400,11 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 				}
 			}
 
+			if (res == null)
+			{
+				return;
+			}
+
 			// we still might have downloaded some readings but haven't successfully done the trim/links etc
 			if (res.Successed)
 			{
