@@ -25,6 +25,8 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 
     private bool completeCalled;
 
+    private bool workFailed;
+
     /// <summary>
     /// Creates the operation for the given state machine
     /// </summary>
@@ -115,7 +117,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
         // Important - you need to detach the event handlers after use if you don't want memory leaks
           bw.DoWork -= stateMachine.DoWork;
 
-          return DialogResult.OK;
+          return workFailed ? DialogResult.Cancel : DialogResult.OK;
         }
       }
       catch
@@ -128,6 +130,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 
     private void Bw_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
     {
+      workFailed = e.Cancelled || e.Error != null;
       completeCalled = true;
       // Result is set only for a run that was neither cancelled nor failed; otherwise it keeps its
       // previous value, which is null if it was never set. A result that is not a T also gives
