@@ -252,8 +252,12 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 
             if (this.writeToInstrumentLock != null)
             {
-                this.writeToInstrumentLock.Dispose();
+                // Waits for a status tick that is still talking to the instrument.
+                var instrumentLock = this.writeToInstrumentLock;
+                instrumentLock.EnterWriteLock();
                 this.writeToInstrumentLock = null;
+                instrumentLock.ExitWriteLock();
+                instrumentLock.Dispose();
             }
 
             base.Dispose(disposing);
@@ -278,16 +282,26 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
         {
             GetStatusOperation.GetStatusOperationReturnValue res = null;
 
-            if (this.writeToInstrumentLock == null)
+            var instrumentLock = this.writeToInstrumentLock;
+            if (instrumentLock == null)
                 return;
 
             string thread = Thread.CurrentThread.Name;
+            bool entered;
+            try
+            {
+                entered = instrumentLock.TryEnterWriteLock(5);
+            }
+            catch (ObjectDisposedException)
+            {
+                return;
+            }
 
             // Waits at most 5 ms so a tick gives up instead of queueing behind a send or
             // start/stop, which hold the lock on the UI thread for the whole operation. The timer
             // auto-resets every 2 s, so a tick that finds the previous one still talking to the
             // instrument also just returns.
-            if (this.writeToInstrumentLock.TryEnterWriteLock(5))
+            if (entered)
             {
                 try
                 {
@@ -295,9 +309,9 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
                 }
                 finally
                 {
-                    // Uses ?. because Dispose sets the lock to null; the null check at the top of
-                    // this handler only covers ticks that start after that.
-                    this.writeToInstrumentLock?.ExitWriteLock();
+                    // Uses the local copy because Dispose sets the field to null once it holds
+                    // the lock.
+                    instrumentLock.ExitWriteLock();
                 }
             }
             else
@@ -308,15 +322,21 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
             // Do the UI update on the main thread to prevent Dialog Boxes being displayed from a background thread
             if (res != null)
             {
-                if (res.Succeeded)
+                if (res.Succeeded && !this.IsDisposed && this.IsHandleCreated)
                 {
                     // The lock is released before this Invoke. Invoke waits for the UI thread, and
                     // the UI thread may be blocked in EnterWriteLock, so invoking while still
                     // holding the lock could hang both threads.
-                    this.Invoke(new Action(() =>
+                    try
                     {
-                        this.UpdateState(res);
-                    }));
+                        this.Invoke(new Action(() =>
+                        {
+                            this.UpdateState(res);
+                        }));
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                    }
                 }
             }
 
