@@ -78,12 +78,18 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
             }
 
             // The tick's finally block re-reads this field and skips ExitWriteLock when it is
-            // null, so it must be cleared here after disposal.
+            // null, so it is cleared here before disposal.
             ReaderWriterLockSlim rwLock = this.timerLock;
             if (rwLock != null)
             {
-                rwLock.Dispose();
                 this.timerLock = null;
+                try
+                {
+                    rwLock.Dispose();
+                }
+                catch (SynchronizationLockException)
+                {
+                }
             }
 
             if (disposing && (this.components != null))
@@ -144,7 +150,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
                 return;
             }
 
-            this.batteryMeter.Value = (decimal)BatteryLevelMapping.Map(this.status.StatusPacket.BatteryLevel);
+            decimal batteryLevel = (decimal)BatteryLevelMapping.Map(this.status.StatusPacket.BatteryLevel);
 
             StringBuilder info = new StringBuilder();
             // The full summary needs more than one stored reading. Zero or one reading fall
@@ -430,6 +436,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
                 // when a tick lands after the form has closed, which the catch below swallows.
                 this.statusText.Invoke((Action)(() =>
                 {
+                    this.batteryMeter.Value = batteryLevel;
                     // LockWindowUpdate suspends redrawing of the box while its text and tab stops
                     // change. It is released with IntPtr.Zero, which unlocks the window.
                     NativeMethods.LockWindowUpdate(this.statusText.Handle);
@@ -734,7 +741,16 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
         /// </summary>
         private void Timer1_Tick2(object state)
         {
-            if (this.timerLock.TryEnterWriteLock(10))
+            ReaderWriterLockSlim tickLock = this.timerLock;
+            bool entered = false;
+            try
+            {
+                entered = tickLock != null && tickLock.TryEnterWriteLock(10);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+            if (entered)
             {
                 try
                 {
@@ -753,6 +769,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 
                                     if (value.Succeeded)
                                     {
+                                        status = value;
                                         StatusDialog_Load(this, new EventArgs());
                                     }
                                 }
@@ -790,7 +807,13 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
                     ReaderWriterLockSlim rwLock = this.timerLock;
                     if (rwLock != null)
                     {
-                        rwLock.ExitWriteLock();
+                        try
+                        {
+                            rwLock.ExitWriteLock();
+                        }
+                        catch (ObjectDisposedException)
+                        {
+                        }
                     }
                 }
             }
