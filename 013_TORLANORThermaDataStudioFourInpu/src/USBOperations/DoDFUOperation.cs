@@ -18,7 +18,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger.USBOperations
     internal class DoDFUOperation : MustInitialize<IHidDevice>, ICommsStateMachine<DoDFUOperation.EnterDFUOperationReturnValue>, IDisposable
     {
         private readonly IFirmwareUpdate firmwareUpdater;
-        private bool removed;
+        private volatile bool removed;
         private bool requestedEnterDFU;
         private readonly Action<bool, int, int, string> updateProgressInStatusBar;
         private readonly System.IO.Stream source;
@@ -80,10 +80,19 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger.USBOperations
                     // call flashes without asking the user.
                     requestedEnterDFU = true;
                     logger.RequestEnterBootloader();
-                    // Blocks until the removal handler sees the 0x0483/0xDF11 device go away;
-                    // nothing else ends this wait.
+                    // Blocks until the removal handler sees the 0x0483/0xDF11 device go away,
+                    // or until the worker is asked to cancel.
+                    var worker = sender as BackgroundWorker;
                     while (!removed)
+                    {
+                        if (worker != null && worker.CancellationPending)
+                        {
+                            deviceNotifier.Enabled = false;
+                            e.Cancel = true;
+                            return;
+                        }
                         Thread.Sleep(100);
+                    }
                     deviceNotifier.Enabled = false;
                     e.Result = new EnterDFUOperationReturnValue(true, "Done");
                 }
