@@ -689,7 +689,7 @@ namespace LogSettings
                     }
                 }
 
-                if (information.AcquisitionTime > DateTime.MinValue)
+                if (information.AcquisitionTime > DateTimeOffset.MinValue)
                 {
                     sb.Append("Acquired on " + GetDateTimeString(information.AcquisitionTime.DateTime));
                     sb.Append(", UTC");
@@ -702,7 +702,7 @@ namespace LogSettings
                     sb.AppendLine(information.AcquisitionTime.Offset.ToString());
                 }
 
-                if (information.LoggerInternalClockAtAcquisition > DateTime.MinValue)
+                if (information.LoggerInternalClockAtAcquisition > DateTimeOffset.MinValue)
                 {
                     sb.Append("When logger internal clock read ");
                     sb.AppendLine(GetDateTimeString(information.LoggerInternalClockAtAcquisition.DateTime));
@@ -898,16 +898,19 @@ namespace LogSettings
                 Thread.Sleep(10);
                 Thread.Sleep(0);
             }
-            try
+            Dispatcher.Invoke(() =>
             {
-                // If the worker became busy again between the check and this call, the exception
-                // is dropped because a scan is already under way.
-                _backgroundWorker.RunWorkerAsync();
-            }
-            catch (InvalidOperationException)
-            {
-                // do nothing!
-            }
+                try
+                {
+                    // If the worker became busy again between the check and this call, the exception
+                    // is dropped because a scan is already under way.
+                    _backgroundWorker.RunWorkerAsync();
+                }
+                catch (InvalidOperationException)
+                {
+                    // do nothing!
+                }
+            });
         }
 
         /// <summary>
@@ -923,6 +926,10 @@ namespace LogSettings
             }
             OnPropertyChanged("AdditionalInformation");
             theFormat = e.displayFormat;
+            foreach (KeyValuePair<int, StatisticsCacheItem> pair in statsCache)
+            {
+                pair.Value.UpdateReadingFormat(theFormat);
+            }
             if (_backgroundWorker.IsBusy)
             {
                 new Thread(XUpdateDisplayFormat).Start();
@@ -944,6 +951,17 @@ namespace LogSettings
             theDocument.NewReadingOccured -= TheDocument_NewReadingOccured;
             theDocument.UpdateDisplayFormat -= TheDocument_UpdateDisplayFormat;
             theDocument.ReloadDataViewer -= TheDocument_ReloadDataViewer;
+            Loaded += DataSummaryControl_Reattach;
+        }
+
+        private void DataSummaryControl_Reattach(object sender, RoutedEventArgs e)
+        {
+            Loaded -= DataSummaryControl_Reattach;
+            theDocument.NewReadingOccured -= TheDocument_NewReadingOccured;
+            theDocument.NewReadingOccured += TheDocument_NewReadingOccured;
+            theDocument.UpdateDisplayFormat += TheDocument_UpdateDisplayFormat;
+            theDocument.ReloadDataViewer += TheDocument_ReloadDataViewer;
+            Unloaded += DataSummaryControl_Unloaded;
         }
         private void TheDocument_ReloadDataViewer(object sender, ReloadDataViewerEventArgs e)
         {
@@ -2319,6 +2337,7 @@ namespace LogSettings
             {
                 UpdateStatistics(worker);
                 Dispatcher.Invoke((Action)ShowTabs);
+                theDocument.NewReadingOccured -= TheDocument_NewReadingOccured;
                 theDocument.NewReadingOccured += TheDocument_NewReadingOccured;
                 worker.ReportProgress(100);
             }
@@ -2615,12 +2634,14 @@ namespace LogSettings
                         pair.Value.OverAlarms.Add(new StatisticsCacheItem.Alarms
                             { alarmEnded = pair.Value.LastItemProcessed, alarmStarted = pair.Value.OngoingHighAlarm.Value });
                         pair.Value.OngoingHighAlarm = null;
+                        pair.Value.InHighAlarm = false;
                     }
                     if (pair.Value.OngoingLowAlarm.HasValue)
                     {
                         pair.Value.UnderAlarms.Add(new StatisticsCacheItem.Alarms
                             { alarmEnded = pair.Value.LastItemProcessed, alarmStarted = pair.Value.OngoingLowAlarm.Value });
                         pair.Value.OngoingLowAlarm = null;
+                        pair.Value.InLowAlarm = false;
                     }
                 }
             }
@@ -2714,6 +2735,7 @@ namespace LogSettings
                 theDocument.NewReadingOccured -= TheDocument_NewReadingOccured;
                 theDocument.UpdateDisplayFormat -= TheDocument_UpdateDisplayFormat;
                 Unloaded -= DataSummaryControl_Unloaded;
+                Loaded -= DataSummaryControl_Reattach;
             }
 
             // no unmanaged resources to release otherwise they'd go here.
