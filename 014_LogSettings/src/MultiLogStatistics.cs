@@ -433,16 +433,16 @@ namespace LogSettings
                     // AlarmDisabled sets both directions, and the per-direction flags are applied
                     // afterwards to override it. Example: AlarmDisabled true with
                     // HighAlarmDisabled false leaves high enabled and low disabled.
-                    if (information.AlarmDisabled != null && (information.AlarmDisabled.TryGetValue(probe.iProbeID, out bool flag) == true))
+                    if (information?.AlarmDisabled != null && (information.AlarmDisabled.TryGetValue(probe.iProbeID, out bool flag) == true))
                     {
                         highDisabled = flag;
                         lowDisabled = flag;
                     }
-                    if (information.HighAlarmDisabled != null && (information.HighAlarmDisabled.TryGetValue(probe.iProbeID, out bool valueH) == true))
+                    if (information?.HighAlarmDisabled != null && (information.HighAlarmDisabled.TryGetValue(probe.iProbeID, out bool valueH) == true))
                     {
                         highDisabled = valueH;
                     }
-                    if (information.LowAlarmDisabled != null && (information.LowAlarmDisabled.TryGetValue(probe.iProbeID, out bool valueL) == true))
+                    if (information?.LowAlarmDisabled != null && (information.LowAlarmDisabled.TryGetValue(probe.iProbeID, out bool valueL) == true))
                     {
                         lowDisabled = valueL;
                     }
@@ -612,20 +612,20 @@ namespace LogSettings
                                         cacheItem.Value.OngoingLowAlarm = null;
                                         cacheItem.Value.OngoingHighAlarm = null;
                                     }
-                                    // The colour is red while this probe has any closed alarm or
-                                    // is still in alarm, and black otherwise. No handler can be
+                                    // The colour turns red once any probe has a closed alarm or
+                                    // is still in alarm, and stays black otherwise. No handler can be
                                     // attached during construction, so these assignments raise no
                                     // events yet.
                                     if (cacheItem.Value.OverAlarms.Count > 0 || cacheItem.Value.UnderAlarms.Count > 0 || cacheItem.Value.InHighAlarm || cacheItem.Value.InLowAlarm)
                                     {
                                         AlarmForegroundColour = Color.Red;
                                     }
-                                    else
+                                    else if (AlarmForegroundColour != Color.Red)
                                     {
                                         AlarmForegroundColour = Color.Black;
                                     }
 
-                                    statsCache[probe.iProbeID] = cacheItem.Value;
+                                    statsCache[cacheItem.Key] = cacheItem.Value;
                                 }
                             }
                         }
