@@ -514,7 +514,7 @@ namespace ProbeMapAddIn
                     addInSettings.ListOfWindows.Add(control.Settings);
                 }
             }
-            if (_mapOfDocuments.TryGetValue(control.DocumentID, out IMSDocument document))
+            if (addInSettings != null && _mapOfDocuments.TryGetValue(control.DocumentID, out IMSDocument document))
             {
                 // Written back so the layout is saved with the document.
                 document.SetAddInSettings(_addInGuid, addInSettings.GetSettingsToSave());
@@ -563,9 +563,13 @@ namespace ProbeMapAddIn
 
         void Document_ProbeUpdated(object sender, ProbeUpdatedEventArgs e)
         {
-            // Every open window receives the update, whichever document raised it.
+            // Only windows of the document that raised the update receive it.
             foreach (var window in _mapOfWindows.Values)
             {
+                if (sender is IMSDocument doc && window.DocumentID != doc.DocumentGuid)
+                {
+                    continue;
+                }
                 // Update the probeinformation within each window.
                 IProbeInformation info = e.newProbeInformation;
                 window.UpdateProbeInfo(info.iProbeID, info.Name, info.HighLimit, info.LowLimit, info.Offset);
