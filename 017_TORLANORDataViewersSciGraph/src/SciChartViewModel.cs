@@ -417,9 +417,23 @@ namespace TORLANOR.DataViewers.SciGraph
                     ds.Append(r.Time, new double[] { Math.Round((double)t1.Value, displayFormat.DecimalPlaces) });
                   }
                 }
+                else if (s.ColumnNativeIn == ReadingType.TemperatureFahrenheit)
+                {
+                  double v = (double)t1.Value;
+                  if (displayFormat.UnitToDisplayTemperatureIn == TemperatureDisplayUnit.Celsius)
+                    v = (v - 32) / 1.8;
+                  ds.Append(r.Time, new double[] { Math.Round(v, displayFormat.DecimalPlaces) });
+                }
+                else if (s.ColumnNativeIn == ReadingType.EvaporatorProbe)
+                {
+                  double v = (double)t1.Value - 273.15;
+                  if (displayFormat.UnitToDisplayTemperatureIn == TemperatureDisplayUnit.Fahrenheit)
+                    v = 32 + (v * 1.8);
+                  ds.Append(r.Time, new double[] { Math.Round(v, displayFormat.DecimalPlaces) });
+                }
                 else
                 {
-                  // Non-temperature columns are only rounded, never unit-converted.
+                  // Other columns are only rounded, never unit-converted.
                   ds.Append(r.Time, new double[] { Math.Round((double)t1.Value, displayFormat.DecimalPlaces) });
                 }
               }
@@ -1141,17 +1155,18 @@ namespace TORLANOR.DataViewers.SciGraph
         viewer.CommandBindings.Add(new CommandBinding(ApplicationCommands.Print, Print));
 
         // Hide the search bar of the viewer
+        viewer.ApplyTemplate();
         ContentControl findToolBar = viewer.Template.FindName("PART_FindToolBarHost", viewer) as ContentControl;
         findToolBar.Visibility = Visibility.Collapsed;
-        viewer.ApplyTemplate();
 
         Window window = new Window();
         window.Content = viewer;
         window.Title = "Print Preview";
         window.Show();
       }
-      catch (Exception)
+      catch (Exception ex)
       {
+        System.Windows.Forms.MessageBox.Show("Unable to Print Preview" + Environment.NewLine + Environment.NewLine + ex.Message);
       }
     }
 
@@ -2387,7 +2402,7 @@ namespace TORLANOR.DataViewers.SciGraph
 				return;
 			}
 
-			if (this.ZoomHistoryManager.ParentSurface.XAxis == null)
+			if (this.ZoomHistoryManager.ParentSurface.XAxis == null || this.ZoomHistoryManager.ParentSurface.XAxis.DataRange == null)
 			{
 				System.Windows.Forms.MessageBox.Show("Can't zoom graph until there is data to zoom upon");
 				return;
