@@ -341,7 +341,8 @@ namespace TORLANOR.DataViewers.SciGraph
 
                     nw.Unloaded += Nw_Unloaded;
 
-                    nw.ViewModel.ChangeTheme(((IStudioExtensionHost)host).Theme.CurrentTheme);
+                    if (((IStudioExtensionHost)host).Theme != null)
+                        nw.ViewModel.ChangeTheme(((IStudioExtensionHost)host).Theme.CurrentTheme);
 
                     // The window is added before it is shown, so UpdateButtonEnable and the host
                     // event handlers find it from here on.
@@ -364,7 +365,8 @@ namespace TORLANOR.DataViewers.SciGraph
 
                     nw.Unloaded += Nw_Unloaded;
 
-                    nw.ViewModel.ChangeTheme(((IStudioExtensionHost)host).Theme.CurrentTheme);
+                    if (((IStudioExtensionHost)host).Theme != null)
+                        nw.ViewModel.ChangeTheme(((IStudioExtensionHost)host).Theme.CurrentTheme);
 
                     listOfOpenWindows.Add(nw);
 
