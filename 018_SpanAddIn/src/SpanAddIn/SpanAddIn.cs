@@ -107,7 +107,7 @@ namespace SpanAddIn
                 if (_form != null)
                 {
                     _form.Close();
-                    _form.Dispose();
+                    _form?.Dispose();
                     _form = null;
                 }
             }
