@@ -28,7 +28,7 @@ namespace SpanAddIn
         private int spanAtZeroCount = 0;
         decimal _oldSpan = new decimal();
 
-        Color backColorNewRequested;
+        Color backColorNewRequested = Color.White;
 
         Font drawingFont;
         SizeF drawingSize;
@@ -347,6 +347,7 @@ namespace SpanAddIn
         private void timer1_Tick(object sender, EventArgs e)
         {
             UpdateForm();
+            SetBackColor();
 
             Invoke(new Action(() =>
             {
