@@ -202,7 +202,7 @@ namespace SpanAddInWindow
         public string SpanText
         {
             get { return _SpanText; }
-            set { _SpanText = value; PropertyChanged(this, new System.ComponentModel.PropertyChangedEventArgs("SpanText")); }
+            set { _SpanText = value; PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs("SpanText")); }
         }
 
         public System.Windows.Media.Color BackColorSet
@@ -238,6 +238,12 @@ namespace SpanAddInWindow
         {
             // Set the transparency settings.
             TransparentEngaged = SpanAddIn.Properties.Settings.Default.Transparent;
+            // Restart the update thread if it was stopped by an earlier unload.
+            if (UpdateThread == null)
+            {
+                UpdateThreadToQuit = false;
+                UpdateThread = DataViewerPipelineCommon.ThreadWrapper.StartThread(SpanWindowUpdater, this);
+            }
         }
     }
 }
