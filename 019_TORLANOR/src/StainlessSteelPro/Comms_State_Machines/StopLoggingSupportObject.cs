@@ -16,6 +16,7 @@ namespace TORLANOR.StainlessSteelPro.Comms_State_Machines
         private StopLoggingResult returnValue;
         private readonly ConnectedStainlessSteelProLogger instrument;
         private StateMachine<StopLoggingSupportObjectState, StopLoggingSupportObjectTrigger> machine;
+        private readonly object machineLock = new object();
         private System.ComponentModel.BackgroundWorker bw;
 
         public bool ShowCancelButton
@@ -61,6 +62,8 @@ namespace TORLANOR.StainlessSteelPro.Comms_State_Machines
         /// </summary>
         private void Instrument_InstrumentConfigurationPacketReceived(object sender, InstrumentConfigurationPacket e)
         {
+            lock (machineLock)
+            {
             if (machine.IsInState(StopLoggingSupportObjectState.RequestedConfigurationInformation))
             {
                 machine.Fire(StopLoggingSupportObjectTrigger.PacketValidated);
@@ -82,6 +85,7 @@ namespace TORLANOR.StainlessSteelPro.Comms_State_Machines
                     machine.Fire(StopLoggingSupportObjectTrigger.PacketRequestFailed);
                 }
                 return;
+            }
             }
         }
 
@@ -156,7 +160,10 @@ namespace TORLANOR.StainlessSteelPro.Comms_State_Machines
 
                 // Entering ReadyToRequestConfigurationInformation runs its entry action, which
                 // sends the first configuration request.
-                machine.Fire(StopLoggingSupportObjectTrigger.DoneStartup);
+                lock (machineLock)
+                {
+                    machine.Fire(StopLoggingSupportObjectTrigger.DoneStartup);
+                }
 
                 // The 20-second limit starts only after the first request and covers every later
                 // step, including the 200 ms and 1000 ms waits.
