@@ -56,7 +56,8 @@ namespace TORLANOR.StainlessSteelPro
                     || this._settings.StartMode == StartModeEnum.StartWhenPassingLimitFalling)
                 {
                     // In both threshold start modes the delay comes from startInTargetStart, the
-                    // last value picked in delayWhenSelector, not from delaySelector.
+                    // stored delay or the last value picked in delayWhenSelector, not from
+                    // delaySelector.
                     this._settings.StartDelay = this.startInTargetStart;
                 }
 
@@ -1171,7 +1172,7 @@ namespace TORLANOR.StainlessSteelPro
                 case ReadingValueUnitsOrSpecialEnum.F:
                     {
                         return new SavedReading(
-                            SavedReading.UnitsEnum.DegC, 
+                            SavedReading.UnitsEnum.DegF, 
                             Math.Round(value.Reading * (decimal)1.8 + (decimal)32.0, 1), 
                             UtcDateTimeOrNotSpecified.NotSpecified);
                     }
@@ -1531,6 +1532,7 @@ namespace TORLANOR.StainlessSteelPro
                 if (this._settings.StartMode == StartModeEnum.StartWhenPassingLimitFalling
                     || this._settings.StartMode == StartModeEnum.StartWhenPassingLimit)
                 {
+                    this.startInTargetStart = this._settings.StartDelay;
                     // A delay is selected only on an exact TimeSpan match; a stored delay not in
                     // the list leaves the preset selection. The selector not in use is reset to
                     // its first entry.
