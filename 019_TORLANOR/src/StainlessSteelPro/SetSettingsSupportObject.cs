@@ -296,9 +296,10 @@ namespace TORLANOR.StainlessSteelPro
             }
             catch (Exception)
             { //Should never really happen so just make sure it cleans up and ends
-                // Any exception skips the remaining writes. Because it is swallowed without
-                // setting e.Cancel, the worker completes with no error and no cancel flag.
+                // Any exception skips the remaining writes. It is rethrown so the worker
+                // completes with the error set.
                 s.ReportProgress(100);
+                throw;
             }
         }
 
