@@ -281,7 +281,7 @@ namespace TORLANOR.StainlessSteelPro
 						sb.Append("Will start in ");
 						// E.g. 1 minute and 30 seconds gives "Will start in 1 minute and 30
 						// secs."; "and" is added only when a minutes part was written.
-						int mins = lastPacket.Delay.Minutes;
+						int mins = (int)lastPacket.Delay.TotalMinutes;
 						bool didM = false;
 						if (mins > 1)
 						{
