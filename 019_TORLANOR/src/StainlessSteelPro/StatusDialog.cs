@@ -62,8 +62,15 @@ namespace TORLANOR.StainlessSteelPro
             this._sso.LoggerInformation = e;
             // Only logger information triggers a rebuild. Sensor and configuration packets just
             // update _sso and appear at the next rebuild. Each poll requests logger information
-            // last.
-            StatusDialog_Load(this, new EventArgs());
+            // last. The rebuild is queued onto the dialog's UI thread.
+            try
+            {
+                BeginInvoke(new Action(() => StatusDialog_Load(this, new EventArgs())));
+            }
+            catch (ObjectDisposedException)
+            {
+
+            }
         }
 
         private void InstrumentConnection_InstrumentSensorInformationReceived(object sender, SensorInformationPacket e)
@@ -566,7 +573,7 @@ namespace TORLANOR.StainlessSteelPro
                 // ArgumentOutOfRangeException is taken as a lost instrument. Polling stops (-1 is
                 // Timeout.Infinite), the user is told, and DialogResult is set to Cancel, which
                 // closes the dialog when it is shown modally.
-                timer1.Change(-1, -1);
+                timer1?.Change(-1, -1);
                 DevExpress.XtraEditors.XtraMessageBox.Show("An error occurred communicating with the instrument, it may not be connected", "Communications Error" , MessageBoxButtons.OK, MessageBoxIcon.Error);
                 DialogResult = DialogResult.Cancel;
             }
@@ -574,7 +581,7 @@ namespace TORLANOR.StainlessSteelPro
             {
                 // Any other failure stops polling silently, and the text keeps the last values
                 // shown.
-                timer1.Change(-1, -1);
+                timer1?.Change(-1, -1);
             }
         }
 
