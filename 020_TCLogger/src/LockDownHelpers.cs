@@ -18,6 +18,7 @@ class ConnectedDeviceHelper : IDisposable {
         value.ReportReceived += value_ReportReceived;
         try {
             catchingReport = replyPacketNo;
+            caughtReport = null;
             value.WriteReport(sendPacketID, sendPacketBytes);
             var timeout = DateTime.Now + new TimeSpan(0, 0, 5);
             while (DateTime.Now < timeout) {
@@ -92,7 +93,7 @@ class ConnectedDeviceDownloadHelper : IDisposable {
                 // wait for that amount of packets to be caught
                 // for up to 1 second per packet and gooey about it
                 timeout = DateTime.Now + TimeSpan.FromSeconds((double)numberOfSavedReadingsPackets);
-                while (DateTime.Now < timeout) {
+                while (DateTime.Now < timeout || this.savedReadingsPackets.Count >= numberOfSavedReadingsPackets) {
                     dp.UpdateProgress(this.savedReadingsPackets.Count);
                     if (action != null) {
                         action(true, this.savedReadingsPackets.Count, (int)numberOfSavedReadingsPackets);
