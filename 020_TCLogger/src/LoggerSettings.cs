@@ -210,7 +210,13 @@ namespace TCLogger
             }
 
             // Check for readings in device.
-            if (TCLoggerOperations.GetConfiguration(theDevice).NumberOfReadingsValid > 0)
+            var currentConfig = TCLoggerOperations.GetConfiguration(theDevice);
+            if (currentConfig == null)
+            {
+                // device went away - nothing can be sent.
+                return;
+            }
+            if (currentConfig.NumberOfReadingsValid > 0)
             {
                 var sb = new StringBuilder();
                 sb.AppendLine("Warning: This logger contains readings.");
