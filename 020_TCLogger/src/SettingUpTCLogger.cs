@@ -583,7 +583,7 @@ namespace TCLogger
             totalLength.Text = TotalLogLengthString;
 
             noReadingsBeingChangedByCode = true;
-            if (!input2Enabled.Checked && numericUpDown1.Value > 8000)
+            if (input2Enabled.Checked && numericUpDown1.Value > 8000)
                 numericUpDown1.Value = 8000;
             // The maximum matches the capacity used in TotalLogLengthString: 8000 readings with
             // two inputs, 16000 with one.
@@ -685,9 +685,10 @@ namespace TCLogger
             Input2EnabledCheckedChanged(this, new EventArgs());
 
             delayStartBeingChangedByCode = true;
-            DelayStartHours.Value = startDelay.Hours;
-            DelayStartMinutes.Value = startDelay.Minutes;
-            DelayStartSeconds.Value = startDelay.Seconds;
+            TimeSpan delay = startDelay;
+            DelayStartHours.Value = delay.Hours;
+            DelayStartMinutes.Value = delay.Minutes;
+            DelayStartSeconds.Value = delay.Seconds;
             delayStartBeingChangedByCode = false;
             noReadingsBeingChangedByCode = true;
             // Kept at 1 or more to match the spinner's MinValue of 1.
@@ -750,7 +751,7 @@ namespace TCLogger
                 if (newStart < DateTime.Now)
                     newStart = DateTime.Now;
                 if (newEnd < (newStart + logInterval))
-                    newEnd = newStart + logInterval;
+                    stopAt = newEnd = newStart + logInterval;
                 startTimePicket.DateTime = newStart;
                 startTimePicket.Properties.MinValue = DateTime.Now;
                 startTimePicket.Properties.MaxValue = DateTime.Now + TimeSpan.FromDays(365.25 * 5);
