@@ -86,7 +86,6 @@ namespace TCLogger
 				if (value == deviceName)
 					return;
 				deviceName = value;
-				OnPropertyChanged("DeviceName1");
 				OnPropertyChanged(nameof(DeviceName));
 			}
 		}
@@ -101,7 +100,7 @@ namespace TCLogger
 				if (value.Equals(input1Enabled))
 					return;
 				input1Enabled = value;
-				OnPropertyChanged("Input1Enabled1");
+				OnPropertyChanged(nameof(Input1Enabled));
 			}
 
 		}
@@ -114,7 +113,7 @@ namespace TCLogger
 				if (Equals(value, input1HighLimit))
 					return;
 				input1HighLimit = value;
-				OnPropertyChanged("Input1HighLimit1");
+				OnPropertyChanged(nameof(Input1HighLimit));
 			}
 		}
 
@@ -126,7 +125,7 @@ namespace TCLogger
 				if (Equals(value, input1LowLimit))
 					return;
 				input1LowLimit = value;
-				OnPropertyChanged("Input1LowLimit1");
+				OnPropertyChanged(nameof(Input1LowLimit));
 			}
 		}
 
@@ -138,7 +137,7 @@ namespace TCLogger
 				if (value.Equals(input2Enabled))
 					return;
 				input2Enabled = value;
-				OnPropertyChanged("Input2Enabled1");
+				OnPropertyChanged(nameof(Input2Enabled));
 			}
 		}
 
@@ -150,7 +149,7 @@ namespace TCLogger
 				if (Equals(value, input2HighLimit))
 					return;
 				input2HighLimit = value;
-				OnPropertyChanged("Input2HighLimit1");
+				OnPropertyChanged(nameof(Input2HighLimit));
 			}
 		}
 
@@ -162,7 +161,7 @@ namespace TCLogger
 				if (Equals(value, input2LowLimit))
 					return;
 				input2LowLimit = value;
-				OnPropertyChanged("Input2LowLimit1");
+				OnPropertyChanged(nameof(Input2LowLimit));
 			}
 		}
 
@@ -174,7 +173,7 @@ namespace TCLogger
 				if (value.Equals(intervalBetweenReadings))
 					return;
 				intervalBetweenReadings = value;
-				OnPropertyChanged("IntervalBetweenReadings1");
+				OnPropertyChanged(nameof(IntervalBetweenReadings));
 			}
 		}
 
@@ -186,7 +185,7 @@ namespace TCLogger
 				if (value.Equals(logStartsAutomaticallyAt))
 					return;
 				logStartsAutomaticallyAt = value;
-				OnPropertyChanged("LogStartsAutomaticallyAt1");
+				OnPropertyChanged(nameof(LogStartsAutomaticallyAt));
 			}
 		}
 
@@ -198,7 +197,7 @@ namespace TCLogger
 				if (value.Equals(logStopsAutomaticallyAt))
 					return;
 				logStopsAutomaticallyAt = value;
-				OnPropertyChanged("LogStopsAutomaticallyAt1");
+				OnPropertyChanged(nameof(LogStopsAutomaticallyAt));
 			}
 		}
 
@@ -210,7 +209,7 @@ namespace TCLogger
 				if (Equals(value, numberOfInputs))
 					return;
 				numberOfInputs = value;
-				OnPropertyChanged("NumberOfInputs1");
+				OnPropertyChanged(nameof(NumberOfInputs));
 			}
 		}
 
@@ -222,7 +221,7 @@ namespace TCLogger
 				if (value.Equals(startDelay))
 					return;
 				startDelay = value;
-				OnPropertyChanged("StartDelay1");
+				OnPropertyChanged(nameof(StartDelay));
 			}
 		}
 
@@ -234,7 +233,7 @@ namespace TCLogger
 				if (Equals(value, startStopMode))
 					return;
 				startStopMode = value;
-				OnPropertyChanged("StartStopMode1");
+				OnPropertyChanged(nameof(StartStopMode));
 			}
 		}
 
@@ -246,7 +245,7 @@ namespace TCLogger
 				if (value.Equals(thisLogAlarmDelayInput1))
 					return;
 				thisLogAlarmDelayInput1 = value;
-				OnPropertyChanged("ThisLogAlarmDelayInput3");
+				OnPropertyChanged(nameof(ThisLogAlarmDelayInput1));
 			}
 		}
 
@@ -258,7 +257,7 @@ namespace TCLogger
 				if (value.Equals(thisLogAlarmDelayInput2))
 					return;
 				thisLogAlarmDelayInput2 = value;
-				OnPropertyChanged("ThisLogAlarmDelayInput4");
+				OnPropertyChanged(nameof(ThisLogAlarmDelayInput2));
 			}
 		}
 
@@ -270,7 +269,7 @@ namespace TCLogger
 				if (value.Equals(thisTimeAlarmDelayInput1))
 					return;
 				thisTimeAlarmDelayInput1 = value;
-				OnPropertyChanged("ThisTimeAlarmDelayInput3");
+				OnPropertyChanged(nameof(ThisTimeAlarmDelayInput1));
 			}
 		}
 
@@ -282,7 +281,7 @@ namespace TCLogger
 				if (value.Equals(thisTimeAlarmDelayInput2))
 					return;
 				thisTimeAlarmDelayInput2 = value;
-				OnPropertyChanged("ThisTimeAlarmDelayInput4");
+				OnPropertyChanged(nameof(ThisTimeAlarmDelayInput2));
 			}
 		}
 
