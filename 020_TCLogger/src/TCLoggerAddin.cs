@@ -786,12 +786,20 @@ namespace TCLogger
 
         private void InitialiseDefault_click(object sender, LoggerSerialEventArgs e)
         {
-            using (var logger = PromptAndOpenDevice())
+            talkingToLoggerLock.EnterWriteLock();
+            try
             {
-                if (logger != null)
+                using (var logger = PromptAndOpenDevice())
                 {
-                    InitialiseDefaults(logger);
+                    if (logger != null)
+                    {
+                        InitialiseDefaults(logger);
+                    }
                 }
+            }
+            finally
+            {
+                talkingToLoggerLock.ExitWriteLock();
             }
         }
 
@@ -842,12 +850,20 @@ namespace TCLogger
 
         private void InitialiseForRestart_click(object sender, LoggerSerialEventArgs e)
         {
-            using (var logger = PromptAndOpenDevice())
+            talkingToLoggerLock.EnterWriteLock();
+            try
             {
-                if (logger != null)
+                using (var logger = PromptAndOpenDevice())
                 {
-                    InitialiseExisting(logger);
+                    if (logger != null)
+                    {
+                        InitialiseExisting(logger);
+                    }
                 }
+            }
+            finally
+            {
+                talkingToLoggerLock.ExitWriteLock();
             }
         }
 
@@ -908,12 +924,20 @@ namespace TCLogger
 
         private void FactoryReset_click(object sender, LoggerSerialEventArgs e)
         {
-            using (var logger = PromptAndOpenDevice())
+            talkingToLoggerLock.EnterWriteLock();
+            try
             {
-                if (logger != null)
+                using (var logger = PromptAndOpenDevice())
                 {
-                    FactoryReset(logger);
+                    if (logger != null)
+                    {
+                        FactoryReset(logger);
+                    }
                 }
+            }
+            finally
+            {
+                talkingToLoggerLock.ExitWriteLock();
             }
         }
 
@@ -1351,6 +1375,26 @@ namespace TCLogger
         } 
         #endregion
 
+        /// <summary>
+        /// Runs a job of the IProvideLoggers entry points on the wrapper's logger, under the shared
+        /// lock as the buttons do, and closes the device afterwards.
+        /// </summary>
+        private void WithLogger(LoggerConnectionWrapper l, Action<IConnectedDevice> job)
+        {
+            talkingToLoggerLock.EnterWriteLock();
+            try
+            {
+                using (var device = Connect(l.Device))
+                {
+                    job(device);
+                }
+            }
+            finally
+            {
+                talkingToLoggerLock.ExitWriteLock();
+            }
+        }
+
         #region IProvideLoggers
         /// <summary>
         /// These entry points accept only wrappers produced by ConnectedLoggers and throw for any
@@ -1364,7 +1408,7 @@ namespace TCLogger
                 throw new ArgumentOutOfRangeException(@"This add-in didn't create the object");
             }
 
-            DownloadLogger(Connect(l.Device));
+            WithLogger(l, DownloadLogger);
         } 
         public void FactoryReset(ILoggerConnection connection)
         {
@@ -1373,7 +1417,7 @@ namespace TCLogger
                 throw new ArgumentOutOfRangeException(@"This add-in didn't create the object");
             }
 
-            FactoryReset(Connect(l.Device));
+            WithLogger(l, FactoryReset);
         } 
         public void InitialiseAndStart(ILoggerConnection connection)
         {
@@ -1389,7 +1433,7 @@ namespace TCLogger
                 throw new ArgumentOutOfRangeException(@"This add-in didn't create the object");
             }
 
-            InitialiseDefaults(Connect(l.Device));
+            WithLogger(l, InitialiseDefaults);
         } 
         public void InitialiseExisting(ILoggerConnection connection)
         {
@@ -1398,7 +1442,7 @@ namespace TCLogger
                 throw new ArgumentOutOfRangeException(@"This add-in didn't create the object");
             }
 
-            InitialiseExisting(Connect(l.Device));
+            WithLogger(l, InitialiseExisting);
         } 
 
         public void LoggerSettings(ILoggerConnection connection)
@@ -1408,7 +1452,7 @@ namespace TCLogger
                 throw new ArgumentOutOfRangeException(@"This add-in didn't create the object");
             }
 
-            LoggerSettings(Connect(l.Device));
+            WithLogger(l, LoggerSettings);
         }
 
         public void ReadingTrim(ILoggerConnection connection)
@@ -1418,7 +1462,7 @@ namespace TCLogger
                 throw new ArgumentOutOfRangeException(@"This add-in didn't create the object");
             }
 
-            ReadingTrim(Connect(l.Device));
+            WithLogger(l, ReadingTrim);
         } 
         public void StartLogger(ILoggerConnection connection)
         {
@@ -1427,7 +1471,7 @@ namespace TCLogger
                 throw new ArgumentOutOfRangeException(@"This add-in didn't create the object");
             }
 
-            StartLogger(Connect(l.Device));
+            WithLogger(l, StartLogger);
         } 
         public void StopLogger(ILoggerConnection connection)
         {
@@ -1436,7 +1480,7 @@ namespace TCLogger
                 throw new ArgumentOutOfRangeException(@"This add-in didn't create the object");
             }
 
-            StopLogger(Connect(l.Device));
+            WithLogger(l, StopLogger);
         } 
         /// <summary>
         /// Creates new wrappers on every read from the current device snapshot.
@@ -1454,7 +1498,7 @@ namespace TCLogger
                 throw new ArgumentOutOfRangeException(@"This add-in didn't create the object");
             }
 
-            GetStatus(Connect(l.Device));
+            WithLogger(l, GetStatus);
         }
         public void GetCurrentTemperature(ILoggerConnection connection)
         {
