@@ -521,7 +521,7 @@ namespace TORLANOR.ThermaDataLite
 					if (DateTime.Now + totalTimeBasedOnReadingsStored > _settings.LogStopsAutomaticallyAt.Value)
 					{
 						if (_settings.StartMode.Equals(StartModeEnum.US_Immediate))
-							totalTimeBasedOnReadingsStored = GetDifference(_settings.LogStopsAutomaticallyAt, DateTimeOrNotSpecified.UtcNow) - _settings.StartDelay;
+							totalTimeBasedOnReadingsStored = GetDifference(_settings.LogStopsAutomaticallyAt, DateTime.Now.ToDateTimeOrNotSpecified()) - _settings.StartDelay;
 						else
 							totalTimeBasedOnReadingsStored = GetDifference(_settings.LogStopsAutomaticallyAt, new DateTimeOrNotSpecified() { Value = startTimePicket.DateTime, State = DateTimeOrNotSpecifiedState.Specified });
 					}
@@ -650,13 +650,13 @@ namespace TORLANOR.ThermaDataLite
 			if (value.Sensors[0].HighLimit.ToDegreesC() > (InputType.SensorInformation[0]).MaximumAlarmLimitInC)
             {
 				hasAChanged = true;
-				((IWriteableSensorSettings)_settings.Sensors[0]).HighLimit = new ReadingValue(DisplayTemperatureUnits, MakeF(400.0m));
+				((IWriteableSensorSettings)_settings.Sensors[0]).HighLimit = new ReadingValue(DisplayTemperatureUnits, MakeF((InputType.SensorInformation[0]).MaximumAlarmLimitInC));
             }
 
 			if (value.Sensors[0].LowLimit.ToDegreesC() < (InputType.SensorInformation[0]).MinimumAlarmLimitInC)
             {
 				hasAChanged = true;
-				((IWriteableSensorSettings)_settings.Sensors[0]).LowLimit = new ReadingValue(DisplayTemperatureUnits, MakeF(-100.0m));
+				((IWriteableSensorSettings)_settings.Sensors[0]).LowLimit = new ReadingValue(DisplayTemperatureUnits, MakeF((InputType.SensorInformation[0]).MinimumAlarmLimitInC));
 			}
 
 			if (value.Sensors[0].HighLimit.Units == ReadingValueUnitsOrSpecialEnum.NotSpecified)
