@@ -16,9 +16,9 @@ namespace TORLANOR.ThermaDataLite
             switch (value)
             {
                 case StopModeEnum.Manual: return StopModeEnumIF.Manual;
-                // WhenReset has no separate studio value here and becomes Period24Hour. Mapping
-                // back then gives Period24Hour, not WhenReset.
-                case StopModeEnum.WhenReset: return StopModeEnumIF.Period24Hour;
+                // WhenReset maps to the studio's WhenReset value, and mapping back gives
+                // WhenReset again.
+                case StopModeEnum.WhenReset: return StopModeEnumIF.WhenReset;
                 case StopModeEnum.AtDateAndTime: return StopModeEnumIF.AtDateAndTime;
                 case StopModeEnum.AfterDurationInHours: return StopModeEnumIF.AfterDurationInHours;
                 case StopModeEnum.DefinedDurations: return StopModeEnumIF.DefinedDurations;
