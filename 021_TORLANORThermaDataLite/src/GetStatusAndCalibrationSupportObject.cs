@@ -47,7 +47,8 @@ namespace TORLANOR.ThermaDataLite
         }
 
         /// <summary>
-        /// Each ReadyToRequest state sends its request on entry. Each Requested state waits for the
+        /// Each ReadyToRequest state sends its request on entry, except logger information, which is
+        /// sent on entry to RequestedLoggerInformation. Each Requested state waits for the
         /// matching reply.
         /// </summary>
         internal enum GetStatusSupportObjectState
@@ -138,12 +139,13 @@ namespace TORLANOR.ThermaDataLite
         }
 
         /// <summary>
-        /// This runs as the OnEntry action of its Ready state. It sends the request, then moves to
-        /// the Requested state, where the matching packet handler waits for the reply.
+        /// This runs as the OnEntry action of its Ready state and moves to the Requested state,
+        /// where the matching packet handler waits for the reply.
         /// </summary>
         void RequestLoggerInformation()
         {
-            cl.RequestNewLoggerInformationFromInstrument();
+            // The request itself is sent on entry to RequestedLoggerInformation, so the reply
+            // cannot arrive before the machine is in that state.
             machine.Fire(GetStatusSupportObjectTrigger.PacketRequestSucceed);
         }
 
@@ -224,6 +226,7 @@ namespace TORLANOR.ThermaDataLite
 
 
             machine.Configure(GetStatusSupportObjectState.RequestedLoggerInformation)
+                .OnEntry(() => cl.RequestNewLoggerInformationFromInstrument())
                 .Permit(GetStatusSupportObjectTrigger.PacketValidated,
                     GetStatusSupportObjectState.ReadyToRequestSensorInformation)
                 .Permit(GetStatusSupportObjectTrigger.PacketInvalid,
