@@ -211,10 +211,10 @@ namespace TORLANOR.ThermaDataLite
                 }
                 catch (Exception)
                 {
-                    // Any exception stops the remaining writes, reports 100 and returns normally,
-                    // so RunWorkerCompleted sees no Error. Earlier writes are not undone here.
+                    // Any exception stops the remaining writes, reports 100 and is rethrown,
+                    // so RunWorkerCompleted sees it as Error. Earlier writes are not undone here.
                     sendingWorker.ReportProgress(100);
-                    return;
+                    throw;
                 }
 
         }
