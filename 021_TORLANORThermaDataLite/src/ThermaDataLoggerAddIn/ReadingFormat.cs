@@ -63,7 +63,7 @@ namespace ThermaDataLoggerAddIn
                     return value.ToString("MM" + separator + "dd" + separator + "yyyy");
 
                 case DataViewerPipelineCommon.TimeServices.TimeChoices.iso:
-                    return value.ToString("dd" + separator + "MM" + separator + "yyyy");
+                    return value.ToString("yyyy" + separator + "MM" + separator + "dd");
 
                 default:
                     return string.Empty;
