@@ -361,6 +361,7 @@ namespace ThermaDataLoggerAddIn
                 }
             }
 
+            var previousTitle = _selectedSetting.Title;
             _selectedSetting.Title = commonSettingUpLogger.Title;
             _selectedSetting.SyncToPC = commonSettingUpLogger.SyncToPC;
             _selectedSetting.InternalAlarmsEnabled = commonSettingUpLogger.IsSensor1AlarmsEnabled;
@@ -406,6 +407,12 @@ namespace ThermaDataLoggerAddIn
                                 skey.SetValue("StartDelayInSeconds", _selectedSetting.StartDelayInSeconds.ToString(CultureInfo.InvariantCulture));
                                 skey.Close();
                             }
+                        }
+
+                        // A renamed application no longer uses the key under its previous title.
+                        if (_isAppSettings && !string.IsNullOrEmpty(previousTitle) && !string.Equals(previousTitle, _selectedSetting.Title, StringComparison.OrdinalIgnoreCase))
+                        {
+                            Registry.CurrentUser.DeleteSubKey($"{key}\\{previousTitle}", false);
                         }
                     }
                 }
@@ -541,7 +548,7 @@ namespace ThermaDataLoggerAddIn
         /// </summary>
         private static ThermaDataLoggerTemperature ObjectToDecimal(object value, ThermaDataLoggerTemperature defaultValue)
         {
-            if (value is string && decimal.TryParse((string)value, out var result))
+            if (value is string && (decimal.TryParse((string)value, NumberStyles.Float, CultureInfo.InvariantCulture, out var result) || decimal.TryParse((string)value, out result)))
             {
                 return defaultValue.Units.IsTemperature() ? new ThermaDataLoggerTemperature(result, TemperatureIsIn.DegreesC) : new ThermaDataLoggerTemperature(result, defaultValue.Units);
             }
