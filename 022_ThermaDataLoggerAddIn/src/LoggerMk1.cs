@@ -1200,9 +1200,9 @@ namespace ThermaDataLoggerAddIn
 			// An unwritten extra area with month or day 0 fails this test, which leaves the
 			// calibration time at DateTime.MinValue.
 			if (extraInfo.CalMonth >= 1 && extraInfo.CalMonth <= 12 &&
-				extraInfo.CalDay >= 1 && extraInfo.CalDay <= 31 &&
-				extraInfo.CalTimeHours >= 0 && extraInfo.CalTimeHours <= 24 && 
-				extraInfo.CalTimeMin >= 0 && extraInfo.CalTimeMin <= 60)
+				extraInfo.CalDay >= 1 && extraInfo.CalDay <= DateTime.DaysInMonth(extraInfo.CalYear + 2000, extraInfo.CalMonth) &&
+				extraInfo.CalTimeHours >= 0 && extraInfo.CalTimeHours <= 23 && 
+				extraInfo.CalTimeMin >= 0 && extraInfo.CalTimeMin <= 59)
 			{
 				info.DateTimeInternalCalibrated = new DateTime(extraInfo.CalYear + 2000, extraInfo.CalMonth, extraInfo.CalDay, extraInfo.CalTimeHours, extraInfo.CalTimeMin, 0);
 			}
