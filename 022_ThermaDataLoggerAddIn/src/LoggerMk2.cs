@@ -333,8 +333,8 @@ namespace ThermaDataLoggerAddIn
                 {
                     if (settings.Type.Input1 == InputType.ThermaDataLoggerInput
                         || settings.Type.Input1 == InputType.Temperature
-                        || _loggerInfo.Type.Input1 == InputType.MetalTemperature
-                        || _loggerInfo.Type.Input1 == InputType.HumidityTemperature
+                        || settings.Type.Input1 == InputType.MetalTemperature
+                        || settings.Type.Input1 == InputType.HumidityTemperature
                         || settings.Type.Input1 == InputType.RemoteTemperature)
                     {
 
@@ -991,7 +991,7 @@ namespace ThermaDataLoggerAddIn
 			{
 				byte[] buffer2;
 				if (loggerInformation.Type.Input1 != default(InputType) && loggerInformation.Type.Input1 != InputType.Unknown 
-                    && SendCommand("C", new byte[0], 2, out buffer2))
+                    && SendCommand("C", new byte[0], 2, out buffer2) && buffer2 != null)
 				{
 				    var inputUnits = loggerInformation.TemperatureUnits ? TemperatureIsIn.DegreesF : TemperatureIsIn.DegreesC;
 				    if (loggerInformation.Type.Input1 == InputType.Humidity)
@@ -1002,7 +1002,7 @@ namespace ThermaDataLoggerAddIn
 				}
 				byte[] buffer3;
 				if ((loggerInformation.Type.Input2 != default(InputType)) && loggerInformation.Type.Input2 != InputType.Unknown 
-                    && SendCommand("D", new byte[0], 2, out buffer3))
+                    && SendCommand("D", new byte[0], 2, out buffer3) && buffer3 != null)
 				{
 					loggerInformation.CurrentReading2 = new ThermaDataLoggerTemperature(TemperatureToC(GetInt16(buffer3, 0)), loggerInformation.TemperatureUnits ? TemperatureIsIn.DegreesF : TemperatureIsIn.DegreesC);
 				}
