@@ -113,7 +113,7 @@ namespace ThermaDataLoggerAddIn
                     return this._selectedPort != null;
                 }
 
-                return (this._oldSelectedPort.Name != this._selectedPort.Name) || (this._oldSaveSelectedPort != this._saveSelectedPort);
+                return (this._selectedPort == null) || (this._oldSelectedPort.Name != this._selectedPort.Name) || (this._oldSaveSelectedPort != this._saveSelectedPort);
             }
         }
 
