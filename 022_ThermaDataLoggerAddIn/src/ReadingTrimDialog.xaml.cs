@@ -271,6 +271,7 @@ namespace ThermaDataLoggerAddIn
             }
 
             LoggerInformation info = _logger.Info;
+            string previousPassword = info.CalPassword;
             info.CalPassword = passwordDialog.Password;
             LoggerBase loggerBase = new LoggerBase(_logger.PortName, _readingFormat);
             // The device is reset before the information is sent. The status is then read again,
@@ -292,6 +293,10 @@ namespace ThermaDataLoggerAddIn
                 // exchange leaves the dialog's logger in place.
                 _logger = loggerBase.Logger;
                 this.Initialise();
+            }
+            else
+            {
+                info.CalPassword = previousPassword;
             }
         }
 
@@ -362,9 +367,9 @@ namespace ThermaDataLoggerAddIn
 
         public bool IsSensor2Enabled => _logger != null && (_logger.Info.Type.Input2 != InputType.ThermaDataLoggerInput && _logger.Info.Type.Input2 != InputType.Unknown);
 
-        public string Raw2 => _logger != null && _readingFormat != null && _logger.Info.CurrentReading2 != null
+        public string Raw2 => _logger != null && _readingFormat != null && _raw2 != null
            ? _readingFormat.FormatReading(_logger.Info.Type.Input2,
-             (_logger.Info.CurrentReading2 - _logger.Info.ExternalTrim).GetValueAs(TemperatureIsIn.DegreesC))
+             _raw2.GetValueAs(TemperatureIsIn.DegreesC))
            : string.Empty;
 
         public string CurrentTrimValue2 => _logger != null && _readingFormat != null && _logger.Info.ExternalTrim != null
@@ -495,6 +500,10 @@ namespace ThermaDataLoggerAddIn
             var time = DateTime.Now;
 
             LoggerInformation info = _logger.Info;
+            var previousInternalTrim = info.InternalTrim;
+            var previousInternalCalibrated = info.DateTimeInternalCalibrated;
+            var previousExternalTrim = info.ExternalTrim;
+            var previousExternalCalibrated = info.DateTimeExternalCalibrated;
 
             // A sensor's trim and calibration date are written only if it has a selection.
             if (_selectedTrim1 != null)
@@ -535,6 +544,14 @@ namespace ThermaDataLoggerAddIn
                 _logger = loggerBase.Logger;
                 this.Initialise();
                 MessageBox.Show("Reading Trim was successfully updated.", "Update Reading Trim", MessageBoxButton.OK, MessageBoxImage.Information);
+            }
+            else
+            {
+                info.InternalTrim = previousInternalTrim;
+                info.DateTimeInternalCalibrated = previousInternalCalibrated;
+                info.ExternalTrim = previousExternalTrim;
+                info.DateTimeExternalCalibrated = previousExternalCalibrated;
+                this.OnPropertyChanged("IsTrimChanged");
             }
         }
 
