@@ -216,11 +216,18 @@ namespace TORLANOR.ThermaDataLogger
 
             // Waits until no other exchange or write holds the port; the flag is cleared in the
             // outer finally.
-            while (isHandlingComms)
+            while (true)
             {
+                lock (this)
+                {
+                    if (!isHandlingComms)
+                    {
+                        isHandlingComms = true;
+                        break;
+                    }
+                }
                 Thread.Sleep(10);
             }
-            isHandlingComms = true;
 
             try
             {
@@ -247,9 +254,13 @@ namespace TORLANOR.ThermaDataLogger
                         serWrite(bytes, 0, 2);
                         WaitForBytes(1);
                         byte num = serRead();
-                        // A '?' reply ends the exchange with no event and no retry.
+                        // A '?' reply ends the exchange with no retry and is reported as a timeout.
                         if (num == 63)
                         {
+                            if (TimedOut != null)
+                            {
+                                TimedOut(this, new EventArgs());
+                            }
                             return;
                         }
                         if (num == 21)
@@ -606,12 +617,12 @@ namespace TORLANOR.ThermaDataLogger
                     {
                         NativeMethods.OutputDebugString(Resources.InvalOp);
 
-                        while (this.BytesToRead > 0)
-                        {
-                            this.ReadByte();
-                        }
                         try
                         {
+                            while (this.BytesToRead > 0)
+                            {
+                                this.ReadByte();
+                            }
                             this.DiscardInBuffer();
                             this.DiscardOutBuffer();
                         }
@@ -652,7 +663,7 @@ namespace TORLANOR.ThermaDataLogger
                         }
                     }
                 }
-                // i reaches 0 only when every retry was spent, so TimedOut fires only then and
+                // i reaches 0 only when every retry was spent, so TimedOut fires here only then and
                 // never together with GotPayload.
                 if ((i < 1) && (this.TimedOut != null))
                 {
