@@ -125,20 +125,22 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
             var Input2HighCalInMV = SafeCastToDouble(values, offset + 18);
             var Input2LowCalInMW = SafeCastToDouble(values, offset + 26);
 
-            // A NaN or infinite reading is skipped and the previous value kept. Eight 0xFF bytes
+            // A NaN, infinite or out-of-decimal-range reading is skipped and the previous value kept. Eight 0xFF bytes
             // decode as NaN, so blank memory leaves the mV points unchanged.
             if (!double.IsNaN(Input1HighCalInMV) &&
+                    Math.Abs(Input1HighCalInMV) < (double)decimal.MaxValue &&
                     !double.IsInfinity(Input1HighCalInMV) &&
                     !double.IsNegativeInfinity(Input1HighCalInMV) &&
                     !double.IsPositiveInfinity(Input1HighCalInMV))
             {
 
-                // A finite double beyond decimal range (about 7.9e28) makes this cast throw
-                // OverflowException.
+                // A finite double beyond decimal range (about 7.9e28) is excluded above, so this
+                // cast does not throw OverflowException.
                 Input1HighCalInMv = (decimal)Input1HighCalInMV;
 
             }
             if (!double.IsNaN(Input1LowCalInMV) &&
+                    Math.Abs(Input1LowCalInMV) < (double)decimal.MaxValue &&
                     !double.IsInfinity(Input1LowCalInMV) &&
                     !double.IsNegativeInfinity(Input1LowCalInMV) &&
                     !double.IsPositiveInfinity(Input1LowCalInMV))
@@ -147,6 +149,7 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
             }
 
             if (!double.IsNaN(Input2HighCalInMV) &&
+                    Math.Abs(Input2HighCalInMV) < (double)decimal.MaxValue &&
                     !double.IsInfinity(Input2HighCalInMV) &&
                     !double.IsNegativeInfinity(Input2HighCalInMV) &&
                     !double.IsPositiveInfinity(Input2HighCalInMV))
@@ -157,6 +160,7 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
             }
 
             if (!double.IsNaN(Input2LowCalInMW) &&
+                    Math.Abs(Input2LowCalInMW) < (double)decimal.MaxValue &&
                     !double.IsInfinity(Input2LowCalInMW) &&
                     !double.IsNegativeInfinity(Input2LowCalInMW) &&
                     !double.IsPositiveInfinity(Input2LowCalInMW))
