@@ -111,7 +111,7 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple {
             if (source.Units == value.Units) {
                 return TCLoggerTrim.Create(source.Value - value.Value, source.Units, source._inputType);
             } else {
-                decimal newValue = source.Units == TCLoggerTemperatureUnits.DegreesC ? value.Value / 1.8M : value.Value * 1.8M;
+                decimal newValue = source.Units == TCLoggerTemperatureUnits.DegreesC ? (value.Value - 32.0M) / 1.8M : value.Value * 1.8M + 32.0M;
                 return TCLoggerTrim.Create(source.Value - newValue, source.Units, source._inputType);
             }
         }
@@ -488,16 +488,16 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple {
                 return 0;
             }
             if (other.Units == this.Units) {
-                return other.Value.CompareTo(this.Value);
+                return this.Value.CompareTo(other.Value);
             }
             // Mixed units are compared in °F, with the °C side converted as ×1.8 + 32. Example:
             // 100°C matches 212°F.
             if (this.Units == TCLoggerTemperatureUnits.DegreesC) {
                 decimal F = (this.Value * 1.8M + 32.0M);
-                return other.Value.CompareTo(F);
+                return F.CompareTo(other.Value);
             } else {
                 decimal C = (other.Value * 1.8M + 32.0M);
-                return C.CompareTo(this.Value);
+                return this.Value.CompareTo(C);
             }
             
         }
