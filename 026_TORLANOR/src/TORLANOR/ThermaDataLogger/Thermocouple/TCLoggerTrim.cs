@@ -228,13 +228,13 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple {
         }
 
         /// <summary>
-        /// A full scale conversion with the 32 offset. Any unit other than DegreesC is treated as
+        /// A difference conversion, scaled by 1.8 without the 32 offset. Any unit other than DegreesC is treated as
         /// °F.
         /// </summary>
         private static decimal ConvertTemperature(decimal value, TCLoggerTemperatureUnits from, TCLoggerTemperatureUnits to) {
             if (from == to) return value;
-            if (from == TCLoggerTemperatureUnits.DegreesC) return value * 1.8M + 32.0M;
-            else return (value - 32.0M) / 1.8M;
+            if (from == TCLoggerTemperatureUnits.DegreesC) return value * 1.8M;
+            else return value / 1.8M;
         }
 
         /// <summary>
