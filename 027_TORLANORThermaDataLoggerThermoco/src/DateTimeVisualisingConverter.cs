@@ -39,16 +39,16 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
                 return null;
             }
 
-            // Empty text goes to the base converter instead of being parsed.
+            // Empty text means null instead of being parsed.
             if (String.IsNullOrEmpty(value.ToString()))
             {
-                return base.ConvertFrom(context, culture, value);
+                return null;
             }
 
             DateTime outValue;
-            // Parsing uses the current culture, not the fixed display format, so round-tripping
-            // depends on the culture's date order.
-            if (DateTime.TryParse(value.ToString(), out outValue))
+            // Parsing tries the fixed display format first, then falls back to the current culture.
+            if (DateTime.TryParseExact(value.ToString(), "dd/MM/yyyy HH:mm:ss", CultureInfo.CurrentCulture, DateTimeStyles.None, out outValue)
+                || DateTime.TryParse(value.ToString(), out outValue))
             {
                 return outValue;
             }
