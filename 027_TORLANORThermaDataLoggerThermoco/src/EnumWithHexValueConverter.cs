@@ -23,11 +23,12 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
         public override object ConvertTo(ITypeDescriptorContext context,
            CultureInfo culture, object value, Type destType)
         {
-            // GetName returns null for undefined or combined values, so GetField here would be
-            // given a null name.
-            DescriptionAttribute attr =
+            // GetName returns null for undefined or combined values, so no Description is
+            // looked up for them.
+            string name = Enum.GetName(typeof(T), value);
+            DescriptionAttribute attr = (name == null) ? null :
                (DescriptionAttribute)Attribute.GetCustomAttribute(
-                  typeof(T).GetField(Enum.GetName(typeof(T), value)),
+                  typeof(T).GetField(name),
                           typeof(DescriptionAttribute));
 
             if (attr != null)
