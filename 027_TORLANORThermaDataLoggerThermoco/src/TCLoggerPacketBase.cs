@@ -58,6 +58,7 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
                             { typeof(ushort), ProcessPropertyToBytes_UInt16 },
                             { typeof(uint), ProcessPropertyToBytes_UInt32 },
                             { typeof(byte), ProcessPropertyToBytes_Byte },
+                            { typeof(byte[]), ProcessPropertyToBytes_ByteArray },
                             { typeof(TimeSpan), ProcessPropertyToBytes_TimeSpan },
                             { typeof(Version), ProcessPropertyToBytes_Version },
                             { typeof(bool), ProcessPropertyToBytes_Boolean },
@@ -268,6 +269,29 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
                 VerifyByteArrayIsLargeEnough(value.Length, ma.Offset, 1);
                 // Unboxing requires the property to really be a byte.
                 value[ma.Offset] = (byte)(property.GetValue(this, null));
+            }
+        }
+
+        /// <summary>
+        /// Processes the type of the property to bytes_ byte array.
+        /// </summary>
+        /// <param name="property">The property.</param>
+        /// <param name="configPacket">The configuration packet.</param>
+        /// <param name="value">The value.</param>
+        /// <param name="units">The units.</param>
+        /// <param name="it">The thermo couple input type.</param>
+        private void ProcessPropertyToBytes_ByteArray(PropertyInfo property, object configPacket, byte[] value, TCLoggerTemperatureUnits units, ThermoCoupleInputType it)
+        {
+            var ma = GetMappingAttribute(property);
+            if (ma != null)
+            {
+                VerifyByteArrayIsLargeEnough(value.Length, ma.Offset, ma.Length);
+                // Copies at most ma.Length bytes. A null array leaves the field as it is.
+                var bytes = (byte[])(property.GetValue(this, null));
+                if (bytes != null)
+                {
+                    Array.Copy(bytes, 0, value, ma.Offset, Math.Min(bytes.Length, ma.Length));
+                }
             }
         }
 
