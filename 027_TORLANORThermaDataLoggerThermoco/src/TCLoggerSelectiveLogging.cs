@@ -26,6 +26,13 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
 				throw new ArgumentException("The array of byte passed into this was not 28 bytes in length", "value");
 			}
 			NumberOfBytesInArray = value.Length;
+			Monday = BitConverter.ToUInt32(value, 0);
+			Tuesday = BitConverter.ToUInt32(value, 4);
+			Wednesday = BitConverter.ToUInt32(value, 8);
+			Thursday = BitConverter.ToUInt32(value, 12);
+			Friday = BitConverter.ToUInt32(value, 16);
+			Saturday = BitConverter.ToUInt32(value, 20);
+			Sunday = BitConverter.ToUInt32(value, 24);
 		}
 
 		[Category("Day Selections"), Mapping(0), Description("The Monday selections")]
