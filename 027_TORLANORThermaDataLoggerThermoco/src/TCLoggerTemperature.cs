@@ -71,7 +71,7 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
 			if (source.Units == value.Units)
 				return TCLoggerTrim.Create(source.Value - value.Value, source.Units, source._inputType);
 
-			decimal conv = (source.Units == TCLoggerTemperatureUnits.DegreesC) ? value.Value / 1.8m : value.Value * 1.8m;
+			decimal conv = (source.Units == TCLoggerTemperatureUnits.DegreesC) ? (value.Value - 32.0m) / 1.8m : value.Value * 1.8m + 32.0m;
 			return TCLoggerTrim.Create(source.Value - conv, source.Units, source._inputType);
 		}
 
@@ -388,10 +388,10 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
 			if (other.IsError && IsError)
 				return 0;
 
-			// if the units are the same, just return the other value's comparison
+			// if the units are the same, just compare the values
 			// no conversion needed in this instance
 			if (other.Units == Units)
-				return other.Value.CompareTo(Value);
+				return Value.CompareTo(other.Value);
 
 			decimal z;
 
@@ -401,7 +401,7 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
 				// our value is in C, so we need to convert it to F for comparison
 				// (T * 9/5) + 32
 				z = Value * 1.8m + 32.0m;
-				return other.Value.CompareTo(z);
+				return z.CompareTo(other.Value);
 			}
 
 			// our value is not in C, so convert the other value to F for comparison
