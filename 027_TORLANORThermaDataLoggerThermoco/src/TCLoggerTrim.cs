@@ -232,7 +232,7 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
 
 
 		/// <summary>
-		/// Converts an abstract temperature between one scale and another
+		/// Converts a temperature difference between one scale and another
 		/// </summary>
 		/// <param name="value">The value currently in a temperature scale</param>
 		/// <param name="from">The current scale the temperature is in</param>
@@ -244,17 +244,17 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
 			if (from == to)
 				return value;
 			// Converting from C to F
-			//   T (in C) x 1.8 + 32
+			//   T (in C) x 1.8
 			if (from == TCLoggerTemperatureUnits.DegreesC)
-				return value*1.8m + 32;
+				return value*1.8m;
 
 			// Converting from F to C
-			//   (T (in F) - 32) / 1.8
-			return (value - 32)/1.8m;
+			//   T (in F) / 1.8
+			return value/1.8m;
 		}
 
 		/// <summary>
-		/// Comparisons convert b into a's scale as an absolute temperature, using the 32 offset.
+		/// Comparisons convert b into a's scale as a temperature difference, without the 32 offset.
 		/// IsValid is ignored.
 		/// </summary>
 		public static bool operator >=(TCLoggerTrim a, TCLoggerTrim b)
