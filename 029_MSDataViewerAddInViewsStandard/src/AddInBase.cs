@@ -97,7 +97,7 @@ namespace MSDataViewer.AddInViews.Standard
     /// <summary>
     /// Returns the assembly name
     /// </summary>
-    public string Name { get { return Assembly.GetExecutingAssembly().GetName().Name; } }
+    public string Name { get { return GetType().Assembly.GetName().Name; } }
     /// <summary>
     /// Returns the list of the OptionsPages for this add in
     /// </summary>
@@ -109,11 +109,11 @@ namespace MSDataViewer.AddInViews.Standard
     {
       get
       {
-        // This reads the attribute from the assembly that holds this base class. If no
-        // AssemblyVersionAttribute is found, the version is 0.0.0.0.
-        object[] attrs = Assembly.GetExecutingAssembly().GetCustomAttributes(typeof(AssemblyVersionAttribute), false);
-        if ( attrs.Count() > 0 )
-          return new Version( ( (AssemblyVersionAttribute)attrs[ 0 ] ).Version );
+        // This reads the version from the assembly that holds the derived add-in. If no
+        // version is found, the version is 0.0.0.0.
+        Version assemblyVersion = GetType().Assembly.GetName().Version;
+        if ( assemblyVersion != null )
+          return assemblyVersion;
         return new Version(0, 0, 0, 0);
       }
     }
