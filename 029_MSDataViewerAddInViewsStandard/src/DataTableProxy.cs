@@ -17,8 +17,8 @@ namespace MSDataViewer.AddInViews.Standard
     private IMSDocument theDocument;
     private int? count;
     /// <summary>
-    /// Caches row wrappers by index. Entries are dropped only on RowChanged, so rows cached before
-    /// an insertion keep their old index.
+    /// Caches row wrappers by index. An entry is dropped on RowChanged, and the whole cache is
+    /// dropped on any other list change.
     /// </summary>
     private ConcurrentDictionary<int, DataTableProxyRow> rowCache;
     /// <summary>
@@ -71,10 +71,10 @@ namespace MSDataViewer.AddInViews.Standard
         rowCache.TryRemove( e.newIndex, out toRemove );
       }
 
-      if ( e.ListChangedType == ListChangedType.RowInserted )
+      else
       {
-        // Only insertions clear the cached count. Other change types, such as deletions, leave it
-        // as it was.
+        // Any other change may add, remove or move rows, so the cached rows and count are dropped.
+        rowCache.Clear();
         count = null;
       }
 
@@ -107,11 +107,10 @@ namespace MSDataViewer.AddInViews.Standard
     {
       if ( array == null )
         throw new ArgumentNullException( "array" );
-      // Fills the array from its own start and up to its own length. The index argument is
-      // ignored, and Count is not used to limit the loop.
-      for ( int i = 0; i < array.Length; i++ )
+      // Copies all rows into the array, starting at the given index.
+      for ( int i = 0; i < Count; i++ )
       {
-        array.SetValue( this[ i ], i );
+        array.SetValue( this[ i ], index + i );
       }
     }
 
@@ -125,11 +124,10 @@ namespace MSDataViewer.AddInViews.Standard
     {
       if ( array == null )
         throw new ArgumentNullException( "array" );
-      // As above: arrayIndex is ignored, and the array length, not Count, sets how many rows are
-      // read.
-      for ( int i = 0; i < array.Length; i++ )
+      // As above: all rows are copied, starting at arrayIndex.
+      for ( int i = 0; i < Count; i++ )
       {
-        array.SetValue( this[ i ], i );
+        array.SetValue( this[ i ], arrayIndex + i );
       }
     }
 
@@ -145,7 +143,7 @@ namespace MSDataViewer.AddInViews.Standard
       {
         if ( !count.HasValue )
         {
-          // The row count is fetched lazily and cached until a RowInserted notification clears it.
+          // The row count is fetched lazily and cached until a list change other than RowChanged clears it.
           count = theDocument.GetNumberOfRows();
         }
 
