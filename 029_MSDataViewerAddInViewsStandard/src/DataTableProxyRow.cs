@@ -120,12 +120,11 @@ namespace MSDataViewer.AddInViews.Standard
                     decimal largeVal = decimal.MinValue;
                     decimal agg = 0M;
                     int count = 0;
-                    // Reading through this[probeId] caches each probe column as a side effect. In
-                    // double mode those values are doubles, fail the pattern check, and are not
-                    // counted.
+                    // Probe columns are rebuilt here as reading objects whatever the row's mode,
+                    // so they pass the pattern check and are counted.
                     foreach (var probeId in this.theProxy.GetProbesWhichAre(ProbeTypeClass.Temperature))
                     {
-                        if (this[probeId] is ProbeReadingClass pReading)
+                        if (ReconstituteObject(this.proxyRow[probeId], false) is ProbeReadingClass pReading)
                         {
                             // Offset is added before comparing, so statistics use corrected
                             // values, e.g. reading 20.5 with offset -0.5 counts as 20.0.
@@ -171,7 +170,7 @@ namespace MSDataViewer.AddInViews.Standard
                     int count = 0;
                     foreach (var probeId in this.theProxy.GetProbesWhichAre(ProbeTypeClass.Humidity))
                     {
-                        if (this[probeId] is ProbeReadingClass pReading)
+                        if (ReconstituteObject(this.proxyRow[probeId], false) is ProbeReadingClass pReading)
                         {
                             var r = (decimal)(pReading.Reading + pReading.Offset);
                             if (r < lowVal)
@@ -212,7 +211,7 @@ namespace MSDataViewer.AddInViews.Standard
                     int count = 0;
                     foreach (var probeId in this.theProxy.GetProbesWhichAre(ProbeTypeClass.Voltage))
                     {
-                        if (this[probeId] is ProbeReadingClass pReading)
+                        if (ReconstituteObject(this.proxyRow[probeId], false) is ProbeReadingClass pReading)
                         {
                             var r = (decimal)(pReading.Reading + pReading.Offset);
                             if (r < lowVal)
