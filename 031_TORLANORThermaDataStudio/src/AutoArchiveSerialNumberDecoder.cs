@@ -24,9 +24,9 @@ namespace TORLANOR.ThermaDataStudio
             int wk = dataValue[snSectionWeek];
             int serial = dataValue[snSectionSerial];
 
-            // Only in the year 2018 is a year field above 20 shifted down by 95 before the 2015
-            // base is added.
-            if (DateTime.Now.Year == 2018 && year > 20)
+            // A year field that would pass 2099, the last year two BCD digits hold, is shifted
+            // down by 95 before the 2015 base is added.
+            if (year > 84)
             {
                 year -= 95;
             }
