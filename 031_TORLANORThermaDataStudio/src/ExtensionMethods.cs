@@ -27,7 +27,7 @@ namespace TORLANOR.ThermaDataStudio
 			}
 
 			/// <summary>
-			/// Disabled becomes -6666.6, which IsPendingValue matches, and Fahrenheit is converted
+			/// Disabled becomes -6666.66, which IsPendingValue matches, and Fahrenheit is converted
 			/// to Celsius. Peak and unknown types become -5555.5; note that IsErrorValue's window
 			/// is -5555.56 to -5555.54, so it does not match -5555.5.
 			/// </summary>
@@ -38,7 +38,7 @@ namespace TORLANOR.ThermaDataStudio
 					switch (value.Reading.ReadingType)
 					{
 						case ReadingType.Disabled:
-							return (decimal)(-6666.6);
+							return (decimal)(-6666.66);
 						case ReadingType.TDSData:
 							return value.Reading.Value;
 						case ReadingType.TDSDataCentigrade:
