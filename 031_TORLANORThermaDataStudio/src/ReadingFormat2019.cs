@@ -258,6 +258,10 @@ namespace TORLANOR.ThermaDataStudio
 
             if (_df.UnitToDisplayTemperatureIn == TemperatureDisplayUnit.Kelvin)
             {
+                if (isOffset)
+                {
+                    return reading;
+                }
                 return TemperatureUtils.ConvertCelsiusToKelvin(reading);
             }
 
