@@ -51,9 +51,9 @@ namespace TORLANOR.ThermaDataStudio
 		public ReadingsStoreFile()
 		{
 			lookupRowLock = new ReaderWriterLockSlim();
-			// The name combines the current ticks and the thread id; FileMode.CreateNew below
-			// throws if that file already exists.
-			mmfFileName = "RDSTR." + DateTime.Now.Ticks.ToString() + Thread.CurrentThread.ManagedThreadId.ToString();
+			// The name combines the current ticks, the thread id and a new Guid; FileMode.CreateNew
+			// below throws if that file already exists.
+			mmfFileName = "RDSTR." + DateTime.Now.Ticks.ToString() + Thread.CurrentThread.ManagedThreadId.ToString() + Guid.NewGuid().ToString("N");
 
 			string tempFilePath = Path.GetTempPath();
 			if (!String.IsNullOrEmpty(tempFilePath))
@@ -91,8 +91,13 @@ namespace TORLANOR.ThermaDataStudio
 			foreach (var probeEntries in mapOfValidEntriesForProbe)
 			{
 				// work out which entry numbers we're interested in
-				int startIndex = probeEntries.Value.Keys.FindFirstIndexGreaterThanOrEqualTo(start);
-				int endIndex = probeEntries.Value.Keys.FindLastIndexGreaterThanOrEqualTo(end);
+				IList<long> keys;
+				lock (probeEntries.Value)
+				{
+					keys = probeEntries.Value.Keys.ToList();
+				}
+				int startIndex = keys.FindFirstIndexGreaterThanOrEqualTo(start);
+				int endIndex = keys.FindLastIndexGreaterThanOrEqualTo(end);
 
 				int step = (endIndex - startIndex)/noReadings;
 				if (step < 1)
@@ -104,7 +109,7 @@ namespace TORLANOR.ThermaDataStudio
 					// now take readings
 					// if we already have a reading that time then use it
 					// else create one
-					long singleReadingTime = probeEntries.Value.Keys[entry];
+					long singleReadingTime = keys[entry];
 					IRowToReturn rowToReturn;
 					if (!readingsToReturn.TryGetValue(singleReadingTime, out rowToReturn))
 					{
@@ -190,11 +195,11 @@ namespace TORLANOR.ThermaDataStudio
 		}
 
 		/// <summary>
-		/// Entries are indexed by probe id but sized by the probe count.
+		/// Entries are indexed by probe id and sized one past the highest probe id.
 		/// </summary>
 		public RowToReturn GetReading(long date)
 		{
-			RowToReturn toRet = new RowToReturn(mapProbes.Count());
+			RowToReturn toRet = new RowToReturn(GetHighestProbeID(mapProbes) + 1);
 			toRet.time = offsetDate + new TimeSpan(0, 0, (int)date);
 
 			foreach (var probe in mapProbes)
@@ -206,9 +211,9 @@ namespace TORLANOR.ThermaDataStudio
 
 		public RowToReturn GetReadingAtEntry(ulong entry)
 		{
-			// The array is sized one past the probe count, and probes whose id does not fit are
+			// The array is sized one past the highest probe id, and probes whose id does not fit are
 			// skipped.
-			RowToReturn toRet = new RowToReturn(mapProbes.Count() + 1);
+			RowToReturn toRet = new RowToReturn(GetHighestProbeID(mapProbes) + 1);
 			mapOfRowsLock.EnterReadLock();
 			long tick = 0;
 			try
@@ -358,8 +363,11 @@ namespace TORLANOR.ThermaDataStudio
 				rowChanging?.Invoke(this, new RowChangingEventArgs(rowValue));
 
 				// Only the low 3 bytes are stored, so codes above 0xFFFFFF are truncated. A null
-				// value throws at this point.
-				writeToMMF((long)rowValue + mapPosition, (uint)value.Value);
+				// value throws at this point. Slots that do not fit within the page are not written.
+				if (mapPosition + 3 <= pageSize)
+				{
+					writeToMMF((long)rowValue + mapPosition, (uint)value.Value);
+				}
 			}
 		}
 
@@ -554,17 +562,18 @@ namespace TORLANOR.ThermaDataStudio
 		{
 			int offsetAddress = 0;
 			int length;
+			List<KeyValuePair<long, ulong>> lookupRows;
 			mapOfRowsLock.EnterReadLock();
 			try
 			{
-				length = mapOfRows.Count * 16;
+				lookupRows = mapOfRows.ToList();
+				length = lookupRows.Count * 16;
 			}
 			finally
 			{
 				mapOfRowsLock.ExitReadLock();
 			}
 			byte[] toRet = new byte[offset + 109 + length];
-			List<KeyValuePair<long, ulong>> lookupRows;
 
 			try
 			{
@@ -607,15 +616,6 @@ namespace TORLANOR.ThermaDataStudio
 			}
 
 			offsetAddress = 0;
-			mapOfRowsLock.EnterReadLock();
-			try
-			{
-				lookupRows = mapOfRows.ToList();
-			}
-			finally
-			{
-				mapOfRowsLock.ExitReadLock();
-			}
 
 			if (lookupRows != null)
 			{
