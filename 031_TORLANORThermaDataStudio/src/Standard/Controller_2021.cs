@@ -433,9 +433,12 @@ namespace TORLANOR.ThermaDataStudio.Standard
                         try
                         {
                             // A dirty document is asked about on the UI thread through Invoke, and
-                            // the result of the prompt is returned directly: true cancels the
-                            // close. If Invoke throws, the close is allowed.
-                            return (bool)theForm.Invoke(new Func<Document, bool>(RemoveDocument), new object[] { docToClose });
+                            // the result of the prompt is returned: true cancels the close, false
+                            // removes the document first. If Invoke throws, the close is allowed.
+                            bool cancelClose = (bool)theForm.Invoke(new Func<Document, bool>(RemoveDocument), new object[] { docToClose });
+                            if (!cancelClose)
+                                RemoveDocument(docToClose.DocumentGuid);
+                            return cancelClose;
 
                         }
                         catch
