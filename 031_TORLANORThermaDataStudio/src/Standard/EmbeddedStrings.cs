@@ -46,10 +46,10 @@ namespace TORLANOR.ThermaDataStudio.Standard
         internal static String Files = "ThermaData® Studio Database(*.msdb)|*.msdb|All Files|*.*";
         internal static String FindResources = "Contact TORLANOR, find online resources";
         /// <summary>
-        /// Custom DateTime format: "hh" is the 12-hour clock with no AM/PM marker, so 13:05 and
-        /// 01:05 give the same text.
+        /// Custom DateTime format: "HH" is the 24-hour clock, so 13:05 and 01:05 give different
+        /// text.
         /// </summary>
-        internal static String Hhmmss = "dd/MM/yyyy hh:mm:ss";
+        internal static String Hhmmss = "dd/MM/yyyy HH:mm:ss";
         internal static String In = "Select a file you want the data to be saved in.";
         internal static String It = "You have some unsaved data. Do you want to save it?";
         internal static String Item = "Special Item";
