@@ -48,8 +48,9 @@ namespace TORLANOR.ThermaDataStudio.Standard
                         }
                         OnSaveDone(a);
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        System.Diagnostics.Trace.TraceError("Saving document to '{0}' failed: {1}", a.FileName, ex);
                     }
                 }
                 Thread.Sleep(100); //pause to prevent the box being maxed out unnecessarily
