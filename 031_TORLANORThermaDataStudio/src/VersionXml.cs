@@ -37,7 +37,7 @@ namespace TORLANOR.ThermaDataStudio
 					return string.Empty;
 				}
 
-				return Version.ToString(4);
+				return Version.ToString();
 			}
 			// Text that cannot be parsed sets Version to null rather than throwing.
 			set
