@@ -267,6 +267,10 @@ namespace TORLANOR.ThermaDataStudio
 				if (dr["FullPath"].ToString().ToLowerInvariant().EndsWith("msdb"))
 				{
                     string msdb = (string)dr["FullPath"].ToString().Replace(@"\\", @"\");
+                    if (dr["FullPath"].ToString().StartsWith(@"\\") && !msdb.StartsWith(@"\\"))
+                    {
+                        msdb = @"\" + msdb;
+                    }
 
                     try
                     {
@@ -425,8 +429,8 @@ namespace TORLANOR.ThermaDataStudio
 					{
 						// A probe whose type was not in the listed types gets an "Unknown probe"
 						// type, but only when the type id is negative. A missing non-negative id
-						// makes the lookup below throw, and the catch then skips the rest of this
-						// document.
+						// makes the lookup below throw, and the catch then ends the merge with an
+						// error.
 						if (!typeIdTranslate.ContainsKey(p.ProbeType.iProbeTypeID))
 						{
 							if (p.ProbeType.iProbeTypeID < 0)
@@ -552,6 +556,7 @@ namespace TORLANOR.ThermaDataStudio
 				{
 					if(Debugger.IsAttached)
 						Debugger.Break();
+					throw;
 				}
 			}
 
@@ -642,7 +647,7 @@ namespace TORLANOR.ThermaDataStudio
 				stringBuilder.AppendLine(logAdditionalInformation.LoggerSerialNumber);
 			}
 
-			if (logAdditionalInformation.AcquisitionTime > DateTime.MinValue)
+			if (logAdditionalInformation.AcquisitionTime > DateTimeOffset.MinValue)
 			{
 				stringBuilder.Append($@"Acquired on ");
 				stringBuilder.Append(GetDateTimeString(logAdditionalInformation.AcquisitionTime.DateTime, displayFormat));
@@ -657,7 +662,7 @@ namespace TORLANOR.ThermaDataStudio
 				stringBuilder.AppendLine(logAdditionalInformation.AcquisitionTime.Offset.ToString());
 			}
 
-			if (logAdditionalInformation.LoggerInternalClockAtAcquisition > DateTime.MinValue)
+			if (logAdditionalInformation.LoggerInternalClockAtAcquisition > DateTimeOffset.MinValue)
 			{
 				stringBuilder.Append($@"When logger internal clock read ");
 				stringBuilder.AppendLine(GetDateTimeString(logAdditionalInformation.LoggerInternalClockAtAcquisition.DateTime, displayFormat));
@@ -718,6 +723,11 @@ namespace TORLANOR.ThermaDataStudio
 			{
                 openfileFunc(_outputFileName);
 				this.DialogResult = DialogResult.OK;
+			}
+			else if (e.Error != null)
+			{
+				XtraMessageBox.Show(e.Error.ToString(), @"Error during merge");
+				this.buttonOK.Visible = true;
 			}
 
 			_busy = false;
