@@ -114,6 +114,8 @@ namespace TORLANOR.ThermaDataStudio
                     var assemblyFile = Path.GetFileName(SupportExtension.ExtensionDLLPath);
                     // Same index scheme as below: idx is the position the new image takes in the
                     // shared image list.
+                    Invoke(new MethodInvoker(() =>
+                    {
                     var idx = lvDevices.LargeImageList.Images.Count;
                     // The list image is replaced on every check change. The CacheItem holds its
                     // own converted bitmaps so that both pictures stay available for swapping.
@@ -129,6 +131,7 @@ namespace TORLANOR.ThermaDataStudio
                             (Bitmap)new ImageConverter().ConvertFrom(extSOO.TurnOffImage(buildType)),
                             assemblyFile)
                     });
+                    }));
                 }
             }
 
@@ -210,7 +213,7 @@ namespace TORLANOR.ThermaDataStudio
                         // just added. The CacheItem keeps it so that checking the item can swap
                         // the picture at that slot.
                         var idx = lvDevices.LargeImageList.Images.Count;
-                        lvDevices.LargeImageList.Images.Add(device.STOOImage);
+                        Invoke(new MethodInvoker(() => lvDevices.LargeImageList.Images.Add(device.STOOImage)));
 
                         Tuple<int, ListViewGroup> groupInfo = GetOrderId(GetAssemblyGuid(val));
 
