@@ -22,19 +22,19 @@ namespace TORLANOR.ThermaDataStudio
         #region Public Properties
 
         /// <summary>
-        /// With Export all checked this reads the editor directly; otherwise it returns the copy
-        /// kept by StartTimeDTP_DateTimeChanged. Both start equal to the constructor's startTime.
+        /// With the time range in use this returns the copy kept by StartTimeDTP_DateTimeChanged;
+        /// otherwise it returns the editor's lower limit, which is the constructor's startTime.
         /// </summary>
         public DateTime StartTime
         {
             get
             {
-                if (!chkExportAll.Checked)
+                if (!chkExportAll.Checked && chkTimeRange.Checked)
                 {
                     return this._startTime;
                 }
 
-                return this.StartTimeDTPValue;
+                return this.StartTimeDTPMinDate;
             }
         }
 
@@ -42,12 +42,12 @@ namespace TORLANOR.ThermaDataStudio
         {
             get
             {
-                if (!chkExportAll.Checked)
+                if (!chkExportAll.Checked && chkTimeRange.Checked)
                 {
                     return this._endTime;
                 }
 
-                return this.EndTimeDTPValue;
+                return this.EndTimeDTPMaxDate;
             }
         }
 
