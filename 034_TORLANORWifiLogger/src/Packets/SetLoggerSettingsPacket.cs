@@ -349,7 +349,7 @@ namespace TORLANOR.WifiLogger.Packets
             Sensor2Name = Encoding.UTF8.GetString(value, Sensor2NameOffset, 32).Trim(new char[] { '\0', 'Þ' });
             // The zone is stored as a count of quarter hours in one byte; for example, a byte
             // value of 4 gives 60 minutes.
-            TimeZoneOffset = TimeSpan.FromMinutes(value[TimeZoneOffsetInQuarterHoursOffset] * 15);
+            TimeZoneOffset = TimeSpan.FromMinutes((sbyte)value[TimeZoneOffsetInQuarterHoursOffset] * 15);
             // Each temperature limit takes 3 bytes, which is why sensor 1's high and low limits
             // are at 68 and 71.
             Sensor1HighLimit = TemperatureStorage.FromArray(value, Sensor1HighLimitOffset);
