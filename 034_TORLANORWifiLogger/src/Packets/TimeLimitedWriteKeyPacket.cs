@@ -61,7 +61,7 @@ namespace TORLANOR.WifiLogger.Packets
                 throw new ArgumentOutOfRangeException("value", "must be a packet of type " + TimeLimitedWriteKeyPacket.PacketNo);
 
             // The code is read as ASCII, so bytes above 127 decode as '?'.
-            this.PairingCode = Encoding.ASCII.GetString(source, 1, 8);
+            this.PairingCode = Encoding.ASCII.GetString(source, PairingCodeOffset, ValidUntilOffset - PairingCodeOffset).TrimEnd('\0');
             this.ValidUntil = source.GetDateTimeFromArray(ValidUntilOffset);
         }
         #endregion
