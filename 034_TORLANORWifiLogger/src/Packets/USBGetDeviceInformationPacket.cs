@@ -386,6 +386,16 @@ namespace TORLANOR.WifiLogger.Packets
 			set;
 		}
 
+		/// <summary>
+		/// Returns the 7 bytes for a reading, or the 222 marker for a null reading.
+		/// </summary>
+		private static byte[] ReadingBytes(StoredLoggerReading reading)
+		{
+			if(reading == null)
+				return new byte[] { 222, 222, 222, 0, 0, 0, 0 };
+			return reading.GetByteRepresentation();
+		}
+
 		#region implemented abstract members of PacketBase
 
 		/// <summary>
@@ -418,16 +428,16 @@ namespace TORLANOR.WifiLogger.Packets
 			ret.SetDateTimeToArray(LatestReadingStoredOffset, this.LatestReadingStored);
 			Array.Copy(BitConverter.GetBytes(this.TransmitIntervalInSeconds), 0, ret, TransmitIntervalInSecondsOffset, 2);
 
-			// A null reading, as set by the 222 marker while parsing, throws here; readings must
-			// be assigned first.
-			Array.Copy(this.Sensor1LastReading.GetByteRepresentation(), 0, ret, Sensor1LastReadingOffset, 7);
-			Array.Copy(this.Sensor1Maximum.GetByteRepresentation(), 0, ret, Sensor1MaximumOffset, 7);
-			Array.Copy(this.Sensor1Minimum.GetByteRepresentation(), 0, ret, Sensor1MinimumOffset, 7);
+			// A null reading, as set by the 222 marker while parsing, is written back as that
+			// marker.
+			Array.Copy(ReadingBytes(this.Sensor1LastReading), 0, ret, Sensor1LastReadingOffset, 7);
+			Array.Copy(ReadingBytes(this.Sensor1Maximum), 0, ret, Sensor1MaximumOffset, 7);
+			Array.Copy(ReadingBytes(this.Sensor1Minimum), 0, ret, Sensor1MinimumOffset, 7);
 			Array.Copy(BitConverter.GetBytes(this.Sensor1HighAlarmCount), 0, ret, Sensor1HighAlarmCountOffset, 4);
 			Array.Copy(BitConverter.GetBytes(this.Sensor1LowAlarmCount), 0, ret, Sensor1LowAlarmCountOffset, 4);
-			Array.Copy(this.Sensor2LastReading.GetByteRepresentation(), 0, ret, Sensor2LastReadingOffset, 7);
-			Array.Copy(this.Sensor2Maximum.GetByteRepresentation(), 0, ret, Sensor2MaximumOffset, 7);
-			Array.Copy(this.Sensor2Minimum.GetByteRepresentation(), 0, ret, Sensor2MinimumOffset, 7);
+			Array.Copy(ReadingBytes(this.Sensor2LastReading), 0, ret, Sensor2LastReadingOffset, 7);
+			Array.Copy(ReadingBytes(this.Sensor2Maximum), 0, ret, Sensor2MaximumOffset, 7);
+			Array.Copy(ReadingBytes(this.Sensor2Minimum), 0, ret, Sensor2MinimumOffset, 7);
 			Array.Copy(BitConverter.GetBytes(this.Sensor2HighAlarmCount), 0, ret, Sensor2HighAlarmCountOffset, 4);
 			Array.Copy(BitConverter.GetBytes(this.Sensor2LowAlarmCount), 0, ret, Sensor2LowAlarmCountOffset, 4);
 			ret[StartStopModeOffset] = this.StartStopMode;
