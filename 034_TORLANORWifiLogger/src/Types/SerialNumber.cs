@@ -21,11 +21,12 @@ namespace TORLANOR.WifiLogger.Types
         public SerialNumber()
         {
             DateTime now = DateTime.Now;
-            storage[0] = IntToBCD(now.Year - 2000);
             // Weeks start on Monday, and the first week is the one with at least four days in the
             // new year.
-            storage[1] = IntToBCD((int)CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
-                                     now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday));
+            int week = (int)CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
+                                     now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+            storage[0] = IntToBCD(now.Year - 2000 - ((now.Month == 1 && week >= 52) ? 1 : 0));
+            storage[1] = IntToBCD(week);
             storage[2] = 0;
             storage[3] = 0;
         }
@@ -274,9 +275,10 @@ namespace TORLANOR.WifiLogger.Types
                 // The parameterless constructor already sets these same values.
                 SerialNumber retValue = new SerialNumber();
                 DateTime now = DateTime.Now;
-                retValue.storage[0] = IntToBCD(now.Year - 2000);
-                retValue.storage[1] = IntToBCD((int)CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
-                                         now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday));
+                int week = (int)CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
+                                         now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+                retValue.storage[0] = IntToBCD(now.Year - 2000 - ((now.Month == 1 && week >= 52) ? 1 : 0));
+                retValue.storage[1] = IntToBCD(week);
                 retValue.storage[2] = 0;
                 retValue.storage[3] = 0;
                 return retValue;
