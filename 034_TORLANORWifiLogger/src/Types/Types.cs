@@ -145,7 +145,8 @@ namespace TORLANOR.WifiLogger.Types
         public void ReadXml(XmlReader reader)
         {
             byte[] bytes = new byte[Length];
-            reader.ReadContentAsBase64(bytes, 0, Length);
+            reader.ReadElementContentAsBase64(bytes, 0, Length);
+            while (reader.ReadElementContentAsBase64(new byte[Length], 0, Length) > 0) { }
             bool IsEmpty = false;
             foreach (byte b in bytes.Where(b => b != 0))
             {
