@@ -52,6 +52,13 @@ namespace TORLANOR.ThermaDataStudio.Loggers.BatteryMeter
             this.Value = 50;
             this.LowBatteryThreshold = 10;
             this.UpdateCache();
+            this.Disposed += (sender, e) =>
+            {
+                if (this.cache != null)
+                {
+                    this.cache.Dispose();
+                }
+            };
         }
 
         /// <summary>
@@ -156,7 +163,12 @@ namespace TORLANOR.ThermaDataStudio.Loggers.BatteryMeter
 
             try
             {
+                var previous = this.cache;
                 this.cache = new Bitmap(this.ClientRectangle.Width, this.ClientRectangle.Height);
+                if (previous != null)
+                {
+                    previous.Dispose();
+                }
 
                 // Bars sit on an 8-pixel pitch, and the spare pixels become the left offset. At
                 // width 322 that gives 320 usable pixels, a startX of 1 and 40 bars.
@@ -170,9 +182,9 @@ namespace TORLANOR.ThermaDataStudio.Loggers.BatteryMeter
                 // this division throws and the catch below swallows it, leaving the new blank
                 // bitmap.
                 var star = rangeLevel / dotsX;
-                // A range smaller than the bar count leaves the fresh blank bitmap in the cache,
+                // An empty or inverted range leaves the fresh blank bitmap in the cache,
                 // so the meter paints empty.
-                if (star < 1)
+                if (star <= 0)
                 {
                     return;
                 }
