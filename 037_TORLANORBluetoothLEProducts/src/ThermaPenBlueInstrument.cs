@@ -297,7 +297,7 @@ namespace TORLANOR.BluetoothLEProducts {
 
         public string Sensor2Name {
             get {
-                return _Sensor2Name.Trim('\0', 'ÿ');
+                return _Sensor2Name?.Trim('\0', 'ÿ');
             }
             private set {
                 if(value == _Sensor2Name) {
@@ -730,11 +730,15 @@ namespace TORLANOR.BluetoothLEProducts {
         /// <summary>
         /// Sends 0x50 0x00 followed by the four reordered key bytes to the event characteristic,
         /// and treats a reply of 0x0F 0x0F as unlocked. A null key, a key that is not exactly 8
-        /// characters, or any other reply leaves the instrument locked. Declared async void, so
-        /// callers cannot await it, and _isLocked is set only after the awaited write, refresh and
-        /// read finish.
+        /// characters, or any other reply leaves the instrument locked. UnlockDevice is the async
+        /// void form for event handlers; UnlockDeviceAsync can be awaited, and _isLocked is set
+        /// only after the awaited write, refresh and read finish.
         /// </summary>
         private async void UnlockDevice() {
+            await UnlockDeviceAsync();
+        }
+
+        private async Task UnlockDeviceAsync() {
             byte[] deviceKeyBytewise;
             if(this._deviceKey != null && this._deviceKey.Length == 8) {
                 byte[] deviceKey = StringToByteArray(_deviceKey);
@@ -803,7 +807,7 @@ namespace TORLANOR.BluetoothLEProducts {
                 && unLockValue.Length == 2
                 && unLockValue[0] == 0x0A
                 && unLockValue[1] == 0x0A) {
-                UnlockDevice();
+                await UnlockDeviceAsync();
             }
 
             await chr.WriteClientCharacteristicConfigurationDescriptorAsync(
