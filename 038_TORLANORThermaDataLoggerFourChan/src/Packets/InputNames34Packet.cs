@@ -183,7 +183,7 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Packets
             int maxLength,
             int offset)
         {
-            var bytes = Encoding.UTF8.GetBytes(source);
+            var bytes = Encoding.UTF8.GetBytes(source ?? string.Empty);
 
             var size = bytes.Length;
             if (size > maxLength)
