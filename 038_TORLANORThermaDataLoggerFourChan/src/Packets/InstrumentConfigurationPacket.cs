@@ -142,10 +142,9 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Packets
                 source.GetDateTimeFromArray(
                     offset + _LogStopsAutomaticallyAtOffset);
 
-            // Only the two low bytes of the start delay field are read, so delays above 65535
-            // seconds do not round-trip.
+            // All four bytes of the start delay field are read.
             DelayStartBy = TimeSpan.FromSeconds(
-                BitConverter.ToUInt16(
+                BitConverter.ToUInt32(
                     source, offset + _StartDelayInSecondsOffset));
 
             LogInterval = TimeSpan.FromSeconds(
@@ -253,7 +252,7 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Packets
             toret.SetDateTimeToArray(_LogStopsAutomaticallyAtOffset, LogStopsAutomaticallyAt);
 
             // Three bytes of the seconds count are written, so delays are kept modulo 16777216
-            // seconds; the parser reads only two.
+            // seconds.
             Array.Copy(
                 BitConverter.GetBytes((uint)DelayStartBy.TotalSeconds),
                 0,
