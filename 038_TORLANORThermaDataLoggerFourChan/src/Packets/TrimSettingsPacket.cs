@@ -79,7 +79,7 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Packets
       // packet.
       try
       {
-        this.TrimPassword = System.Text.Encoding.UTF8.GetString(value, offset + _TrimPasswordOffset, 32);
+        this.TrimPassword = System.Text.Encoding.UTF8.GetString(value, offset + _TrimPasswordOffset, 32).TrimEnd('\0');
       }
       catch (ArgumentNullException)
       {
