@@ -80,8 +80,8 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Types
             if (operand1 == null) throw new ArgumentNullException(nameof(operand1));
             if (operand2 == null) throw new ArgumentNullException(nameof(operand2));
                 
-            // Depends on CompareTo returning exactly -1, 0 or 1.
-            return operand1.CompareTo(operand2) == 1;
+            // Depends only on the sign of CompareTo.
+            return operand1.CompareTo(operand2) > 0;
         }
 
         public static bool operator <(TORLANORProductCode operand1, TORLANORProductCode operand2)
@@ -89,8 +89,8 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Types
             if (operand1 == null) throw new ArgumentNullException(nameof(operand1));
             if (operand2 == null) throw new ArgumentNullException(nameof(operand2));
             
-            // Depends on CompareTo returning exactly -1, 0 or 1.
-            return operand1.CompareTo(operand2) == -1;
+            // Depends only on the sign of CompareTo.
+            return operand1.CompareTo(operand2) < 0;
         }
 
         public static bool operator >=(TORLANORProductCode operand1, TORLANORProductCode operand2)
