@@ -41,6 +41,14 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Types
             {
                 throw new ArgumentNullException(nameof(t));
             }
+            if (t.IsError)
+            {
+                return new TemperatureStorage(t.Units, TemperatureStorageConstructorValue.Error);
+            }
+            if (t.IsNoValidReading)
+            {
+                return new TemperatureStorage(t.Units, TemperatureStorageConstructorValue.NoReading);
+            }
             switch (t.Units)
             {
                 case TemperatureReadingType.DegreesC:
@@ -64,6 +72,14 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Protocol.Types
             if (t == null)
             {
                 throw new ArgumentNullException(nameof(t));
+            }
+            if (t.IsError)
+            {
+                return new TemperatureStorage(t.Units, TemperatureStorageConstructorValue.Error);
+            }
+            if (t.IsNoValidReading)
+            {
+                return new TemperatureStorage(t.Units, TemperatureStorageConstructorValue.NoReading);
             }
             switch (t.Units)
             {
@@ -117,6 +133,12 @@ public TemperatureStorage(byte[] value, int offset)
 	{
 		IsError = true;
 		Units = TemperatureReadingType.DegreesC;
+		return;
+	}
+	if (value[offset] == 253 && value[offset + 1] == 255)
+	{
+		Units = TemperatureReadingType.DegreesF;
+		IsNoValidReading = true;
 		return;
 	}
 
@@ -487,10 +509,10 @@ if (IsError && other.IsError)
 {
 	return 0;
 }
-// Returns -1 when only one side is flagged.
+// When only one side is flagged, the flagged side sorts first.
 if (IsError ^ other.IsError)
 {
-	return -1;
+	return IsError ? -1 : 1;
 }
 
 if (IsNoValidReading && other.IsNoValidReading)
@@ -499,7 +521,7 @@ if (IsNoValidReading && other.IsNoValidReading)
 }
 if (IsNoValidReading ^ other.IsNoValidReading)
 {
-	return -1;
+	return IsNoValidReading ? -1 : 1;
 }
 
 return ConvertToC(this).CompareTo(ConvertToC(other));
