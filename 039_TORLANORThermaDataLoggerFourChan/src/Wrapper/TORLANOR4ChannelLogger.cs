@@ -96,6 +96,10 @@ namespace TORLANOR.ThermaDataLogger.FourChannel.Wrapper
 
                 PacketsToSendToUI.Enqueue(data.Data);
             }
+            else if (data.Status == HidDeviceData.ReadStatus.WaitTimedOut && theDevice != null && theDevice.IsOpen)
+            {
+                theDevice?.Read(ReadDeviceCallback, 3000);
+            }
 #if DEBUG
             else
             {
