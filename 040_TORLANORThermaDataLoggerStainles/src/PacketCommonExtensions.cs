@@ -156,11 +156,11 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol
 				int month = (rvRtc & 0b_00000_01111_00000) >> 5;
 				int year  = (rvRtc & 0b_111111_0000_00000) >> 9;
 
-				// Adds the local offset where encoding also adds it, so a round trip does not
-				// restore the original instant.
+				// Subtracts the local offset that encoding adds, so a round trip restores the
+				// original instant.
 				return new UtcDateTimeOrNotSpecified()
 				{
-					Value = new DateTime(year + 2015, month, day, 0, 00, 00) + TimeZoneHelper.Current,
+					Value = new DateTime(year + 2015, month, day, 0, 00, 00) - TimeZoneHelper.Current,
 					State = DateTimeOrNotSpecifiedState.ValidDateTime
 				};
 		}
