@@ -150,9 +150,8 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Packets
             _TimeZoneOffsetOffset = 30;
             _SpareOffset = 31;
 
-            // The metadata lists a 32-byte spare from offset 31, reaching byte 63, while GetBytes
-            // only allocates 34 bytes, so this list and the serialised length do not describe the
-            // same extent.
+            // The metadata lists a 32-byte spare from offset 31, reaching byte 63, which is the
+            // length GetBytes allocates.
             _packetInformation = new List<PacketMemberMetaInformation>()
             {
                 new PacketMemberMetaInformation(_packetNumberOffset, 1, "Packet Number"),
@@ -252,7 +251,7 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Packets
         {
             // The buffer starts zeroed, so any field not written below, such as the clock when it
             // is not a valid date, goes out as zeros.
-            byte[] result = new byte[34];
+            byte[] result = new byte[_SpareOffset + 32];
 
             result[_packetNumberOffset] = (byte)PacketNo;
             result[_StartModeOffset] = (byte)Start_Mode;
