@@ -159,6 +159,22 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol
 		{
 			if (ar.IsCompleted)
 			{
+				try
+				{
+					_device.EndRead(ar);
+				}
+				catch (TimeoutException)
+				{
+					// No report within the stream's read timeout: nothing to deliver, read again.
+					_device?.BeginRead(inputBuffer, 0, 65, ReadFinished, null);
+					return;
+				}
+				catch (Exception ex)
+				{
+					Trace.WriteLine("Read failed: " + ex.Message);
+					return;
+				}
+
 				TriggerDataReceived(inputBuffer, 65);
 
 				// Byte 0 is left as is and only bytes 1 to 64 are cleared.
