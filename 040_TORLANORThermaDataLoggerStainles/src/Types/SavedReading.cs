@@ -163,14 +163,31 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types
 
             PacketCommonExtensions.SetDateTimeToArray(data, 0, this.IndicatedDateTime);
 
+            if (this.WasSerialisedFromBytesAndHasNotUsedPattern)
+            {
+                for (int i = 0; i < data.Length; i++)
+                {
+                    data[i] = 0xFF;
+                }
+
+                return data;
+            }
+
             UInt16 value = 0;
             decimal tempValue = this.Reading;
             tempValue += 45;    // Bias by 45 C
             tempValue *= 100;   // Scale for accuracy of 2dp
-            // There is no range check here. The sentinel -5555.5 or any value below -45 gives a
-            // negative decimal, and the cast then throws OverflowException. A value over 282.67
-            // collides with the units bit.
-            value = (UInt16)tempValue;
+            // The sentinel -5555.5 writes back the raw value kept in ReadingAsNumber. Any other
+            // value below -45 gives a negative decimal, and the cast then throws OverflowException.
+            // A value over 282.67 collides with the units bit.
+            if (this.Reading == -5555.5M)
+            {
+                value = (UInt16)this.ReadingAsNumber;
+            }
+            else
+            {
+                value = (UInt16)tempValue;
+            }
 
             if (this.Units == UnitsEnum.DegreesF)
             {
