@@ -62,8 +62,8 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Packets
 
         /// <summary>
         /// Builds default settings to send: start now, manual stop, all times set to now, no delay,
-        /// time zone offset zero. StartThreshold is left null, so GetBytes would fail unless it is
-        /// set first.
+        /// time zone offset zero. StartThreshold is left null; if it is not set, GetBytes leaves
+        /// its two bytes as zero.
         /// </summary>
         public InstrumentLoggerInformationPacket(TimeSpan recordingInterval)
         {
@@ -132,7 +132,11 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Packets
                 retVal.SetDateTimeToArray(_RealTimeClockOffset, (DateTime?)RealTimeClock.Value);
             }
             Array.Copy(BitConverter.GetBytes((UInt32)Delay.TotalSeconds), 0, retVal, _DelayInSecondsOffst, 4);
-            Array.Copy(StartThreshold.ToBytes(), 0, retVal, _StartTempOffset, 2);
+            // A threshold that is not set leaves its two bytes as zero.
+            if (StartThreshold != null)
+            {
+                Array.Copy(StartThreshold.ToBytes(), 0, retVal, _StartTempOffset, 2);
+            }
             retVal[_TimeZoneOffsetOffset] = ThermaDataLiteTimeZoneRepresentation.FromTimeSpan(TimeZoneOffset);
             return retVal;
         }
