@@ -149,10 +149,24 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol
 		{
 			if(ar.IsCompleted)
 			{
+				int count;
+				try
+				{
+					count = _device?.EndRead(ar) ?? 0;
+				}
+				catch (TimeoutException)
+				{
+					count = 0;
+				}
+				catch (Exception)
+				{
+					return;
+				}
 				// The buffer is 65 bytes: byte 0 is the HID report ID, bytes 1 to 64 are the
 				// packet. Only the packet bytes are cleared before the next read, so stale data
 				// cannot leak into a shorter report.
-				TriggerDataReceived(inputBuffer, 65);
+				if (count > 0)
+					TriggerDataReceived(inputBuffer, count);
 				for (int i = 1; i < 65; ++i)
 					inputBuffer[i] = 0;
 				// Re-arms the read for a continuous receive loop; after Dispose the null device
