@@ -150,7 +150,7 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol
 				int m = (((number & 0x01E0) >> 5));
 				int y = (((number & 0x7E00) >> 9));
 				// Builds midnight of the stored day, shifted by the host's current UTC offset.
-				var result = new DateTime(y + 2015, m, d, 0, 0, 0) + TimeZoneHelper.Current;
+				var result = new DateTime(y + 2015, m, d, 0, 0, 0) - TimeZoneHelper.Current;
 
 				return new UtcDateTimeOrNotSpecified() { Value = result, State = DateTimeOrNotSpecifiedState.ValidDateTime };
 			}
