@@ -76,15 +76,19 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Types
         public byte[] ToBytes()
         {
             var source = new byte[6];
+            if (this.WasSerialisedFromBytesAndHasNotUsedPattern)
+            {
+                return new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF };
+            }
 
             source.SetDateTimeToArray(0, this.IndicatedDateTime);
             ushort value = 0;
             Decimal temp = Reading;
             temp += 45;
             temp *= 100; // 0.01 resolution
-            // The cast truncates and does not guard against readings below -45, so the -5555.5
-            // sentinel cannot round-trip.
-            value = (ushort)temp;
+            // The cast truncates and does not guard against readings below -45; the -5555.5
+            // sentinel is written as the largest value, which decodes back to the sentinel.
+            value = (Reading == -5555.5M) ? (ushort)0x7fff : (ushort)temp;
             if (Units == UnitsEnum.DegreesF)
             {
                 value |= 0x8000;
