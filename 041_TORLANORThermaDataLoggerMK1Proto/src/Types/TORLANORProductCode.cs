@@ -182,9 +182,9 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Types
                 throw new ArgumentNullException(nameof(operand2));
             }
 
-            // string.Compare with Ordinal is only guaranteed to return a sign, so "== 1" relies on
-            // it returning exactly 1 for greater.
-            return operand1.CompareTo(operand2) == 1;
+            // string.Compare with Ordinal is only guaranteed to return a sign, so only the sign is
+            // tested.
+            return operand1.CompareTo(operand2) > 0;
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Types
                 throw new ArgumentNullException(nameof(operand2));
             }
 
-            return operand1.CompareTo(operand2) == -1;
+            return operand1.CompareTo(operand2) < 0;
         }
 
         /// <summary>
