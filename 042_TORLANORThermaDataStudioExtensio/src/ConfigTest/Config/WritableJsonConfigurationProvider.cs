@@ -88,7 +88,8 @@ namespace ConfigTest.Config
             {
                 int num;
                 // A numeric second part makes an array, so "L:0" and "L:1" append to array "L";
-                // the index itself is ignored and only order matters.
+                // for plain values the index is ignored and only order matters, while objects
+                // ("L:0:A") are placed at their index.
                 if (int.TryParse(split[1], out num))
                 {
                     JArray jar;
@@ -96,13 +97,26 @@ namespace ConfigTest.Config
                     {
                         // The cast assumes the existing property is already an array.
                         jar = (JArray)json.GetValue(split[0]);
-                        jar.Add(value);
                     }
                     else
                     {
                         jar = new JArray();
-                        jar.Add(value);
                         json.Add(new JProperty(split[0], jar));
+                    }
+
+                    if (split.Length > 2)
+                    {
+                        while (jar.Count <= num)
+                        {
+                            jar.Add(new JObject());
+                        }
+                        var itemKey = new string[split.Length - 2];
+                        Array.Copy(split, 2, itemKey, 0, itemKey.Length);
+                        ConvertToObject(itemKey, (JObject)jar[num], value);
+                    }
+                    else
+                    {
+                        jar.Add(value);
                     }
                 }
                 else
