@@ -127,7 +127,7 @@ namespace TORLANOR.ThermaDataStudio.Extension.ExtensionClasses
         /// <inheritDoc/>
         public Assembly GetAssemblyOfUnderlyingType()
         {
-            return Assembly.GetExecutingAssembly();
+            return this.GetType().Assembly;
         }
 
         /// <inheritDoc/>
