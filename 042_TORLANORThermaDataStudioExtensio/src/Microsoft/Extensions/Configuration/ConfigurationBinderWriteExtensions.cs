@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Reflection;
 
 namespace Microsoft.Extensions.Configuration
@@ -40,7 +41,7 @@ namespace Microsoft.Extensions.Configuration
                 {
                     // Each element of an array of notifying objects gets its own binding under
                     // key:index, e.g. "Probes:0", "Probes:1".
-                    if (typeof(INotifyPropertyChanged).IsAssignableFrom(prop.PropertyType))
+                    if (typeof(INotifyPropertyChanged).IsAssignableFrom(prop.PropertyType.GetElementType()))
                     {
                         var value =
                             (INotifyPropertyChanged[])notifyObject.GetType().GetProperty(prop.Name)?.GetValue(notifyObject);
@@ -83,7 +84,7 @@ namespace Microsoft.Extensions.Configuration
                         {
                             // The current value is written back at once, so defaults that are
                             // missing from the file get saved.
-                            ConfigurationDictionary[notifyObject][ObjectKeyList[notifyObject] + ":" + prop.Name] = value.ToString();
+                            ConfigurationDictionary[notifyObject][ObjectKeyList[notifyObject] + ":" + prop.Name] = Convert.ToString(value, CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -100,9 +101,9 @@ namespace Microsoft.Extensions.Configuration
             if (newValue.GetType().IsArray)
             {
                 int i = 0;
-                foreach (var arrayObj in newValue as object[])
+                foreach (var arrayObj in newValue as System.Collections.IEnumerable)
                 {
-                    configuration.GetSection(key + ":" + i.ToString()).Value = arrayObj.ToString();
+                    configuration.GetSection(key + ":" + i.ToString()).Value = Convert.ToString(arrayObj, CultureInfo.InvariantCulture);
                     i++;
                 }
             }
@@ -152,9 +153,10 @@ namespace Microsoft.Extensions.Configuration
             }
             else
             {
-                // A null property value throws here, because ToString is called on it.
+                // A null property value is written as null.
+                var newValue = sender.GetType().GetProperty(e.PropertyName)?.GetValue(sender);
                 ConfigurationDictionary[sender][ObjectKeyList[sender] + ":" + e.PropertyName] =
-                    sender.GetType().GetProperty(e.PropertyName)?.GetValue(sender).ToString();
+                    newValue == null ? null : Convert.ToString(newValue, CultureInfo.InvariantCulture);
             }
 			((INotifyPropertyChanged) sender).PropertyChanged += OnObjectNotify;
         }
