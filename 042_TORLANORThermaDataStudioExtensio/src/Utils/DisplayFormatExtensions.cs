@@ -41,8 +41,8 @@ namespace TORLANOR.ThermaDataStudio.Extension.Utils
         }
         public static string GetTimeDescriptionForPrinting(this IDisplayFormat format)
         {
-            // This removes only the AM/PM marker and leaves the rest of the pattern unchanged.
-            return GetTimeDescriptionForDateTime(format).Replace(" tt", string.Empty);
+            // This removes the AM/PM marker and prints the hour on the 24-hour clock instead.
+            return GetTimeDescriptionForDateTime(format).Replace(" tt", string.Empty).Replace(" h:", " HH:");
         }
 
         public static string GetTimeDescriptionForInAppPresentation(this IDisplayFormat format)
