@@ -110,16 +110,15 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
             Double d3 = SafeCastToDouble(values, offset + 18);
             Double d4 = SafeCastToDouble(values, offset + 26);
 
-            // Only finite doubles are stored. A NaN or infinite slot keeps the previous value and
-            // raises no PropertyChanged. A finite double outside the decimal range throws
-            // OverflowException on the cast.
-            if (!Double.IsNaN(d1) && !Double.IsInfinity(d1) && !Double.IsNegativeInfinity(d1) && !Double.IsPositiveInfinity(d1))
+            // Only finite doubles within the decimal range are stored. Any other slot keeps the
+            // previous value and raises no PropertyChanged.
+            if (!Double.IsNaN(d1) && Math.Abs(d1) < (double)decimal.MaxValue && !Double.IsInfinity(d1) && !Double.IsNegativeInfinity(d1) && !Double.IsPositiveInfinity(d1))
                 Input1HighCalInMv = (decimal)d1;
-            if (!Double.IsNaN(d2) && !Double.IsInfinity(d2) && !Double.IsNegativeInfinity(d2) && !Double.IsPositiveInfinity(d2))
+            if (!Double.IsNaN(d2) && Math.Abs(d2) < (double)decimal.MaxValue && !Double.IsInfinity(d2) && !Double.IsNegativeInfinity(d2) && !Double.IsPositiveInfinity(d2))
                 Input1LowCalInMv = (decimal)d2;
-            if (!Double.IsNaN(d3) && !Double.IsInfinity(d3) && !Double.IsNegativeInfinity(d3) && !Double.IsPositiveInfinity(d3))
+            if (!Double.IsNaN(d3) && Math.Abs(d3) < (double)decimal.MaxValue && !Double.IsInfinity(d3) && !Double.IsNegativeInfinity(d3) && !Double.IsPositiveInfinity(d3))
                 Input2HighCalInMv = (decimal)d3;
-            if (!Double.IsNaN(d4) && !Double.IsInfinity(d4) && !Double.IsNegativeInfinity(d4) && !Double.IsPositiveInfinity(d4))
+            if (!Double.IsNaN(d4) && Math.Abs(d4) < (double)decimal.MaxValue && !Double.IsInfinity(d4) && !Double.IsNegativeInfinity(d4) && !Double.IsPositiveInfinity(d4))
                 Input2LowCalInMv = (decimal)d4;
             if (!Double.IsNaN(cjc) && !Double.IsInfinity(cjc) && !Double.IsNegativeInfinity(cjc) && !Double.IsPositiveInfinity(cjc))
                 CJC = cjc;
