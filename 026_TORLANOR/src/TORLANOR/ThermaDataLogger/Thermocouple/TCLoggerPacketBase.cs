@@ -52,6 +52,7 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
                 {typeof(UInt16), ProcessPropertyToBytes_UInt16},
                 {typeof(UInt32), ProcessPropertyToBytes_UInt32},
                 {typeof(Byte), ProcessPropertyToBytes_Byte},
+                {typeof(Byte[]), ProcessPropertyToBytes_ByteArray},
                 {typeof(TimeSpan), ProcessPropertyToBytes_TimeSpan},
                 {typeof(Version), ProcessPropertyToBytes_Version},
                 {typeof(Boolean), ProcessPropertyToBytes_Boolean},
@@ -64,8 +65,6 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
             // its bit in. The bytes therefore build up across this loop.
             foreach (PropertyInfo propinfo in this.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
-                // Byte[] has no entry in this table. Such properties are not written and fall
-                // through to the debugger branch.
                 if (typesHandled.ContainsKey(propinfo.PropertyType))
                 {
                     typesHandled[propinfo.PropertyType](propinfo, this, returnValue, units, it);
@@ -514,6 +513,23 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
                 value[ma.Offset + 1] = (Byte) localValue.Minor;
                 value[ma.Offset + 2] = (Byte) localValue.Build;
                 value[ma.Offset + 3] = (Byte) localValue.Revision;
+            }
+        }
+
+        /// <summary>
+        /// Copies at most ma.Length bytes. A null array leaves the field as it is.
+        /// </summary>
+        private void ProcessPropertyToBytes_ByteArray(PropertyInfo property, Object configPacket, Byte[] value, TCLoggerTemperatureUnits units, ThermoCoupleInputType it)
+        {
+            MappingAttribute ma = GetMappingAttribute(property);
+
+            if (ma != null)
+            {
+                VerifyByteArrayIsLargeEnough(value.Length, ma.Offset, ma.Length);
+
+                var localValue = (Byte[]) property.GetValue(this, null);
+                if (localValue != null)
+                    Array.Copy(localValue, 0, value, ma.Offset, Math.Min(localValue.Length, ma.Length));
             }
         }
 
