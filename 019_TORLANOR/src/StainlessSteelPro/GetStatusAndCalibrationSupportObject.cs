@@ -135,7 +135,6 @@ namespace TORLANOR.StainlessSteelPro
 
         private void RequestLoggerInformation()
         {
-            cl.RequestNewLoggerInformationFromInstrument();
             machine.Fire(GetStatusSupportObjectTrigger.PacketRequestSucceed);
         }
 
@@ -179,8 +178,8 @@ namespace TORLANOR.StainlessSteelPro
             machine.Configure(GetStatusSupportObjectState.Begin)
                 .Permit(GetStatusSupportObjectTrigger.PacketValidated, GetStatusSupportObjectState.ReadyToRequestLoggerInformation);
                 
-            // Each ReadyToRequest state sends its request on entry and then moves straight to the
-            // matching Requested state. The matching reply fires PacketValidated, which enters the
+            // Each ReadyToRequest state sends its request on entry (logger information on entry to
+            // RequestedLoggerInformation) and then moves straight to the matching Requested state. The matching reply fires PacketValidated, which enters the
             // next ReadyToRequest state. The order is logger, sensor, configuration, calibration,
             // live, then DoneOK.
             machine.Configure(GetStatusSupportObjectState.ReadyToRequestLoggerInformation)
@@ -210,6 +209,7 @@ namespace TORLANOR.StainlessSteelPro
 
 
             machine.Configure(GetStatusSupportObjectState.RequestedLoggerInformation)
+                .OnEntry(() => cl.RequestNewLoggerInformationFromInstrument())
                 .Permit(GetStatusSupportObjectTrigger.PacketValidated, GetStatusSupportObjectState.ReadyToRequestSensorInformation)
                 .Permit(GetStatusSupportObjectTrigger.PacketInvalid, GetStatusSupportObjectState.Failed);
 
