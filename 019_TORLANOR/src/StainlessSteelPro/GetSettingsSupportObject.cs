@@ -97,6 +97,8 @@ namespace TORLANOR.StainlessSteelPro
                 .OnEntry(RequestInstructions);
 
             machine.Configure(GetStatusSupportObjectState.RequestedLoggerInformation)
+                .OnEntry(() => cl.RequestNewLoggerInformationFromInstrument())
+                .Permit(GetStatusSupportObjectTrigger.PacketRequestFailed, GetStatusSupportObjectState.Failed)
                 .Permit(GetStatusSupportObjectTrigger.PacketValidated, GetStatusSupportObjectState.ReadyToRequestSensorInformation)
                 .Permit(GetStatusSupportObjectTrigger.PacketInvalid, GetStatusSupportObjectState.Failed);
             
@@ -471,9 +473,8 @@ namespace TORLANOR.StainlessSteelPro
                 stateLog.AppendLine(DateTime.Now.ToString(LogTimeFormatting) + "Requesting Logger Information Packet");
                 // Only this request turns a TimeoutException into the Failed state.
                 Thread.Sleep(50);
-                cl.RequestNewLoggerInformationFromInstrument();
-                // Entering the Requested state before the reply is handled lets the reply
-                // handler's state check pass.
+                // The request itself is sent on entry to RequestedLoggerInformation, so the reply
+                // cannot arrive before the machine is in that state.
                 machine.Fire(GetStatusSupportObjectTrigger.PacketRequestSucceed);
             }
             catch (TimeoutException)
