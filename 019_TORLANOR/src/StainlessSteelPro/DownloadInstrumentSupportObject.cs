@@ -128,6 +128,7 @@ namespace TORLANOR.StainlessSteelPro
                 .OnEntry(RequestPacket4);
 
             machine.Configure(DownloadInstrumentSupportObjectState.RequestedPacket1)
+                .OnEntry(() => this.cl.RequestNewLoggerInformationFromInstrument())
                 .Permit(DownloadInstrumentSupportObjectTrigger.PacketValidated, DownloadInstrumentSupportObjectState.ReadyToRequestPacket2)
                 .Permit(DownloadInstrumentSupportObjectTrigger.PacketInvalid, DownloadInstrumentSupportObjectState.Failed);
             
@@ -157,8 +158,8 @@ namespace TORLANOR.StainlessSteelPro
                 this.cl.InstrumentLoggerInformaionReceived += ClOnInstrumentLoggerInformaionReceived;
                 this.cl.InstrumentSensorInformationReceived += ClOnInstrumentSensorInformationReceived;
                 this.cl.InstrumentDownloadDataReceived += ClOnInstrumentDownloadDataReceived;
-                // Begin → ReadyToRequestPacket1. Its entry action sends the first request and
-                // fires PacketRequestSucceed, so the machine waits in RequestedPacket1.
+                // Begin → ReadyToRequestPacket1. Its entry action fires PacketRequestSucceed, and
+                // entering RequestedPacket1 sends the first request, so the machine waits there.
                 this.machine.Fire(DownloadInstrumentSupportObjectTrigger.PacketValidated);
                 var endTime = DateTime.Now + TimeSpan.FromSeconds(30);
                 var firstPacketTimeout = DateTime.Now + TimeSpan.FromSeconds(5);
@@ -431,7 +432,6 @@ namespace TORLANOR.StainlessSteelPro
 
         private void RequestPacket1()
         {
-            this.cl.RequestNewLoggerInformationFromInstrument();
             this.machine.Fire(DownloadInstrumentSupportObjectTrigger.PacketRequestSucceed);
         }
     }
