@@ -256,7 +256,8 @@ namespace TORLANOR.ThermaDataLite
             // is null, or ReportProgress throws InvalidOperationException.
             this.bw = sender as BackgroundWorker;
             // A new machine is built for every run. Each ReadyToRequest state sends its request on
-            // entry and moves straight to the matching Requested state. The packet handler for
+            // entry (logger information on entry to RequestedLoggerInformation) and moves straight
+            // to the matching Requested state. The packet handler for
             // that reply then fires PacketValidated. The order is logger, sensor, configuration,
             // instructions, then DoneOK.
             machine = new Stateless.StateMachine<GetStatusSupportObjectState, GetStatusSupportObjectTrigger>(GetStatusSupportObjectState.Begin);
@@ -289,6 +290,7 @@ namespace TORLANOR.ThermaDataLite
             // A Requested state advances only on PacketValidated. The handlers fire it only when
             // their packet matches the current state, so the fetch order is strict.
             machine.Configure(GetStatusSupportObjectState.RequestedLoggerInformation)
+                   .OnEntry(() => this.cl.RequestNewLoggerInformationFromInstrument())
                    .Permit(GetStatusSupportObjectTrigger.PacketValidated, GetStatusSupportObjectState.ReadyToRequestSensorInformation)
                    .Permit(GetStatusSupportObjectTrigger.PacketInvalid, GetStatusSupportObjectState.Failed);
 
@@ -496,9 +498,8 @@ namespace TORLANOR.ThermaDataLite
         //*********************************************************************
         private void RequestLoggerInformation()
         {
-            // The request is sent and the machine moves on without waiting. The reply arrives
-            // later through ClOnInstrumentLoggerInformationReceived.
-            this.cl.RequestNewLoggerInformationFromInstrument();
+            // The request itself is sent on entry to RequestedLoggerInformation, so the reply
+            // cannot arrive before the machine is in that state.
             machine.Fire(GetStatusSupportObjectTrigger.PacketRequestSucceed);
         }
 
