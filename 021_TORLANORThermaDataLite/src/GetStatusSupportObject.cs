@@ -90,6 +90,7 @@ namespace TORLANOR.ThermaDataLite
 
             
             machine.Configure(GetStatusSupportObjectState.RequestedLoggerInformation )
+                   .OnEntry(() => cl.RequestNewLoggerInformationFromInstrument())
                    .Permit(GetStatusSupportObjectTrigger.PacketValidated, GetStatusSupportObjectState.ReadyToRequestSensorInformation )
                    .Permit(GetStatusSupportObjectTrigger.PacketInvalid , GetStatusSupportObjectState.Failed );
 
@@ -214,9 +215,8 @@ namespace TORLANOR.ThermaDataLite
         //*********************************************************************
         private void RequestLoggerInformation()
         {
-          // The request is sent and the machine moves on without waiting. The reply arrives later
-          // through ClOnInstrumentLoggerInformaionReceived.
-          cl.RequestNewLoggerInformationFromInstrument();
+          // The request itself is sent on entry to RequestedLoggerInformation, so the reply
+          // cannot arrive before the machine is in that state.
           machine.Fire(GetStatusSupportObjectTrigger.PacketRequestSucceed);
         }
 
