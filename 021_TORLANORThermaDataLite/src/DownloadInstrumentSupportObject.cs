@@ -73,6 +73,7 @@ namespace TORLANOR.ThermaDataLite
                 .OnEntry(RequestPacket4);
 
             machine.Configure(DownloadInstrumentSupportObjectState.RequestedPacket1)
+                .OnEntry(() => cl.RequestNewLoggerInformationFromInstrument())
                 .Permit(DownloadInstrumentSupportObjectTrigger.PacketValidated, DownloadInstrumentSupportObjectState.ReadyToRequestPacket2)
                 .Permit(DownloadInstrumentSupportObjectTrigger.PacketInvalid, DownloadInstrumentSupportObjectState.Failed);
 
@@ -393,12 +394,12 @@ namespace TORLANOR.ThermaDataLite
 
         private void RequestPacket1()
         {
-            cl.RequestNewLoggerInformationFromInstrument();
             machine.Fire(DownloadInstrumentSupportObjectTrigger.PacketRequestSucceed);
         }
 
         /// <summary>
-        /// Each ReadyToRequest state sends its request on entry. The matching Requested state then
+        /// Each ReadyToRequest state sends its request on entry, except packet 1 (logger
+        /// information), which is sent on entry to RequestedPacket1. The matching Requested state then
         /// waits for the reply handler to fire PacketValidated.
         /// </summary>
         internal enum DownloadInstrumentSupportObjectState
