@@ -1800,7 +1800,7 @@ namespace TORLANOR.ThermaDataWiFi.AutoArchiving.Common
             int year = sens[snSectionYear];
             int week = sens[snSectionWeek];
             int sequence = sens[snSectionSerial];
-            if (System.DateTime.Now.Year == 2018 && year > 20)
+            if (year > 84)
             {
                 year = year - 95;
             }
