@@ -98,7 +98,7 @@ namespace FileSupport.AutoArchive
             int week = wrappedData[snSectionWeek];
             int sn = wrappedData[snSectionSerial];
             // workaround for year streap from 20 to 21 when we change year in 2018, but ThermaView still uses 20
-            if (DateTime.Now.Year == 2018 && year > 20)
+            if (year > 84)
             {
                 year = year - 95;
             }
