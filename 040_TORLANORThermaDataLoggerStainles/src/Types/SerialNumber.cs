@@ -20,10 +20,11 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types
         public SerialNumber()
         {
             DateTime currentTime = DateTime.Now;
-            this.storage[0] = IntToBCD(currentTime.Year - 2000);
             // The week follows the ISO-style rule (first four-day week, starting on Monday), so it
             // ranges from 1 to 53.
-            this.storage[1] = IntToBCD(CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(currentTime, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday));
+            int week = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(currentTime, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+            this.storage[0] = IntToBCD(currentTime.Year - 2000 - ((currentTime.Month == 1 && week >= 52) ? 1 : 0));
+            this.storage[1] = IntToBCD(week);
             // initalize remaining parts of serial number to zeros
             this.storage[2] = 0;
             this.storage[3] = 0;
@@ -460,8 +461,9 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Types
 
                 DateTime now = DateTime.Now;
 
-                ret.storage[0] = IntToBCD(now.Year - 2000);
-                ret.storage[1] = IntToBCD(CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday));
+                int week = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+                ret.storage[0] = IntToBCD(now.Year - 2000 - ((now.Month == 1 && week >= 52) ? 1 : 0));
+                ret.storage[1] = IntToBCD(week);
                 ret.storage[2] = 0;
                 ret.storage[3] = 0;
 
