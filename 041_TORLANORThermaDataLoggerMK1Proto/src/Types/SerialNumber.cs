@@ -23,8 +23,9 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Types
         public SerialNumber()
         {
             var today = System.DateTime.Now;
-            storage[0] = IntToBCD(today.Year - 2000);
-            storage[1] = IntToBCD(System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(today, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday));
+            var week = System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(today, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+            storage[0] = IntToBCD(today.Year - 2000 - ((today.Month == 1 && week >= 52) ? 1 : 0));
+            storage[1] = IntToBCD(week);
             storage[2] = 0;
             storage[3] = 0;
         }
@@ -350,8 +351,9 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Types
             {
                 var data = new SerialNumber();
                 var today = System.DateTime.Now;
-                data.storage[0] = IntToBCD(today.Year - 2000);
-                data.storage[1] = IntToBCD(System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(today, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday));
+                var week = System.Globalization.CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(today, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+                data.storage[0] = IntToBCD(today.Year - 2000 - ((today.Month == 1 && week >= 52) ? 1 : 0));
+                data.storage[1] = IntToBCD(week);
                 data.storage[2] = 0;
                 data.storage[3] = 0;
                 return data;
