@@ -16,10 +16,11 @@ namespace TORLANOR.BluetoothLEProducts
         {
             var now = DateTime.Now;
 
-            storage[0] = IntToBCD(now.Year - 2000);
             // FirstFourDayWeek with a Monday start gives week numbers from 1 to 53. Each fits in
             // two BCD digits.
-            storage[1] = IntToBCD(CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday));
+            var week = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+            storage[0] = IntToBCD(now.Year - 2000 - ((now.Month == 1 && week >= 52) ? 1 : 0));
+            storage[1] = IntToBCD(week);
             storage[2] = 0;
             storage[3] = 0;
         }
@@ -270,8 +271,9 @@ namespace TORLANOR.BluetoothLEProducts
                 // set a second time using a fresh DateTime.Now.
                 var result = new SerialNumber();
                 var now = DateTime.Now;
-                result.storage[0] = IntToBCD(now.Year - 2000);
-                result.storage[1] = IntToBCD(CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday));
+                var week = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
+                result.storage[0] = IntToBCD(now.Year - 2000 - ((now.Month == 1 && week >= 52) ? 1 : 0));
+                result.storage[1] = IntToBCD(week);
                 result.storage[2] = 0;
                 result.storage[3] = 0;
 
