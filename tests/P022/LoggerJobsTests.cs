@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -314,6 +315,29 @@ namespace TORLANOR.ThermaDataStudio.Tests.P022
             }
             finally
             {
+                Registry.CurrentUser.DeleteSubKeyTree(@"Logger\18");
+            }
+        }
+
+        [Fact]
+        public void Job9_AUserDefaultLimitSavedWithAPointReadsBackOnACommaDecimalMachine()
+        {
+            // The defaults page saves limits in the invariant culture; a German user reads them back.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            using (var key = Registry.CurrentUser.CreateSubKey(@"Logger\18"))
+            {
+                key.SetValue("TypeCode", "18");
+                key.SetValue("Input1Type", "Temperature");
+                key.SetValue("InternalAlarmHighLimit", "20.5");
+            }
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(20.5m, LoggerSettings.GetUserDefaults(0x12).InternalAlarmHighLimit.GetValueAs(TemperatureIsIn.DegreesC));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
                 Registry.CurrentUser.DeleteSubKeyTree(@"Logger\18");
             }
         }
