@@ -243,7 +243,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).BaseStream;
+                    return this.COMport.BaseStream;
                 }
                 else
                 {
@@ -266,7 +266,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).BaudRate;
+                    return this.COMport.BaudRate;
                 }
                 else
                 {
@@ -277,7 +277,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).BaudRate = value;
+                    this.COMport.BaudRate = value;
                     // The mirrored field is kept in step because Open rebuilds the SerialPort from
                     // it. DataBits, Parity, StopBits and the other setters do not update their
                     // mirrors in serial mode; Open copies those settings from the old port instead.
@@ -303,7 +303,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).BreakState;
+                    return this.COMport.BreakState;
                 }
                 else
                 {
@@ -314,7 +314,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).BreakState = (bool)value;
+                    this.COMport.BreakState = (bool)value;
                 }
                 else
                 {
@@ -339,7 +339,7 @@ namespace TORLANOR.ThermaDataLogger
                     int bytesToRead;
                     try
                     {
-                        bytesToRead = ((SerialPort)this.COMport).BytesToRead;
+                        bytesToRead = this.COMport.BytesToRead;
                     }
                     catch (Exception)
                     {
@@ -375,7 +375,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).BytesToWrite;
+                    return this.COMport.BytesToWrite;
                 }
                 else // it's USB and the method doesn't exist in the library
                 {
@@ -397,7 +397,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).CDHolding;
+                    return this.COMport.CDHolding;
                 }
                 else
                 {
@@ -421,7 +421,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).CtsHolding;
+                    return this.COMport.CtsHolding;
                 }
                 else
                 {
@@ -446,7 +446,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).DataBits;
+                    return this.COMport.DataBits;
                 }
                 else
                 {
@@ -457,7 +457,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).DataBits = value;
+                    this.COMport.DataBits = value;
                 }
                 else
                 {
@@ -480,7 +480,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).DiscardNull;
+                    return this.COMport.DiscardNull;
                 }
                 else
                 {
@@ -491,7 +491,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).DiscardNull = value;
+                    this.COMport.DiscardNull = value;
                 }
                 else
                 {
@@ -513,7 +513,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).DsrHolding;
+                    return this.COMport.DsrHolding;
                 }
                 else
                 {
@@ -538,7 +538,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).DtrEnable;
+                    return this.COMport.DtrEnable;
                 }
                 // otherwise we need to fetch it from the USB cable
                 USBXpress.ModemStatus ms = new USBXpress.ModemStatus();
@@ -549,7 +549,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).DtrEnable = (bool)value;
+                    this.COMport.DtrEnable = (bool)value;
                 }
                 else // set the USB lines
                 {
@@ -590,7 +590,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).Encoding;
+                    return this.COMport.Encoding;
                 }
                 else
                 {
@@ -602,7 +602,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).Encoding = value;
+                    this.COMport.Encoding = value;
                 }
             }
         }
@@ -620,7 +620,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).Handshake;
+                    return this.COMport.Handshake;
                 }
                 else
                 {
@@ -631,7 +631,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).Handshake = value;
+                    this.COMport.Handshake = value;
                 }
             }
         }
@@ -648,7 +648,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).IsOpen;
+                    return this.COMport.IsOpen;
                 }
                 else
                 {
@@ -673,7 +673,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).NewLine;
+                    return this.COMport.NewLine;
                 }
                 else
                 {
@@ -684,7 +684,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).NewLine = value;
+                    this.COMport.NewLine = value;
                 }
                 else
                 {
@@ -706,7 +706,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).Parity;
+                    return this.COMport.Parity;
                 }
                 else
                 {
@@ -717,7 +717,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).Parity = value;
+                    this.COMport.Parity = value;
                 }
                 else
                 {
@@ -740,7 +740,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).ParityReplace;
+                    return this.COMport.ParityReplace;
                 }
                 else
                 {
@@ -751,7 +751,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).ParityReplace = value;
+                    this.COMport.ParityReplace = value;
                 }
             }
         }
@@ -771,7 +771,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).PortName;
+                    return this.COMport.PortName;
                 }
                 else
                 {
@@ -782,7 +782,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).PortName = value;
+                    this.COMport.PortName = value;
                     // The name is mirrored because Open picks the mode and builds the port from
                     // USBID.
                     this.USBID = value;
@@ -808,7 +808,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).ReadBufferSize;
+                    return this.COMport.ReadBufferSize;
                 }
                 else
                 {
@@ -828,7 +828,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).ReadBufferSize = value;
+                    this.COMport.ReadBufferSize = value;
                 }
                 else
                 {
@@ -858,7 +858,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).ReadTimeout;
+                    return this.COMport.ReadTimeout;
                 }
                 else
                 {
@@ -874,7 +874,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).ReadTimeout = value;
+                    this.COMport.ReadTimeout = value;
                 }
                 else
                 {
@@ -903,7 +903,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).ReceivedBytesThreshold;
+                    return this.COMport.ReceivedBytesThreshold;
                 }
                 else
                 {
@@ -914,7 +914,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).ReceivedBytesThreshold = value;
+                    this.COMport.ReceivedBytesThreshold = value;
                 }
                 else
                 {
@@ -937,7 +937,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).RtsEnable;
+                    return this.COMport.RtsEnable;
                 }
                 else
                 {
@@ -950,7 +950,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).RtsEnable = value;
+                    this.COMport.RtsEnable = value;
                 }
                 else
                 {
@@ -990,7 +990,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).StopBits;
+                    return this.COMport.StopBits;
                 }
                 else
                 {
@@ -1001,7 +1001,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).StopBits = value;
+                    this.COMport.StopBits = value;
                 }
                 else
                 {
@@ -1024,7 +1024,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).WriteBufferSize;
+                    return this.COMport.WriteBufferSize;
                 }
                 else // it's USB and the method doesn't exist in the library
                 {
@@ -1043,7 +1043,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).WriteBufferSize = value;
+                    this.COMport.WriteBufferSize = value;
                 }
                 else // USB mode doesn't let you do this
                 {
@@ -1070,7 +1070,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    return ((SerialPort)this.COMport).WriteTimeout;
+                    return this.COMport.WriteTimeout;
                 }
                 else
                 {
@@ -1084,7 +1084,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 if (this.portMode == CustomPort.PortMode.Serial)
                 {
-                    ((SerialPort)this.COMport).WriteTimeout = value;
+                    this.COMport.WriteTimeout = value;
                 }
                 else // Do the USB stuff
                 {
@@ -1266,7 +1266,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 try
                 {
-                    ((SerialPort)this.COMport).DiscardInBuffer();
+                    this.COMport.DiscardInBuffer();
                 }
                 catch (System.InvalidOperationException)
                 {
@@ -1294,7 +1294,7 @@ namespace TORLANOR.ThermaDataLogger
             {
                 try
                 {
-                    ((SerialPort)this.COMport).DiscardOutBuffer();
+                    this.COMport.DiscardOutBuffer();
                 }
                 catch (System.InvalidOperationException)
                 {
@@ -1320,7 +1320,7 @@ namespace TORLANOR.ThermaDataLogger
             this.checkTimer.Change(Timeout.Infinite, 10);
             if (this.portMode == CustomPort.PortMode.Serial)
             {
-                ((SerialPort)this.COMport).Dispose();
+                this.COMport.Dispose();
                 this.COMport = null;
                 this.portMode = CustomPort.PortMode.Unknown;
             }
@@ -1531,7 +1531,7 @@ namespace TORLANOR.ThermaDataLogger
             int returned;
             if (this.portMode == CustomPort.PortMode.Serial)
             {
-                returned = ((SerialPort)this.COMport).Read(buffer, offset, count);
+                returned = this.COMport.Read(buffer, offset, count);
                 // The trace dumps the full requested range, not only the bytes actually read, so
                 // the trailing bytes may be stale buffer content.
                 Trace.WriteLine(System.BitConverter.ToString(buffer, offset, count));
@@ -1563,7 +1563,7 @@ namespace TORLANOR.ThermaDataLogger
             // work out which type to call
             if (this.portMode == CustomPort.PortMode.Serial)
             {
-                return ((SerialPort)this.COMport).Read(buffer, offset, count);
+                return this.COMport.Read(buffer, offset, count);
             }
             else
             {
@@ -1629,7 +1629,7 @@ namespace TORLANOR.ThermaDataLogger
             // work out which type to call
             if (this.portMode == CustomPort.PortMode.Serial)
             {
-                return ((SerialPort)this.COMport).ReadChar();
+                return this.COMport.ReadChar();
             }
             else
             {
@@ -1658,7 +1658,7 @@ namespace TORLANOR.ThermaDataLogger
         {
             if (this.portMode == CustomPort.PortMode.Serial)
             {
-                return ((SerialPort)this.COMport).ReadExisting();
+                return this.COMport.ReadExisting();
             }
             else
             {
@@ -1690,7 +1690,7 @@ namespace TORLANOR.ThermaDataLogger
             // work out which type to call
             if (this.portMode == CustomPort.PortMode.Serial)
             {
-                return ((SerialPort)this.COMport).ReadLine();
+                return this.COMport.ReadLine();
             }
             else // this doesn't exist for USB so we return an empty string
             {
@@ -1710,7 +1710,7 @@ namespace TORLANOR.ThermaDataLogger
             // work out which type to call
             if (this.portMode == CustomPort.PortMode.Serial)
             {
-                return ((SerialPort)this.COMport).ReadTo(value);
+                return this.COMport.ReadTo(value);
             }
             else // this doesn't exist for USB so we return an empty string
             {
@@ -1727,8 +1727,8 @@ namespace TORLANOR.ThermaDataLogger
             // work out which type to call
             if (this.portMode == CustomPort.PortMode.Serial)
             {
-                ((SerialPort)this.COMport).Write(text);
-                Trace.WriteLine((string)("W_" + text));
+                this.COMport.Write(text);
+                Trace.WriteLine("W_" + text);
                 return;
             }
             else
@@ -1753,7 +1753,7 @@ namespace TORLANOR.ThermaDataLogger
             // work out which type to call
             if (this.portMode == CustomPort.PortMode.Serial)
             {
-                ((SerialPort)this.COMport).Write(buffer, offset, count);
+                this.COMport.Write(buffer, offset, count);
                 // The trace dumps the whole buffer, not only the offset and count range that was
                 // sent.
                 Trace.WriteLine(BitConverter.ToString(buffer));
@@ -1780,7 +1780,7 @@ namespace TORLANOR.ThermaDataLogger
         {
             if (this.portMode == CustomPort.PortMode.Serial)
             {
-                ((SerialPort)this.COMport).Write(buffer, offset, count);
+                this.COMport.Write(buffer, offset, count);
                 StringBuilder output = new StringBuilder();
                 // The trace walks the entire array, ignoring offset and count, and truncates each
                 // char to its low byte.
@@ -1788,7 +1788,7 @@ namespace TORLANOR.ThermaDataLogger
                 {
                     output.Append(((byte)c).ToString("X2"));
                 }
-                Trace.WriteLine((string)("WC" + output.ToString()));
+                Trace.WriteLine("WC" + output.ToString());
             }
             else
             {
@@ -1815,8 +1815,8 @@ namespace TORLANOR.ThermaDataLogger
             // work out which type to call
             if (this.portMode == CustomPort.PortMode.Serial)
             {
-                ((SerialPort)this.COMport).WriteLine(text);
-                Trace.WriteLine((string)("WL" + text));
+                this.COMport.WriteLine(text);
+                Trace.WriteLine("WL" + text);
             }
             else
             {
@@ -1825,9 +1825,9 @@ namespace TORLANOR.ThermaDataLogger
                 // make the required array big enough.  Each character is 1 byte
                 tosend = new byte[((text.Length + this.NewLine.Length))];
                 // now copy the text into it
-                Array.Copy(System.Text.Encoding.ASCII.GetBytes(text), (Array)tosend, System.Text.Encoding.ASCII.GetByteCount(text));
+                Array.Copy(System.Text.Encoding.ASCII.GetBytes(text), tosend, System.Text.Encoding.ASCII.GetByteCount(text));
                 // and add the new line at the end
-                Array.Copy(System.Text.Encoding.ASCII.GetBytes(this.NewLine), 0, (Array)tosend, System.Text.Encoding.ASCII.GetByteCount(text),
+                Array.Copy(System.Text.Encoding.ASCII.GetBytes(this.NewLine), 0, tosend, System.Text.Encoding.ASCII.GetByteCount(text),
                 System.Text.Encoding.ASCII.GetByteCount(this.NewLine));
                 // Now do the USB calldown
                 int nbyteswritten = 0;
