@@ -1421,16 +1421,16 @@ namespace ThermaDataLoggerAddIn
 				byte CalTimeMinC = loggerExtraInfo.CalTimeMin;
 				// 14:30 is 870 minutes, 0x366.
 				long calTimeMinutes = ((long)CalTimeHoursC * 60) + CalTimeMinC; // 1440 (11 bits)
-				// CalTimeMinLow8bits takes bits 8–10 (3 for 870) and CalTimeMinHigh3bits bits 0–7
+				// CalTimeMinHigh3bits takes bits 8–10 (3 for 870) and CalTimeMinLow8bits bits 0–7
 				// (0x66). DecompressExtraData reads them back under the same names.
-				byte CalTimeMinLow8bits = (byte)((calTimeMinutes >> 8) & 0xFF);
-				byte CalTimeMinHigh3bits = (byte)(calTimeMinutes & 0xFF);
+				byte CalTimeMinHigh3bits = (byte)((calTimeMinutes >> 8) & 0xFF);
+				byte CalTimeMinLow8bits = (byte)(calTimeMinutes & 0xFF);
 				// The offset is counted in 5-minute steps plus 156: 36000 s gives 276 and -18000 s
 				// gives 96. Only 9 bits are packed, so values 0–511 round-trip, covering -46800 s
 				// to 106500 s.
 				ulong pcGMTGt = (ulong)Math.Floor(loggerExtraInfo.PcGMTsec / 300d + 0.5) + 156; // GMT - 24hrs, GMT+12 (8 bits)
-				byte PcGMTLowst2bits = (byte)((pcGMTGt >> 8) & 0xFF);
-				byte PcGMTHighest8bits = (byte)(pcGMTGt & 0xFF);
+				byte PcGMTHighestBit = (byte)((pcGMTGt >> 8) & 0xFF);
+				byte PcGMTLowest8bits = (byte)(pcGMTGt & 0xFF);
 				byte SyncToPCC = (byte)(loggerExtraInfo.SyncToPC == true ? 1 : 0); // 1 bit 
 				byte PcDSTC = (byte)(loggerExtraInfo.PcDST == true ? 1 : 0); // 1 bit 
 
@@ -1438,9 +1438,9 @@ namespace ThermaDataLoggerAddIn
 				// 5, minutes 11, offset 9, SyncToPC 1, PcDST 1.
 				ret[0] = (byte)(((CalVerC << 4) | (CalYearC >> 1)) & 0xFF);
 				ret[1] = (byte)(((CalYearC << 7) | (CalMonthC << 3) | (CalDayC >> 2)) & 0xFF);
-				ret[2] = (byte)(((CalDayC << 6) | (CalTimeMinLow8bits << 3) | (CalTimeMinHigh3bits >> 5)) & 0xFF);
-				ret[3] = (byte)(((CalTimeMinHigh3bits << 3) | (PcGMTLowst2bits << 2) | (PcGMTHighest8bits >> 6)) & 0xFF);
-				ret[4] = (byte)(((PcGMTHighest8bits << 2) | (SyncToPCC << 1) | PcDSTC) & 0xFF);
+				ret[2] = (byte)(((CalDayC << 6) | (CalTimeMinHigh3bits << 3) | (CalTimeMinLow8bits >> 5)) & 0xFF);
+				ret[3] = (byte)(((CalTimeMinLow8bits << 3) | (PcGMTHighestBit << 2) | (PcGMTLowest8bits >> 6)) & 0xFF);
+				ret[4] = (byte)(((PcGMTLowest8bits << 2) | (SyncToPCC << 1) | PcDSTC) & 0xFF);
 				return ret;
 			}
 
@@ -1458,9 +1458,9 @@ namespace ThermaDataLoggerAddIn
 				byte CalTimeMinHigh3bits = (byte)((compressedBytes[2] & 0x38) >> 3);
 				byte CalTimeMinLow8bits = (byte)(((compressedBytes[2] & 0x07) << 5) | ((compressedBytes[3] & 0xF8) >> 3));
 				ulong calTimeMinutes = (ulong)((CalTimeMinHigh3bits << 8) | CalTimeMinLow8bits);
-				byte PcGMTLowst2bits = (byte)(((compressedBytes[3] & 0x04) >> 2));
-				byte PcGMTHighest8bits = (byte)(((compressedBytes[3] & 0x03) << 6) | ((compressedBytes[4] & 0xFC) >> 2));
-				ulong pcGMTGt = (ulong)((PcGMTLowst2bits << 8) | PcGMTHighest8bits);
+				byte PcGMTHighestBit = (byte)(((compressedBytes[3] & 0x04) >> 2));
+				byte PcGMTLowest8bits = (byte)(((compressedBytes[3] & 0x03) << 6) | ((compressedBytes[4] & 0xFC) >> 2));
+				ulong pcGMTGt = (ulong)((PcGMTHighestBit << 8) | PcGMTLowest8bits);
 				bool SyncToPC = ((compressedBytes[4] & 0x02) >> 1) == 1;
 				bool PcDST = (compressedBytes[4] & 0x01) == 1;
 
