@@ -582,8 +582,8 @@ namespace ThermaDataLoggerAddIn
 			// zero, and the cast to byte keeps the low 8 bits. For example, -0.5 becomes -5, sent
 			// as 0xFB, which GetInfo reads back through sbyte as -0.5. Only -12.8..12.7 survives
 			// the round trip.
-			var test = settingsToSend.InternalTrim.GetValueAs(GetTemperatureUnitsToSet(_readingFormat)) * (decimal)10.0;
-			buffer[45] = (byte)(int)test;
+			var trimInTenths = settingsToSend.InternalTrim.GetValueAs(GetTemperatureUnitsToSet(_readingFormat)) * 10.0M;
+			buffer[45] = (byte)(int)trimInTenths;
 			DateTimeToArray(settingsToSend.DateTimeInternalCalibrated, buffer, 46);
 
 			decimal externalHighLimit = (decimal)137.2;
@@ -604,8 +604,8 @@ namespace ThermaDataLoggerAddIn
             CToArray(externalHighLimit, buffer, 50);
 			CToArray(externalLowLimit, buffer, 52);
 
-			test = settingsToSend.ExternalTrim.GetValueAs(GetTemperatureUnitsToSet(_readingFormat)) * (decimal)10.0;
-			buffer[54] = (byte)(int)test;
+			trimInTenths = settingsToSend.ExternalTrim.GetValueAs(GetTemperatureUnitsToSet(_readingFormat)) * 10.0M;
+			buffer[54] = (byte)(int)trimInTenths;
 			DateTimeToArray(settingsToSend.DateTimeExternalCalibrated, buffer, 55);
 
 			Int32ToArray((int)settingsToSend.PCOffsetFromGMTInSeconds, buffer, 59);
@@ -884,8 +884,7 @@ namespace ThermaDataLoggerAddIn
 		/// </summary>
 		private static decimal TemperatureToC(short value)
 		{
-			var test = value;
-			return(test / 10.0M);
+			return(value / 10.0M);
 		}
 
 		private LoggerInformation GetInfo(IntPtr hwnd, bool getCurrentReadings)
