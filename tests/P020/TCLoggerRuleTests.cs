@@ -90,6 +90,22 @@ namespace TORLANOR.ThermaDataStudio.Tests.P020
         }
 
         [Fact]
+        public void TheSettingsScreenKeepsAStartDelayAndOneInputsFullCount()
+        {
+            using (var screen = new SettingUpTCLogger())
+            {
+                screen.Initialise(new TCLoggerTestHost());
+                ILoggerSettings settings = screen;
+                settings.NumberOfInputs = NumberOfInputsEnum.One;
+                settings.StopAfterXReadings = 12000;
+                settings.StartDelay = new TimeSpan(1, 30, 15);
+
+                Assert.Equal(new TimeSpan(1, 30, 15), settings.StartDelay);
+                Assert.Equal(12000, settings.StopAfterXReadings);
+            }
+        }
+
+        [Fact]
         public void DeviceNamesLoseTheCharactersFileNamesCannotHold()
         {
             Assert.Equal("A!B!C", TCLoggerAddin.CleanDeviceName("A/B\0C"));
