@@ -29,7 +29,7 @@ namespace TORLANOR.ThermaDataLogger.Thermocouple
             if (da != null)
                 return da.Description;
 
-            // Bug 3221: Ensure that if the value has no Description attribute, that we use 
+            // Ensure that if the value has no Description attribute, that we use
             // the .NET built in "value.ToString()" result for the description
 
             StringBuilder sb = new StringBuilder();
