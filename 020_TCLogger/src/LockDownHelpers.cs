@@ -81,7 +81,7 @@ class ConnectedDeviceDownloadHelper : IDisposable {
             if (caughtReport.NumberOfInputsValid == NumberOfInputsEnum.Two && numberOfSavedReadingsPackets > 8000) {
                 numberOfSavedReadingsPackets = 8000;
             }
-            numberOfSavedReadingsPackets = (int)Math.Ceiling((double)numberOfSavedReadingsPackets / 127d);
+            numberOfSavedReadingsPackets = (int)Math.Ceiling(numberOfSavedReadingsPackets / 127d);
             if (caughtReport.NumberOfInputsValid == NumberOfInputsEnum.Two) {
                 numberOfSavedReadingsPackets *= 2;
             }
@@ -92,7 +92,7 @@ class ConnectedDeviceDownloadHelper : IDisposable {
                 dp.Show(parent);
                 // wait for that amount of packets to be caught
                 // for up to 1 second per packet and gooey about it
-                timeout = DateTime.Now + TimeSpan.FromSeconds((double)numberOfSavedReadingsPackets);
+                timeout = DateTime.Now + TimeSpan.FromSeconds(numberOfSavedReadingsPackets);
                 while (DateTime.Now < timeout || this.savedReadingsPackets.Count >= numberOfSavedReadingsPackets) {
                     dp.UpdateProgress(this.savedReadingsPackets.Count);
                     if (action != null) {
