@@ -15,7 +15,7 @@ namespace TORLANOR.ThermaDataLite
         private T current;
         private int curIndex = -1;
 
-        public ObservableCollectionWithNewEntryEnumerator(ObservableCollectionWithNewEntry<T> source)
+        public ObservableCollectionWithNewEntryEnumerator(RegistryObservableCollection<T> source)
         {
             // The items are copied now, so later changes to the collection do not affect this
             // pass.

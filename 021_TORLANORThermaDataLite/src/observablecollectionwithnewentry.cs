@@ -25,7 +25,7 @@ namespace TORLANOR.ThermaDataLite
 
         public IEnumerator<T> GetEnumerator()
         {
-            return new ObservableCollectionWithNewEntryEnumerator<T>(this);
+            return new ObservableCollectionWithNewEntryEnumerator<T>(_underlying);
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -51,9 +51,10 @@ namespace TORLANOR.ThermaDataLite
 
         public void CopyTo(T[] array, int arrayIndex)
         {
-            // Copies only the registry items, Count - 1 of them, starting at arrayIndex.
+            // Copies the new entry and then the registry items, Count of them, starting at
+            // arrayIndex.
             int ix = 0;
-            foreach (var itm in _underlying)
+            foreach (var itm in this)
             {
                 array[arrayIndex + ix] = itm;
                 ix++;
