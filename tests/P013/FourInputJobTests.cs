@@ -187,5 +187,31 @@ namespace TORLANOR.ThermaDataStudio.Tests.P013
                 Assert.StartsWith("%PDF", Encoding.ASCII.GetString(rig.AddIn.GetHelpPDF(TargetAudience.User), 0, 4));
             }
         }
+
+        [Fact]
+        public void Defaults_chooser_lists_the_new_entry_and_then_each_saved_default()
+        {
+            using (var rig = new FourInputRig())
+            {
+                var settings = FourInputRig.Run(new GetSettingsOperation(rig.Device)).Settings.CloneAsWriteable();
+                settings.InstrumentName = "P013 Walk-in";
+                try
+                {
+                    DefaultsManager.UpdateItem(settings);
+                    using (var chooser = new ObservableCollectionWithNewEntry<LoggerSettingsRegistryWrapper>(DefaultsManager.Items))
+                    {
+                        var listed = chooser.ToArray();
+                        Assert.IsType<LoggerSettingsNewEntry>(listed[0]);
+                        Assert.DoesNotContain(null, listed);
+                        Assert.Equal(listed.Skip(1).Select(i => i.InstrumentName), chooser.Skip(1).Select(i => i.InstrumentName));
+                        Assert.Contains("P013 Walk-in", listed.Select(i => i.InstrumentName));
+                    }
+                }
+                finally
+                {
+                    Registry.CurrentUser.DeleteSubKeyTree(@"Software\TORLANOR Ltd\ThermaData Studio\Four Input Logger\Defaults\P013 Walk-in", false);
+                }
+            }
+        }
     }
 }
