@@ -66,5 +66,13 @@ namespace TORLANOR.ThermaDataStudio.Tests.P038
             Assert.Equal(TemperatureReadingType.DegreesF, f.Units);
             Assert.True(new TemperatureStorage(new byte[] { 0xFF, 0x7F }, 0).IsError);
         }
+
+        [Fact]
+        public void NoReadingDecodesAsNoReadingRatherThanAValue()
+        {
+            var bytes = new TemperatureStorage(TemperatureReadingType.DegreesC, TemperatureStorage.TemperatureStorageConstructorValue.NoReading).GetBytes();
+
+            Assert.True(new TemperatureStorage(bytes, 0).IsNoValidReading);
+        }
     }
 }
