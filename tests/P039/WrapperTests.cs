@@ -37,6 +37,20 @@ namespace TORLANOR.ThermaDataStudio.Tests.P039
         }
 
         [Fact]
+        public void RepliesStillArriveAfterAQuietSpellLongerThanTheReadTimeout()
+        {
+            InstrumentStatusPacket status = null;
+            using (var logger = new TORLANOR4ChannelLogger(Logger()))
+            {
+                logger.InstrumentStatusPacketReceived += (s, e) => status = e;
+                Assert.True(logger.TryOpenDevice());
+                Thread.Sleep(3500);
+                logger.RequestStatus();
+                Assert.NotNull(Wait(() => status));
+            }
+        }
+
+        [Fact]
         public void StatusRepliesAreDispatchedByPacketNumberAndFollowActions()
         {
             var device = Logger();
