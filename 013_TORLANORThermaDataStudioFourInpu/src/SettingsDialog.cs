@@ -177,7 +177,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
                                 
                                 if (progressDisplay.Result != null)
                                 {
-                                    var res = progressDisplay.Result as InstrumentStatusPacket;
+                                    var res = progressDisplay.Result;
 
                                     if (res != null)
                                     {
@@ -286,7 +286,6 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
             if (instrumentLock == null)
                 return;
 
-            string thread = Thread.CurrentThread.Name;
             bool entered;
             try
             {

@@ -150,7 +150,7 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
                 return;
             }
 
-            decimal batteryLevel = (decimal)BatteryLevelMapping.Map(this.status.StatusPacket.BatteryLevel);
+            decimal batteryLevel = BatteryLevelMapping.Map(this.status.StatusPacket.BatteryLevel);
 
             StringBuilder info = new StringBuilder();
             // The full summary needs more than one stored reading. Zero or one reading fall
