@@ -563,9 +563,9 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 				foreach (var v in lai.InputNames)
 				{
 					var sb = new StringBuilder();
-					var asBytes = v.Value;
+					var inputName = v.Value;
 
-					foreach (var t in asBytes)
+					foreach (var t in inputName)
 					{
 						if (t < ' ')
 						{

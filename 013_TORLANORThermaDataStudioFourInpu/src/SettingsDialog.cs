@@ -161,9 +161,9 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
                         settings.DisplayUnitsForTemperature = ReadingValueUnitsOrSpecialEnum.C;
                     }
 
-                    using (var getStatus = new SetSettingsOperation(settings, loggerConnection))
+                    using (var setSettings = new SetSettingsOperation(settings, loggerConnection))
                     {
-                        using (var progressDisplay = new USBOperationProgress<InstrumentStatusPacket>(getStatus))
+                        using (var progressDisplay = new USBOperationProgress<InstrumentStatusPacket>(setSettings))
                         {
                             DialogResult dialogResult = DialogResult.Cancel;
 
