@@ -231,8 +231,9 @@ namespace TORLANOR.ThermaDataLite
 				if (_settings == null)
 					throw new InvalidOperationException();
 
-				// Target-temperature starts take the delay from startInTargetStart, the last
-				// delayWhenSelector value, rather than whatever StartDelay currently holds.
+				// Target-temperature starts take the delay from startInTargetStart, the stored
+				// delay or the last delayWhenSelector value, rather than whatever StartDelay
+				// currently holds.
 				if (_settings.StartMode == StartModeEnum.CommencedOnTargetTemperatureFalling || _settings.StartMode == StartModeEnum.CommencedOnTargetTemperatureRising)
 					_settings.StartDelay = startInTargetStart;
 
@@ -1200,6 +1201,7 @@ namespace TORLANOR.ThermaDataLite
 
 				if ((_settings.StartMode == StartModeEnum.CommencedOnTargetTemperatureRising) || (_settings.StartMode == StartModeEnum.CommencedOnTargetTemperatureFalling))
 				{
+					startInTargetStart = _settings.StartDelay;
 					// Every matching item is selected in turn, so the last match wins. If nothing
 					// matches, the selection stays as it was.
 					foreach (var item in delayWhenSelector.Properties.Items.Cast<IntervalWrapItem>().Where(item => item.Value == _settings.StartDelay))
