@@ -188,8 +188,8 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Packets
 
             RealTimeClock = UtcDateTimeOrNotSpecified.UtcNow;
             Delay = TimeSpan.Zero;
-            // StartThreshold is not set here, so GetBytes needs it assigned before serialising
-            // because it calls ToBytes on it.
+            // StartThreshold is not set here; if it is not set, GetBytes leaves its two bytes as
+            // zero.
             TimeZoneOffset = TimeSpan.Zero;
         }
 
@@ -272,7 +272,11 @@ namespace TORLANOR.ThermaDataLogger.StainlessSteel.Protocol.Packets
             }
 
             Array.Copy(BitConverter.GetBytes((uint)Delay.TotalSeconds), 0, result, _DelayInSecondsOffst, 4);
-            Array.Copy(StartThreshold.ToBytes(), 0, result, _StartTempOffset, 2);
+            // A threshold that is not set leaves its two bytes as zero.
+            if (StartThreshold != null)
+            {
+                Array.Copy(StartThreshold.ToBytes(), 0, result, _StartTempOffset, 2);
+            }
 
             // Written last but at offset 30, after the two temperature bytes at 28 and 29.
             result[_TimeZoneOffsetOffset] = ThermaDataLiteTimeZoneRepresentation.FromTimeSpan(TimeZoneOffset);
