@@ -27,6 +27,7 @@ namespace TORLANOR.StainlessSteelPro.Comms_State_Machines
         private readonly ConnectedStainlessSteelProLogger instrument;
 
         private StateMachine<StartLoggingSupportObjectState, StartLoggingSupportObjectTrigger> machine;
+        private readonly object machineLock = new object();
         private System.ComponentModel.BackgroundWorker bw;
         public bool ShowCancelButton { get { return false; } }
 
@@ -40,6 +41,8 @@ namespace TORLANOR.StainlessSteelPro.Comms_State_Machines
         {
             // Runs on whichever thread raises the packet event, and drives the machine from there.
             // Packets count only in the two waiting states; any other state just traces them.
+            lock (machineLock)
+            {
             if (machine.IsInState(StartLoggingSupportObjectState.RequestedConfigurationInformation))
             {
                 // MemoryFullPleaseHurryUp counts as running too, so both statuses end in Failed
@@ -73,6 +76,7 @@ namespace TORLANOR.StainlessSteelPro.Comms_State_Machines
             else
             {
                 Trace.WriteLine("Received unexpected configuration packet");
+            }
             }
 
         }
@@ -138,7 +142,10 @@ namespace TORLANOR.StainlessSteelPro.Comms_State_Machines
                 // block removes it again.
                 instrument.InstrumentConfigurationPacketReceived += Instrument_InstrumentConfigurationPacketReceived;
 
-                machine.Fire(StartLoggingSupportObjectTrigger.DoneStartup);
+                lock (machineLock)
+                {
+                    machine.Fire(StartLoggingSupportObjectTrigger.DoneStartup);
+                }
 
                 // give it up to 20 seconds before triggering a timeout
                 DateTime giveUpTime = DateTime.Now + TimeSpan.FromSeconds(20);
