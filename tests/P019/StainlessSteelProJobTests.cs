@@ -108,6 +108,30 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
         }
 
         [Fact]
+        public void SettingsSentUnchangedKeepTheStartDelayOfATemperatureStart()
+        {
+            using (var rig = new SspRig())
+            {
+                rig.Connection.WritePacket(new InstrumentLoggerInformationPacket(TimeSpan.FromMinutes(5)) { Start_Mode = StartModeEnum.StartAtTempRisingOrTimeout, Delay = TimeSpan.FromHours(2), StartThreshold = new Temperature() });
+                rig.Sim.Status = SimulatedStainlessSteelProLogger.Stopped;
+                rig.Answer = f =>
+                {
+                    if (!(f is SettingsDialog)) return false;
+                    SspRig.Click(SspRig.Field<Control>(f, "okButton"));
+                    f.Close();
+                    return true;
+                };
+                rig.Press("&Logger Settings");
+                InstrumentLoggerInformationPacket sent = null;
+                rig.Connection.InstrumentLoggerInformaionReceived += (s, p) => sent = p;
+                rig.Connection.RequestNewLoggerInformationFromInstrument();
+                for (var until = DateTime.Now.AddSeconds(2); sent == null && DateTime.Now < until; )
+                    System.Threading.Thread.Sleep(10);
+                Assert.Equal(TimeSpan.FromHours(2), sent.Delay);
+            }
+        }
+
+        [Fact]
         public void TheSettingsDialogsStopButtonStopsALoggingLogger()
         {
             using (var rig = new SspRig())
