@@ -92,6 +92,23 @@ namespace TORLANOR.ThermaDataStudio.Tests.P021
         }
 
         [Fact]
+        public void SettingsSentUnchangedKeepTheStartDelayOfATargetTemperatureStart()
+        {
+            using (var rig = new LiteRig())
+            {
+                rig.Connection.WritePacket(new InstrumentLoggerInformationPacket(TimeSpan.FromMinutes(5)) { Start_Mode = StartModeEnum.StartAtTempRising, Delay = TimeSpan.FromHours(2), StartThreshold = new Temperature() });
+                rig.Answer = f => f is SettingsDialog && Click(LiteRig.Field<Button>(f, "okButton"));
+                rig.Press("&Logger Settings");
+                InstrumentLoggerInformationPacket sent = null;
+                rig.Connection.InstrumentLoggerInformaionReceived += (s, p) => sent = p;
+                rig.Connection.RequestNewLoggerInformationFromInstrument();
+                for (var until = DateTime.Now.AddSeconds(2); sent == null && DateTime.Now < until; )
+                    System.Threading.Thread.Sleep(10);
+                Assert.Equal(TimeSpan.FromHours(2), sent.Delay);
+            }
+        }
+
+        [Fact]
         public void InitialiseExistingWritesTheSettingsBackWithTheClockSet()
         {
             using (var rig = new LiteRig())
