@@ -132,6 +132,32 @@ namespace TORLANOR.ThermaDataStudio.Tests.P019
         }
 
         [Fact]
+        public void TheSettingsDialogShowsTheWholeDelayOfADelayedStart()
+        {
+            using (var rig = new SspRig())
+            {
+                rig.Connection.WritePacket(new InstrumentLoggerInformationPacket(TimeSpan.FromMinutes(5)) { Start_Mode = StartModeEnum.ManualStartWithDelay, Delay = TimeSpan.FromMinutes(90), StartThreshold = new Temperature() });
+                rig.Connection.RequestInstrumentStarts(true);
+                string shown = null;
+                rig.Answer = f =>
+                {
+                    if (!(f is SettingsDialog)) return false;
+                    var timer = new Timer { Interval = 1200 };
+                    timer.Tick += (s, e) =>
+                    {
+                        timer.Dispose();
+                        shown = SspRig.Field<Control>(f, "statusInformationWindow").Text;
+                        f.Close();
+                    };
+                    timer.Start();
+                    return true;
+                };
+                rig.Press("&Logger Settings");
+                Assert.Contains("Will start in 90 minutes.", shown);
+            }
+        }
+
+        [Fact]
         public void TheSettingsDialogsStopButtonStopsALoggingLogger()
         {
             using (var rig = new SspRig())
