@@ -215,8 +215,7 @@ namespace TORLANOR.StainlessSteelPro
                     return;
                 }
 
-                var it1 = new InstructionTextPacket { InstructionLine = ssoInstructionsLine1, LineNumber = 0 };
-                cl.WritePacket(it1);
+                cl.WritePacket(new InstructionTextPacket { InstructionLine = ssoInstructionsLine1, LineNumber = 0 });
                 s.ReportProgress(40);
                 Thread.Sleep(50);
                 if (s.CancellationPending)
@@ -225,8 +224,7 @@ namespace TORLANOR.StainlessSteelPro
                     return;
                 }
 
-                var it2 = new InstructionTextPacket { InstructionLine = ssoInstructionsLine2, LineNumber = 1 };
-                cl.WritePacket(it2);
+                cl.WritePacket(new InstructionTextPacket { InstructionLine = ssoInstructionsLine2, LineNumber = 1 });
                 s.ReportProgress(50);
                 Thread.Sleep(50);
                 if (s.CancellationPending)
@@ -235,8 +233,7 @@ namespace TORLANOR.StainlessSteelPro
                     return;
                 }
 
-                var it3 = new InstructionTextPacket { InstructionLine = ssoInstructionsLine3, LineNumber = 2 };
-                cl.WritePacket(it3);
+                cl.WritePacket(new InstructionTextPacket { InstructionLine = ssoInstructionsLine3, LineNumber = 2 });
                 s.ReportProgress(60);
                 Thread.Sleep(50);
                 if (s.CancellationPending)
@@ -245,8 +242,7 @@ namespace TORLANOR.StainlessSteelPro
                     return;
                 }
 
-                var it4 = new InstructionTextPacket { InstructionLine = ssoInstructionsLine4, LineNumber = 3 };
-                cl.WritePacket(it4);
+                cl.WritePacket(new InstructionTextPacket { InstructionLine = ssoInstructionsLine4, LineNumber = 3 });
                 s.ReportProgress(70);
                 Thread.Sleep(50);
                 if (s.CancellationPending)
@@ -255,8 +251,7 @@ namespace TORLANOR.StainlessSteelPro
                     return;
                 }
 
-                var it5 = new InstructionTextPacket { InstructionLine = ssoInstructionsLine5, LineNumber = 4 };
-                cl.WritePacket(it5);
+                cl.WritePacket(new InstructionTextPacket { InstructionLine = ssoInstructionsLine5, LineNumber = 4 });
                 s.ReportProgress(80);
                 Thread.Sleep(50);
                 if (s.CancellationPending)
@@ -265,8 +260,7 @@ namespace TORLANOR.StainlessSteelPro
                     return;
                 }
 
-                var it6 = new InstructionTextPacket { InstructionLine = ssoInstructionsLine6, LineNumber = 5 };
-                cl.WritePacket(it6);
+                cl.WritePacket(new InstructionTextPacket { InstructionLine = ssoInstructionsLine6, LineNumber = 5 });
                 s.ReportProgress(90);
 
                 Thread.Sleep(50);
@@ -276,8 +270,7 @@ namespace TORLANOR.StainlessSteelPro
                     return;
                 }
 
-                var it7 = new InstructionTextPacket { InstructionLine = ssoInstructionsLine7, LineNumber = 6 };
-                cl.WritePacket(it7);
+                cl.WritePacket(new InstructionTextPacket { InstructionLine = ssoInstructionsLine7, LineNumber = 6 });
                 s.ReportProgress(95);
 
                 // The PDF cleanup only runs when the whole transfer finished without a cancel
