@@ -32,7 +32,7 @@ namespace TORLANOR.ThermaDataLoggerMK1.Protocol.Types
         {
             // All six bytes 0xFF mark an unused slot; it gets the -5555.5 sentinel and no
             // timestamp.
-            if ((source[(int)offset + 0] == 0xFF) && (source[(int)offset + 1] == 0xFF) && (source[(int)offset + 2] == 0xFF) && (source[(int)offset + 3] == 0xFF) && (source[(int)offset + 4] == 0xFF) && (source[(int)offset + 5] == 0xFF))
+            if ((source[offset + 0] == 0xFF) && (source[offset + 1] == 0xFF) && (source[offset + 2] == 0xFF) && (source[offset + 3] == 0xFF) && (source[offset + 4] == 0xFF) && (source[offset + 5] == 0xFF))
             {
                 this.IndicatedDateTime = UtcDateTimeOrNotSpecified.NotSpecified;
                 this.Reading = -5555.5M;
