@@ -153,6 +153,22 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
             }
         }
 
+        [Fact]
+        public void Close_saves_a_dirty_document_when_asked_and_then_closes_it()
+        {
+            using (var host = new Host())
+            {
+                host.Start();
+                host.AddProbeWithReadings("SN1", 20m);
+                var file = host.File("closed.msdb");
+                host.Forms.SaveAnswer = d => Answer(file);
+                host.Forms.TaskDialogAnswer = 0; // Save
+                host.Click("Close");
+                Assert.True(File.Exists(file));
+                Assert.Empty(host.Documents);
+            }
+        }
+
         /// <summary>015's add-in on the host, as the program loads it, with both simulated USB probes plugged in (their probes only, no readings).</summary>
         static IDisposable PlugInUsbProbes(Host host)
         {
