@@ -246,5 +246,27 @@ namespace TORLANOR.ThermaDataStudio.Tests.P032
                 Assert.Contains(host.Documents.Values, d => d.FileName == file);
             }
         }
+
+        [Fact]
+        public void Save_as_options_give_the_whole_time_range_when_the_time_box_is_unticked()
+        {
+            using (var host = new Host())
+            {
+                host.Start();
+                host.AddProbeWithReadings("SN4", 10m, 11m, 12m);
+                DateTime first = host.Active.GetDateTimeForFirstReading(), last = host.Active.GetDateTimeForLastReading();
+                using (var form = new SaveAsOptions(first, last, host.Format, host.Active))
+                {
+                    form.Show();
+                    Control Find(string name) => form.Controls.Find(name, true).Single();
+                    ((CheckBox)Find("chkExportAll")).Checked = false;
+                    ((CheckBox)Find("chkTimeRange")).Checked = true;
+                    ((DateTimePicker)Find("StartTimeDTP")).Value = first.AddMinutes(1);
+                    ((DateTimePicker)Find("EndTimeDTP")).Value = first.AddMinutes(1);
+                    ((CheckBox)Find("chkTimeRange")).Checked = false;
+                    Assert.Equal((first, last), (form.StartTime, form.EndTime));
+                }
+            }
+        }
     }
 }
