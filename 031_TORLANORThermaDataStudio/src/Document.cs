@@ -2504,9 +2504,9 @@ namespace TORLANOR.ThermaDataStudio
 
 			// The whole time range is read, and empty cells are skipped. The end is one below the
 			// largest time because GetEvenlySpacedReadings adds one to it.
-			var foo = readings.GetEvenlySpacedReadings(long.MinValue, Int64.MaxValue - 1, Int32.MaxValue);
-			var res = new List<IMSReading>(foo.Count);
-			foreach (var rn in foo)
+			var rows = readings.GetEvenlySpacedReadings(long.MinValue, Int64.MaxValue - 1, Int32.MaxValue);
+			var res = new List<IMSReading>(rows.Count);
+			foreach (var rn in rows)
 			{
 				foreach (var key in readings.mapProbes)
 				{
@@ -3068,12 +3068,12 @@ namespace TORLANOR.ThermaDataStudio
 
 		public decimal?[] GetRowNative(ulong value)
 		{
-			var qref = readings.GetReadingAtEntry(value);
-			var res = new decimal?[qref.entries.Length + 1];
-			res[0] = (decimal)qref.time.ToOADate();
-			for (int i = 0; i < qref.entries.Length; i++)
+			var row = readings.GetReadingAtEntry(value);
+			var res = new decimal?[row.entries.Length + 1];
+			res[0] = (decimal)row.time.ToOADate();
+			for (int i = 0; i < row.entries.Length; i++)
 			{
-				res[1 + i] = qref.entries[i];
+				res[1 + i] = row.entries[i];
 			}
 
 			return res;
