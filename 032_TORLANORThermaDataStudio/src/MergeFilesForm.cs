@@ -266,7 +266,7 @@ namespace TORLANOR.ThermaDataStudio
 				// loaded. Other rows are still passed to the worker.
 				if (dr["FullPath"].ToString().ToLowerInvariant().EndsWith("msdb"))
 				{
-                    string msdb = (string)dr["FullPath"].ToString().Replace(@"\\", @"\");
+                    string msdb = dr["FullPath"].ToString().Replace(@"\\", @"\");
                     if (dr["FullPath"].ToString().StartsWith(@"\\") && !msdb.StartsWith(@"\\"))
                     {
                         msdb = @"\" + msdb;
