@@ -95,6 +95,24 @@ namespace TORLANOR.ThermaDataStudio.Tests.P003
         }
 
         [Fact]
+        public void OffersAFirmwareFileNamedWithTwoVersionParts()
+        {
+            var file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "1.5.dfu");
+            File.WriteAllText(file, "DfuSe");
+            try
+            {
+                using (var updater = new DFU.Form1())
+                {
+                    Assert.Equal("1.5", ((Label)typeof(DFU.Form1).GetField("newVersion", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(updater)).Text);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void ALoggerAcceptedInDfuModeIsUpdatedWithoutTheHidSwitch()
         {
             // as answering Yes to "Possible TC Logger in DFU mode detected" does
