@@ -229,6 +229,14 @@ namespace TORLANOR.ThermaDataStudio.Tests.P002
         }
 
         [Fact]
+        public void ADishTempNamedEndingInBlueIsListedWithNoSerial()
+        {
+            doc.Probes.Add(new Probe { iProbeID = 4, Name = "DishTemp Blue", TypeName = "DISHTEMP Blue", LastReading = 1m });
+            var view = Open();
+            Assert.Equal(string.Empty, Cell(view, "DishTemp Blue", "SerialNumberHeader"));
+        }
+
+        [Fact]
         public void RemovedInstrumentsSortLastWhicheverTheOrder()
         {
             var view = Open();
