@@ -200,7 +200,6 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
         //This is the OnOK Event
         public void Save()
         {
-            //ISSUE #41004 If the list box is empty then we still need to save
             if (listBox1.Items.Count == 0)
             {
                 // An empty list still saves an empty collection, so removing every address is

@@ -225,7 +225,6 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
         public static readonly DependencyProperty TimeSpanItemsZProperty =
             DependencyProperty.Register("TimeSpanItemsZ", typeof(IEnumerable), typeof(EmailFilters), new PropertyMetadata(null));
 
-        //Due to ISSUE #44865 trying a different method
         public ObservableCollection<TimeSpan> TimeSpanItemsZ
         {
             get { return (ObservableCollection<TimeSpan>) GetValue(TimeSpanItemsZProperty); }
