@@ -117,8 +117,7 @@ namespace DataWindowX
 			if (logInfo != null) {
 				_scrollMarks = new List<DisplayLogStartItem>();
 				listOfLogOffsets = new ConcurrentDictionary<int, int>();
-				var r  = JsonSerializer.Deserialize<IList<KeyValuePair<int, Tuple<DateTime, DateTime>>>>(logInfo);
-				this.listOfLogs = r;
+				this.listOfLogs = JsonSerializer.Deserialize<IList<KeyValuePair<int, Tuple<DateTime, DateTime>>>>(logInfo);
 				int l = view.GetNumberOfRows();
 				{
 					// Scans every row once; a log's start row is the row whose timestamp equals
