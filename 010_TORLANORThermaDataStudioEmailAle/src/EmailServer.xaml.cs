@@ -558,12 +558,11 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
 			try
 			{
 				AppDomain.CurrentDomain.AssemblyResolve += this.CCOSITG_AssemblyResolve;
-				UserCredential localcred = await GoogleWebAuthorizationBroker.AuthorizeAsync(this.secrets, new string[]
+				this.googleCredential = await GoogleWebAuthorizationBroker.AuthorizeAsync(this.secrets, new string[]
 					{
 						"https://www.googleapis.com/auth/gmail.send",
 						"https://www.googleapis.com/auth/userinfo.email"
 					}, "me", CancellationToken.None, null, null);
-				this.googleCredential = localcred;
 			}
 			catch (Exception)
 			{
