@@ -79,6 +79,21 @@ namespace TORLANOR.ThermaDataStudio.Tests.P014
         }
 
         [Fact]
+        public void Each_probe_keeps_its_own_statistics_and_an_alarm_of_the_first_stays_red()
+        {
+            using (var host = new Host())
+            {
+                host.Start();
+                Probe(host, 20m, 30m, 31m);
+                host.AddProbeWithReadings("B1", 10m, 11m, 12m);
+                var log = Log(host, 1, 0, 2);
+
+                Assert.Equal("31°C\t12°C\t", log.MaxValue);
+                Assert.Equal(System.Drawing.Color.Red, log.AlarmForegroundColour);
+            }
+        }
+
+        [Fact]
         public void Readings_outside_the_sensor_range_are_left_out_and_a_cold_maximum_shows_no_average()
         {
             using (var host = new Host())
