@@ -108,6 +108,16 @@ namespace TORLANOR.ThermaDataStudio.Tests.P034
         }
 
         [Fact]
+        public void AZoneWestOfGreenwichAndATwelveCharacterPairingCodeSurviveBuildingAndParsing()
+        {
+            var settings = new SetLoggerSettingsPacket(Image(123, 5)) { TimeZoneOffset = TimeSpan.FromHours(-5) };
+            Assert.Equal(TimeSpan.FromHours(-5), new SetLoggerSettingsPacket(settings.GetBytes()).TimeZoneOffset);
+
+            var key = new TimeLimitedWriteKeyPacket(Image(17, 9)) { PairingCode = "ABCDEF123456" };
+            Assert.Equal("ABCDEF123456", new TimeLimitedWriteKeyPacket(key.GetBytes()).PairingCode);
+        }
+
+        [Fact]
         public void UsbReceivedPacketsParseTheirReadingsAndSentPacketsCarryTheirValues()
         {
             var temperature = new byte[192];
