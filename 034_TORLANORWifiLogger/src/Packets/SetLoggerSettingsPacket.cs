@@ -405,7 +405,7 @@ namespace TORLANOR.WifiLogger.Packets
             // Unwritten bytes stay zero, so unused name space is zero-padded, which the parser
             // trims.
             byte[] result = new byte[SetLoggerSettingsPacket.PacketSize];
-            result[0] = (byte)PacketNo;
+            result[PacketTypeOffset] = (byte)PacketNo;
 
             result[InstrumentSettingsOffset] = (byte)this.DeviceConfig;
             result[InstrumentSettings2Offset] = this.DeviceConfig2.AsByte();

@@ -82,7 +82,7 @@ namespace TORLANOR.WifiLogger.Packets
         public override byte[] GetBytes()
         {
             byte[] b = new byte[PacketSize];
-            b[0] = (byte)PacketNo;
+            b[PacketNoOffset] = (byte)PacketNo;
             // ASCII encoding turns non-ASCII characters into '?', and the code must be non-null.
             var source = Encoding.ASCII.GetBytes(this.PairingCode);
             var bytesToCopy = source.Length > 12 ? 12 : source.Length;
