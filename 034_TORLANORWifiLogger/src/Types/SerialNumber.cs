@@ -23,7 +23,7 @@ namespace TORLANOR.WifiLogger.Types
             DateTime now = DateTime.Now;
             // Weeks start on Monday, and the first week is the one with at least four days in the
             // new year.
-            int week = (int)CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
+            int week = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
                                      now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
             storage[0] = IntToBCD(now.Year - 2000 - ((now.Month == 1 && week >= 52) ? 1 : 0));
             storage[1] = IntToBCD(week);
@@ -275,7 +275,7 @@ namespace TORLANOR.WifiLogger.Types
                 // The parameterless constructor already sets these same values.
                 SerialNumber retValue = new SerialNumber();
                 DateTime now = DateTime.Now;
-                int week = (int)CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
+                int week = CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(
                                          now, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
                 retValue.storage[0] = IntToBCD(now.Year - 2000 - ((now.Month == 1 && week >= 52) ? 1 : 0));
                 retValue.storage[1] = IntToBCD(week);
