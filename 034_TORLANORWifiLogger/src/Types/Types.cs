@@ -55,7 +55,7 @@ namespace TORLANOR.WifiLogger.Types
         {
             if (value == null)
             { throw new ArgumentNullException("value"); }
-            if (value.Length != 7)
+            if (value.Length != Length)
             { throw new ArgumentException("this object needs a seven byte value passed in", "value"); }
             bool IsEmpty = false;
             // The flag becomes true as soon as any byte is non-zero.
@@ -115,7 +115,7 @@ namespace TORLANOR.WifiLogger.Types
         /// </summary>
         public byte[] GetByteRepresentation()
         {
-            byte[] b = new byte[7];
+            byte[] b = new byte[Length];
             if (this.temperature != null)
                 Array.Copy(this.temperature.GetBytes(), 0, b, 0, 3);
             DateTime_PackedForSavedReading dt;
