@@ -53,7 +53,14 @@ namespace SimulatedClickatell
                 {
                     return;
                 }
-                Answer(context);
+                try
+                {
+                    Answer(context);
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
             }
         }
 
