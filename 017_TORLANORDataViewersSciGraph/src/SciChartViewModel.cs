@@ -417,19 +417,9 @@ namespace TORLANOR.DataViewers.SciGraph
                     ds.Append(r.Time, new double[] { Math.Round((double)t1.Value, displayFormat.DecimalPlaces) });
                   }
                 }
-                else if (s.ColumnNativeIn == ReadingType.TemperatureFahrenheit)
+                else if (s.ColumnNativeIn == ReadingType.TemperatureFahrenheit || s.ColumnNativeIn == ReadingType.EvaporatorProbe)
                 {
-                  double v = (double)t1.Value;
-                  if (displayFormat.UnitToDisplayTemperatureIn == TemperatureDisplayUnit.Celsius)
-                    v = (v - 32) / 1.8;
-                  ds.Append(r.Time, new double[] { Math.Round(v, displayFormat.DecimalPlaces) });
-                }
-                else if (s.ColumnNativeIn == ReadingType.EvaporatorProbe)
-                {
-                  double v = (double)t1.Value - 273.15;
-                  if (displayFormat.UnitToDisplayTemperatureIn == TemperatureDisplayUnit.Fahrenheit)
-                    v = 32 + (v * 1.8);
-                  ds.Append(r.Time, new double[] { Math.Round(v, displayFormat.DecimalPlaces) });
+                  ds.Append(r.Time, new double[] { MakeChartValueForAxis(new TORLANOR.ThermaDataStudio.Extension.ReadingHandler.Reading(t1.Value, s.ColumnNativeIn)) });
                 }
                 else
                 {
