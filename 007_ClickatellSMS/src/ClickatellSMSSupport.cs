@@ -29,6 +29,7 @@ namespace ClickatellSMS
             public TimeSpan delay;
             public string AlarmText;
             public List<string> PhoneNumbers;
+            public bool Entered;
 
             public AlarmDelayStructure()
             {
@@ -163,12 +164,13 @@ namespace ClickatellSMS
 
             if (filterItem != null && filterItem.DelayAlarmBy > TimeSpan.Zero)
             {
-                // A delayed probe has at most one pending entry. A second qualifying alarm for the
-                // same probe cancels the pending one and schedules nothing, so that message is
-                // never sent.
-                if (alarms.ContainsKey(e.ProbeId))
+                // A delayed probe has at most one entry, pending or already sent. An alarm of the
+                // other kind (entered against left) removes it and schedules nothing, so an alarm
+                // cleared within the delay is never sent. An alarm of the same kind, which follows
+                // when the event between was filtered out, replaces it and is delayed afresh.
+                AlarmDelayStructure ads;
+                if (alarms.TryGetValue(e.ProbeId, out ads) && ads.Entered != (e.EnteredHighAlarm || e.EnteredLowAlarm))
                 {
-                    AlarmDelayStructure ads;
                     alarms.TryRemove(e.ProbeId, out ads);
                 }
                 else
@@ -179,7 +181,8 @@ namespace ClickatellSMS
                     newAlarmDelay.PhoneNumbers = numbersToSend;
                     newAlarmDelay.delay = filterItem.DelayAlarmBy;
                     newAlarmDelay.AlarmText = messageToSend;
-                    alarms.TryAdd(e.ProbeId, newAlarmDelay);
+                    newAlarmDelay.Entered = e.EnteredHighAlarm || e.EnteredLowAlarm;
+                    alarms[e.ProbeId] = newAlarmDelay;
                 }
             }
             else

@@ -48,6 +48,8 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
 
             public System.Net.Mail.MailAddressCollection EmailAddresses;
 
+            public bool Entered;
+
             public AlarmDelayStructure()
             {
                 EmailAddresses = new System.Net.Mail.MailAddressCollection();
@@ -167,11 +169,13 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
             if (filter != null && filter.DelayAlarmBy > TimeSpan.Zero)
             {
                 // With a delay set, a probe's events alternate. The first event stores a pending
-                // entry, and the next event for the same probe removes it before it is sent.
+                // entry, and the next event for the same probe, of the other kind (entered against
+                // left), removes it, sent or not. An event of the same kind, which follows when the
+                // event between was filtered out, replaces it and is delayed afresh.
                 // Neither event sends mail here; the delay timer sends the pending entry.
-                if (alarms.ContainsKey(e.ProbeId))
+                AlarmDelayStructure ds;
+                if (alarms.TryGetValue(e.ProbeId, out ds) && ds.Entered != (e.EnteredHighAlarm || e.EnteredLowAlarm))
                 {
-                    AlarmDelayStructure ds;
                     alarms.TryRemove(e.ProbeId, out ds);
                 }
                 else
@@ -181,7 +185,8 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
                     delay.delay = filter.DelayAlarmBy;
                     delay.AlarmText = text;
                     delay.Subject = subject;
-                    alarms.TryAdd(e.ProbeId, delay);
+                    delay.Entered = e.EnteredHighAlarm || e.EnteredLowAlarm;
+                    alarms[e.ProbeId] = delay;
                 }
 
                 // This returns true without sending; the delay timer sends the recorded alarm when

@@ -147,6 +147,19 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
         }
 
         [Fact]
+        public void With_leaving_filtered_out_each_re_entered_alarm_is_delayed_and_sent()
+        {
+            using (var rig = new Rig("True|True|False|False|PT3S", "447700900123"))
+            {
+                rig.Reading(35m);
+                Assert.Contains("entered high alarm", rig.Next(5).Text);
+                rig.Reading(20m);
+                rig.Reading(35m);
+                Assert.Contains("entered high alarm", rig.Next(5).Text);
+            }
+        }
+
+        [Fact]
         public void An_alarm_cleared_within_the_delay_is_never_sent()
         {
             using (var rig = new Rig("True|True|True|True|PT3S", "447700900123"))
