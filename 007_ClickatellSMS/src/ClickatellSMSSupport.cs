@@ -307,7 +307,9 @@ namespace ClickatellSMS
                         messageThread.SetApartmentState(ApartmentState.STA);
                         messageThread.IsBackground = true;
                         messageThread.Start();
-                        return false;
+                        // The remaining numbers are still sent to; the result is true if any
+                        // number succeeded.
+                        continue;
                     }
                 }
             }

@@ -119,6 +119,33 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
         }
 
         [Fact]
+        public void A_number_whose_request_fails_does_not_stop_the_numbers_after_it()
+        {
+            using (var rig = new Rig())
+            using (var gateway = new System.Net.HttpListener())
+            {
+                var url = "http://127.0.0.1:" + FreePort();
+                gateway.Prefixes.Add(url + "/");
+                gateway.Start();
+                ClickatellSMS.Properties.Settings.Default.ClickatellURL = url;
+                var to = new System.Collections.Concurrent.BlockingCollection<string>();
+                System.Threading.Tasks.Task.Run(() =>
+                {
+                    foreach (int status in new[] { 500, 200 })
+                    {
+                        var context = gateway.GetContext();
+                        to.Add(context.Request.QueryString["to"]);
+                        context.Response.StatusCode = status;
+                        context.Response.Close();
+                    }
+                });
+                ISupportSendingSMS sender = rig.AddIn;
+                Assert.True(rig.Wait(sender.SendSMS(new[] { "447700900123", "12125550123" }, "Door open")));
+                Assert.Equal(new[] { "447700900123", "12125550123" }, to.ToArray());
+            }
+        }
+
+        [Fact]
         public void A_filter_that_turns_entering_high_off_sends_nothing_but_leaving_it_still_sends()
         {
             using (var rig = new Rig("False|True|True|True|", "447700900123"))
