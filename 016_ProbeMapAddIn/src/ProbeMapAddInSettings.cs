@@ -74,6 +74,12 @@ namespace ProbeMapAddIn
 
         internal List<SavedProbeMapWindow> ListOfWindows { get; private set; }
 
+        // '%' and the three separators in names and descriptions that users type are written as
+        // codes, so they cannot split the fields; the loader turns the codes back.
+        private static string Escape(string text) => text?.Replace("%", "%25").Replace("¬", "%AC").Replace("|", "%7C").Replace("^", "%5E");
+
+        private static string Unescape(string text) => text.Replace("%5E", "^").Replace("%7C", "|").Replace("%AC", "¬").Replace("%25", "%");
+
         internal string GetSettingsToSave()
         {
             var mBuilder = new StringBuilder();
@@ -154,7 +160,7 @@ namespace ProbeMapAddIn
                 }
 
                 ControlID = new Guid(mSplitValue[1]);
-                ControlName = mSplitValue[2];
+                ControlName = Unescape(mSplitValue[2]);
                 // Fields 3 and 4 hold height then width, but Size takes width first, so index 4
                 // goes first. Example: "1|<id>|Map|300|400|..." gives Width 400, Height 300.
                 WindowSize = new Size(double.Parse(mSplitValue[4]), double.Parse(mSplitValue[3]));
@@ -233,7 +239,7 @@ namespace ProbeMapAddIn
                 mBuilder.Append("1|");
                 mBuilder.Append(ControlID.ToString());
                 mBuilder.Append("|");
-                mBuilder.Append(ControlName);
+                mBuilder.Append(Escape(ControlName));
                 mBuilder.Append("|");
                 // Doubles are written with the current culture, and the loader parses them with
                 // double.Parse, also using the current culture.
@@ -271,7 +277,7 @@ namespace ProbeMapAddIn
                 mBuilder.Append("1|");
                 mBuilder.Append(ControlID.ToString());
                 mBuilder.Append("|");
-                mBuilder.Append(ControlName);
+                mBuilder.Append(Escape(ControlName));
                 mBuilder.Append("|");
                 mBuilder.Append(WindowSize.Height.ToString());
                 mBuilder.Append("|");
@@ -345,7 +351,7 @@ namespace ProbeMapAddIn
                         // in the outside format.
                         _serialNumber = GetSerialNumberFor.Invoke(ProbeLabelID);
                         this.DefaultLocation = new Point(double.Parse(mSplitValue[2]), double.Parse(mSplitValue[3]));
-                        this.Description = mSplitValue[4];
+                        this.Description = Unescape(mSplitValue[4]);
                     }
                     else if (value.StartsWith("2^"))
                     {
@@ -354,7 +360,7 @@ namespace ProbeMapAddIn
                         _serialNumber = mSplitValue[1];
                         ProbeLabelID = GetProbeIDFor.Invoke(_serialNumber);
                         DefaultLocation = new Point(double.Parse(mSplitValue[2]), double.Parse(mSplitValue[3]));
-                        Description = mSplitValue[4];
+                        Description = Unescape(mSplitValue[4]);
                     }
                     else
                     {
@@ -373,7 +379,7 @@ namespace ProbeMapAddIn
                         mBuilder.Append("^");
                         mBuilder.Append(this.DefaultLocation.Y.ToString());
                         mBuilder.Append("^");
-                        mBuilder.Append(this.Description);
+                        mBuilder.Append(Escape(this.Description));
                         return mBuilder.ToString();
                     }
                 }
@@ -402,7 +408,7 @@ namespace ProbeMapAddIn
                         mBuilder.Append("^");
                         mBuilder.Append(this.DefaultLocation.Y.ToString());
                         mBuilder.Append("^");
-                        mBuilder.Append(this.Description);
+                        mBuilder.Append(Escape(this.Description));
                         return mBuilder.ToString();
                     }
                 }

@@ -96,6 +96,18 @@ namespace TORLANOR.ThermaDataStudio.Tests.P016
         }
 
         [Fact]
+        public void MapNamesAndLabelDescriptionsWithSeparatorsComeBackWhole()
+        {
+            doc.SetAddInSettings(AddInGuid, "1¬1¬1|" + MapId + "|Kitchen|400|600||False|False|1|1^7^100^50^Freezer door¬");
+            var settings = Settings(doc);
+            settings.ListOfWindows.Single().ControlName = "Kitchen|1¬";
+            settings.ListOfWindows.Single().SavedLabels.Single().Description = "Door ^left| 5%7C";
+            var loaded = new ProbeMapAddInSettings(settings.GetSettingsToSave(), (d, p) => "A16501234:1", (d, s) => 7, doc.DocumentGuid).ListOfWindows.Single();
+            Assert.Equal("Kitchen|1¬", loaded.ControlName);
+            Assert.Equal("Door ^left| 5%7C", loaded.SavedLabels.Single().Description);
+        }
+
+        [Fact]
         public void SettingsOfAnotherVersionGiveNoMapsAndForeignPicturePathsStayAsWritten()
         {
             Assert.Empty(new ProbeMapAddInSettings("3¬1¬x¬", (d, p) => "", (d, s) => -1, doc.DocumentGuid).ListOfWindows);
