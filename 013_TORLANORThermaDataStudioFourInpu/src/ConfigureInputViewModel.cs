@@ -220,9 +220,8 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
     /// <returns>displayed value in standard units</returns>
     internal static ReadingValue FromDisplayValue(decimal value, UnitsType unitsToDisplay)
     {
-      // Only °C and °F are accepted. %rh or any other display unit throws
-      // ArgumentOutOfRangeException, so a humidity input cannot store its high or low value
-      // through here.
+      // °C, °F and %rh are accepted, as in ToDisplayValue. Any other display unit throws
+      // ArgumentOutOfRangeException.
       switch (unitsToDisplay)
       {
         case MSDataSource.AddInViews.UnitsType.DegreesC:
@@ -230,6 +229,9 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 
         case MSDataSource.AddInViews.UnitsType.DegreesF:
           return ReadingValue.DegF(value);
+
+        case MSDataSource.AddInViews.UnitsType.PercentageRH:
+          return ReadingValue.RH(value);
 
         default:
           throw new ArgumentOutOfRangeException("unitsToDisplay");

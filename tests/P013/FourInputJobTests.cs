@@ -76,6 +76,14 @@ namespace TORLANOR.ThermaDataStudio.Tests.P013
         }
 
         [Fact]
+        public void Humidity_limit_entered_in_percent_rh_is_stored_as_humidity()
+        {
+            var sensor = new ConfigureInstrumentUserControlBackingSensorSettings(null) { HighLimit = ReadingValue.RH(90m), LowLimit = ReadingValue.RH(10m), HighAlarmEnabled = true };
+            new ConfigureInputViewModel("Input 1", sensor, MSDataSource.AddInViews.UnitsType.PercentageRH, new FourInputLoggerSensor(), () => 1).HighValue = 60m;
+            Assert.Equal((ReadingValueUnitsOrSpecialEnum.RelativeHumidity, 60m), (sensor.HighLimit.Units, sensor.HighLimit.Reading));
+        }
+
+        [Fact]
         public void Stop_then_start_logging()
         {
             using (var rig = new FourInputRig())
