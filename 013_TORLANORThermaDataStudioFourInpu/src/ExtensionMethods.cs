@@ -189,8 +189,8 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 		}
 
 		/// <summary>
-		/// Realtime and Endless both map to EndOfBattery. Unlisted values fall back to
-		/// FilledLogger, the same as UntilTime.
+		/// Realtime maps to EndOfBattery and Endless to FilledLogger. Unlisted values fall back to
+		/// FilledLogger.
 		/// </summary>
 		public static StopOptionsEnum ToStopOptionsEnum(this StopModeEnum source)
 		{
@@ -201,11 +201,11 @@ namespace TORLANOR.ThermaDataStudio.FourInputLogger
 				case StopModeEnum.TimeBased:
 					return StopOptionsEnum.LogForTime;
 				case StopModeEnum.SampleBased:
-					return StopOptionsEnum.UntilDateTime;
+					return StopOptionsEnum.NumberOfReadingsBased;
 				case StopModeEnum.Endless:
-					return StopOptionsEnum.EndOfBattery;
-				case StopModeEnum.UntilTime:
 					return StopOptionsEnum.FilledLogger;
+				case StopModeEnum.UntilTime:
+					return StopOptionsEnum.UntilDateTime;
 				default:
 					return StopOptionsEnum.FilledLogger;
 			}

@@ -76,6 +76,21 @@ namespace TORLANOR.ThermaDataStudio.Tests.P013
         }
 
         [Fact]
+        public void Stop_when_full_and_stop_after_readings_are_written_and_read_back()
+        {
+            using (var rig = new FourInputRig())
+            {
+                var settings = FourInputRig.Run(new GetSettingsOperation(rig.Device)).Settings.CloneAsWriteable();
+                foreach (var mode in new[] { StopModeEnum.StopWhenMemoryIsFull, StopModeEnum.StopMultiLog })
+                {
+                    settings.StopMode = mode;
+                    FourInputRig.Run(new SetSettingsOperation(settings, rig.Device));
+                    Assert.Equal(mode, FourInputRig.Run(new GetSettingsOperation(rig.Device)).Settings.StopMode);
+                }
+            }
+        }
+
+        [Fact]
         public void Humidity_limit_entered_in_percent_rh_is_stored_as_humidity()
         {
             var sensor = new ConfigureInstrumentUserControlBackingSensorSettings(null) { HighLimit = ReadingValue.RH(90m), LowLimit = ReadingValue.RH(10m), HighAlarmEnabled = true };
