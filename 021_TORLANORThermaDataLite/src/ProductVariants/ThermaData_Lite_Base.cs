@@ -174,7 +174,7 @@ namespace TORLANOR.ThermaDataLite.ProductVariants
 
         public bool SupportsMultipleLogs => false;
 
-        public SubMinuteRecordingIntervalType SubMinuteRecordingIntervalsToOffer => SubMinuteRecordingIntervalType.IntervalSupportedFromOneSecond;
+        public SubMinuteRecordingIntervalType SubMinuteRecordingIntervalsToOffer => SubMinuteRecordingIntervalType.SixTwelveEighteen;
 
         public ILoggerSettings FactorySettings
         {
