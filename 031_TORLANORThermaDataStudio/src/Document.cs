@@ -1593,8 +1593,8 @@ namespace TORLANOR.ThermaDataStudio
 					// each further column is named by a probe ID number.
 					if (dr.FieldCount == 1)
 					{
-						dr.Read();
-						readings.LoadFromBytes((byte[])dr[0]);
+						if (dr.Read())
+							readings.LoadFromBytes((byte[])dr[0]);
 					}
 					else
 					{

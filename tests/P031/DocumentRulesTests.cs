@@ -64,6 +64,33 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
             }
         }
 
+        static void Sql(string file, string text)
+        {
+            using (var connection = new SQLiteConnection("Data Source=" + file))
+            {
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = text;
+                command.ExecuteNonQuery();
+            }
+        }
+
+        [Fact]
+        public void A_saved_file_whose_readings_table_holds_no_blob_opens()
+        {
+            using (var host = new Host())
+            {
+                host.Start();
+                host.AddProbeWithReadings("SN1");
+                var file = host.File("empty.msdb");
+                host.Active.Save(file, false);
+                // SaveReadings leaves the table empty when it has no reading bytes.
+                Sql(file, "DELETE FROM readings");
+                host.Controller.OpenFile(file, false);
+                Assert.Equal(file, host.Active.FileName);
+            }
+        }
+
         [Fact]
         public void A_file_that_is_not_a_studio_document_is_refused()
         {
