@@ -1637,7 +1637,8 @@ namespace TORLANOR.ThermaDataStudio
 										}
 										else
 										{
-											decimal.TryParse(text, out reading);
+											if (!decimal.TryParse(text, out reading))
+												reading = decimal.MinValue;
 										}
 									}
 									if (fieldType == typeof(decimal))

@@ -92,6 +92,22 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
         }
 
         [Fact]
+        public void A_text_cell_that_is_no_number_is_no_reading_in_the_column_per_probe_layout()
+        {
+            using (var host = new Host())
+            {
+                host.Start();
+                host.AddProbeWithReadings("SN1");
+                int probe = host.Active.RequestListOfProbes().Single().iProbeID;
+                var file = host.File("columns.msdb");
+                host.Active.Save(file, false);
+                Sql(file, "DROP TABLE readings; CREATE TABLE readings(time DATETIME, \"" + probe + "\" TEXT);" +
+                    "INSERT INTO readings VALUES ('2024-05-01 12:00:00', '4.5'), ('2024-05-01 12:01:00', 'n/a');");
+                Assert.Equal(new[] { 4.5m }, host.Reopen(file)["SN1"].Item2);
+            }
+        }
+
+        [Fact]
         public void A_file_that_is_not_a_studio_document_is_refused()
         {
             using (var host = new Host())
