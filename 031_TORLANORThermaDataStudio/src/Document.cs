@@ -2123,9 +2123,10 @@ namespace TORLANOR.ThermaDataStudio
 			List<IDataTableColumn> ret = new List<IDataTableColumn>();
 			ret.Add(new DataTableColumn(curCol++, "ReadingAt", typeof(DateTime)));
 
+			// A probe's column id is its probe ID, by which DataTableRow reads its entry.
 			foreach (byte mapProbe in readings.mapProbes.Keys)
 			{
-				ret.Add(new DataTableColumn(curCol, mapProbe.ToString(), typeof(decimal)));
+				ret.Add(new DataTableColumn(mapProbe, mapProbe.ToString(), typeof(decimal)));
 			}
 			return ret;
 		}

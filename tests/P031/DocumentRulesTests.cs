@@ -108,6 +108,21 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
         }
 
         [Fact]
+        public void Each_probe_column_of_the_document_table_shows_its_own_probe()
+        {
+            using (var host = new Host())
+            {
+                host.Start();
+                host.AddProbeWithReadings("SN1", 20m);
+                host.AddProbeWithReadings("SN2", 30m);
+                var proxy = new MSDataViewer.AddInViews.Standard.DataTableProxyCollection(host.Active);
+                var columns = proxy.GetItemProperties(null);
+                foreach (var probe in host.Active.RequestListOfProbes())
+                    Assert.Equal((object)probe.LastReading, columns[probe.iProbeID.ToString()].GetValue(proxy[0]));
+            }
+        }
+
+        [Fact]
         public void A_file_that_is_not_a_studio_document_is_refused()
         {
             using (var host = new Host())
