@@ -353,6 +353,25 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
             }
         }
 
+        /// <summary>One sensor archived as the WiFi auto-archive does, then opened again.</summary>
+        static ProbeInformation Archived(Host host, Sensor sensor)
+        {
+            var file = host.File("one.msdb");
+            host.Controller.CreateFileFromAutoArchive(file, new List<MSDataSource.AddInViews.Standard.IHistoricReading> { new Reading(1, 20m, new DateTime(2024, 5, 1)) },
+                new List<Tuple<int, Extension.Interfaces.Logger.ISensorSettings>> { Tuple.Create(1, (Extension.Interfaces.Logger.ISensorSettings)sensor) });
+            return host.Reopen(file).Values.Single().Item1;
+        }
+
+        [Fact]
+        public void Auto_archive_keeps_a_temperature_sensor_a_temperature_probe()
+        {
+            using (var host = new Host())
+            {
+                host.Start();
+                Assert.Equal(MSDataSource.AddInViews.Standard.ProbeTypeClass.Temperature, Archived(host, new Sensor()).NativeClass);
+            }
+        }
+
         class Sensor : Extension.Interfaces.Logger.ISensorSettings
         {
             public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;

@@ -590,19 +590,19 @@ namespace TORLANOR.ThermaDataStudio.Standard
                 {
                     if (theSensor.Item1 == probeKeyPair.Key)
                     {
-                        // Temperature sensors are stored as Digital and every other kind as
-                        // External. This matches how SignalNewReading chooses the reading type for
+                        // Temperature sensors are stored as External and every other kind as
+                        // Digital. This matches how SignalNewReading chooses the reading type for
                         // each class.
                         if (theSensor.Item2.SensorReadsIn == SensorReadsType.temperature)
                         {
                             // The inverted alarm flags are passed as the limit-disabled arguments.
                             probeMapping[probeKeyPair.Key] = (int)newDocument.AddNewProbe(null, theSensor.Item2.SensorName, GetSerialNumberStringFromAutoArchiveValue(probeKeyPair.Key), newDocument.GetProbeType((int)result, false), -6666.6m, DateTime.MinValue, ToStudioC(theSensor.Item2.HighLimit), ToStudioC(theSensor.Item2.LowLimit), 0, DateTime.MinValue,
-                                (DocumentProbeTypeClass)ProbeTypeClass.Digital, false, true, false, !theSensor.Item2.HighAlarmEnabled, !theSensor.Item2.LowAlarmEnabled);
+                                (DocumentProbeTypeClass)ProbeTypeClass.External, false, true, false, !theSensor.Item2.HighAlarmEnabled, !theSensor.Item2.LowAlarmEnabled);
                         }
                         else
                         {
                             probeMapping[probeKeyPair.Key] = (int)newDocument.AddNewProbe(null, theSensor.Item2.SensorName, GetSerialNumberStringFromAutoArchiveValue(probeKeyPair.Key), newDocument.GetProbeType((int)result, false), -6666.6m, DateTime.MinValue, ToStudioC(theSensor.Item2.HighLimit), ToStudioC(theSensor.Item2.LowLimit), 0, DateTime.MinValue,
-                                (DocumentProbeTypeClass)ProbeTypeClass.External, false, true, false, !theSensor.Item2.HighAlarmEnabled, !theSensor.Item2.LowAlarmEnabled);
+                                (DocumentProbeTypeClass)ProbeTypeClass.Digital, false, true, false, !theSensor.Item2.HighAlarmEnabled, !theSensor.Item2.LowAlarmEnabled);
                         }
                     }
                 }
