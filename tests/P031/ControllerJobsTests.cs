@@ -372,15 +372,28 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
             }
         }
 
+        [Fact]
+        public void Auto_archive_converts_Fahrenheit_limits_to_Celsius()
+        {
+            using (var host = new Host())
+            {
+                host.Start();
+                var probe = Archived(host, new Sensor { Units = Extension.ReadingHandler.ReadingType.Fahrenheit, High = 46.4m, Low = -22m });
+                Assert.Equal((8m, -30m), (probe.HighLimit, probe.LowLimit));
+            }
+        }
+
         class Sensor : Extension.Interfaces.Logger.ISensorSettings
         {
+            public Extension.ReadingHandler.ReadingType Units = Extension.ReadingHandler.ReadingType.Celsius;
+            public decimal High = 8m, Low = -30m;
             public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
             public bool AlarmIsLatching => false;
             public bool HighAlarmEnabled => true;
-            public Extension.ReadingHandler.Reading HighLimit => new Extension.ReadingHandler.Reading(8m, Extension.ReadingHandler.ReadingType.Celsius);
+            public Extension.ReadingHandler.Reading HighLimit => new Extension.ReadingHandler.Reading(High, Units);
             public bool InputEnabled => true;
             public bool LowAlarmEnabled => false;
-            public Extension.ReadingHandler.Reading LowLimit => new Extension.ReadingHandler.Reading(-30m, Extension.ReadingHandler.ReadingType.Celsius);
+            public Extension.ReadingHandler.Reading LowLimit => new Extension.ReadingHandler.Reading(Low, Units);
             public string SensorName => "Freezer";
             public TimeSpan ThisLogAlarmDelay => TimeSpan.Zero;
             public TimeSpan ThisTimeAlarmDelay => TimeSpan.Zero;

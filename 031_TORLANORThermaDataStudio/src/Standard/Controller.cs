@@ -658,14 +658,14 @@ namespace TORLANOR.ThermaDataStudio.Standard
         }
 
         /// <summary>
-        /// Only voltage readings are transformed, using (v − 32) / 1.8. For example, 50 becomes 10.
+        /// Only Fahrenheit readings are transformed, using (v − 32) / 1.8. For example, 50 becomes 10.
         /// Every other reading type passes through unchanged.
         /// </summary>
         private decimal ToStudioC(Extension.ReadingHandler.Reading value)
         {
             switch (value.ReadingType)
             {
-                case ReadingType.voltage:
+                case ReadingType.Fahrenheit:
                     return (value.Value - 32m) / 1.8m;
                 default:
                     return value.Value;
