@@ -28,8 +28,7 @@ namespace TORLANOR.ThermaDataStudio
 
 			/// <summary>
 			/// Disabled becomes -6666.66, which IsPendingValue matches, and Fahrenheit is converted
-			/// to Celsius. Peak and unknown types become -5555.5; note that IsErrorValue's window
-			/// is -5555.56 to -5555.54, so it does not match -5555.5.
+			/// to Celsius. Peak and unknown types become -5555.55, which IsErrorValue matches.
 			/// </summary>
 			public decimal reading
 			{
@@ -50,13 +49,13 @@ namespace TORLANOR.ThermaDataStudio
 								return (value.Reading.Value - (decimal)32.0) / (decimal)1.8;
 							}
 						case ReadingType.Peak:
-							return (decimal)(-5555.5);
+							return (decimal)(-5555.55);
 						default:
 							if (Debugger.IsAttached)
 							{
 								System.Diagnostics.Debugger.Break();
 							}
-							return (decimal)(-5555.5);
+							return (decimal)(-5555.55);
 					}
 				}
 				set

@@ -161,5 +161,12 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
                 Assert.Equal(20m, host.Active.GetAllReadings().Single().Reading);
             }
         }
+
+        [Fact]
+        public void A_wrapped_peak_reading_is_an_error_value()
+        {
+            var peak = new Extension.Handlers.Reading.HistoricReading(DateTimeOffset.Now, new Extension.ReadingHandler.Reading(3m, Extension.ReadingHandler.ReadingType.Peak), null);
+            Assert.True(peak.ToStandard(1).reading.IsErrorValue());
+        }
     }
 }
