@@ -83,7 +83,7 @@ namespace TORLANOR.ThermaDataStudio.Win32.Helpers
             {
                 using (Icon icon = Icon.FromHandle(shinfo.hIcon))
                 {
-                    Icon Retval = icon;
+                    Icon Retval = (Icon)icon.Clone();
                     return Retval;
                 }
             }
@@ -109,7 +109,7 @@ namespace TORLANOR.ThermaDataStudio.Win32.Helpers
             {
                 using (Icon icon = Icon.FromHandle(shinfo.hIcon))
                 {
-                    Icon Retval = icon;
+                    Icon Retval = (Icon)icon.Clone();
                     return Retval;
                 }
             }
