@@ -55,5 +55,11 @@ namespace TORLANOR.ThermaDataStudio.Tests.P042
             Assert.Throws<Exception>(() => new Reading(45m, ReadingType.Humidity) + new ReadingOffset(1m, ReadingType.Celsius));
             Assert.True(Reading.Error == new Reading(5m, ReadingType.Error));
         }
+
+        [Fact]
+        public void TwoReadingsOfTheSameNonTemperatureUnitCompareByValue()
+        {
+            Assert.True(new Reading(4m, ReadingType.Current) < new Reading(20m, ReadingType.Current));
+        }
     }
 }

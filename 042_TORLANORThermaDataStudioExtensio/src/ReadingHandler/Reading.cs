@@ -256,9 +256,9 @@ namespace TORLANOR.ThermaDataStudio.Extension.ReadingHandler
                 return 0;
             }
 
-            // Two readings of the same non-temperature type, such as two mA readings, also reach
-            // this point and throw.
-            if (!reading.ReadingType.IsTemperature() || !ReadingType.IsTemperature())
+            // Two readings of different types throw unless both are temperatures; two readings of
+            // the same type, such as two mA readings, compare by Value below.
+            if (reading.ReadingType != ReadingType && (!reading.ReadingType.IsTemperature() || !ReadingType.IsTemperature()))
             {
                 throw new ArgumentException("Can not compare 2 diffrent types of non temperature values", nameof(obj));
             }
