@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Threading;
 using TORLANOR.ThermaDataStudio.Extension.Handlers;
@@ -60,6 +61,14 @@ namespace TORLANOR.ThermaDataStudio.Tests.P042
         public void TwoReadingsOfTheSameNonTemperatureUnitCompareByValue()
         {
             Assert.True(new Reading(4m, ReadingType.Current) < new Reading(20m, ReadingType.Current));
+        }
+
+        [Fact]
+        public void EqualReadingsAreFoundAsSetKeys()
+        {
+            var set = new HashSet<Reading> { new Reading(20m, ReadingType.Celsius), Reading.Disabled };
+            Assert.True(set.Contains(new Reading(68m, ReadingType.Fahrenheit)));
+            Assert.True(set.Contains(new Reading(5m, ReadingType.Disabled)));
         }
     }
 }

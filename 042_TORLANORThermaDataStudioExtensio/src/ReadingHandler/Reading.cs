@@ -321,6 +321,10 @@ namespace TORLANOR.ThermaDataStudio.Extension.ReadingHandler
         /// <inheritdoc />
         public override int GetHashCode()
         {
+            // Hashes what Equals compares: the type alone for Disabled, Error and RepresentsAudit,
+            // and the Celsius value for temperatures in any unit.
+            if (ReadingType == ReadingType.Disabled || ReadingType == ReadingType.Error || ReadingType == ReadingType.RepresentsAudit) return (int)ReadingType;
+            if (ReadingType.IsTemperature()) return ReadingType.ConvertToReadingType(Value, ReadingType.Celsius).GetHashCode();
             return ((int)ReadingType * 397) ^ Value.GetHashCode();
         }
 
