@@ -88,6 +88,13 @@ namespace TORLANOR.ThermaDataStudio.Tests.P034
         }
 
         [Fact]
+        public void AReportingIntervalTooLongForItsFieldIsNotSentWrapped()
+        {
+            var packet = new SetReportingFunctionalityPacket { ExternalReportingInterval = TimeSpan.FromDays(1) };
+            Assert.Throws<OverflowException>(() => packet.GetBytes());
+        }
+
+        [Fact]
         public void TrimsKeepEveryRawStep()
         {
             var image = new SetTrimsPacket(Image(160, 7)).GetBytes();

@@ -139,7 +139,8 @@ namespace TORLANOR.WifiLogger.Packets
             byte[] temp = Encoding.UTF8.GetBytes(this.ExternalReportingURI.AbsoluteUri);
             Array.Copy(temp, 0, result, 37, temp.Length > 260 ? 260 : temp.Length);
             
-            Array.Copy(BitConverter.GetBytes((UInt16)ExternalReportingInterval.TotalSeconds), 0, result, 297, 2);
+            // The field holds at most 65535 seconds; a longer interval throws instead of wrapping.
+            Array.Copy(BitConverter.GetBytes(checked((UInt16)ExternalReportingInterval.TotalSeconds)), 0, result, 297, 2);
             return result;
         }
     }
