@@ -296,8 +296,6 @@ namespace TORLANOR.DataViewers.SciGraph
       }
     }
 
-    private Timer t = null;
-
     /// <summary>
     /// The whole load happens inside one chart suspension when the view supplies one. Without it,
     /// the readings are appended unsuspended.
@@ -368,6 +366,7 @@ namespace TORLANOR.DataViewers.SciGraph
       }
 
       foreach (IRowToReturn r in t.Item1)
+      lock (mapOfDataSeries) // live readings arrive on another thread
       {
         // Entries is read one place ahead of the column list: column 0 uses Entries[1], column 1
         // uses Entries[2], and so on.
@@ -812,15 +811,15 @@ namespace TORLANOR.DataViewers.SciGraph
         InnerAddInstrument(keyValuePair.Key, keyValuePair.Value);
       }
 
-      // Documents with 20000 rows or more load on a one-shot thread-pool timer 2 ms later, so the
-      // constructor returns before the readings are read. Smaller documents load here, on the
-      // constructor's thread.
+      // Documents with 20000 rows or more load later on this thread's dispatcher, so the
+      // constructor returns before the readings are read, and the load runs on the same thread as
+      // added sensors and unit changes. Smaller documents load here, on the constructor's thread.
       if (this.host.GetNumberOfRowsInDocument(documentID) < 20000)
       {
         AppendReadingsToGraph(this);
       }
       else
-        t = new Timer(AppendReadingsToGraph, this, 2, Timeout.Infinite);
+        Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() => AppendReadingsToGraph(this)));
     
       // Sets the all-sensors check box state and the selection styling for the new series.
       this.UpdateSelectAllCheckbox();
@@ -2274,6 +2273,7 @@ namespace TORLANOR.DataViewers.SciGraph
       using (this.GetSuspendChart())
       {
         foreach (HistoricReading hr in e.Readings)
+        lock (mapOfDataSeries) // the document's load runs on the window's thread
         {
           IDataSeries<DateTime, double> ds;
 
