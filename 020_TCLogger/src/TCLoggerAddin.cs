@@ -1119,7 +1119,7 @@ namespace TCLogger
             }
 
             // cannot do any reading trim unless it is not logging
-            if (configgerReturned.Status != TCLoggerStatus.NotLogging)
+            if (readValidPassword && configgerReturned.Status != TCLoggerStatus.NotLogging)
             {
                 var msgToShow = new StringBuilder();
                 msgToShow.AppendLine(@"The logger " + o.SerialNo + @" is currently logging. In order to set the reading trim, it must not be logging.");

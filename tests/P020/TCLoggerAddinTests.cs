@@ -193,6 +193,21 @@ namespace TORLANOR.ThermaDataStudio.Tests.P020
         }
 
         [Fact]
+        public void ACancelledTrimPasswordErasesNoReadings()
+        {
+            using (var port = new HIDPort(HIDPort.GetActiveDevices(0x483, 0xA07B).Single()))
+            {
+                var config = TCLoggerOperations.GetConfiguration(port);
+                TCLoggerOperations.SendSettings(new ConfigPacketWrapper(config), port, false, config.Units, config.ClockFormat, config.DateFormat, new FactoryResetTrims(config.Units) { TrimPassword = "TRIM1" });
+            }
+            using (new DialogAnswerer(Cancel, Yes)) // the password prompt cancelled; a reset offered after it taken
+            {
+                addin.ButtonStateChangeOccured(Trim, true);
+            }
+            Assert.Equal(300u, Config().NumberOfReadingsValid);
+        }
+
+        [Fact]
         public void FactoryResetClearsTheLoggerToItsTypesDefaults()
         {
             using (var answerer = new DialogAnswerer(Yes, Ok))
