@@ -225,12 +225,14 @@ namespace ThermaDataLoggerAddIn
                 _logger.Info.Type.Code == 255
                     ? "This will update the " + Properties.Resources.AddInName +
                       " with the settings shown." +
+                      " Any existing samples within the logger will be destroyed." +
                       " It will not cause the " +
                       Properties.Resources.AddInName + " to start taking samples." +
                       "\nTo start the " + Properties.Resources.AddInName +
                       " either press the manual start button on the unit or select 'start' from this application."
                     : "This will update the " + Properties.Resources.AddInName +
                       " with the settings shown." +
+                      " Any existing samples within the logger will be destroyed." +
                       " It will not cause the " +
                       Properties.Resources.AddInName + " to start taking samples." +
                       "\nTo start the " + Properties.Resources.AddInName +
