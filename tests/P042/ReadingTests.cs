@@ -61,6 +61,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P042
         public void TwoReadingsOfTheSameNonTemperatureUnitCompareByValue()
         {
             Assert.True(new Reading(4m, ReadingType.Current) < new Reading(20m, ReadingType.Current));
+            Assert.True(new ReadingOffset(4m, ReadingType.Current).CompareTo(new ReadingOffset(20m, ReadingType.Current)) < 0);
         }
 
         [Fact]

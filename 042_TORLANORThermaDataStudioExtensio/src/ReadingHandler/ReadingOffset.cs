@@ -112,9 +112,9 @@ namespace TORLANOR.ThermaDataStudio.Extension.ReadingHandler
 
             ReadingOffset reading = (ReadingOffset)obj;
 
-            // This type has no Disabled, Error or RepresentsAudit shortcut. Any non-temperature
-            // operand throws, even when both types match.
-            if (!reading.ReadingType.IsTemperature() || !ReadingType.IsTemperature())
+            // This type has no Disabled, Error or RepresentsAudit shortcut. Two offsets of different
+            // types throw unless both are temperatures; two of the same type compare by Value below.
+            if (reading.ReadingType != ReadingType && (!reading.ReadingType.IsTemperature() || !ReadingType.IsTemperature()))
             {
                 throw new ArgumentException("Can not compare 2 diffrent non temperature values", nameof(obj));
             }
