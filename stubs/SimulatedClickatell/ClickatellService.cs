@@ -61,6 +61,10 @@ namespace SimulatedClickatell
                 {
                     return;
                 }
+                catch (System.IO.IOException)
+                {
+                    return;
+                }
             }
         }
 
