@@ -169,7 +169,8 @@ namespace ClickatellSMS
                 // cleared within the delay is never sent. An alarm of the same kind, which follows
                 // when the event between was filtered out, replaces it and is delayed afresh.
                 AlarmDelayStructure ads;
-                if (alarms.TryGetValue(e.ProbeId, out ads) && ads.Entered != (e.EnteredHighAlarm || e.EnteredLowAlarm))
+                bool entered = e.EnteredHighAlarm || e.EnteredLowAlarm;
+                if (alarms.TryGetValue(e.ProbeId, out ads) && ads.Entered != entered)
                 {
                     alarms.TryRemove(e.ProbeId, out ads);
                 }
@@ -181,7 +182,7 @@ namespace ClickatellSMS
                     newAlarmDelay.PhoneNumbers = numbersToSend;
                     newAlarmDelay.delay = filterItem.DelayAlarmBy;
                     newAlarmDelay.AlarmText = messageToSend;
-                    newAlarmDelay.Entered = e.EnteredHighAlarm || e.EnteredLowAlarm;
+                    newAlarmDelay.Entered = entered;
                     alarms[e.ProbeId] = newAlarmDelay;
                 }
             }

@@ -174,7 +174,8 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
                 // event between was filtered out, replaces it and is delayed afresh.
                 // Neither event sends mail here; the delay timer sends the pending entry.
                 AlarmDelayStructure ds;
-                if (alarms.TryGetValue(e.ProbeId, out ds) && ds.Entered != (e.EnteredHighAlarm || e.EnteredLowAlarm))
+                bool entered = e.EnteredHighAlarm || e.EnteredLowAlarm;
+                if (alarms.TryGetValue(e.ProbeId, out ds) && ds.Entered != entered)
                 {
                     alarms.TryRemove(e.ProbeId, out ds);
                 }
@@ -185,7 +186,7 @@ namespace TORLANOR.ThermaDataStudio.EmailAlerts
                     delay.delay = filter.DelayAlarmBy;
                     delay.AlarmText = text;
                     delay.Subject = subject;
-                    delay.Entered = e.EnteredHighAlarm || e.EnteredLowAlarm;
+                    delay.Entered = entered;
                     alarms[e.ProbeId] = delay;
                 }
 
