@@ -140,8 +140,23 @@ namespace TORLANOR.ThermaDataStudio.Tests.P007
                     }
                 });
                 ISupportSendingSMS sender = rig.AddIn;
-                Assert.True(rig.Wait(sender.SendSMS(new[] { "447700900123", "12125550123" }, "Door open")));
+                // Sent off the message loop: the failed number's error box runs on its own thread, and mono's
+                // forms are not safe on two threads at once, so this thread stays out of them until it is closed.
+                var sent = System.Threading.Tasks.Task.Run(() => sender.SendSMS(new[] { "447700900123", "12125550123" }, "Door open"));
+                Assert.True(sent.Result);
                 Assert.Equal(new[] { "447700900123", "12125550123" }, to.ToArray());
+                Form box = null;
+                for (int i = 0; i < 200 && box == null; i++)
+                {
+                    System.Threading.Thread.Sleep(50);
+                    try { box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible); }
+                    catch (InvalidOperationException) { }
+                }
+                Assert.NotNull(box);
+                box.Invoke(new Action(box.Close));
+                for (int i = 0; i < 200 && box.Visible; i++)
+                    System.Threading.Thread.Sleep(50);
+                System.Threading.Thread.Sleep(500);
             }
         }
 
