@@ -641,8 +641,8 @@ namespace TORLANOR.ThermaDataStudio
 		}
 
 		/// <summary>
-		/// Reads the layout that GetMemoryAsByteArray writes. Probe id 0 is skipped when probe
-		/// pairs are restored.
+		/// Reads the layout that GetMemoryAsByteArray writes. A pair with probe id 0 is restored
+		/// when it is one of the pairs that probeOffset counts (one 4-byte slot a probe).
 		/// </summary>
 		internal void LoadFromBytes(byte[] p)
 		{
@@ -651,7 +651,7 @@ namespace TORLANOR.ThermaDataStudio
 
 			for (int i = 0; i < 100; i += 2)
 			{
-				if (p[i + 5] > 0)
+				if (p[i + 5] > 0 || i < probeOffset / 2)
 				{
 					mapProbes[(p[i + 5])] = p[i + 1 + 5];
 				}

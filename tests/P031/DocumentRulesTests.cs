@@ -14,7 +14,7 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
     public class DocumentRulesTests
     {
         /// <summary>An older-format (V1 MSDB) file: one temperature probe and its readings.</summary>
-        static void WriteV1File(string file, params Tuple<decimal, DateTime>[] readings)
+        static void WriteV1File(string file, int probeID, params Tuple<decimal, DateTime>[] readings)
         {
             using (var connection = new SQLiteConnection("Data Source=" + file))
             {
@@ -26,12 +26,12 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
                     "CREATE TABLE probeTypes(probeTypeID INTEGER, typeName TEXT, probeImage BLOB, canTrim BOOLEAN, canLimit BOOLEAN, isGuaranteedSimultaneous BOOLEAN, canAlterName BOOLEAN);" +
                     "INSERT INTO probeTypes VALUES (1, 'Thermistor', x'00', 1, 1, 0, 1);" +
                     "CREATE TABLE probes(probeID INTEGER, name TEXT, serialNumber TEXT, probeTypeID INTEGER, lastReading NUMERIC, lastReadingTime INTEGER, highLimit NUMERIC, lowLimit NUMERIC, offset NUMERIC, lastCalibrationDate INTEGER, probeTypeClass INTEGER);" +
-                    "INSERT INTO probes VALUES (1, 'Fridge', 'A100', 1, 4, 0, 8, 0, 0, 0, 1);" +
+                    "INSERT INTO probes VALUES (" + probeID + ", 'Fridge', 'A100', 1, 4, 0, 8, 0, 0, 0, 1);" +
                     "CREATE TABLE readings(probeID INTEGER, reading NUMERIC, time INTEGER, offset NUMERIC);";
                 command.ExecuteNonQuery();
                 foreach (var reading in readings)
                 {
-                    command.CommandText = "INSERT INTO readings VALUES (1, @reading, @time, 0)";
+                    command.CommandText = "INSERT INTO readings VALUES (" + probeID + ", @reading, @time, 0)";
                     command.Parameters.Clear();
                     command.Parameters.AddWithValue("@reading", reading.Item1);
                     command.Parameters.AddWithValue("@time", reading.Item2.ToBinary());
@@ -40,14 +40,16 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
             }
         }
 
-        [Fact]
-        public void Older_format_loads_its_valid_readings_and_saves_back_in_the_current_format()
+        [Theory]
+        [InlineData(1)]
+        [InlineData(0)]
+        public void Older_format_loads_its_valid_readings_and_saves_back_in_the_current_format(int probeID)
         {
             using (var host = new Host())
             {
                 var v1 = host.File("old.msdb");
                 var t = new DateTime(2023, 3, 1, 9, 0, 0);
-                WriteV1File(v1, Tuple.Create(3.5m, t), Tuple.Create(4.5m, t.AddMinutes(10)), Tuple.Create(200m, t.AddMinutes(20)));
+                WriteV1File(v1, probeID, Tuple.Create(3.5m, t), Tuple.Create(4.5m, t.AddMinutes(10)), Tuple.Create(200m, t.AddMinutes(20)));
 
                 host.Controller.OpenFile(v1, false);
                 var old = host.Documents.Values.Single();
