@@ -1818,8 +1818,8 @@ namespace TORLANOR.ThermaDataStudio
 			catch (SQLiteException se)
 			{
 				_logger.LogError(se, "Document::Save Exception from SQLite");
-				// A locked database produces a message box only for manual saves. Autosave
-				// failures are logged only.
+				// A locked database produces a message box only for manual saves. Every failure
+				// then goes on to the caller, so the document is not taken as saved.
 				if (se.Message.ToLowerInvariant().Contains("locked"))
 				{
 					if (!isAutoSave)
@@ -1827,10 +1827,12 @@ namespace TORLANOR.ThermaDataStudio
 						forms.ShowMessageBox(EmbeddedStrings.Document_Save_Unable_to_save_document__The_document_is_in_use_by_another_application, EmbeddedStrings.ApplicationName, ShowMBButtonChoice.OK, ShowMBIcon.Hand);
 					}
 				}
+				throw;
 			}
 			catch (Exception e)
 			{
 				_logger.LogError(e, "Document::Save Exception");
+				throw;
 			}
 		}
 

@@ -160,9 +160,14 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
             {
                 host.Start();
                 host.AddProbeWithReadings("SN1", 20m);
+                host.Forms.TaskDialogAnswer = 0; // Save
+                // A save that fails keeps the document open and unsaved.
+                host.Forms.SaveAnswer = d => Answer(host.File(Path.Combine("missing", "closed.msdb")));
+                host.Click("Close");
+                Assert.True(Assert.Single(host.Documents.Values).IsDirty);
+
                 var file = host.File("closed.msdb");
                 host.Forms.SaveAnswer = d => Answer(file);
-                host.Forms.TaskDialogAnswer = 0; // Save
                 host.Click("Close");
                 Assert.True(File.Exists(file));
                 Assert.Empty(host.Documents);

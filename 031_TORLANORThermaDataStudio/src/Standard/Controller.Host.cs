@@ -1057,7 +1057,17 @@ namespace TORLANOR.ThermaDataStudio.Standard
             if (string.IsNullOrEmpty(directory) || !Directory.Exists(directory))
                 directory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
             var fileName = Path.Combine(directory, name);
-            document.Save(fileName, false);
+            try
+            {
+                document.Save(fileName, false);
+            }
+            catch (Exception ex)
+            {
+                // Not saved: the readings are shown as a new document that asks to be saved.
+                ErrorHandler.LogException(ex, true, nameof(SaveInDefaultFolderAndShow));
+                AddDocument(document);
+                return;
+            }
             document.FileName = fileName;
             document.IsDirty = false;
             AddDocument(document);
