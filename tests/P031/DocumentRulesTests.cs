@@ -26,13 +26,15 @@ namespace TORLANOR.ThermaDataStudio.Tests.P031
                     "CREATE TABLE probeTypes(probeTypeID INTEGER, typeName TEXT, probeImage BLOB, canTrim BOOLEAN, canLimit BOOLEAN, isGuaranteedSimultaneous BOOLEAN, canAlterName BOOLEAN);" +
                     "INSERT INTO probeTypes VALUES (1, 'Thermistor', x'00', 1, 1, 0, 1);" +
                     "CREATE TABLE probes(probeID INTEGER, name TEXT, serialNumber TEXT, probeTypeID INTEGER, lastReading NUMERIC, lastReadingTime INTEGER, highLimit NUMERIC, lowLimit NUMERIC, offset NUMERIC, lastCalibrationDate INTEGER, probeTypeClass INTEGER);" +
-                    "INSERT INTO probes VALUES (" + probeID + ", 'Fridge', 'A100', 1, 4, 0, 8, 0, 0, 0, 1);" +
+                    "INSERT INTO probes VALUES (@probe, 'Fridge', 'A100', 1, 4, 0, 8, 0, 0, 0, 1);" +
                     "CREATE TABLE readings(probeID INTEGER, reading NUMERIC, time INTEGER, offset NUMERIC);";
+                command.Parameters.AddWithValue("@probe", probeID);
                 command.ExecuteNonQuery();
                 foreach (var reading in readings)
                 {
-                    command.CommandText = "INSERT INTO readings VALUES (" + probeID + ", @reading, @time, 0)";
+                    command.CommandText = "INSERT INTO readings VALUES (@probe, @reading, @time, 0)";
                     command.Parameters.Clear();
+                    command.Parameters.AddWithValue("@probe", probeID);
                     command.Parameters.AddWithValue("@reading", reading.Item1);
                     command.Parameters.AddWithValue("@time", reading.Item2.ToBinary());
                     command.ExecuteNonQuery();
